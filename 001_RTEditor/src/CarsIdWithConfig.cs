@@ -1,0 +1,6 @@
+public class CarsIdWithConfig
+{
+	public string CarID;
+
+	public int ConfigVersion;
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class DiagnosticPath : MonoBehaviour
+{
+	public DiagnosticPath()
+	{
+	}
+
+	private void Start()
+	{
+	}
+
+	private void Update()
+	{
+	}
+}

@@ -1,0 +1,62 @@
+    using System.Runtime.CompilerServices;
+    using UnityEngine;
+    using UnityEngine.UI;
+
+    /// <summary>
+    /// Members are in alphabetical order, from Ask = 0 to WheelBalance = 50. Adding a name at its
+    /// alphabetical place renumbers every member after it.
+    /// </summary>
+    public enum UIWindows
+    {
+      Ask,
+      CarInfo,
+      CarLocationAskWindow,
+      CarPaintMenu,
+      CarSelectAskWindow,
+      CarSelectAskWindowCustomTrack,
+      CarSelectAskWindowFunTrack,
+      CarSelectAskWindowOffroadTrack,
+      CarSelectAskWindowRaceTrack,
+      CarSelectAskWindowSpeedTrack,
+      CarValueContainer,
+      CaseOpening,
+      ChargeBattery,
+      CreateGroupMenu,
+      DifficultyMenu,
+      ExamineReport,
+      GarageLookMenu,
+      GetProfileName,
+      GroupPreview,
+      Inventory,
+      ItemsExchange,
+      ItemsToChoose,
+      Map,
+      MenuCheckOrder,
+      MenuDyno,
+      MenuOrders,
+      MountGroup,
+      NewChooseItemsMenu,
+      ParkingMenu,
+      PartInspector,
+      PathTest,
+      PauseQuitMenu,
+      RadioStations,
+      RepairTableMenu,
+      Shop,
+      ShowroomCarVersion,
+      ShowroomSelectCar,
+      SortingMenu,
+      SpringConnect,
+      SpringSeparate,
+      TakenItemsSummary,
+      TireConnect,
+      TireSeparate,
+      TrackSelectAskWindow,
+      TuneMenu,
+      TutorialWarning,
+      TutorialWindow,
+      UpgradesMenu,
+      Warehouse,
+      WarehouseChangeWindow,
+      WheelBalance,
+    }

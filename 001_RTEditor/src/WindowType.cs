@@ -1,0 +1,15 @@
+    using System.Runtime.CompilerServices;
+    using UnityEngine;
+    using UnityEngine.UI;
+
+    /// <summary>
+    /// CarInfo is 0 here but 37 in UIHelper, so the two enums never map by casting.
+    /// </summary>
+    public enum WindowType
+    {
+      CarInfo,
+      CarBuy,
+      CheckOrder,
+      CarParking,
+      SellPerCondition,
+    }

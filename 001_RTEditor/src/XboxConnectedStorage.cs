@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Declares no members and only implements IExample.
+/// </summary>
+public class XboxConnectedStorage : IExample
+{
+}
