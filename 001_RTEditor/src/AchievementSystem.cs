@@ -23,9 +23,18 @@ public class AchievementSystem : MonoBehaviour
 		return baseAchievements.GetStatValue((int)statistic);
 	}
 
-	public void IncrementStat(int statCode, int amount)
+	public enum AchievementEventType { ItmePerfectRepair = (int)StatisticID.stat_carfix, BonusToExp = (int)StatisticID.stat_moreexp, BonusToMoney = (int)StatisticID.stat_moremoney, CancelJobSpawnNextOrAccept = (int)StatisticID.stat_ordercanceled, ItemHellcat = (int)StatisticID.stat_hellcatfix, ItemOldo = (int)StatisticID.stat_classic }
+	public enum Stats { CarSold = (int)StatisticID.stat_dealer, CarSoldOnTop = (int)StatisticID.stat_perfectcarsale }
+	public enum AchievementStat { CarAuctionWon = (int)StatisticID.stat_auction }
+
+	public void IncrementStat(int statCode, int amount = 1)
 	{
 		baseAchievements.IncrementStat(statCode, amount);   
+	}
+
+	public void IncrementStat(System.Enum stat, int amount = 1)
+	{
+		IncrementStat(System.Convert.ToInt32(stat), amount);
 	}
 
 	// get shortcut

@@ -1,4 +1,6 @@
 using UnityEngine;
+using VehiclePhysics;
+using CameraMode = VehiclePhysics.VPCameraController.Mode;
 
 /// <summary>
 /// Switches the driving camera view and keeps the ambient occlusion radius matched to the active

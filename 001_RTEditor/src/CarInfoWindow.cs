@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 
+#if DUPLICATE_DECLARATIONS // WindowType.cs holds the fuller declaration
 public enum WindowType
 {
     CarInfo,
@@ -9,6 +10,7 @@ public enum WindowType
     CheckOrder,
     CarParking
 }
+#endif
 
 /// <summary>
 /// Gamepad handling for car and order windows, active only in console mode and while no Ask or Info

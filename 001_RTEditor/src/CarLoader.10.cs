@@ -141,7 +141,7 @@ public partial class CarLoader : MonoBehaviour
 		return conditionSum / (float)partCount;
 	}
 
-	public float GetFloatFromIni(string section, string key, float defaultValue)
+	public float GetFloatFromIni(string section, string key, float defaultValue = 0f)
 	{
 		// ConfigVersion 0 reads "config.txt" and 2 reads "config2.txt", inside the car's ".cms"
 		// bundle. The file is read again on every call, and a missing file gives the default.

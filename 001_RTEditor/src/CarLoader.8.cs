@@ -969,9 +969,9 @@ public partial class CarLoader : MonoBehaviour
         PlaceAtPosition();
     }
 
-    public void SetCustomerCar(bool b, int job_id)
+    public void SetCustomerCar(bool customer, int job_id)
     {
-        customerCar = b;
+        customerCar = customer;
         orderConnection = job_id;
     }
 

@@ -28,7 +28,7 @@ public class GameManager : MonoBehaviour
 
 	private InteractiveObject mountGroup;
 
-	public int CurrentMountedGroupUID;
+	public int CurrentMountedGroupUID = -1;
 
 	public static GameManager Get()
 	{
@@ -1124,7 +1124,7 @@ public class GameManager : MonoBehaviour
 		mountGroup = io;
 	}
 
-	public void SelectSceneToLoad(string newSceneName, SceneType sceneType, bool useFader)
+	public void SelectSceneToLoad(string newSceneName, SceneType sceneType, bool useFader = true)
 	{
 		StartCoroutine(SelectSceneToLoad(newSceneName, sceneType, useFader, true));
 	}

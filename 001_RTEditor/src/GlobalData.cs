@@ -849,7 +849,7 @@ public static class GlobalData
 	/// category. For every Yes/No row, 0 means "GUI_Yes" and 1 means "GUI_No", matching that list's
 	/// order. Unknown categories return 0.
 	/// </summary>
-	public static int GetSelectedSettingsFor(string categoryName, bool getTempValue)
+	public static int GetSelectedSettingsFor(string categoryName, bool getTempValue = false)
 	{
 		int num = 0;
 		switch (categoryName)
@@ -1108,7 +1108,7 @@ public static class GlobalData
 				GameSettings.input_zoom = false;
 			}
 			PlayerPrefsX.SetBool("_zoom", GameSettings.input_zoom);
-			Singleton<InputManager>.Instance.ChangeInput(resetCameraRot: true, closeCmpView: true, updateAxisMul: true);
+			Singleton<InputManager>.Instance.ChangeInput(true, true, true);
 			break;
 		case "GameVolume":
 		{

@@ -470,7 +470,7 @@ public class Inventory : MonoBehaviour
 		return _Item;
 	}
 
-    public List<NewInventoryItem> GetItems(string _ID)
+    public List<NewInventoryItem> GetItems(string _ID = "All")
     {
         List<NewInventoryItem> _Item;
         // Every item is renumbered by its current list position before filtering. GetCondition

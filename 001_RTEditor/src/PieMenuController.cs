@@ -328,13 +328,13 @@ public class PieMenuController : MonoBehaviour
                     GameMode.Get().SetCurrentMode(gameMode.Garage);
                     break;
                 case "settings_load":
-                    StartCoroutine(GameManager.Get().SelectSceneToLoad("garage", SceneType.Garage, true));
+                    StartCoroutine(GameManager.Get().SelectSceneToLoad("garage", SceneType.Garage, true, true));
                     CloseAnim();
                     returnedFromMethod = true;
                     break;
                 case "settings_menu":
                     Singleton<InputManager>.Instance.ChangeInput(false);
-                    StartCoroutine(GameManager.Get().SelectSceneToLoad("Menu", SceneType.Menu, true));
+                    StartCoroutine(GameManager.Get().SelectSceneToLoad("Menu", SceneType.Menu, true, true));
                     returnedFromMethod = true;
                     break;
                 case "settings_garage":

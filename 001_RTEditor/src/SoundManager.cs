@@ -96,6 +96,10 @@ public class SoundManager : MonoBehaviour {
 		}
 	}
 
+	public void PlaySFXOneShot (string name, Vector3 playPosition, float volumeScale) {
+		PlaySFXOneShot (name, volumeScale);
+	}
+
 	void PlayOneShotRandom (int index) {
 		// Looking up the child by the same index only works while child order matches SFXList,
 		// which Start builds in child order; reordering children after Start mismatches the data.

@@ -3,7 +3,7 @@
     using UnityEngine.UI;
 
     /// <summary>
-    /// Values run from stat_bolts = 0 to stat_examine = 40. Member names keep the lower-case stat_
+    /// Values run from stat_bolts = 0 to grind_facility = 42. Member names keep the lower-case stat_
     /// prefix, so ToString() returns exactly that text.
     /// </summary>
     public enum StatisticID
@@ -49,4 +49,6 @@
       stat_dealer,
       stat_songs,
       stat_examine,
+      grind_money,
+      grind_facility,
     }

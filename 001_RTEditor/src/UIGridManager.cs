@@ -6,6 +6,9 @@ using UnityEngine;
 /// </summary>
 public class UIGridManager : MonoBehaviour
 {
+    // actionIDs of ReIndex: warehouse slots act on a right click (ButtonAction.OnRightClick).
+    public static class RECT_TYPE { public const int Warehouse = 1; }
+
     [SerializeField]
     private UIGridElement[][] elements;
     [Header("Settings")]

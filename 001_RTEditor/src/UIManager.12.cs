@@ -4,7 +4,6 @@ using UnityEngine.SceneManagement;
 
 public partial class UIManager : MonoBehaviour
 {
-    private static UIManager m_instance = null;
     public enum OperationOnMachine
     {
         None = 0,

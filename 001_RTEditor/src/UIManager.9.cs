@@ -40,7 +40,7 @@ public partial class UIManager : MonoBehaviour {
 		dropdown.AddOptions(entryList);
 	}
 
-	public void SetActiveButton(Button button, bool active) {
+	public void SetActiveButton(Button button, bool active = true) {
 		try {
 			button.GetComponent<ButtonAction>().interactable = active;			
 			button.interactable = active;

@@ -1,4 +1,3 @@
-using GameInventory;
 using Rewired;
 using System;
 using System.Collections.Generic;
@@ -43,7 +42,7 @@ public partial class UIManager : MonoBehaviour
     private string searchedCategoryWarehouse = "All";
     private bool showGroup = true;
 
-    private OperationOnMachine currentOperationOnMachine = OperationOnMachine.nothing;
+    private OperationOnMachine currentOperationOnMachine = OperationOnMachine.None;
     private bool _isShowedShopList = false;
 
     [HideInInspector] public bool NeedsToRebuildInventory = false;

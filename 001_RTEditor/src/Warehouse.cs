@@ -276,7 +276,7 @@ public class Warehouse : MonoBehaviour
 		return list.Count;
 	}
 
-	public List<NewInventoryItem> GetItems(string _ID)
+	public List<NewInventoryItem> GetItems(string _ID = "All")
 	{
 		// Ensures at least one slot exists before indexing by SelectedOption.
 		if (this.warehouseList.Count == 0)

@@ -8,6 +8,7 @@
     public enum WindowType
     {
       CarInfo,
+      Default = CarInfo,
       CarBuy,
       CheckOrder,
       CarParking,

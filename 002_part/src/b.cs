@@ -10,6 +10,7 @@ public enum MyEvents
     /// </summary>
     LENGTH
 }
+#if DUPLICATE_DECLARATIONS // PaintType.cs holds the fuller declaration
 [Serializable]
 public enum PaintType{
 	Metallic,
@@ -18,3 +19,4 @@ public enum PaintType{
 	Pearl,
 	Chameleon,
 }
+#endif

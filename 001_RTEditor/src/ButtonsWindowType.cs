@@ -1,0 +1,11 @@
+/// <summary>
+/// Which window a ButtonsWindowMenu is.
+/// </summary>
+public enum ButtonsWindowType
+{
+	Difficulty,
+	PauseQuitMenu,
+	ShowroomCarVersion,
+	SortingMenu,
+	WarehouseChangeWindow
+}

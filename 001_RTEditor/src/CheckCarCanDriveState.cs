@@ -1,0 +1,11 @@
+/// <summary>
+/// The names are also read as localisation keys ("GUI_" + name).
+/// </summary>
+public enum CheckCarCanDriveState
+{
+	Ok,
+	CanDrive,
+	MissingWheels,
+	MissingParts,
+	EngineDontStart,
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks the platform example classes; it declares nothing.
+/// </summary>
+public interface IExample
+{
+}
