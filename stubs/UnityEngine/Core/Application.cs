@@ -121,8 +121,11 @@ namespace UnityEngine
 		static TextAsset Read(string file) { return file == null ? null : new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileNameWithoutExtension(file) }; }
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
+		// Engine-built assets (prefabs, sprites, clips) are not read from disk: the host or a test registers them here by path.
+		public static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
 		public static Object Load(string path, Type systemTypeInstance)
 		{
+			if (assets.TryGetValue(path, out Object asset) && systemTypeInstance.IsInstanceOfType(asset)) return asset;
 			return systemTypeInstance.IsAssignableFrom(typeof(TextAsset)) ? Read(FileFor(path)) : null;
 		}
 		public static T[] LoadAll<T>(string path) where T : Object { return LoadAll(path, typeof(T)).Cast<T>().ToArray(); }

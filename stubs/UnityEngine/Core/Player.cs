@@ -54,6 +54,7 @@ namespace Host
 			PlayerPrefs.Forget();
 			Application.quit = false;
 			Debug.lines.Clear();
+			Resources.assets.Clear();
 			EndScene = null;
 			SceneManager.Clear(BuildList);
 			SceneManager.open = Open;
