@@ -28,14 +28,16 @@ public class OrbitCamera : MonoBehaviour
 	private float y;
 
 	/// <summary>
-	/// Starts the orbit from the way the camera looks now, around the point it looks at.
+	/// Starts the orbit from the way the camera looks now, around the object pointed at (the system
+	/// just clicked), or else the point ahead.
 	/// </summary>
 	public void Init()
 	{
 		Vector3 angles = transform.eulerAngles;
 		x = angles.y;
 		y = angles.x;
-		target = transform.position + transform.forward * distance;
+		GameObject pointed = GameScript.Get().GetIOMouseOverGO();
+		target = pointed ? pointed.transform.position : transform.position + transform.forward * distance;
 	}
 
 	public void ChangeTarget(Transform newTarget)
