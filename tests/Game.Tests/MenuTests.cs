@@ -1,0 +1,188 @@
+using System;
+using System.IO;
+using System.Reflection;
+using Host;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+// The main menu scene as the inspector joins it: MainMenuManager and SettingsDrawer with their panels, the UIManager
+// canvas (Ask, Blocker, DifficultyMenu) and the scene's managers. Prefabs the code loads are registered as assets.
+class MenuScene
+{
+	public GameObject Root;
+	public MainMenuManager Manager;
+	public SettingsDrawer Drawer;
+	public HorizontalItemsMove Horizontal;
+	public Button Continue, NewGame;
+	public Text ProfileName, Difficulty, LastSave;
+	public Transform Items, Ask;
+
+	public static GameObject At(GameObject root, string path, params Type[] comps)
+	{
+		Transform t = root.transform;
+		foreach (string part in path.Split('/'))
+		{
+			Transform c = t.Find(part);
+			if (c == null) { c = new GameObject(part, typeof(RectTransform)).transform; c.SetParent(t, false); }
+			t = c;
+		}
+		foreach (Type ty in comps) if (t.GetComponent(ty) == null) t.gameObject.AddComponent(ty);
+		return t.gameObject;
+	}
+
+	static GameObject Prefab(string name, params string[] texts)
+	{
+		var go = new GameObject(name, typeof(RectTransform));
+		go.SetActive(false);
+		foreach (string p in texts) At(go, p, typeof(Text));
+		return go;
+	}
+
+	public static void Managers(SceneType sceneType)
+	{
+		Scene.Add<Localization>(new GameObject("Localization"), "localizeOnAwake", true);
+		new GameObject("ProfileManager", typeof(ProfileManager));
+		new GameObject("GameManager", typeof(GameManager));
+		new GameObject("GameMode", typeof(GameMode));
+		new GameObject("SoundManager", typeof(SoundManager));
+		new GameObject("ScreenFader", typeof(ScreenFader));
+		new GameObject("Cursor3D", typeof(Cursor3D));
+		Scene.Add<GameScript>(new GameObject("GameScript"), "CurrentSceneType", sceneType);
+	}
+
+	public MenuScene()
+	{
+		GameObject item = Prefab("MainMenuItem", "Text", "Option");
+		item.transform.Find("Text").gameObject.AddComponent<TextLocalize>();
+		item.transform.Find("Option").gameObject.AddComponent<TextLocalize>();
+		item.AddComponent<Button>();
+		item.AddComponent<SettingsItemVertical>();
+		Resources.assets["UI/MainMenuItem"] = item;
+		GameObject input = Prefab("InputWindow", "Text");
+		input.transform.Find("Text").gameObject.AddComponent<TextLocalize>();
+		At(input, "InputField", typeof(InputField));
+		input.AddComponent<CanvasGroup>();
+		input.AddComponent<AskWindowBehaviour>();
+		Resources.assets["UI/InputWindow"] = input;
+		GameObject ask = Prefab("NewAskWindow", "Text");
+		ask.AddComponent<AskWindowBehaviour>();
+		Resources.assets["UI/NewAskWindow"] = ask;
+		GameObject button = Prefab("ButtonsWindowButton", "Text");
+		button.AddComponent<Image>();
+		button.AddComponent<ButtonAction>().interactable = true;
+		button.AddComponent<ButtonsWindowMenuItem>();
+		Resources.assets["UI/ButtonsWindowButton"] = button;
+
+		Managers(SceneType.Menu);
+		Root = new GameObject("Menu");
+		GameObject canvas = At(Root, "Canvas", typeof(Canvas));
+		Ask = At(canvas, "Ask").transform;
+		At(canvas, "Blocker");
+		GameObject difficulty = At(canvas, "DifficultyMenu", typeof(CanvasGroup));
+		At(difficulty, "Content/Buttons");
+		At(difficulty, "Content/TextBG/Text", typeof(Text));
+		difficulty.SetActive(false);
+		difficulty.AddComponent<DifficultyMenu>();
+		canvas.AddComponent<UIManager>();
+
+		GameObject menu = At(Root, "MainMenu");
+		GameObject down = At(menu, "DownMenu");
+		Continue = MenuButton(down, "Continue");
+		NewGame = MenuButton(down, "NewGame");
+		Horizontal = down.AddComponent<HorizontalItemsMove>();
+		Horizontal.items = new[] { Continue.gameObject, NewGame.gameObject };
+		Items = At(menu, "Settings/Items").transform;
+		VerticalItemsMove vertical = Items.parent.gameObject.AddComponent<VerticalItemsMove>();
+		ProfileName = At(menu, "ProfileName", typeof(Text)).GetComponent<Text>();
+		Difficulty = At(menu, "ProfileName/Difficulty", typeof(Text)).GetComponent<Text>();
+		LastSave = At(menu, "LastSave", typeof(Text)).GetComponent<Text>();
+		CarLoader car = At(Root, "MenuCar").AddComponent<CarLoader>();
+		Drawer = Scene.Add<SettingsDrawer>(menu, "PlaceToDraw", Items, "configFile", Resources.Load<TextAsset>("Config/SettingsConfig"),
+			"verticalItemsMove", vertical, "horizontalItemsMove", Horizontal, "horizontalMoveBlocker", At(menu, "MoveBlocker"), "patchInfo", At(menu, "PatchInfo"));
+		Manager = Scene.Add<MainMenuManager>(menu, "carLoader", car, "ButtonContinueCarrer", Continue, "horizontalItemsMove", Horizontal,
+			"verticalItemsMove", vertical, "textProfileName", ProfileName, "textLastSave", LastSave);
+	}
+
+	static Button MenuButton(GameObject parent, string name)
+	{
+		GameObject go = At(parent, name, typeof(Button), typeof(MainMenuDownMenuItem), typeof(DownMenuButton));
+		At(go, "Text/Mark");
+		go.transform.Find("Text").gameObject.AddComponent<Text>();
+		return go.GetComponent<Button>();
+	}
+
+	public static void Profile(int index, string file, string text)
+	{
+		string dir = Path.Combine(Application.persistentDataPath, "profile" + index);
+		Directory.CreateDirectory(dir);
+		File.WriteAllText(Path.Combine(dir, file), text);
+	}
+
+	public static bool Exists(int index, string file)
+	{
+		return File.Exists(Path.Combine(Application.persistentDataPath, "profile" + index, file));
+	}
+
+	// Runs the player until running tweens and waits are over.
+	public static void Settle()
+	{
+		Player.RunFrames(40);
+	}
+
+	// A button handler wired in the inspector.
+	public void Press(string handler)
+	{
+		typeof(MainMenuManager).GetMethod(handler, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(Manager, null);
+	}
+
+	// The row of the drawn settings category with the given id, clicked.
+	public void Click(string id)
+	{
+		Transform row = Items.Find(id);
+		Assert.NotNull(row);
+		row.GetComponent<SettingsItemVertical>().Select();
+		Settle();
+	}
+
+	// The newest ask window under Ask, accepted.
+	public void Accept()
+	{
+		Ask.GetChild(Ask.childCount - 1).GetComponent<AskWindowBehaviour>().ButtonAccept();
+		Settle();
+	}
+}
+
+public class MenuTests : GameTest
+{
+	[Fact]
+	public void MainMenuShowsTheProfileAndEnablesContinueWithASave()
+	{
+		MenuScene.Profile(0, "name.txt", "Anna");
+		MenuScene.Profile(0, "difficulty.txt", "1");
+		MenuScene.Profile(0, "lastSave.txt", "2026-03-01 9:15:00");
+		var menu = new MenuScene();
+		Assert.True(SceneLoader.BlockProgress);
+		MenuScene.Settle();
+		Assert.False(SceneLoader.BlockProgress);
+		Assert.Equal("Anna", menu.ProfileName.text);
+		Assert.Contains(Singleton<DifficultyHelper>.Instance.DifficultyLevelToString((DifficultyLevel)1), menu.Difficulty.text);
+		Assert.Equal("2026-03-01 9:15:00", menu.LastSave.text);
+		Assert.True(menu.Continue.interactable);
+		Assert.Same(menu.Continue.gameObject, menu.Horizontal.items[0]);
+		Scene.NoExceptions();
+	}
+
+	[Fact]
+	public void WithoutASaveContinueIsDisabledAndMovesSecond()
+	{
+		MenuScene.Profile(0, "name.txt", "Anna");
+		var menu = new MenuScene();
+		MenuScene.Settle();
+		Assert.False(menu.Continue.interactable);
+		Assert.Same(menu.NewGame.gameObject, menu.Horizontal.items[0]);
+		Assert.Equal("-", menu.LastSave.text);
+	}
+}
