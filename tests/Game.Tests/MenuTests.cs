@@ -185,4 +185,66 @@ public class MenuTests : GameTest
 		Assert.Same(menu.NewGame.gameObject, menu.Horizontal.items[0]);
 		Assert.Equal("-", menu.LastSave.text);
 	}
+
+	// New game from the main menu, then one of the difficulty window's buttons.
+	static MenuScene NewGame(string choice)
+	{
+		var menu = new MenuScene();
+		MenuScene.Settle();
+		menu.Press("loader");
+		MenuScene.Settle();
+		Transform buttons = menu.Root.transform.Find("Canvas/DifficultyMenu/Content/Buttons");
+		Assert.Equal(4, buttons.childCount);
+		int index = Array.IndexOf(new[] { "Normal", "NormalWOTutorial", "Sandbox", "Expert" }, choice);
+		buttons.GetChild(index).GetComponent<ButtonAction>().SimulateClick();
+		return menu;
+	}
+
+	[Fact]
+	public void NewExpertGameStoresTheDifficultyCompletesTutorialsAndLoadsTheGarage()
+	{
+		MenuScene.Profile(0, "name.txt", "Anna");
+		MenuScene.Profile(0, "inventory.dat", "old");
+		NewGame("Expert");
+		Assert.Equal(((int)DifficultyLevel.Expert).ToString(), File.ReadAllText(Path.Combine(SaveDir, "profile0", "difficulty.txt")));
+		Assert.Equal((int)DifficultyLevel.Expert, GlobalData.GetProfileDifficultyLevel());
+		Assert.False(MenuScene.Exists(0, "inventory.dat"));
+		Assert.True(MenuScene.Exists(0, "tutorial.dat"));
+		Assert.All(new NewTutorialManagerData().Load(0).tutorials, Assert.True);
+		Assert.True(Player.RunUntilSceneLoaded("garage", 200));
+		Scene.NoExceptions();
+	}
+
+	[Fact]
+	public void NewNormalGameWithTutorialDeletesTheTutorialSave()
+	{
+		MenuScene.Profile(0, "name.txt", "Anna");
+		new NewTutorialManagerData { tutorials = new bool[20] }.Save(0);
+		NewGame("Normal");
+		Assert.False(MenuScene.Exists(0, "tutorial.dat"));
+		Assert.False(Singleton<TutorialManager>.Instance.TutorialIsComplete(0));
+		Assert.Equal(((int)DifficultyLevel.Normal).ToString(), File.ReadAllText(Path.Combine(SaveDir, "profile0", "difficulty.txt")));
+		Assert.True(Player.RunUntilSceneLoaded("garage", 200));
+	}
+
+	[Fact]
+	public void NewGameAsksForAProfileNameFirstAndConfirmsOverASave()
+	{
+		var menu = new MenuScene();
+		MenuScene.Settle();
+		menu.Press("loader");
+		Transform window = menu.Ask.GetChild(0);
+		Assert.Equal("InputWindow(Clone)", window.name);
+		window.Find("InputField").GetComponent<InputField>().text = "Bob";
+		menu.Accept();
+		Assert.Equal("Bob", File.ReadAllText(Path.Combine(SaveDir, "profile0", "name.txt")));
+		Assert.Equal("Bob", menu.ProfileName.text);
+
+		MenuScene.Profile(0, "lastSave.txt", "2026-03-01 9:15:00");
+		menu.Press("loader");
+		Assert.False(menu.Root.transform.Find("Canvas/DifficultyMenu").gameObject.activeSelf);
+		menu.Accept();
+		Assert.True(menu.Root.transform.Find("Canvas/DifficultyMenu").gameObject.activeSelf);
+		Scene.NoExceptions();
+	}
 }
