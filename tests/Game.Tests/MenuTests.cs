@@ -247,4 +247,87 @@ public class MenuTests : GameTest
 		Assert.True(menu.Root.transform.Find("Canvas/DifficultyMenu").gameObject.activeSelf);
 		Scene.NoExceptions();
 	}
+
+	[Fact]
+	public void LeavingTheGarageSavesAndGoesThroughTheLoadingScreen()
+	{
+		GlobalData.SetProfileDifficultyLevel((int)DifficultyLevel.Normal);
+		MenuScene.Managers(SceneType.Garage);
+		GameManager.Get().SelectSceneToLoad("Junkyard", SceneType.Junkyard);
+		Assert.True(Player.RunUntilSceneLoaded("Junkyard", 100));
+		Assert.Contains("[Player] scene SceneLoader loaded", Debug.lines);
+		Assert.True(MenuScene.Exists(0, "GlobalData.dat"));
+		Assert.True(MenuScene.Exists(0, "tutorial.dat"));
+		Player.RunFrames(2);
+		Assert.Null(Object.FindObjectOfType<SceneLoader>());
+		Scene.NoExceptions();
+	}
+
+	[Fact]
+	public void LeavingTheMenuDoesNotSave()
+	{
+		MenuScene.Managers(SceneType.Menu);
+		GameManager.Get().SelectSceneToLoad("garage", SceneType.Garage);
+		Assert.True(Player.RunUntilSceneLoaded("garage", 100));
+		Assert.False(MenuScene.Exists(0, "GlobalData.dat"));
+		Assert.False(MenuScene.Exists(0, "tutorial.dat"));
+	}
+
+	// The credits scene as the inspector joins it: a crawling text with its end flag below the screen.
+	static Credits credits;
+	static void BuildCredits(UnityEngine.SceneManagement.Scene scene, LoadSceneMode mode)
+	{
+		if (scene.name != "Credits") return;
+		new GameObject("GameManager", typeof(GameManager));
+		new GameObject("ScreenFader", typeof(ScreenFader));
+		var go = new GameObject("Credits");
+		GameObject flag = Scene.Child(go, "End");
+		flag.transform.localPosition = new Vector3(0f, -200f, 0f);
+		credits = Scene.Add<Credits>(go, "crawling", true, "speed", 2000f, "endFlag", flag);
+	}
+
+	// From the main menu's Credits button to the credits scene, which holds the loading screen until it is ready.
+	void OpenCredits()
+	{
+		var menu = new MenuScene();
+		MenuScene.Settle();
+		menu.Press("LoadCredits");
+		Assert.True(Player.RunUntilSceneLoaded("Credits", 100));
+		Player.RunFrames(1);
+		Assert.True(SceneLoader.BlockProgress);
+		Assert.NotNull(Object.FindObjectOfType<SceneLoader>());
+		Player.RunFrames(60);
+		Assert.False(SceneLoader.BlockProgress);
+		Assert.Null(Object.FindObjectOfType<SceneLoader>());
+	}
+
+	[Fact]
+	public void CreditsRollToTheEndThenReturnToTheMenu()
+	{
+		SceneManager.sceneLoaded += BuildCredits;
+		try
+		{
+			OpenCredits();
+			Assert.True(Player.RunUntilSceneLoaded("Menu", 400));
+			Assert.True(credits.transform.position.y > 0f);
+			Scene.NoExceptions();
+		}
+		finally { SceneManager.sceneLoaded -= BuildCredits; }
+	}
+
+	[Fact]
+	public void CancelLeavesTheCredits()
+	{
+		SceneManager.sceneLoaded += BuildCredits;
+		try
+		{
+			OpenCredits();
+			Scene.Set(credits, "speed", 0f);
+			Player.RunFrames(150);
+			Assert.Equal("Credits", SceneManager.GetActiveScene().name);
+			Rewired.ReInput.players.GetPlayer(0).SetButton("UICancel", true);
+			Assert.True(Player.RunUntilSceneLoaded("Menu", 100));
+		}
+		finally { SceneManager.sceneLoaded -= BuildCredits; Rewired.ReInput.players.GetPlayer(0).SetButton("UICancel", false); }
+	}
 }
