@@ -42,7 +42,8 @@ static class Scene
 
 	public static void NoExceptions()
 	{
-		Assert.DoesNotContain(Debug.lines, l => l.StartsWith("[Exception]"));
+		string e = Debug.lines.Find(l => l.StartsWith("[Exception]"));
+		Assert.True(e == null, e);
 	}
 }
 

@@ -81,6 +81,7 @@ class MenuScene
 		GameObject canvas = At(Root, "Canvas", typeof(Canvas));
 		Ask = At(canvas, "Ask").transform;
 		At(canvas, "Blocker");
+		At(canvas, "EventSystem", typeof(UnityEngine.EventSystems.EventSystem));
 		GameObject difficulty = At(canvas, "DifficultyMenu", typeof(CanvasGroup));
 		At(difficulty, "Content/Buttons");
 		At(difficulty, "Content/TextBG/Text", typeof(Text));
@@ -145,6 +146,18 @@ class MenuScene
 		Assert.NotNull(row);
 		row.GetComponent<SettingsItemVertical>().Select();
 		Settle();
+	}
+
+	// The row at the given position of the drawn settings category, clicked.
+	public void ClickRow(int index)
+	{
+		Items.GetChild(index).GetComponent<SettingsItemVertical>().Select();
+		Settle();
+	}
+
+	public string RowText(int index)
+	{
+		return Items.GetChild(index).Find("Text").GetComponent<Text>().text;
 	}
 
 	// The newest ask window under Ask, accepted.
