@@ -205,9 +205,9 @@ public class ProfileManager : MonoBehaviour
         Helper.DeleteFileIfExists(Application.persistentDataPath + "/profile" + selectedProfile + "/jukebox.fm");
         Helper.DeleteFileIfExists(Application.persistentDataPath + "/profile" + selectedProfile + "/machines.dat");
         Helper.DeleteFileIfExists(Application.persistentDataPath + "/profile" + selectedProfile + "/unlockedPositions.dat");
-        Helper.DeleteFileIfExists(Application.persistentDataPath + "/profile" + selectedProfile + "/Upgrades.dat");
+        Helper.DeleteFileIfExists(Application.persistentDataPath + "/profile" + selectedProfile + "/upgrades.dat");
         Helper.DeleteFileIfExists(Application.persistentDataPath + "/profile" + selectedProfile + "/warehouse.dat");
-        Helper.DeleteFileIfExists(Application.persistentDataPath + "/profile" + selectedProfile + "/garagelook.dat");
+        Helper.DeleteFileIfExists(Application.persistentDataPath + "/profile" + selectedProfile + "/garageLook.dat");
         Helper.DeleteFileIfExists(Application.persistentDataPath + "/profile" + selectedProfile + "/lastSave.txt");
 
         if (deleteTutorial)
@@ -263,9 +263,9 @@ public class ProfileManager : MonoBehaviour
         Helper.DeleteFileIfExists(Application.persistentDataPath + "/profile" + createProfileFor + "/jukebox.fm");
         Helper.DeleteFileIfExists(Application.persistentDataPath + "/profile" + createProfileFor + "/machines.dat");
         Helper.DeleteFileIfExists(Application.persistentDataPath + "/profile" + createProfileFor + "/unlockedPositions.dat");
-        Helper.DeleteFileIfExists(Application.persistentDataPath + "/profile" + createProfileFor + "/Upgrades.dat");
+        Helper.DeleteFileIfExists(Application.persistentDataPath + "/profile" + createProfileFor + "/upgrades.dat");
         Helper.DeleteFileIfExists(Application.persistentDataPath + "/profile" + createProfileFor + "/warehouse.dat");
-        Helper.DeleteFileIfExists(Application.persistentDataPath + "/profile" + createProfileFor + "/garagelook.dat");
+        Helper.DeleteFileIfExists(Application.persistentDataPath + "/profile" + createProfileFor + "/garageLook.dat");
         Helper.DeleteFileIfExists(Application.persistentDataPath + "/profile" + createProfileFor + "/lastSave.txt");
 
         for (var i = 0; i < 180; i++)

@@ -56,6 +56,7 @@ public class BootTests : GameTest, IDisposable
 		Assert.Equal("Menu", Player.Run(Player.FrameCap));
 		Assert.Equal("English", PlayerPrefs.GetString("Language"));
 		Assert.Contains("[Player] scene Splash loaded", Debug.lines);
+		Assert.DoesNotContain("[Player] scene SplashPL loaded", Debug.lines);
 	}
 
 	// The launch options are read from the real command line, so the program runs as its own process.
@@ -163,14 +164,5 @@ public class BootTests : GameTest, IDisposable
 		Assert.Equal("Menu", Player.Run(Player.FrameCap));
 		Assert.Contains("game Lang: Polish", Debug.lines);
 		Assert.Contains("[Player] scene SplashPL loaded", Debug.lines);
-	}
-
-	[Fact]
-	public void OtherSystemLanguagesSkipThePolishSplash()
-	{
-		Player.Boot();
-		Assert.Equal("Menu", Player.Run(Player.FrameCap));
-		Assert.Contains("[Player] scene Splash loaded", Debug.lines);
-		Assert.DoesNotContain("[Player] scene SplashPL loaded", Debug.lines);
 	}
 }

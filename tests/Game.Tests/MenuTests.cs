@@ -217,11 +217,11 @@ public class MenuTests : GameTest
 	public void NewExpertGameStoresTheDifficultyCompletesTutorialsAndLoadsTheGarage()
 	{
 		MenuScene.Profile(0, "name.txt", "Anna");
-		MenuScene.Profile(0, "inventory.dat", "old");
+		foreach (string file in new[] { "inventory.dat", "upgrades.dat", "garageLook.dat" }) MenuScene.Profile(0, file, "old");
 		NewGame("Expert");
 		Assert.Equal(((int)DifficultyLevel.Expert).ToString(), File.ReadAllText(Path.Combine(SaveDir, "profile0", "difficulty.txt")));
 		Assert.Equal((int)DifficultyLevel.Expert, GlobalData.GetProfileDifficultyLevel());
-		Assert.False(MenuScene.Exists(0, "inventory.dat"));
+		Assert.False(MenuScene.Exists(0, "inventory.dat") || MenuScene.Exists(0, "upgrades.dat") || MenuScene.Exists(0, "garageLook.dat"));
 		Assert.True(MenuScene.Exists(0, "tutorial.dat"));
 		Assert.All(new NewTutorialManagerData().Load(0).tutorials, Assert.True);
 		Assert.True(Player.RunUntilSceneLoaded("garage", 200));

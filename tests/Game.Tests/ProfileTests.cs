@@ -15,9 +15,10 @@ public class ProfileTests : GameTest
 		Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", save);
 	}
 
+	// The backup folder the game names after itself, beside the saves.
 	string Backup(string file)
 	{
-		return Path.Combine(SaveDir, "Car Mechanic Simulator 2018 Backup", "profile0backup", file);
+		return Path.Combine(Directory.GetDirectories(SaveDir, "* Backup")[0], "profile0backup", file);
 	}
 
 	static MenuScene ProfileMenu()
@@ -36,6 +37,7 @@ public class ProfileTests : GameTest
 		MenuScene.Profile(0, "lastSave.txt", "2026-03-01 9:15:00");
 		MenuScene.Profile(1, "tutorial.dat", "x");
 		MenuScene.Profile(1, "difficulty.txt", "1");
+		MenuScene.Profile(1, "upgrades.dat", "x");
 		MenuScene menu = ProfileMenu();
 		Assert.Equal(("Anna", "Empty slot"), (menu.RowText(0), menu.RowText(1)));
 
@@ -59,6 +61,7 @@ public class ProfileTests : GameTest
 		Assert.False(MenuScene.Exists(1, "name.txt"));
 		Assert.False(MenuScene.Exists(1, "tutorial.dat"));
 		Assert.False(MenuScene.Exists(1, "difficulty.txt"));
+		Assert.False(MenuScene.Exists(1, "upgrades.dat"));
 		Assert.True(MenuScene.Exists(0, "name.txt"));
 		Assert.Equal("Empty slot", menu.RowText(1));
 		Scene.NoExceptions();
@@ -70,9 +73,9 @@ public class ProfileTests : GameTest
 		MenuScene.Profile(0, "name.txt", "Anna");
 		MenuScene.Profile(0, "lastSave.txt", "2026-02-02 8:00:00");
 		MenuScene.Profile(0, "GlobalData.dat", "saved");
-		Directory.CreateDirectory(Backup(""));
-		File.WriteAllText(Backup("stale.dat"), "old");
 		MenuScene menu = ProfileMenu();
+		ProfileManager.Get().BackupSave();
+		File.WriteAllText(Backup("stale.dat"), "old");
 		ProfileManager.Get().BackupSave();
 		Assert.Equal("saved", File.ReadAllText(Backup("GlobalData.dat")));
 		Assert.False(File.Exists(Backup("stale.dat")));
