@@ -135,12 +135,16 @@ public class BootTests : GameTest, IDisposable
 		Assert.True(intro.videoPlayer.isPlaying);
 		Assert.True(Player.RunUntilSceneLoaded("Splash", 5));
 		Assert.False(GameSettings.gfx_noVideo);
+		Scene.NoExceptions();
 	}
 
 	[Fact]
 	public void EscapeSkipsTheIntro()
 	{
-		IntroWithMovie();
+		IntroPlayer intro = IntroWithMovie();
+		intro.videoPlayer.Stop();
+		Player.RunFrames(5);
+		Assert.Equal("Intro", SceneManager.GetActiveScene().name);
 		Input.SetKey(KeyCode.Escape, true);
 		Player.RunFrames(1);
 		Assert.Equal("Splash", SceneManager.GetActiveScene().name);
@@ -150,6 +154,7 @@ public class BootTests : GameTest, IDisposable
 	public void APlaybackErrorTurnsVideoOffAndGoesOn()
 	{
 		IntroPlayer intro = IntroWithMovie();
+		intro.videoPlayer.Stop();
 		intro.errorReceived();
 		Assert.True(GameSettings.gfx_noVideo);
 		Player.RunFrames(1);
