@@ -1,0 +1,148 @@
+using System;
+using System.IO;
+using System.Linq;
+using Host;
+using Mk2.Scripting;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// The garage's UI and managers as the scene would hold them, with the UI prefabs the code loads.
+public abstract class GarageTest : GameTest
+{
+	protected const string InvList = "CanvasInventory/Inventory/Content/ScrollRect/Content";
+	protected const string WhInvList = "CanvasWarehouse/Warehouse/ContentInventory/ScrollRect/Content";
+	protected const string WhList = "CanvasWarehouse/Warehouse/ContentWarehouse/ScrollRect/Content";
+	protected GameObject Root;
+	protected UIManager Ui;
+	protected GameObject UiGo;
+
+	protected GarageTest()
+	{
+		new GameObject("Localization", typeof(Localization));
+		new GameObject("GameInventory", typeof(GameInventory));
+		new GameObject("ProfileManager", typeof(ProfileManager));
+		new GameObject("SoundManager", typeof(SoundManager));
+		new GameObject("AchievementSystem", typeof(AchievementSystem));
+		Resources.assets["UI/NewInventoryItem"] = ItemPrefab("NewInventoryItem");
+		Resources.assets["UI/NewGroupItem"] = ItemPrefab("NewGroupItem");
+		Resources.assets["UI/PopupElement"] = Prefab("PopupElement", "Content/Text", "Content/Title");
+		foreach (string w in new[] { "NewAskWindow", "NewInformationWindow" })
+			Resources.assets["UI/" + w] = Prefab(w, "Text").AddComponent<AskWindowBehaviour>().gameObject;
+		new GameObject("GameMode", typeof(GameMode));
+		Root = new GameObject("Canvases");
+		UiGo = At(Root, "UIManager");
+		foreach (string s in new[] { "Popup/PopupElements", "Ask", "Info", "Blocker" }) At(UiGo, s);
+		foreach (string s in new[] { "Money", "Experience", "Level", "Orders" })
+		{
+			At(UiGo, "StatsContainer", typeof(HorizontalLayoutGroup));
+			At(UiGo, "StatsContainer/" + s + "/Current/Add", typeof(Text));
+			At(UiGo, "StatsContainer/" + s + "/Current", typeof(Text));
+			At(UiGo, "StatsContainer/" + s + "/ToNextLevel", typeof(Text));
+		}
+		foreach (string s in new[] { InvList, WhInvList, WhList }) At(Root, s);
+		BuildScene();
+		Ui = UiGo.AddComponent<UIManager>();
+		new GameObject("GameManager", typeof(GameManager));
+		new GameObject("Inventory", typeof(Inventory)).GetComponent<Inventory>().Load();
+		GlobalData.Load();
+		Player.RunFrames(1);
+	}
+
+	// More scene objects a test class needs before the UIManager wakes.
+	protected virtual void BuildScene() { }
+
+	// The GameObject at the '/'-separated path under root, made as needed, with the given components.
+	public static GameObject At(GameObject root, string path, params Type[] comps)
+	{
+		Transform t = root.transform;
+		foreach (string part in path.Split('/'))
+		{
+			Transform c = t.Find(part);
+			if (c == null) { c = new GameObject(part).transform; c.SetParent(t, false); }
+			t = c;
+		}
+		foreach (Type ty in comps) if (t.GetComponent(ty) == null) t.gameObject.AddComponent(ty);
+		return t.gameObject;
+	}
+
+	public static GameObject Prefab(string name, params string[] texts)
+	{
+		var go = new GameObject(name);
+		foreach (string p in texts) At(go, p, typeof(Text));
+		go.SetActive(false);
+		return go;
+	}
+
+	static GameObject ItemPrefab(string name)
+	{
+		var go = Prefab(name, "Text", "ConditionPercentage", "ConditionText", "QualityCorner/QualityText", "TuningCorner/TuningText", "Amount");
+		go.AddComponent<ButtonAction>().interactable = true;
+		foreach (string p in new[] { "InventoryItem", "Condition", "Color", "OptimizedBG", "Brand", "QualityCorner", "LiveryIcon" }) At(go, p, typeof(Image));
+		At(go, "InventoryItem", typeof(AspectRatioFitter));
+		return go;
+	}
+
+	protected NewInventoryItem Item(string id, float condition)
+	{
+		var item = new NewInventoryItem(id, condition, Inventory.SetColor(Color.white), true);
+		Inventory.Get().Add(item);
+		return item;
+	}
+
+	protected ButtonAction Entry(string list, int index) { return Root.transform.Find(list).GetChild(index).GetComponent<ButtonAction>(); }
+
+	// Accepts the open ask window, as its OK button does.
+	protected void Accept() { UiGo.transform.Find("Ask").GetChild(0).GetComponent<AskWindowBehaviour>().ButtonAccept(); }
+
+	protected string InfoText() { return UiGo.transform.Find("Info").GetChild(0).Find("Text").GetComponent<Text>().text; }
+
+	protected static int Count(string id) { return Inventory.Get().GetItems("All").Count(i => i.ID == id); }
+}
+
+public class InventoryTests : GarageTest
+{
+	[Fact]
+	public void MoneyAndExperienceRaiseTheLevelUntilTheCap()
+	{
+		Assert.Equal(4000, GlobalData.GetPlayerMoney());
+		GlobalData.AddPlayerMoney(-500);
+		Assert.Equal(3500, GlobalData.GetPlayerMoney());
+		GlobalData.AddPlayerExp(300);
+		Assert.Equal(1, GlobalData.GetPlayerLevel());
+		GlobalData.AddPlayerExp(1);
+		Assert.Equal(2, GlobalData.GetPlayerLevel());
+		Player.RunFrames(2);
+		Assert.Equal("/500", UiGo.transform.Find("StatsContainer/Experience/ToNextLevel").GetComponent<Text>().text);
+		GlobalData.PlayerLevel = 55;
+		int exp = GlobalData.GetPlayerExp();
+		GlobalData.AddPlayerExp(100);
+		Assert.Equal(exp, GlobalData.GetPlayerExp());
+	}
+
+	[Fact]
+	public void SellingAnItemFromTheInventoryPaysHalfItsPrice()
+	{
+		Item("wahacz_1", 0.5f);
+		Entry(InvList, 0).SimulateClick();
+		Accept();
+		Assert.Equal(4000 + 27, GlobalData.GetPlayerMoney());
+		Assert.Equal(0, Count("wahacz_1"));
+		Player.RunFrames(1);
+		Assert.Equal(0, Root.transform.Find(InvList).childCount);
+	}
+
+	[Fact]
+	public void SellingPerConditionSkipsCasesAndBetterParts()
+	{
+		Item("wahacz_1", 0.304f);
+		Item("tlumik_1", 0.8f);
+		Item("specialCase", 0.1f);
+		var slider = new GameObject("Slider", typeof(Slider)).GetComponent<Slider>();
+		slider.value = 0.3f;
+		GameManager.Get().ButtonAccept(new NewHash("Type", "SellPerCondition", "Slider", slider));
+		Player.RunFrames(2);
+		Assert.Equal(4000 + 16, GlobalData.GetPlayerMoney());
+		Assert.Equal(new[] { "tlumik_1", "specialCase" }, Inventory.Get().GetInventory());
+	}
+}
