@@ -41,13 +41,24 @@ public abstract class GarageTest : GameTest
 			At(UiGo, "StatsContainer/" + s + "/ToNextLevel", typeof(Text));
 		}
 		foreach (string s in new[] { InvList, WhInvList, WhList }) At(Root, s);
+		At(Root, "CanvasInventory", typeof(GraphicRaycaster));
+		At(Root, "CanvasInventory/Inventory", typeof(CanvasRenderer), typeof(CanvasGroup), typeof(MenuInventory));
+		At(Root, "CanvasInventory/Inventory/SellJunkButton", typeof(ButtonAction));
+		At(Root, "CanvasInventory/Inventory/ButtonPointer", typeof(RectTransform));
+		At(Root, "CanvasInventory/Inventory/InputField", typeof(InputField));
+		At(Root, "CanvasInventory/Inventory/SortingOptions", typeof(Dropdown));
+		At(Root, "CanvasWarehouse/Warehouse/SortingOptions", typeof(Dropdown));
 		BuildScene();
 		Ui = UiGo.AddComponent<UIManager>();
 		new GameObject("GameManager", typeof(GameManager));
+		new GameObject("GroupInventory", typeof(GroupInventory));
 		new GameObject("Inventory", typeof(Inventory)).GetComponent<Inventory>().Load();
 		GlobalData.Load();
 		Player.RunFrames(1);
+		NoExceptions();
 	}
+
+	protected static void NoExceptions() { Assert.DoesNotContain(Debug.lines, l => l.StartsWith("[Exception]")); }
 
 	// More scene objects a test class needs before the UIManager wakes.
 	protected virtual void BuildScene() { }
@@ -121,6 +132,32 @@ public class InventoryTests : GarageTest
 	}
 
 	[Fact]
+	public void SavedInventoryIsListedAndFilteredByCategoryAndSearch()
+	{
+		Item("wahacz_1", 0.5f);
+		Item("tarczaWentylowana_1", 0.7f);
+		Item("zaciskHamulcowy_1", 0.9f);
+		Assert.True(Inventory.Get().Save());
+		Assert.True(File.Exists(Path.Combine(SaveDir, "profile0", "inventory.dat")));
+		Inventory.Get().Load();
+		Ui.StartCoroutine(Ui.PrepareInventory());
+		Player.RunFrames(1);
+		Transform list = Root.transform.Find(InvList);
+		Assert.Equal(3, list.childCount);
+		Assert.Equal(3, Inventory.Get().GetItems("All").Select(i => i.UId).Distinct().Count());
+		Ui.Sort("2", new[] { InvList }, 3);
+		Assert.Equal(new[] { false, true, true }, Active(list));
+		Root.transform.Find("CanvasInventory/Inventory/InputField").GetComponent<InputField>().text = "brake CALIPER";
+		Ui.SearchInventory();
+		Assert.Equal(new[] { false, false, true }, Active(list));
+		Ui.SearchInventory("");
+		Assert.Equal(new[] { true, true, true }, Active(list));
+		NoExceptions();
+	}
+
+	static bool[] Active(Transform list) { return list.Cast<Transform>().Select(t => t.gameObject.activeSelf).ToArray(); }
+
+	[Fact]
 	public void SellingAnItemFromTheInventoryPaysHalfItsPrice()
 	{
 		Item("wahacz_1", 0.5f);
@@ -144,5 +181,6 @@ public class InventoryTests : GarageTest
 		Player.RunFrames(2);
 		Assert.Equal(4000 + 16, GlobalData.GetPlayerMoney());
 		Assert.Equal(new[] { "tlumik_1", "specialCase" }, Inventory.Get().GetInventory());
+		NoExceptions();
 	}
 }
