@@ -47,11 +47,14 @@ public abstract class GarageTest : GameTest
 		At(Root, "CanvasInventory/Inventory/ButtonPointer", typeof(RectTransform));
 		At(Root, "CanvasInventory/Inventory/InputField", typeof(InputField));
 		At(Root, "CanvasInventory/Inventory/SortingOptions", typeof(Dropdown));
+		At(UiGo, "EventSystem", typeof(UnityEngine.EventSystems.EventSystem));
 		At(Root, "CanvasWarehouse/Warehouse/SortingOptions", typeof(Dropdown));
 		BuildScene();
 		Ui = UiGo.AddComponent<UIManager>();
 		new GameObject("GameManager", typeof(GameManager));
 		new GameObject("GroupInventory", typeof(GroupInventory));
+		new GameObject("Cursor3D", typeof(Cursor3D));
+		new GameObject("GameScript", typeof(GameScript)).GetComponent<GameScript>().CurrentSceneType = SceneType.Garage;
 		new GameObject("Inventory", typeof(Inventory)).GetComponent<Inventory>().Load();
 		GlobalData.Load();
 		Player.RunFrames(1);
@@ -63,6 +66,11 @@ public abstract class GarageTest : GameTest
 	// More scene objects a test class needs before the UIManager wakes.
 	protected virtual void BuildScene() { }
 
+	protected static void Set(object target, string field, object value)
+	{
+		target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(target, value);
+	}
+
 	// The GameObject at the '/'-separated path under root, made as needed, with the given components.
 	public static GameObject At(GameObject root, string path, params Type[] comps)
 	{
@@ -70,16 +78,16 @@ public abstract class GarageTest : GameTest
 		foreach (string part in path.Split('/'))
 		{
 			Transform c = t.Find(part);
-			if (c == null) { c = new GameObject(part).transform; c.SetParent(t, false); }
+			if (c == null) { c = new GameObject(part, typeof(RectTransform)).transform; c.SetParent(t, false); }
 			t = c;
 		}
-		foreach (Type ty in comps) if (t.GetComponent(ty) == null) t.gameObject.AddComponent(ty);
+		foreach (Type ty in comps) if (ty != typeof(RectTransform) && t.GetComponent(ty) == null) t.gameObject.AddComponent(ty);
 		return t.gameObject;
 	}
 
 	public static GameObject Prefab(string name, params string[] texts)
 	{
-		var go = new GameObject(name);
+		var go = new GameObject(name, typeof(RectTransform));
 		foreach (string p in texts) At(go, p, typeof(Text));
 		go.SetActive(false);
 		return go;
@@ -156,6 +164,42 @@ public class InventoryTests : GarageTest
 	}
 
 	static bool[] Active(Transform list) { return list.Cast<Transform>().Select(t => t.gameObject.activeSelf).ToArray(); }
+
+	[Fact]
+	public void ItemsMoveToANamedWarehouseThatIsSaved()
+	{
+		GameObject wh = At(Root, "CanvasWarehouse/Warehouse", typeof(CanvasGroup), typeof(WarehouseNavigationManager));
+		foreach (string p in new[] { "InputField", "IconChangeName/InputField" }) At(wh, p, typeof(InputField));
+		At(wh, "ButtonPointer", typeof(RectTransform));
+		At(wh, "ContentInventory/Scrollbar", typeof(Scrollbar));
+		At(wh, "ContentWarehouse/Scrollbar", typeof(Scrollbar));
+		var warehouse = new GameObject("Warehouse", typeof(Warehouse)).GetComponent<Warehouse>();
+		Set(warehouse, "warehouseMenuDropdown", wh.AddComponent<Dropdown>());
+		warehouse.Load();
+		Item("wahacz_1", 0.5f);
+		Ui.Show("Warehouse");
+		Player.RunFrames(3);
+		Entry(WhInvList, 0).SimulateRightClick();
+		Assert.Equal(0, Count("wahacz_1"));
+		Assert.Equal("wahacz_1", Warehouse.Get().GetItems().Single().ID);
+		Assert.Single(Root.transform.Find(WhList).Cast<Transform>());
+
+		GameObject input = Prefab("InputWindow", "Text");
+		At(input, "Text", typeof(TextLocalize));
+		At(input, "InputField", typeof(InputField));
+		input.AddComponent<CanvasGroup>();
+		Resources.assets["UI/InputWindow"] = input.AddComponent<AskWindowBehaviour>().gameObject;
+		Ui.ChangeWarehouseName();
+		Transform window = UiGo.transform.Find("Ask").GetChild(0);
+		window.Find("InputField").GetComponent<InputField>().text = "Tools";
+		window.GetComponent<AskWindowBehaviour>().ButtonAccept();
+		Assert.Equal("Tools", Warehouse.Get().GetCurrentWarehouseName());
+		Assert.True(Warehouse.Get().Save());
+		warehouse.Load();
+		Assert.Equal("Tools", wh.GetComponent<Dropdown>().options[0].text);
+		Assert.Equal("wahacz_1", Warehouse.Get().GetItems().Single().ID);
+		NoExceptions();
+	}
 
 	[Fact]
 	public void SellingAnItemFromTheInventoryPaysHalfItsPrice()
