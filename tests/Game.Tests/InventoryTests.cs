@@ -85,11 +85,14 @@ public abstract class GarageTest : GameTest
 		return t.gameObject;
 	}
 
+	static GameObject prefabs;
+
 	public static GameObject Prefab(string name, params string[] texts)
 	{
-		var go = new GameObject(name, typeof(RectTransform));
+		// Prefabs sit under an inactive holder, so their own components never wake; copies do.
+		if (prefabs == null) { prefabs = new GameObject("Prefabs"); prefabs.SetActive(false); }
+		GameObject go = At(prefabs, name);
 		foreach (string p in texts) At(go, p, typeof(Text));
-		go.SetActive(false);
 		return go;
 	}
 
