@@ -9,6 +9,16 @@ public class ShopTests : GarageTest
 {
 	GameObject shop;
 
+	const string ListContent = "ShopList/Content/Scroll View/Viewport/Content";
+
+	protected override void BuildScene()
+	{
+		At(UiGo, "ShopList/ShopListTrigger", typeof(UnityEngine.EventSystems.EventTrigger));
+		At(UiGo, ListContent);
+		At(UiGo, "ShopList/Content/Scroll View/Scrollbar Vertical", typeof(Scrollbar));
+		Resources.assets["UI/ShopListElement"] = Prefab("ShopListElement", "Text");
+	}
+
 	// The shop prefabs and the buy-options window of the garage UI; the shop is built from the shipped config.
 	void OpenShop(TextAsset config = null)
 	{
@@ -119,6 +129,21 @@ public class ShopTests : GarageTest
 		Buy();
 		Assert.Equal(2900, GlobalData.GetPlayerMoney());
 		Assert.Equal(2, Count("LicensePlate"));
+	}
+
+	[Fact]
+	public void TheShoppingListNotesPartsByNameAndIsCleared()
+	{
+		Ui.AddToShopList("wahacz_1");
+		Ui.AddToShopList("tlumik_1");
+		Ui.ShowShopList();
+		Transform list = UiGo.transform.Find(ListContent);
+		Assert.True(list.parent.gameObject.activeInHierarchy);
+		Assert.Equal(new[] { "Control arm", "Muffler" }, list.Cast<Transform>().Select(t => t.GetComponentInChildren<Text>().text));
+		Ui.CleanShopList();
+		Player.RunFrames(1);
+		Assert.Equal(0, list.childCount);
+		NoExceptions();
 	}
 
 	[Fact]
