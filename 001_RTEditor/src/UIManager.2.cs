@@ -554,13 +554,13 @@ public partial class UIManager : MonoBehaviour
             // is 2, compared with 1 for other parts.
             thumbSprite = Sprite.Create(licensePlateTexture, new Rect(0f, 0f, (float)licensePlateTexture.width, (float)licensePlateTexture.height), new Vector2(0.5f, 0.5f), 100f);
             
-            this.transform.Find("MenuBuyOptions/Preview").GetComponentInChildren<AspectRatioFitter>(true).aspectRatio = 2;
+            this.transform.Find("MenuBuyOptions/Preview").GetComponentInChildren<AspectRatioFitter>().aspectRatio = 2;
             this.transform.Find("MenuBuyOptions/Brand").gameObject.SetActive(false);
 
         } else {
             thumbSprite = GameInventory.Get().GetThumb(hash.GetFromKey("PartName") as string);
             
-            this.transform.Find("MenuBuyOptions/Preview").GetComponentInChildren<AspectRatioFitter>(true).aspectRatio = 1;
+            this.transform.Find("MenuBuyOptions/Preview").GetComponentInChildren<AspectRatioFitter>().aspectRatio = 1;
 
             string brand = GameInventory.Get().GetItemProperty(hash.GetFromKey("PartName") as string).Brand;
             

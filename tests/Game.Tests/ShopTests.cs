@@ -16,6 +16,7 @@ public class ShopTests : GarageTest
 		At(UiGo, "ShopList/ShopListTrigger", typeof(UnityEngine.EventSystems.EventTrigger));
 		At(UiGo, ListContent);
 		At(UiGo, "ShopList/Content/Scroll View/Scrollbar Vertical", typeof(Scrollbar));
+		UiGo.transform.Find("ShopList").gameObject.SetActive(false);
 		Resources.assets["UI/ShopListElement"] = Prefab("ShopListElement", "Text");
 	}
 
@@ -138,7 +139,7 @@ public class ShopTests : GarageTest
 		Ui.AddToShopList("tlumik_1");
 		Ui.ShowShopList();
 		Transform list = UiGo.transform.Find(ListContent);
-		Assert.True(list.parent.gameObject.activeInHierarchy);
+		Assert.True(list.gameObject.activeInHierarchy);
 		Assert.Equal(new[] { "Control arm", "Muffler" }, list.Cast<Transform>().Select(t => t.GetComponentInChildren<Text>().text));
 		Ui.CleanShopList();
 		Player.RunFrames(1);

@@ -65,12 +65,13 @@ namespace UnityEngine
 			return b;
 		}
 
+		// The object itself is always searched; its children only when active themselves, unless inactive ones are asked for.
 		IEnumerable<Component> Down(Type t, bool inactive)
 		{
-			if (!inactive && !activeInHierarchy) yield break;
 			foreach (Component c in Live(t)) yield return c;
 			foreach (Transform ch in transform.children.ToArray())
-				foreach (Component c in ch.gameObject.Down(t, inactive)) yield return c;
+				if (inactive || ch.gameObject.activeSelf)
+					foreach (Component c in ch.gameObject.Down(t, inactive)) yield return c;
 		}
 		IEnumerable<Component> Up(Type t, bool inactive)
 		{
