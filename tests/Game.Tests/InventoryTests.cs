@@ -124,6 +124,34 @@ public abstract class GarageTest : GameTest
 
 public class InventoryTests : GarageTest
 {
+	protected override void BuildScene()
+	{
+		GameObject cases = At(UiGo, "CaseOpening", typeof(CanvasGroup), typeof(Animator));
+		for (int i = 1; i <= 3; i++)
+		{
+			foreach (string p in new[] { "InventoryItem", "QualityCorner" }) At(cases, "CaseItem" + i + "/" + p, typeof(Image));
+			foreach (string p in new[] { "Text", "QualityCorner/QualityText" }) At(cases, "CaseItem" + i + "/" + p, typeof(Text));
+		}
+		cases.AddComponent<CaseOpening>();
+		cases.SetActive(false);
+	}
+
+	[Fact]
+	public void ALootCaseGivesThreePartsWhenClosed()
+	{
+		Item("specialCase", 1f);
+		Entry(InvList, 0).SimulateClick();
+		Accept();
+		Assert.Equal(0, Count("specialCase"));
+		Assert.True(Ui.IsActive("CaseOpening"));
+		UiGo.transform.Find("CaseOpening").GetComponent<CaseOpening>().Close();
+		var parts = Inventory.Get().GetItems("All");
+		Assert.Equal(3, parts.Count);
+		Assert.All(parts, p => Assert.InRange(p.GetItemQuality(), 1, 5));
+		Assert.All(parts, p => Assert.Equal(0, GameInventory.Get().GetItemProperty(p.ID).SpecialGroup));
+		Assert.False(Ui.IsActive("CaseOpening"));
+		NoExceptions();
+	}
 	[Fact]
 	public void MoneyAndExperienceRaiseTheLevelUntilTheCap()
 	{
