@@ -30,6 +30,15 @@ public class NewHash : Hashtable
 	}
 
 	/// <summary>
+	/// Sets the value, replacing one already under the key (callers add "Item", "Sender" or
+	/// "IsBalanced" again to a hash that may hold them).
+	/// </summary>
+	public override void Add(object key, object value)
+	{
+		this[key] = value;
+	}
+
+	/// <summary>
 	/// Copies every entry of other into this one, replacing values under the same key.
 	/// </summary>
 	public void Add(NewHash other)
