@@ -25,7 +25,8 @@ public abstract class GarageTest : GameTest
 		new GameObject("SoundManager", typeof(SoundManager));
 		new GameObject("AchievementSystem", typeof(AchievementSystem));
 		Resources.assets["UI/NewInventoryItem"] = ItemPrefab("NewInventoryItem");
-		Resources.assets["UI/NewGroupItem"] = ItemPrefab("NewGroupItem");
+		Resources.assets["UI/NewInventoryGroupItem"] = ItemPrefab("NewInventoryGroupItem");
+		for (int i = 1; i <= 4; i++) At(Resources.assets["UI/NewInventoryGroupItem"] as GameObject, "Item" + i, typeof(Image));
 		Resources.assets["UI/PopupElement"] = Prefab("PopupElement", "Content/Text", "Content/Title");
 		foreach (string w in new[] { "NewAskWindow", "NewInformationWindow" })
 			Resources.assets["UI/" + w] = Prefab(w, "Text").AddComponent<AskWindowBehaviour>().gameObject;
@@ -100,7 +101,7 @@ public abstract class GarageTest : GameTest
 	{
 		var go = Prefab(name, "Text", "ConditionPercentage", "ConditionText", "QualityCorner/QualityText", "TuningCorner/TuningText", "Amount");
 		go.AddComponent<ButtonAction>().interactable = true;
-		foreach (string p in new[] { "InventoryItem", "Condition", "Color", "OptimizedBG", "Brand", "QualityCorner", "LiveryIcon" }) At(go, p, typeof(Image));
+		foreach (string p in new[] { "InventoryItem", "Condition", "Color", "OptimizedBG", "Brand", "QualityCorner", "LiveryIcon", "UnbalancedIcon" }) At(go, p, typeof(Image));
 		At(go, "InventoryItem", typeof(AspectRatioFitter));
 		return go;
 	}

@@ -18,6 +18,9 @@ public class MachinesTests : GarageTest
 		At(picker, "SmallItems/Scroll View/Viewport/Content");
 		At(picker, "SmallItems/Scroll View/Frame1");
 		picker.AddComponent<ItemsToChoose>();
+		At(UiGo, "CreateGroupMenu/ItemPreview/Scroll View/Viewport/Content");
+		At(UiGo, "CreateGroupMenu", typeof(CanvasGroup));
+		Resources.assets["UI/BigPreview"] = Preview(Prefab("BigPreview"));
 		var preview = new GameObject("CameraPartPreview").AddComponent<CameraPartPreview>();
 		Set(preview, "CameraRenderPart", new GameObject("Camera"));
 		Set(preview, "Spawn", new GameObject("Spawn").transform);
@@ -37,6 +40,78 @@ public class MachinesTests : GarageTest
 	public MachinesTests()
 	{
 		Set(GameScript.Get(), "ASRepairTable", new GameObject("Sound").AddComponent<AudioSource>());
+		foreach (string machine in new[] { "TireChanger", "BatteryCharger", "EngineStand" })
+		{
+			var io = new GameObject(machine, typeof(InteractiveObject));
+			Set(GameScript.Get(), machine, At(io, "Load").transform);
+		}
+		At(GameObject.Find("BatteryCharger"), "Car_battery_charger_1_no_battery_LOD0");
+		At(GameObject.Find("BatteryCharger"), "Car_battery_charger_1_with_battery_LOD0").SetActive(false);
+		new GameObject("TireChangerLogic", typeof(TireChangerLogic));
+	}
+
+	Transform BigPreviews { get { return UiGo.transform.Find("CreateGroupMenu/ItemPreview/Scroll View/Viewport/Content"); } }
+
+	NewInventoryItem Wheel(string id)
+	{
+		var item = new NewInventoryItem(id, 1f, Inventory.SetColor(Color.white), true);
+		item.extraParameters.Add("Size", 17);
+		Inventory.Get().Add(item);
+		return item;
+	}
+
+	// The machines' save step of the game loader.
+	static void Machines(string step)
+	{
+		var loader = new GameObject("GameLoader");
+		loader.SetActive(false);
+		Component c = loader.AddComponent<GameLoader>();
+		c.GetType().GetMethod(step, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(c, null);
+	}
+
+	[Fact]
+	public void TheTireChangerFitsATireOnARimAndTheWheelIsSaved()
+	{
+		Wheel("rim_17");
+		Wheel("tire_standard");
+		Ui.Show("TireConnect");
+		Player.RunFrames(2);
+		BigPreviews.GetChild(0).GetComponent<ButtonAction>().SimulateClick();
+		Player.RunFrames(2);
+		BigPreviews.GetChild(1).GetComponent<ButtonAction>().SimulateClick();
+		Accept();
+		NewGroupItem wheel = GameScript.Get().GetGroupOnTireChanger();
+		Assert.Equal(new[] { "rim_17", "tire_standard" }, wheel.ItemList.Select(i => i.ID));
+		Assert.True(GameScript.Get().GetGroupOnTireChangerIsMounting());
+		Assert.Empty(Inventory.Get().GetItems("All"));
+		Machines("SaveMachines");
+		Assert.True(File.Exists(Path.Combine(SaveDir, "profile0", "machines.dat")));
+		GameScript.Get().SetGroupOnTireChanger(null, true, false);
+		Machines("LoadMachines");
+		Assert.Equal(2, GameScript.Get().GetGroupOnTireChanger().ItemList.Count);
+		GameScript.Get().ClearTireChanger();
+		NewGroupItem fitted = GroupInventory.Get().GetGroupInventory().Single();
+		Assert.False((bool)fitted.ItemList[0].extraParameters.GetFromKey("IsBalanced"));
+		Assert.True(UiGo.transform.parent.Find(InvList).GetChild(0).Find("UnbalancedIcon").gameObject.activeSelf);
+		NoExceptions();
+	}
+
+	[Fact]
+	public void TheBatteryChargerChargesToFull()
+	{
+		Resources.assets["akumulator"] = Prefab("akumulator").AddComponent<PartScript>().gameObject;
+		NewInventoryItem battery = Item("akumulator", 0.3f);
+		Ui.Show("ChargeBattery");
+		Player.RunFrames(2);
+		BigPreviews.GetChild(0).GetComponent<ButtonAction>().SimulateClick();
+		Accept();
+		Assert.Equal(0, Count("akumulator"));
+		Assert.Equal(0.3f, GameScript.Get().GetItemOnBatteryCharger().Condition, 2);
+		Assert.False(GameObject.Find("BatteryCharger").GetComponent<InteractiveObject>().on);
+		Player.RunFrames(400);
+		Assert.Equal(1f, GameScript.Get().GetItemOnBatteryCharger().Condition);
+		Assert.True(GameObject.Find("BatteryCharger").GetComponent<InteractiveObject>().on);
+		NoExceptions();
 	}
 
 	Transform Table { get { return UiGo.transform.Find("RepairTableMenu"); } }
