@@ -246,6 +246,18 @@ public class InventoryTests : GarageTest
 	}
 
 	[Fact]
+	public void SellingAGroupPaysHalfThePriceOfItsParts()
+	{
+		var parts = new System.Collections.Generic.List<NewInventoryItem> { new NewInventoryItem("amortyzator_1", 1f, true), new NewInventoryItem("sprezyna_1", 0.5f, true) };
+		GroupInventory.Get().Add("amortyzator_1", parts, Vector3.one);
+		Entry(InvList, 0).SimulateClick();
+		Accept();
+		Assert.Equal(4000 + 55, GlobalData.GetPlayerMoney());
+		Assert.Empty(GroupInventory.Get().GetGroupInventory());
+		NoExceptions();
+	}
+
+	[Fact]
 	public void SellingPerConditionSkipsCasesAndBetterParts()
 	{
 		Item("wahacz_1", 0.304f);
@@ -257,6 +269,17 @@ public class InventoryTests : GarageTest
 		Player.RunFrames(2);
 		Assert.Equal(4000 + 16, GlobalData.GetPlayerMoney());
 		Assert.Equal(new[] { "tlumik_1", "specialCase" }, Inventory.Get().GetInventory());
+		NoExceptions();
+	}
+
+	[Fact]
+	public void SellingAllScrapsEveryPartForNothingButKeepsMapsAndCases()
+	{
+		foreach (string id in new[] { "wahacz_1", "specialMap", "tlumik_1", "specialCase", "sprezyna_1" }) Item(id, 1f);
+		Inventory.Get().StartCoroutine(Inventory.Get().SellAll2());
+		Player.RunFrames(3);
+		Assert.Equal(new[] { "specialMap", "specialCase" }, Inventory.Get().GetInventory());
+		Assert.Equal(4000, GlobalData.GetPlayerMoney());
 		NoExceptions();
 	}
 }
