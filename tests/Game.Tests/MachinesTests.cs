@@ -40,7 +40,7 @@ public class MachinesTests : GarageTest
 	public MachinesTests()
 	{
 		Set(GameScript.Get(), "ASRepairTable", new GameObject("Sound").AddComponent<AudioSource>());
-		foreach (string machine in new[] { "TireChanger", "BatteryCharger", "EngineStand" })
+		foreach (string machine in new[] { "TireChanger", "BatteryCharger", "EngineStand", "WheelBalancer" })
 		{
 			var io = new GameObject(machine, typeof(InteractiveObject));
 			Set(GameScript.Get(), machine, At(io, "Load").transform);
@@ -48,6 +48,7 @@ public class MachinesTests : GarageTest
 		At(GameObject.Find("BatteryCharger"), "Car_battery_charger_1_no_battery_LOD0");
 		At(GameObject.Find("BatteryCharger"), "Car_battery_charger_1_with_battery_LOD0").SetActive(false);
 		new GameObject("TireChangerLogic", typeof(TireChangerLogic));
+		new GameObject("WheelBalancerLogic", typeof(WheelBalancerLogic));
 	}
 
 	Transform BigPreviews { get { return UiGo.transform.Find("CreateGroupMenu/ItemPreview/Scroll View/Viewport/Content"); } }
@@ -93,6 +94,31 @@ public class MachinesTests : GarageTest
 		NewGroupItem fitted = GroupInventory.Get().GetGroupInventory().Single();
 		Assert.False((bool)fitted.ItemList[0].extraParameters.GetFromKey("IsBalanced"));
 		Assert.True(UiGo.transform.parent.Find(InvList).GetChild(0).Find("UnbalancedIcon").gameObject.activeSelf);
+		NoExceptions();
+	}
+
+	[Fact]
+	public void TheWheelBalancerBalancesAWheel()
+	{
+		GameObject big = Preview(Prefab("BigPreviewGroup"));
+		for (int i = 1; i <= 4; i++) At(big, "Item" + i, typeof(Image));
+		At(big, "ItemListScrolledView/ScrollRect/Content");
+		Resources.assets["UI/BigPreviewGroup"] = big;
+		GameObject bar = Prefab("PartBar", "PartName", "ConditionBar/ValueConditionPercentage");
+		At(bar, "ConditionBar/ImageCondition", typeof(Image));
+		Resources.assets["UI/PartBar"] = bar;
+		var rim = new NewInventoryItem("rim_17", 1f, true);
+		rim.extraParameters.Add("IsBalanced", false);
+		GroupInventory.Get().Add("rim_17", new System.Collections.Generic.List<NewInventoryItem> { rim, new NewInventoryItem("tire_standard", 1f, true) }, Vector3.one);
+		Ui.Show("WheelBalance");
+		Player.RunFrames(5);
+		BigPreviews.GetChild(0).GetComponent<ButtonAction>().SimulateClick();
+		Accept();
+		Assert.Empty(GroupInventory.Get().GetGroupInventory());
+		Assert.Equal("rim_17", GameScript.Get().GetGroupOnWheelBalancer().GroupName);
+		GameScript.Get().ClearWheelBalancer();
+		Assert.True((bool)GroupInventory.Get().GetGroupInventory().Single().ItemList[0].extraParameters.GetFromKey("IsBalanced"));
+		Assert.Empty(GroupInventory.Get().GetUnbalancedWheels());
 		NoExceptions();
 	}
 
