@@ -40,7 +40,7 @@ public class MachinesTests : GarageTest
 	public MachinesTests()
 	{
 		Set(GameScript.Get(), "ASRepairTable", new GameObject("Sound").AddComponent<AudioSource>());
-		foreach (string machine in new[] { "TireChanger", "BatteryCharger", "EngineStand", "WheelBalancer" })
+		foreach (string machine in new[] { "TireChanger", "BatteryCharger", "EngineStand", "WheelBalancer", "SpringClamp" })
 		{
 			var io = new GameObject(machine, typeof(InteractiveObject));
 			Set(GameScript.Get(), machine, At(io, "Load").transform);
@@ -49,6 +49,7 @@ public class MachinesTests : GarageTest
 		At(GameObject.Find("BatteryCharger"), "Car_battery_charger_1_with_battery_LOD0").SetActive(false);
 		new GameObject("TireChangerLogic", typeof(TireChangerLogic));
 		new GameObject("WheelBalancerLogic", typeof(WheelBalancerLogic));
+		At(GameObject.Find("SpringClamp"), "Spring_clamp_1_part_LOD0");
 	}
 
 	Transform BigPreviews { get { return UiGo.transform.Find("CreateGroupMenu/ItemPreview/Scroll View/Viewport/Content"); } }
@@ -94,6 +95,27 @@ public class MachinesTests : GarageTest
 		NewGroupItem fitted = GroupInventory.Get().GetGroupInventory().Single();
 		Assert.False((bool)fitted.ItemList[0].extraParameters.GetFromKey("IsBalanced"));
 		Assert.True(UiGo.transform.parent.Find(InvList).GetChild(0).Find("UnbalancedIcon").gameObject.activeSelf);
+		NoExceptions();
+	}
+
+	[Fact]
+	public void TheSpringClampJoinsAShockAbsorberItsSpringAndMount()
+	{
+		foreach (string id in new[] { "amortyzator_1", "sprezyna_1", "mocowanieAmortyzatora_1" }) Item(id, 1f);
+		Ui.Show("SpringConnect");
+		for (int i = 0; i < 3; i++)
+		{
+			Player.RunFrames(2);
+			BigPreviews.GetChild(i).GetComponent<ButtonAction>().SimulateClick();
+		}
+		Accept();
+		Assert.Equal(new[] { "amortyzator_1", "sprezyna_1", "mocowanieAmortyzatora_1" }, GameScript.Get().GetGroupOnSpringClamp().ItemList.Select(i => i.ID));
+		Assert.Empty(Inventory.Get().GetItems("All"));
+		Assert.False(GameObject.Find("SpringClamp").GetComponent<InteractiveObject>().on);
+		Player.RunFrames(400);
+		Assert.True(GameObject.Find("SpringClamp").GetComponent<InteractiveObject>().on);
+		GameScript.Get().ClearSpringClamp();
+		Assert.Equal(3, GroupInventory.Get().GetGroupInventory().Single().ItemList.Count);
 		NoExceptions();
 	}
 
