@@ -43,11 +43,11 @@ public class MainMenu : MonoBehaviour {
 		for (int i = 1; i < 20; i++)
 		{
 
-			if (ini.GetString("item"+i.ToString()+"id", section) != null)
+			if (!string.IsNullOrEmpty(ini.GetString("item"+i.ToString()+"id", section)))
 			{
 				GameObject temp = Instantiate( menuItem , buttonsRoot);
 				temp.transform.Find("Text").GetComponent<Text>().text = ini.GetString("item"+i.ToString()+"id", section);
-				if (ini.GetString("item"+i.ToString()+"options", section)!= null) continue;
+				if (!string.IsNullOrEmpty(ini.GetString("item"+i.ToString()+"options", section))) continue;
 				temp.transform.Find("Option").gameObject.SetActive(false);
 
 			}

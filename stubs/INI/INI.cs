@@ -43,9 +43,9 @@ namespace INI
 		internal IniData data = new IniData();
 
 		/// <summary>
-		/// The value of key in section, or defaultValue when either is missing.
+		/// The value of key in section, or defaultValue (empty) when either is missing.
 		/// </summary>
-		public string GetString(string key, string section, string defaultValue = null)
+		public string GetString(string key, string section, string defaultValue = "")
 		{
 			KeyDataCollection keys = data.Sections[section];
 			return keys?[key] ?? defaultValue;
