@@ -1,0 +1,176 @@
+using Host;
+using UnityEngine;
+using UnityEngine.PostProcessing;
+using UnityEngine.UI;
+using Xunit;
+
+public class ToolsTests : GameTest
+{
+	static GameObject MainCamera()
+	{
+		var cam = new GameObject("MainCamera") { tag = "MainCamera" };
+		cam.AddComponent<Camera>();
+		cam.AddComponent<PostProcessingBehaviour>().profile = ScriptableObject.CreateInstance<PostProcessingProfile>();
+		return cam;
+	}
+
+	// The garage's photo mode with the HUD it hides, its overlay and stats label.
+	static PhotoMode Photo(GameObject hud, GameObject overlay)
+	{
+		Rig.Basics();
+		var cam = MainCamera();
+		var fps = cam.AddComponent<FPSCamera>();
+		new GameObject("ScreenFader").AddComponent<ScreenFader>();
+		new GameObject("Cursor3D").AddComponent<Cursor3D>();
+		new GameObject("UIManager").AddComponent<UIManager>();
+		var garage = new GameObject("Garage");
+		Rig.Child(Rig.Child(garage, "CanvasMouse"), "TextDescriptionNew");
+		var photo = Rig.Child(garage, "PhotoMode").AddComponent<PhotoMode>();
+		Rig.Set(photo, "fpsCamera", fps);
+		Rig.Set(photo, "GUI_Elements", new[] { hud });
+		Rig.Set(photo, "GUI_PhotoOverlay", overlay);
+		Rig.Set(photo, "stats", new GameObject("Stats").AddComponent<Text>());
+		photo.StartCoroutine(photo.EnablePhotoMode());
+		Player.RunFrames(100);
+		return photo;
+	}
+
+	[Fact]
+	public void PhotoModeHidesHudTakesShotAndRestores()
+	{
+		var hud = new GameObject("HUD");
+		var overlay = new GameObject("PhotoOverlay");
+		overlay.SetActive(false);
+		PhotoMode photo = Photo(hud, overlay);
+		Assert.True(photo.IsActive());
+		Assert.False(hud.activeSelf);
+		Assert.True(overlay.activeSelf);
+		Assert.True(photo.GetDoF().enabled);
+
+		photo.TakePhoto();
+		Player.RunFrames(2);
+		Assert.False(overlay.activeSelf);
+		Assert.False(photo.CanTakePhoto());
+		Player.RunFrames(60);
+		Assert.True(overlay.activeSelf);
+		Assert.True(photo.CanTakePhoto());
+
+		photo.StartCoroutine(photo.DisablePhotoMode());
+		Player.RunFrames(60);
+		Assert.False(photo.IsActive());
+		Assert.True(hud.activeSelf);
+		Assert.False(photo.GetDoF().enabled);
+	}
+
+	[Fact]
+	public void PhotoCameraRollShowsInStats()
+	{
+		PhotoMode photo = Photo(new GameObject("HUD"), new GameObject("PhotoOverlay"));
+		Input.SetKey(KeyCode.E, true);
+		Player.RunFrames(10);
+		Input.SetKey(KeyCode.E, false);
+
+		Assert.Contains("R: 6.0°", Rig.Get<Text>(photo, "stats").text);
+	}
+
+	[Fact]
+	public void TutorialWarningStaysHiddenAfterPhotoModeWhenTutorialsAreDone()
+	{
+		var warning = new GameObject("TutorialWarning");
+		PhotoMode photo = Photo(warning, new GameObject("PhotoOverlay"));
+		Singleton<TutorialManager>.Instance.CompleteAllTutorials();
+
+		photo.StartCoroutine(photo.DisablePhotoMode());
+		Player.RunFrames(60);
+
+		Assert.False(warning.activeSelf);
+	}
+
+	[Fact]
+	public void DetailLevelDestroysLowAndMediumObjects()
+	{
+		int old = GameSettings.gfx_detailLevel;
+		GameSettings.gfx_detailLevel = 2;
+		GameObject low = new GameObject("Low"), medium = new GameObject("Medium"), high = new GameObject("High");
+		var optimizer = new GameObject("Optimizer");
+		optimizer.SetActive(false);
+		var q = optimizer.AddComponent<QualitySettingsSceneOptimizer>();
+		Rig.Set(q, "ObjectsToDestroyLow", new[] { low });
+		Rig.Set(q, "ObjectsToDestroyMedium", new[] { medium });
+		Rig.Set(q, "ObjectsToDestroyHigh", new[] { high });
+		try
+		{
+			optimizer.SetActive(true);
+			Player.RunFrames(5);
+		}
+		finally { GameSettings.gfx_detailLevel = old; }
+
+		Assert.True(low == null);
+		Assert.True(medium == null);
+		Assert.False(high == null);
+	}
+
+	[Fact]
+	public void FarLightsLoseTheirShadows()
+	{
+		MainCamera();
+		Light near = new GameObject("Near").AddComponent<Light>(), far = new GameObject("Far").AddComponent<Light>();
+		near.shadows = far.shadows = LightShadows.Soft;
+		near.transform.position = new Vector3(0, 0, 5);
+		far.transform.position = new Vector3(0, 0, 20);
+		var lod = new GameObject("LightLod");
+		lod.SetActive(false);
+		lod.AddComponent<LightLodSystem>().autoCollectLights = true;
+		lod.SetActive(true);
+		Player.RunFrames(1);
+
+		Assert.Equal(LightShadows.Soft, near.shadows);
+		Assert.Equal(1f, near.shadowStrength);
+		Assert.Equal(LightShadows.None, far.shadows);
+		Assert.Equal(0f, far.shadowStrength);
+	}
+
+	[Fact]
+	public void VolumeSettingsReachMusicAndListener()
+	{
+		var music = new GameObject("Radio");
+		music.AddComponent<AudioSource>().volume = 0.8f;
+		var setter = music.AddComponent<MusicSetter>();
+		new GameObject("Listener").AddComponent<GlobalVolumeSetter>();
+
+		GlobalData.SaveSettings("MusicVolume", "50");
+		GlobalData.SaveSettings("GameVolume", "25");
+
+		Assert.Equal(0.4f, music.GetComponent<AudioSource>().volume, 3);
+		Assert.Equal(0.25f, AudioListener.volume, 3);
+		Assert.Equal(0.5f, PlayerPrefs.GetFloat("_musicVolume"));
+	}
+
+	[Fact]
+	public void DevModeOpensJunkyardAndAuctionBeforeTheirLevel()
+	{
+		Singleton<TutorialManager>.Instance.CompleteAllTutorials();
+		Assert.False(Singleton<UpgradeSystem>.Instance.CanGoToScene(SceneType.Junkyard));
+		DevSettings.DevMode = true;
+		try
+		{
+			Assert.True(Singleton<UpgradeSystem>.Instance.CanGoToScene(SceneType.Junkyard));
+			Assert.True(Singleton<UpgradeSystem>.Instance.CanGoToScene(SceneType.Auction));
+			Assert.False(Singleton<UpgradeSystem>.Instance.CanGoToScene(SceneType.Shed));
+		}
+		finally { DevSettings.DevMode = false; }
+	}
+
+	[Fact]
+	public void ChangeLogIsShownInItsText()
+	{
+		var go = new GameObject("ChangeLog");
+		go.SetActive(false);
+		go.AddComponent<Text>();
+		go.AddComponent<ReadFileToText>();
+		go.SetActive(true);
+
+		Assert.Equal(Resources.Load<TextAsset>("Data/ChangeLog").text, go.GetComponent<Text>().text);
+		Assert.False(string.IsNullOrEmpty(go.GetComponent<Text>().text));
+	}
+}
