@@ -173,4 +173,80 @@ public class ToolsTests : GameTest
 		Assert.Equal(Resources.Load<TextAsset>("Data/ChangeLog").text, go.GetComponent<Text>().text);
 		Assert.False(string.IsNullOrEmpty(go.GetComponent<Text>().text));
 	}
+
+	// The WorkshopUploader scene's panel over a temporary Assets folder holding one upload folder.
+	static UploaderUIManager Uploader(string dataPath, string folder, string config)
+	{
+		string dir = System.IO.Path.Combine(dataPath, "StreamingAssets", "Upload", folder);
+		System.IO.Directory.CreateDirectory(dir);
+		System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "upload_config.txt"), config);
+		System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "upload_preview.png"), "png");
+		System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataPath);
+		var go = new GameObject("Uploader");
+		var info = Rig.Child(go, "WorkshopUploadInfo");
+		Rig.Child(info, "DropdownSelectFolder", typeof(Dropdown));
+		Rig.Child(info, "ButtonUpload", typeof(Button));
+		foreach (string text in new[] { "TextProgressValue", "TextNameValue", "TextDescValue", "TextUploadTypeValue", "TextVisibilityValue", "TextTagValue" })
+			Rig.Child(info, text, typeof(Text));
+		var uploader = go.AddComponent<UploaderUIManager>();
+		Rig.Set(uploader, "steamWorkshopScript", go.AddComponent<WorkShopTest>());
+		Player.RunFrames(3);
+		return uploader;
+	}
+
+	static string Label(UploaderUIManager uploader, string name)
+	{
+		return uploader.transform.Find("WorkshopUploadInfo/" + name).GetComponent<Text>().text;
+	}
+
+	[Fact]
+	public void UploaderReadsTheFolderConfigAndReportsTheOfflineError()
+	{
+		string data = System.IO.Path.Combine(SaveDir, "Assets");
+		string config = "[General]\npackage_name=Blue stripes\npackage_desc=A livery\nupload_type=New\npackage_visibility=Public\npackage_tag=Livery\n";
+		try
+		{
+			UploaderUIManager uploader = Uploader(data, "BlueStripes", config);
+			Assert.Equal("Blue stripes", Label(uploader, "TextNameValue"));
+			Assert.Equal("Livery", Label(uploader, "TextTagValue"));
+			Assert.True(uploader.ButtonUpload.interactable);
+			Assert.True(uploader.previewFiles.Length == 1);
+
+			uploader.StartUpload();
+			Player.RunFrames(10);
+
+			Assert.Equal("Upload error.", uploader.TextProgressValue.text);
+			Assert.Equal(config, System.IO.File.ReadAllText(System.IO.Path.Combine(data, "StreamingAssets/Upload/BlueStripes/upload_config.txt")));
+		}
+		finally { System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", null); }
+	}
+
+	[Fact]
+	public void UploaderUpdatesAKnownItemAndFailsOffline()
+	{
+		try
+		{
+			UploaderUIManager uploader = Uploader(System.IO.Path.Combine(SaveDir, "Assets"), "Track", "[General]\npackage_name=Track\nupload_type=Update\npackage_id=123\n");
+			uploader.StartUpload();
+			Player.RunFrames(10);
+
+			Assert.Equal("Upload error.", uploader.TextProgressValue.text);
+			Assert.Contains("Upload update content to workshop", Debug.lines);
+		}
+		finally { System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", null); }
+	}
+
+	[Fact]
+	public void UploaderRefusesTheSampleFolder()
+	{
+		try
+		{
+			UploaderUIManager uploader = Uploader(System.IO.Path.Combine(SaveDir, "Assets"), "SampleUpload", "[General]\npackage_name=Sample\nupload_type=New\n");
+			uploader.StartUpload();
+			Player.RunFrames(10);
+
+			Assert.Equal("Upload error. This is sample file.", uploader.TextProgressValue.text);
+		}
+		finally { System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", null); }
+	}
 }
