@@ -202,7 +202,7 @@ public class CarBundleLoader : Singleton<CarBundleLoader>
 			{
 				if (line.Trim().Length > 0)
 				{
-					new GameObject(line.Trim()).transform.SetParent(model.transform, false);
+					new GameObject(line.Trim(), typeof(MeshRenderer)).transform.SetParent(model.transform, false);
 				}
 			}
 		}

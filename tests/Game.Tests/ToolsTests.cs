@@ -249,4 +249,61 @@ public class ToolsTests : GameTest
 		}
 		finally { System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", null); }
 	}
+
+	// A copy of the shipped Coupe in a temporary Assets folder, with the output folders the tool expects.
+	static string ThumbnailAssets(string root)
+	{
+		string cars = System.IO.Path.Combine(root, "StreamingAssets", "Cars", "Coupe");
+		System.IO.Directory.CreateDirectory(System.IO.Path.Combine(cars, "PartThumb"));
+		System.IO.Directory.CreateDirectory(System.IO.Path.Combine(root, "Sprites", "InventoryTextures"));
+		foreach (string f in System.IO.Directory.GetFiles(System.IO.Path.Combine(Application.dataPath, "StreamingAssets", "Cars", "Coupe")))
+			System.IO.File.Copy(f, System.IO.Path.Combine(cars, System.IO.Path.GetFileName(f)));
+		System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", root);
+		return cars;
+	}
+
+	[Fact]
+	public void ThumbnailSceneRendersEveryBodyPartOfTheCar()
+	{
+		string cars = ThumbnailAssets(System.IO.Path.Combine(SaveDir, "Assets"));
+		try
+		{
+			PlayerPrefs.SetString("CarToGenerateThumbnails", "car_coupe");
+			UnityEngine.SceneManagement.SceneManager.LoadScene("Thumbnails");
+			Assert.True(Player.RunUntilSceneLoaded("Thumbnails"));
+			Singleton<CarBundleLoader>.Instance.ToString();
+			MainCamera();
+			GenerateGallery.CanGenerateForCar = true;
+			new GameObject("Gallery").AddComponent<GenerateGallery>();
+
+			Assert.True(Player.RunUntilSceneLoaded("Car_Editor", 500));
+			Assert.True(System.IO.File.Exists(System.IO.Path.Combine(cars, "PartThumb", "car_coupe-hood.png")));
+			Assert.True(System.IO.File.Exists(System.IO.Path.Combine(cars, "PartThumb", "car_coupe-window_door_front_left.png")));
+			Assert.False(System.IO.File.Exists(System.IO.Path.Combine(cars, "PartThumb", "car_coupe-body.png")));
+			Assert.Equal(12, System.IO.Directory.GetFiles(System.IO.Path.Combine(cars, "PartThumb")).Length);
+		}
+		finally
+		{
+			GenerateGallery.CanGenerateForCar = false;
+			System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", null);
+		}
+	}
+
+	[Fact]
+	public void PartThumbnailsGoToInventoryTextures()
+	{
+		string root = System.IO.Path.Combine(SaveDir, "Assets");
+		ThumbnailAssets(root);
+		try
+		{
+			MainCamera();
+			var gallery = new GameObject("Gallery").AddComponent<GenerateGallery>();
+			gallery.StartGenerateForParts(new System.Collections.Generic.List<GameObject> { new GameObject("brake_pad"), new GameObject("engine_i4") });
+			Player.RunFrames(20);
+
+			Assert.True(System.IO.File.Exists(System.IO.Path.Combine(root, "Sprites", "InventoryTextures", "brake_pad.png")));
+			Assert.True(System.IO.File.Exists(System.IO.Path.Combine(root, "Sprites", "InventoryTextures", "engine_i4.png")));
+		}
+		finally { System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", null); }
+	}
 }
