@@ -22,6 +22,7 @@ public class ToolsTests : GameTest
 		var fps = cam.AddComponent<FPSCamera>();
 		new GameObject("ScreenFader").AddComponent<ScreenFader>();
 		new GameObject("Cursor3D").AddComponent<Cursor3D>();
+		new GameObject("ProfileManager").AddComponent<ProfileManager>();
 		new GameObject("UIManager").AddComponent<UIManager>();
 		var garage = new GameObject("Garage");
 		Rig.Child(Rig.Child(garage, "CanvasMouse"), "TextDescriptionNew");
@@ -305,5 +306,71 @@ public class ToolsTests : GameTest
 			Assert.True(System.IO.File.Exists(System.IO.Path.Combine(root, "Sprites", "InventoryTextures", "engine_i4.png")));
 		}
 		finally { System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", null); }
+	}
+
+	// The garage as the benchmark finds it: its camera, canvas pieces, camera path and the gameplay components it switches off.
+	static Benchmark BenchmarkGarage()
+	{
+		Rig.Basics();
+		new GameObject("GameMode").AddComponent<GameMode>();
+		new GameObject("GameManager").AddComponent<GameManager>();
+		new GameObject("ScreenFader").AddComponent<ScreenFader>();
+		new GameObject("ProfileManager").AddComponent<ProfileManager>();
+		var garage = new GameObject("Garage");
+		var cam = Rig.Child(garage, "MainCamera", typeof(Camera), typeof(FPSCamera), typeof(CameraManager));
+		var canvas = Rig.Child(garage, "Canvas");
+		var bench = Rig.Child(canvas, "Benchmark");
+		var overlay = Rig.Child(bench, "Overlay");
+		Rig.Child(overlay, "ProgressBar", typeof(Image));
+		Rig.Child(overlay, "Prompt", typeof(Text));
+		Rig.Child(overlay, "FPS", typeof(Text));
+		Rig.Child(Rig.Child(bench, "Report"), "Label", typeof(Text));
+		Rig.Child(canvas, "StatsContainer");
+		Rig.Child(canvas, "GameVersion");
+		Rig.Child(Rig.Child(garage, "CanvasMouse"), "TextDescriptionNew");
+		var path = Rig.Child(garage, "PathController", typeof(CameraPathBezierAnimator));
+		path.GetComponent<CameraPathBezierAnimator>().pathTime = 2f;
+		path.SetActive(false);
+		var level = Rig.Child(garage, "GarageLevel").AddComponent<GarageLevel>();
+		foreach (string list in new[] { "level0ObjectsToActivate", "level1ObjectsToActivate", "level2ObjectsToActivate", "level3ObjectsToActivate" })
+			Rig.Set(level, list, new System.Collections.Generic.List<GameObject>());
+
+		var go = Rig.Child(garage, "GameScript");
+		go.SetActive(false);
+		foreach (System.Type t in new[] { typeof(Raycast), typeof(GameScript), typeof(Cursor3D), typeof(Inventory), typeof(Warehouse), typeof(OrderGenerator), typeof(CarPaintLogic), typeof(ToolsMoveManager), typeof(PhotoMode), typeof(EventsObjectsEnabler) })
+			((Behaviour)go.AddComponent(t)).enabled = false;
+		var benchmark = go.AddComponent<Benchmark>();
+		benchmark.CarsToSpawn = new System.Collections.Generic.List<string>();
+		benchmark.PathController = path;
+		benchmark.GarageLevel = level;
+		benchmark.StartCameraPosition = Rig.Child(garage, "StartCameraPosition").transform;
+		go.SetActive(true);
+		return benchmark;
+	}
+
+	[Fact]
+	public void BenchmarkFliesThePathAndReportsFps()
+	{
+		Benchmark benchmark = BenchmarkGarage();
+		GameManager.BenchmarkActive = true;
+		try
+		{
+			benchmark.StartCoroutine(benchmark.RunBenchmark());
+			Player.RunFrames(250);
+			Assert.True(benchmark.IsRunning());
+			Assert.Equal("Press any key to start", benchmark.transform.parent.Find("Canvas/Benchmark/Overlay/Prompt").GetComponent<Text>().text);
+
+			Input.SetKey(KeyCode.Space, true);
+			Player.RunFrames(2);
+			Input.SetKey(KeyCode.Space, false);
+			Player.RunFrames(150);
+
+			string report = benchmark.transform.parent.Find("Canvas/Benchmark/Report/Label").GetComponent<Text>().text;
+			Assert.Contains("FPS: <b><color=#FFA000FF>50.00</color></b>", report);
+			Assert.Contains("Quality level: <b><color=#FFA000FF>" + new[] { "Ultra", "High", "Medium", "Low", "Custom" }[GameSettings.gfx_quality], report);
+			Assert.False(GameManager.BenchmarkActive);
+			Assert.True(benchmark.GetComponent<GameScript>().enabled);
+		}
+		finally { GameManager.BenchmarkActive = false; }
 	}
 }
