@@ -373,4 +373,47 @@ public class ToolsTests : GameTest
 		}
 		finally { GameManager.BenchmarkActive = false; }
 	}
+
+	[Fact]
+	public void EscapeInCarEditorClearsThePropertyPanel()
+	{
+		var editor = new GameObject("CarEditor");
+		var content = Rig.Child(Rig.Child(Rig.Child(Rig.Child(editor, "Menu"), "PropertyPanel"), "Panel"), "Content");
+		Rig.Child(content, "wheel_size");
+		Rig.Child(content, "wheel_et");
+		var title = new GameObject("Inspector").AddComponent<Text>();
+		title.text = "Wheels";
+		Rig.Set(editor.AddComponent<CarEditorUI>(), "inspectorName", title);
+		editor.AddComponent<CarEditorBehaviour>();
+
+		Input.SetKey(KeyCode.Escape, true);
+		Player.RunFrames(1);
+		Input.SetKey(KeyCode.Escape, false);
+		Player.RunFrames(2);
+
+		Assert.Equal(0, content.transform.childCount);
+		Assert.Equal("Inspector", title.text);
+	}
+
+	[Fact]
+	public void RandomSoundPlaysOneOfItsClipsAtAPitchInRange()
+	{
+		var sound = new GameObject("SoundManager");
+		var clips = new[] { new AudioClip(), new AudioClip() };
+		var list = Rig.Child(sound, "Wrench", typeof(AudioSource)).AddComponent<SoundManagerSFXList>();
+		list.sfxlist = clips;
+		list.PitchRange = new Vector2(0.9f, 1.1f);
+		Rig.Child(sound, "ButtonClick", typeof(AudioSource));
+		sound.AddComponent<SoundManager>();
+		Player.RunFrames(1);
+
+		SoundManager.Get().PlaySFX("Wrench");
+		SoundManager.Get().PlaySFX("NoSuchSound");
+
+		AudioSource source = list.GetComponent<AudioSource>();
+		Assert.True(source.isPlaying);
+		Assert.Contains(source.clip, clips);
+		Assert.InRange(source.pitch, 0.9f, 1.1f);
+		Assert.Contains("[Warning] Index out of range. NoSuchSound not found. It's correct name of this sound?", Debug.lines);
+	}
 }
