@@ -87,6 +87,21 @@ static class Rig
 		return row.transform.Find("Option").GetComponent<Text>().text;
 	}
 
+	// Puts back the settings (their shipped defaults) that these tests change, so later tests start as a fresh run does.
+	public static void RestoreSettings()
+	{
+		GameSettings.gfx_quality = GlobalData.temp_gfx_quality = 2;
+		GameSettings.gfx_textureSize = 2;
+		GameSettings.gfx_aa = GameSettings.gfx_ssr = GameSettings.gfx_ssao = GameSettings.gfx_bloom = GameSettings.gfx_motion = GameSettings.gfx_sharpness = true;
+		GameSettings.gfx_shadowDistance = GameSettings.gfx_detailLevel = 0;
+		GameSettings.gfx_lqCarShadows = false;
+		GameSettings.audio_volume = AudioListener.volume = 1f;
+		GameSettings.audio_volumeMusic = 0.1f;
+		GameSettings.audio_ambient = true;
+		GameSettings.input_mouseSens = 1f;
+		GameSettings.MetricUnits = GameSettings.CanShowPopups = true;
+	}
+
 	// A click on a row, then time for the panel's height tween.
 	public static void Click(GameObject row)
 	{
@@ -95,8 +110,14 @@ static class Rig
 	}
 }
 
-public class SettingsTests : GameTest
+public class SettingsTests : GameTest, System.IDisposable
 {
+	public new void Dispose()
+	{
+		Rig.RestoreSettings();
+		base.Dispose();
+	}
+
 	[Fact]
 	public void AudioVolumeStepIsSavedToPrefs()
 	{
@@ -137,6 +158,29 @@ public class SettingsTests : GameTest
 		Assert.Equal(3, PlayerPrefs.GetInt("_textureSize"));
 		Assert.False(PlayerPrefsX.GetBool("_aa", true));
 		Assert.False(cam.GetComponent<PostProcessingBehaviour>().profile.antialiasing.enabled);
+	}
+
+	[Fact]
+	public void GameSettingsSaveWritesUnitsAndSensitivity()
+	{
+		GameSettings.MetricUnits = true;
+		GameSettings.input_mouseSens = 0.5f;
+		new GameObject("GameInventory").AddComponent<GameInventory>();
+		new GameObject("Cursor3D").AddComponent<Cursor3D>();
+		SettingsDrawer drawer = Rig.Settings(out MainMenuManager menu);
+		menu.ChangeSettings();
+		Player.RunFrames(30);
+		Rig.Click(Rig.Row(drawer, "M_GameSettings"));
+		Assert.Equal("English", Rig.Option(Rig.Row(drawer, "M_Language")));
+
+		Rig.Click(Rig.Row(drawer, "M_MetricUnits"));
+		Rig.Click(Rig.Row(drawer, "M_MouseSensitivity"));
+		Rig.Click(Rig.Row(drawer, "M_Save"));
+
+		Assert.False(PlayerPrefsX.GetBool("_metricUnits", true));
+		Assert.Equal(0.6f, PlayerPrefs.GetFloat("_inputMouseSens"), 3);
+		Assert.Equal(0.6f, Rig.Get<float>(Cursor3D.Get(), "sensitivity"), 3);
+		Assert.Equal("English", PlayerPrefs.GetString("Language"));
 	}
 
 	[Fact]

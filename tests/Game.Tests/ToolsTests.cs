@@ -4,8 +4,14 @@ using UnityEngine.PostProcessing;
 using UnityEngine.UI;
 using Xunit;
 
-public class ToolsTests : GameTest
+public class ToolsTests : GameTest, System.IDisposable
 {
+	public new void Dispose()
+	{
+		Rig.RestoreSettings();
+		base.Dispose();
+	}
+
 	static GameObject MainCamera()
 	{
 		var cam = new GameObject("MainCamera") { tag = "MainCamera" };
