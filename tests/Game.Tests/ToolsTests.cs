@@ -323,7 +323,10 @@ public class ToolsTests : GameTest, System.IDisposable
 		new GameObject("ScreenFader").AddComponent<ScreenFader>();
 		new GameObject("ProfileManager").AddComponent<ProfileManager>();
 		var garage = new GameObject("Garage");
-		var cam = Rig.Child(garage, "MainCamera", typeof(Camera), typeof(FPSCamera), typeof(CameraManager));
+		var cam = Rig.Child(garage, "MainCamera");
+		cam.tag = "MainCamera";
+		foreach (System.Type t in new[] { typeof(Camera), typeof(FPSCamera), typeof(OrbitCamera), typeof(CameraManager) })
+			cam.AddComponent(t);
 		var canvas = Rig.Child(garage, "Canvas");
 		var bench = Rig.Child(canvas, "Benchmark");
 		var overlay = Rig.Child(bench, "Overlay");
@@ -343,8 +346,9 @@ public class ToolsTests : GameTest, System.IDisposable
 
 		var go = Rig.Child(garage, "GameScript");
 		go.SetActive(false);
-		foreach (System.Type t in new[] { typeof(Raycast), typeof(GameScript), typeof(Cursor3D), typeof(Inventory), typeof(Warehouse), typeof(OrderGenerator), typeof(CarPaintLogic), typeof(ToolsMoveManager), typeof(PhotoMode), typeof(EventsObjectsEnabler) })
+		foreach (System.Type t in new[] { typeof(Raycast), typeof(GameScript), typeof(Cursor3D), typeof(Inventory), typeof(Warehouse), typeof(OrderGenerator), typeof(CarPaintLogic), typeof(ToolsMoveManager), typeof(PhotoMode), typeof(EventsObjectsEnabler), typeof(GameLoader) })
 			((Behaviour)go.AddComponent(t)).enabled = false;
+		Rig.Set(go.GetComponent<GameLoader>(), "loadOnStart", false);
 		var benchmark = go.AddComponent<Benchmark>();
 		benchmark.CarsToSpawn = new System.Collections.Generic.List<string>();
 		benchmark.PathController = path;
@@ -355,13 +359,14 @@ public class ToolsTests : GameTest, System.IDisposable
 	}
 
 	[Fact]
-	public void BenchmarkFliesThePathAndReportsFps()
+	public void GarageLoadRunsTheBenchmarkAndReportsFps()
 	{
 		Benchmark benchmark = BenchmarkGarage();
 		GameManager.BenchmarkActive = true;
 		try
 		{
-			benchmark.StartCoroutine(benchmark.RunBenchmark());
+			GameLoader loader = benchmark.GetComponent<GameLoader>();
+			loader.StartCoroutine(loader.Load());
 			Player.RunFrames(250);
 			Assert.True(benchmark.IsRunning());
 			Assert.Equal("Press any key to start", benchmark.transform.parent.Find("Canvas/Benchmark/Overlay/Prompt").GetComponent<Text>().text);
