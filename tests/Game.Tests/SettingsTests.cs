@@ -102,6 +102,22 @@ static class Rig
 		GameSettings.MetricUnits = GameSettings.CanShowPopups = true;
 	}
 
+	// The engine-built parts the shipped Coupe's config names (suspension, driveshaft, wheels, seats, engine, shadow), as bare prefabs.
+	public static void CarArt()
+	{
+		var dummy = new GameObject("#Dummy");
+		dummy.SetActive(false);
+		var shaft = Child(dummy, "walNapedowy_1(0)");
+		foreach (string joint in new[] { "koncowka_tyl", "koncowka_przod", "srodek_tyl" }) Child(shaft, joint);
+		Resources.assets["#Dummy"] = dummy;
+		foreach (string name in new[] { "tire_standard", "rim_17", "seat_standard", "steering_wheel_standard", "bench_standard", "engine_i4", "Other/CarShadow" })
+		{
+			var prefab = new GameObject(name);
+			prefab.SetActive(false);
+			Resources.assets[name] = prefab;
+		}
+	}
+
 	// A click on a row, then time for the panel's height tween.
 	public static void Click(GameObject row)
 	{

@@ -33,6 +33,10 @@ public class ShowroomTests : GameTest
 		prefab.SetActive(false);
 		Resources.assets["UI/SelectCarButton"] = prefab;
 
+		Rig.CarArt();
+		var cam = new GameObject("MainCamera") { tag = "MainCamera" };
+		cam.AddComponent<Camera>();
+		cam.AddComponent<CameraOrbitShowroom>();
 		carLoader = new GameObject("CarLoader").AddComponent<CarLoader>();
 		var canvas = new GameObject("Canvas");
 		Rig.Child(Rig.Child(canvas, "ShowroomPanel"), "Buttons", typeof(UIListManager));
@@ -45,6 +49,8 @@ public class ShowroomTests : GameTest
 			Rig.Set(showroom, b, Button(canvas, b).GetComponent<Button>());
 		Rig.Set(showroom, "carPaitMenu", paint);
 		Rig.Set(showroom, "carLoader", carLoader);
+		Rig.Set(showroom, "DropdownVersion", Rig.Child(canvas, "DropdownVersion", typeof(Dropdown)).GetComponent<Dropdown>());
+		Rig.Set(showroom, "carInfo_carName", Rig.Child(canvas, "CarName", typeof(Text)).GetComponent<Text>());
 		go.SetActive(true);
 		Player.RunFrames(30);
 		return showroom;
@@ -58,17 +64,20 @@ public class ShowroomTests : GameTest
 	[Fact]
 	public void SelectWindowListsEveryCarAndPickingOneLoadsIt()
 	{
-		Showroom(out CarLoader carLoader);
+		ShowroomController showroom = Showroom(out CarLoader carLoader);
 		Assert.True(UIManager.Get().IsActive("ShowroomSelectCar"));
 		Assert.Equal(1, CarList().childCount);
 		Transform button = CarList().GetChild(0);
 		Assert.Equal("Coupe", button.Find("TextCarName").GetComponent<Text>().text);
 
 		button.GetComponent<ButtonAction>().SimulateClick();
-		Player.RunFrames(40);
+		Player.RunFrames(100);
 
-		Assert.Equal("car_coupe", carLoader.carToLoad);
-		Assert.Contains("LoadCar car_coupe", Debug.lines);
+		Assert.True(carLoader.IsCarLoaded());
+		Assert.Equal("car_coupe", showroom.GetCarToLoad());
+		Assert.False(UIManager.Get().IsActive("ShowroomSelectCar"));
+		Assert.Equal("Coupe", Rig.Get<Text>(showroom, "carInfo_carName").text);
+		Assert.Equal(1, Rig.Get<Dropdown>(showroom, "DropdownVersion").options.Count);
 	}
 
 	[Fact]
@@ -92,5 +101,21 @@ public class ShowroomTests : GameTest
 
 		Assert.Equal("Menu", Player.Run(200));
 		Assert.Equal("Menu", SceneLoader.SceneToLoad);
+	}
+
+	[Fact]
+	public void RustButtonBringsAHiddenBodyBack()
+	{
+		ShowroomController showroom = Showroom(out CarLoader carLoader);
+		CarList().GetChild(0).GetComponent<ButtonAction>().SimulateClick();
+		Player.RunFrames(100);
+
+		Rig.Get<Button>(showroom, "ButtonShowHideBody").GetComponent<ButtonAction>().SimulateClick();
+		Player.RunFrames(5);
+		Assert.True(carLoader.IsBodyHidden());
+
+		Rig.Get<Button>(showroom, "ButtonShowRust").GetComponent<ButtonAction>().SimulateClick();
+		Player.RunFrames(5);
+		Assert.False(carLoader.IsBodyHidden());
 	}
 }
