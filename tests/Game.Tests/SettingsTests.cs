@@ -54,12 +54,11 @@ static class Rig
 	public static SettingsDrawer Settings(out MainMenuManager menu)
 	{
 		Basics();
-		var item = new GameObject("MainMenuItem", typeof(RectTransform));
+		var item = Prefab("UI/MainMenuItem", true);
 		Child(item, "Text", typeof(Text), typeof(TextLocalize));
 		Child(item, "Option", typeof(Text), typeof(TextLocalize));
 		item.AddComponent<Button>();
 		item.AddComponent<SettingsItemVertical>();
-		Resources.assets["UI/MainMenuItem"] = item;
 
 		var go = new GameObject("MainMenu");
 		var panel = new GameObject("SettingsPanel", typeof(RectTransform));
@@ -102,20 +101,28 @@ static class Rig
 		GameSettings.MetricUnits = GameSettings.CanShowPopups = true;
 	}
 
+	// An engine asset registered for Resources.Load: active itself, kept under an inactive holder so it does not run in the scene.
+	static GameObject holder;
+
+	public static GameObject Prefab(string path, bool ui = false)
+	{
+		if (holder == null)
+		{
+			holder = new GameObject("~Assets");
+			holder.SetActive(false);
+		}
+		var prefab = ui ? Child(holder, System.IO.Path.GetFileName(path), typeof(RectTransform)) : Child(holder, System.IO.Path.GetFileName(path));
+		Resources.assets[path] = prefab;
+		return prefab;
+	}
+
 	// The engine-built parts the shipped Coupe's config names (suspension, driveshaft, wheels, seats, engine, shadow), as bare prefabs.
 	public static void CarArt()
 	{
-		var dummy = new GameObject("#Dummy");
-		dummy.SetActive(false);
-		var shaft = Child(dummy, "walNapedowy_1(0)");
+		var shaft = Child(Prefab("#Dummy"), "walNapedowy_1(0)");
 		foreach (string joint in new[] { "koncowka_tyl", "koncowka_przod", "srodek_tyl" }) Child(shaft, joint);
-		Resources.assets["#Dummy"] = dummy;
 		foreach (string name in new[] { "tire_standard", "rim_17", "seat_standard", "steering_wheel_standard", "bench_standard", "engine_i4", "Other/CarShadow" })
-		{
-			var prefab = new GameObject(name);
-			prefab.SetActive(false);
-			Resources.assets[name] = prefab;
-		}
+			Prefab(name);
 	}
 
 	// A click on a row, then time for the panel's height tween.

@@ -26,12 +26,10 @@ public class ShowroomTests : GameTest
 		Rig.Child(Rig.Child(Rig.Child(Rig.Child(ui, "ShowroomSelectCar", typeof(CanvasGroup)), "Content"), "ScrollRect"), "Content", typeof(RectTransform));
 		ui.AddComponent<UIManager>();
 
-		var prefab = new GameObject("SelectCarButton", typeof(RectTransform));
+		var prefab = Rig.Prefab("UI/SelectCarButton", true);
 		Rig.Child(prefab, "CarImage", typeof(Image));
 		Rig.Child(prefab, "TextCarName", typeof(Text));
 		prefab.AddComponent<ButtonAction>().interactable = true;
-		prefab.SetActive(false);
-		Resources.assets["UI/SelectCarButton"] = prefab;
 
 		Rig.CarArt();
 		var cam = new GameObject("MainCamera") { tag = "MainCamera" };

@@ -427,4 +427,39 @@ public class ToolsTests : GameTest, System.IDisposable
 		Assert.InRange(source.pitch, 0.9f, 1.1f);
 		Assert.Contains("[Warning] Index out of range. NoSuchSound not found. It's correct name of this sound?", Debug.lines);
 	}
+
+	// The shipped Coupe loaded on a CarLoader that carries the inspector's CarDebug.
+	static CarDebug DebugCar(out CarLoader car)
+	{
+		Rig.Basics();
+		Rig.CarArt();
+		new GameObject("GameInventory").AddComponent<GameInventory>();
+		Singleton<CarBundleLoader>.Instance.ToString();
+		Rig.Child((GameObject)Resources.assets["engine_i4"], "oil_pan", typeof(PartScript));
+		car = new GameObject("CarLoader").AddComponent<CarLoader>();
+		var debug = car.gameObject.AddComponent<CarDebug>();
+		car.StartCoroutine(car.LoadCar("car_coupe"));
+		Player.RunFrames(20);
+		return debug;
+	}
+
+	[Fact]
+	public void CarDebugRustsThenRepairsEveryPart()
+	{
+		CarDebug debug = DebugCar(out CarLoader car);
+		Assert.True(car.IsCarLoaded());
+
+		Rig.Set(debug, "RandomPartCondition", true);
+		Player.RunFrames(3);
+		Assert.InRange(car.GetCarPart("hood").condition, 0.05f, 0.6f);
+		Assert.False(Rig.Get<bool>(debug, "RandomPartCondition"));
+
+		Rig.Set(debug, "RepairAll", true);
+		Player.RunFrames(3);
+		Assert.Equal(1f, car.GetCarPart("hood").condition);
+		Assert.Equal(1f, car.GetCarPart("bumper_rear").condition);
+		PartScript[] parts = car.GetRoot().GetComponentsInChildren<PartScript>();
+		Assert.NotEmpty(parts);
+		Assert.All(parts, p => Assert.True(p.IsExamined() && p.GetCondition() == 1f));
+	}
 }
