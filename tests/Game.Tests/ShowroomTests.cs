@@ -19,6 +19,7 @@ public class ShowroomTests : GameTest
 		new GameObject("GameInventory").AddComponent<GameInventory>();
 		Singleton<CarBundleLoader>.Instance.ToString();
 		new GameObject("GameMode").AddComponent<GameMode>();
+		new GameObject("ProfileManager").AddComponent<ProfileManager>();
 		new GameObject("GameManager").AddComponent<GameManager>();
 		new GameObject("GameScript").AddComponent<GameScript>().enabled = false;
 		new GameObject("ScreenFader").AddComponent<ScreenFader>();

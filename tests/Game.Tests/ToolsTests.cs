@@ -257,14 +257,18 @@ public class ToolsTests : GameTest, System.IDisposable
 		finally { System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", null); }
 	}
 
-	// A copy of the shipped Coupe in a temporary Assets folder, with the output folders the tool expects.
+	// A copy of the shipped Assets in a temporary folder, with the output folders the tool expects; returns the Coupe's folder.
 	static string ThumbnailAssets(string root)
 	{
+		foreach (string f in System.IO.Directory.GetFiles(Application.dataPath, "*", System.IO.SearchOption.AllDirectories))
+		{
+			string to = System.IO.Path.Combine(root, System.IO.Path.GetRelativePath(Application.dataPath, f));
+			System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(to));
+			System.IO.File.Copy(f, to);
+		}
 		string cars = System.IO.Path.Combine(root, "StreamingAssets", "Cars", "Coupe");
 		System.IO.Directory.CreateDirectory(System.IO.Path.Combine(cars, "PartThumb"));
 		System.IO.Directory.CreateDirectory(System.IO.Path.Combine(root, "Sprites", "InventoryTextures"));
-		foreach (string f in System.IO.Directory.GetFiles(System.IO.Path.Combine(Application.dataPath, "StreamingAssets", "Cars", "Coupe")))
-			System.IO.File.Copy(f, System.IO.Path.Combine(cars, System.IO.Path.GetFileName(f)));
 		System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", root);
 		return cars;
 	}
@@ -288,6 +292,36 @@ public class ToolsTests : GameTest, System.IDisposable
 			Assert.True(System.IO.File.Exists(System.IO.Path.Combine(cars, "PartThumb", "car_coupe-window_door_front_left.png")));
 			Assert.False(System.IO.File.Exists(System.IO.Path.Combine(cars, "PartThumb", "car_coupe-body.png")));
 			Assert.Equal(12, System.IO.Directory.GetFiles(System.IO.Path.Combine(cars, "PartThumb")).Length);
+		}
+		finally
+		{
+			GenerateGallery.CanGenerateForCar = false;
+			System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", null);
+		}
+	}
+
+	[Fact]
+	public void CarThumbnailSceneShootsTheWholeCar()
+	{
+		string cars = ThumbnailAssets(System.IO.Path.Combine(SaveDir, "Assets"));
+		try
+		{
+			PlayerPrefs.SetString("CarToGenerateThumbnails", "car_coupe");
+			UnityEngine.SceneManagement.SceneManager.LoadScene("ThumbnailsCar");
+			Assert.True(Player.RunUntilSceneLoaded("ThumbnailsCar"));
+			Rig.Basics();
+			Rig.CarArt();
+			new GameObject("GameInventory").AddComponent<GameInventory>();
+			Singleton<CarBundleLoader>.Instance.ToString();
+			MainCamera();
+			GenerateGallery.CanGenerateForCar = true;
+			var go = new GameObject("Gallery");
+			go.SetActive(false);
+			Rig.Set(go.AddComponent<GenerateGallery>(), "carLoader", new GameObject("CarLoader").AddComponent<CarLoader>());
+			go.SetActive(true);
+
+			Assert.True(Player.RunUntilSceneLoaded("Car_Editor", 500));
+			Assert.True(System.IO.File.Exists(System.IO.Path.Combine(cars, "PartThumb", "car_coupe-car_coupe.png")));
 		}
 		finally
 		{
