@@ -86,6 +86,18 @@ static class Rig
 		return row.transform.Find("Option").GetComponent<Text>().text;
 	}
 
+	// Points the engine's data folder at a copy of the shipped Assets under root (undo with GAME_DATA_PATH = null).
+	public static void TempAssets(string root)
+	{
+		foreach (string f in System.IO.Directory.GetFiles(Application.dataPath, "*", System.IO.SearchOption.AllDirectories))
+		{
+			string to = System.IO.Path.Combine(root, System.IO.Path.GetRelativePath(Application.dataPath, f));
+			System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(to));
+			System.IO.File.Copy(f, to);
+		}
+		System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", root);
+	}
+
 	// Puts back the settings (their shipped defaults) that these tests change, so later tests start as a fresh run does.
 	public static void RestoreSettings()
 	{

@@ -257,19 +257,13 @@ public class ToolsTests : GameTest, System.IDisposable
 		finally { System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", null); }
 	}
 
-	// A copy of the shipped Assets in a temporary folder, with the output folders the tool expects; returns the Coupe's folder.
+	// A temporary copy of the shipped Assets with the output folders the tool expects; returns the Coupe's folder.
 	static string ThumbnailAssets(string root)
 	{
-		foreach (string f in System.IO.Directory.GetFiles(Application.dataPath, "*", System.IO.SearchOption.AllDirectories))
-		{
-			string to = System.IO.Path.Combine(root, System.IO.Path.GetRelativePath(Application.dataPath, f));
-			System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(to));
-			System.IO.File.Copy(f, to);
-		}
+		Rig.TempAssets(root);
 		string cars = System.IO.Path.Combine(root, "StreamingAssets", "Cars", "Coupe");
 		System.IO.Directory.CreateDirectory(System.IO.Path.Combine(cars, "PartThumb"));
 		System.IO.Directory.CreateDirectory(System.IO.Path.Combine(root, "Sprites", "InventoryTextures"));
-		System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", root);
 		return cars;
 	}
 

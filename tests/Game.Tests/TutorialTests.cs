@@ -74,4 +74,31 @@ public class TutorialTests : GameTest
 		}
 		finally { GameSettings.gfx_noVideo = false; }
 	}
+
+	[Fact]
+	public void TutorialMoviePlaysFromStreamingAssets()
+	{
+		GameSettings.gfx_noVideo = false;
+		string assets = Path.Combine(SaveDir, "Assets");
+		Rig.TempAssets(assets);
+		try
+		{
+			Directory.CreateDirectory(Path.Combine(assets, "StreamingAssets", "Movies"));
+			File.WriteAllText(Path.Combine(assets, "StreamingAssets", "Movies", "tutorial_1.mp4"), "movie");
+			TutorialWindow window = Window();
+
+			Singleton<TutorialManager>.Instance.ShowTutorial(0);
+
+			VideoPlayer player = window.transform.Find("Video Player").GetComponent<VideoPlayer>();
+			Assert.True(player.isPlaying);
+			Assert.EndsWith("Movies/tutorial_1.mp4", player.url);
+			Assert.False(GameSettings.gfx_noVideo);
+			Assert.True(window.transform.Find("VideoImage").gameObject.activeSelf);
+		}
+		finally
+		{
+			GameSettings.gfx_noVideo = false;
+			System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", null);
+		}
+	}
 }
