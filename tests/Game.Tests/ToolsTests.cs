@@ -157,6 +157,8 @@ public class ToolsTests : GameTest, System.IDisposable
 	public void DevModeOpensJunkyardAndAuctionBeforeTheirLevel()
 	{
 		Singleton<TutorialManager>.Instance.CompleteAllTutorials();
+		int level = GlobalData.PlayerLevel;
+		GlobalData.PlayerLevel = 1;
 		Assert.False(Singleton<UpgradeSystem>.Instance.CanGoToScene(SceneType.Junkyard));
 		DevSettings.DevMode = true;
 		try
@@ -165,7 +167,11 @@ public class ToolsTests : GameTest, System.IDisposable
 			Assert.True(Singleton<UpgradeSystem>.Instance.CanGoToScene(SceneType.Auction));
 			Assert.False(Singleton<UpgradeSystem>.Instance.CanGoToScene(SceneType.Shed));
 		}
-		finally { DevSettings.DevMode = false; }
+		finally
+		{
+			DevSettings.DevMode = false;
+			GlobalData.PlayerLevel = level;
+		}
 	}
 
 	[Fact]
