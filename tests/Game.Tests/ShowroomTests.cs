@@ -76,7 +76,7 @@ public class ShowroomTests : GameTest
 		Assert.Equal("car_coupe", showroom.GetCarToLoad());
 		Assert.False(UIManager.Get().IsActive("ShowroomSelectCar"));
 		Assert.Equal("Coupe", Rig.Get<Text>(showroom, "carInfo_carName").text);
-		Assert.Equal(1, Rig.Get<Dropdown>(showroom, "DropdownVersion").options.Count);
+		Assert.Single(Rig.Get<Dropdown>(showroom, "DropdownVersion").options);
 	}
 
 	[Fact]
