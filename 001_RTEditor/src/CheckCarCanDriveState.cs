@@ -4,7 +4,7 @@
 public enum CheckCarCanDriveState
 {
 	Ok,
-	CanDrive,
+	CanDrive = Ok,
 	MissingWheels,
 	MissingParts,
 	EngineDontStart,
