@@ -14,8 +14,22 @@ public static class Rig
 	public static void Managers(params Type[] more)
 	{
 		foreach (Type t in new[] { typeof(ProfileManager), typeof(Localization), typeof(GameInventory), typeof(CarBundleLoader), typeof(Inventory),
-			typeof(GroupInventory), typeof(GameMode), typeof(UIManager), typeof(GameManager), typeof(SoundManager), typeof(ScreenFader) }.Concat(more))
+			typeof(GroupInventory), typeof(GameMode), typeof(GameManager), typeof(SoundManager), typeof(ScreenFader) }.Concat(more))
 			Add(new GameObject(t.Name), t);
+		// The UI canvas with the windows the drive jobs open; UIManager registers them when it wakes.
+		var ui = new GameObject("UIManager", typeof(RectTransform));
+		ui.SetActive(false);
+		Add(ui, typeof(UIManager));
+		Tree(ui, "Blocker", "Ask", "PauseQuitMenu:PauseQuitMenu,CanvasGroup", "PauseQuitMenu/Content/Buttons", "PauseQuitMenu/Content/TextBG/Text:Text");
+		ui.SetActive(true);
+		var button = new GameObject("ButtonsWindowButton", typeof(RectTransform));
+		button.SetActive(false);
+		Tree(button, ":Image,ButtonAction,ButtonsWindowMenuItem", "Text:Text");
+		Resources.assets["UI/ButtonsWindowButton"] = button;
+		var ask = new GameObject("NewAskWindow", typeof(RectTransform));
+		ask.SetActive(false);
+		Tree(ask, ":AskWindowBehaviour", "Text:Text");
+		Resources.assets["UI/NewAskWindow"] = ask;
 	}
 
 	// A garage car loaded from the Coupe bundle; part prefabs are art, so plain objects named as the config asks.
@@ -27,6 +41,10 @@ public static class Rig
 			go.SetActive(false);
 			Resources.assets[n] = go;
 		}
+		var shaft = new GameObject("walNapedowy_1(0)");
+		shaft.transform.SetParent(((GameObject)Resources.assets["#Dummy"]).transform, false);
+		foreach (string j in new[] { "koncowka_tyl", "koncowka_przod", "srodek_tyl" })
+			new GameObject(j).transform.SetParent(shaft.transform, false);
 		Managers();
 		var place = new GameObject("CarLifter1").transform;
 		CarLoader car = new GameObject("CarLoader").AddComponent<CarLoader>();
@@ -48,7 +66,7 @@ public static class Rig
 		{
 			string[] parts = spec.Split(':');
 			t = root.transform;
-			foreach (string n in parts[0].Split('/'))
+			foreach (string n in parts[0].Split('/').Where(n => n != ""))
 			{
 				Transform c = t.Find(n);
 				if (c == null) { c = new GameObject(n, typeof(RectTransform)).transform; c.SetParent(t, false); }
@@ -98,6 +116,47 @@ public static class Rig
 		Resources.assets["UI/SelectCarButton"] = b;
 	}
 
+	// A drive scene: the physics rig (blueprint, PrepareCarPhysics with its dials) and the track manager T.
+	// PrepareCarPhysics stays disabled: building the saved car onto the rig is not run, so the test sets what it would read.
+	public static T Drive<T>(SceneType type) where T : TrackManager
+	{
+		Managers(typeof(InputManager), typeof(AchievementSystem));
+		new GameObject("GameScript").AddComponent<GameScript>().CurrentSceneType = type;
+		var car = new GameObject("Car");
+		GameObject bp = Tree(car, "VPP BluePrint/Model/Wheels", "VPP BluePrint/Model/Collider").parent.parent.gameObject;
+		bp.AddComponent<VehiclePhysics.VPVehicleController>();
+		bp.AddComponent<VehiclePhysics.VPStandardInput>();
+		bp.AddComponent<Rigidbody>();
+		Tree(car, "Logic/Canvas/Dials:CarDials");
+		var go = new GameObject("CarPhysics");
+		go.SetActive(false);
+		go.transform.SetParent(car.transform.Find("Logic"), false);
+		var physics = go.AddComponent<PrepareCarPhysics>();
+		physics.enabled = false;
+		Set(physics, "cameraController", new GameObject("Camera").AddComponent<VehiclePhysics.VPCameraController>());
+		physics.carSpawnPosition = new GameObject("Spawn").transform;
+		physics.carSpawnPosition.position = new Vector3(5f, 0f, 5f);
+		go.SetActive(true);
+		var manager = (T)Add(new GameObject(typeof(T).Name), typeof(T));
+		Set(manager, "carPhysics", physics);
+		return manager;
+	}
+
+	// The car's body collider as the engine passes it to a trigger it enters.
+	public static Collider Body()
+	{
+		var body = new GameObject("CarPhysicCollider(Clone)").AddComponent<BoxCollider>();
+		body.tag = "Player";
+		return body;
+	}
+
+	// Calls the engine's trigger message on every component of go that takes it.
+	public static void Enter(GameObject go, Collider col)
+	{
+		foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
+			mb.GetType().GetMethod("OnTriggerEnter", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { typeof(Collider) }, null)?.Invoke(mb, new object[] { col });
+	}
+
 	// Accepts the ask window a list button opens: runs the action it carries.
 	public static void Accept(Transform button)
 	{
@@ -107,6 +166,8 @@ public static class Rig
 
 public class TrackTests : GameTest
 {
+	public override void Dispose() { System.IO.File.AppendAllLines("/tmp/t7log.txt", Debug.lines.Where(l => l.Contains("Exception") || l.Contains("rror"))); base.Dispose(); }
+
 	[Fact]
 	public void CarSelectSendsTheCarToTheTestTrack()
 	{
@@ -121,5 +182,99 @@ public class TrackTests : GameTest
 		Assert.Equal("Test_track_1", Player.Run(300));
 		Assert.Equal(car.GetSaveName(), GlobalData.SelectedCarLoader);
 		Assert.Equal("ExamineReport", GlobalData.TestToShow);
+	}
+
+	// Test track with the drive, brake and suspension tests; the checklist row prefab holds its text and on/off images.
+	static TestTrackManager TestTrack(out GameObject[] tests, out Transform items)
+	{
+		var row = new GameObject("CheckListItem", typeof(RectTransform));
+		Rig.Tree(row, "Text:Text", "ImgON:Image", "ImgOFF:Image");
+		Resources.assets["UI/CheckListItem"] = row;
+		var manager = Rig.Drive<TestTrackManager>(SceneType.TestTrack);
+		var canvas = new GameObject("CanvasDrive");
+		items = Rig.Tree(canvas, "TestDriveCheckList/Items");
+		tests = new[] { new GameObject("TestDrive"), new GameObject("TestBrakes"), new GameObject("TestSuspension") };
+		tests[0].AddComponent<TestOnTestTrack>();
+		tests[1].AddComponent<BrakeTest>();
+		var suspension = tests[2].AddComponent<SuspensionTest>();
+		suspension.testElementsList = new System.Collections.Generic.List<Transform> { new GameObject("Bump1").transform, new GameObject("Bump2").transform };
+		Rig.Set(manager, "CanvasDrive", canvas);
+		Rig.Set(manager, "ListOfTestOnTestTrack", tests.Select(t => t.GetComponent<TestOnTestTrack>()).ToList());
+		Player.RunFrames(5);
+		return manager;
+	}
+
+	// Drives the checklist: into the drive area, into the brake area and to a stop, over both bumps.
+	static void DriveAllTests(GameObject[] tests)
+	{
+		Collider body = Rig.Body();
+		Rig.Enter(tests[0], body);
+		Assert.True(tests[1].activeSelf);
+		PrepareCarPhysics.Get().speed = 20f;
+		Rig.Enter(tests[1], body);
+		Player.RunFrames(3);
+		Assert.True(tests[1].activeSelf);
+		PrepareCarPhysics.Get().speed = 0f;
+		Player.RunFrames(1);
+		Assert.True(tests[2].activeSelf);
+		SuspensionTest suspension = tests[2].GetComponent<SuspensionTest>();
+		Rig.Enter(tests[2], body);
+		Assert.True(suspension.testElementsList[1].gameObject.activeSelf);
+		Rig.Enter(tests[2], body);
+	}
+
+	[Fact]
+	public void TestDriveRunsTheChecklistAndReturnsToTheGarageWithTheMileage()
+	{
+		GlobalData.TestToShow = "ExamineReport";
+		var manager = TestTrack(out GameObject[] tests, out Transform items);
+		Singleton<TutorialManager>.Instance.CompleteAllTutorials();
+		Assert.Equal(3, items.childCount);
+		Assert.True(tests[0].activeSelf);
+		Assert.False(tests[1].activeSelf);
+		Assert.Equal(new Vector3(5f, 0f, 5f), GameObject.Find("Car/VPP BluePrint").transform.position);
+		PrepareCarPhysics.Get().mileage = 12345f;
+		DriveAllTests(tests);
+		Assert.True(manager.TestIsComplete());
+		Assert.All(items.Cast<Transform>(), row => Assert.True(row.Find("ImgON").gameObject.activeSelf));
+		Assert.Equal("garage", Player.Run(300));
+		Assert.Equal(12, GlobalData.NewMileage);
+		Assert.Equal("ExamineReport", GlobalData.TestToShow);
+	}
+
+	// The texts of the pause menu's buttons, in order.
+	static string[] PauseButtons()
+	{
+		return UIManager.Get().transform.Find("PauseQuitMenu/Content/Buttons").Cast<Transform>().Select(b => b.Find("Text").GetComponent<Text>().text).ToArray();
+	}
+
+	[Fact]
+	public void LeavingTheTestTrackEarlyFromThePauseMenuDropsTheReportAndCountsOneKilometre()
+	{
+		GlobalData.TestToShow = "ExamineReport";
+		TestTrack(out GameObject[] tests, out Transform items);
+		Player.RunFrames(200);
+		PrepareCarPhysics.Get().mileage = 450f;
+		Input.SetKey(KeyCode.Escape, true);
+		Player.RunFrames(1);
+		Input.SetKey(KeyCode.Escape, false);
+		Assert.Equal(new[] { "GUI_Pause_QuitGarageButton", "GUI_Pause_RestartButton", "GUI_Pause_ContinueButton" }, PauseButtons());
+		Rig.Accept(UIManager.Get().transform.Find("PauseQuitMenu/Content/Buttons").GetChild(0));
+		Assert.Equal("garage", Player.Run(300));
+		Assert.Equal(1, GlobalData.NewMileage);
+		Assert.Equal("", GlobalData.TestToShow);
+	}
+
+	[Fact]
+	public void FinishingTheTestDriveWithTutorialsOpenAsksToEndTheTutorial()
+	{
+		TestTrack(out GameObject[] tests, out Transform items);
+		DriveAllTests(tests);
+		AskWindowBehaviour ask = UIManager.Get().transform.Find("Ask").GetComponentInChildren<AskWindowBehaviour>(true);
+		Assert.Equal("FinishTutorial", ask.hashtable.GetFromKey("WindowType"));
+		ask.ButtonAccept();
+		Assert.Equal("garage", Player.Run(300));
+		Assert.True(Singleton<TutorialManager>.Instance.AllTutorialsComplete());
+		Assert.Equal("", GlobalData.SelectedCarLoader);
 	}
 }
