@@ -277,4 +277,113 @@ public class TrackTests : GameTest
 		Assert.True(Singleton<TutorialManager>.Instance.AllTutorialsComplete());
 		Assert.Equal("", GlobalData.SelectedCarLoader);
 	}
+
+	// Race track with two gates and the finish; the laps and last-lap texts on the drive canvas.
+	static RaceTrackManager RaceTrack(out GameObject[] gates, out GameObject meta)
+	{
+		var manager = Rig.Drive<RaceTrackManager>(SceneType.RaceTrack);
+		gates = new[] { new GameObject("CheckPoint1"), new GameObject("CheckPoint2") };
+		meta = new GameObject("Meta");
+		foreach (GameObject g in gates.Append(meta)) g.AddComponent<CheckPoints>();
+		manager.lapsText = new GameObject("Laps").AddComponent<Text>();
+		Rig.Set(manager, "lastTimeText", new GameObject("LastTime").AddComponent<Text>());
+		Rig.Set(manager, "checkPoints", gates.ToList());
+		Rig.Set(manager, "meta", meta);
+		Player.RunFrames(1);
+		return manager;
+	}
+
+	[Fact]
+	public void RaceLapCountsOnlyAfterEveryGateInOrder()
+	{
+		var manager = RaceTrack(out GameObject[] gates, out GameObject meta);
+		Assert.True(gates[0].activeSelf);
+		Assert.False(gates[1].activeSelf || meta.activeSelf);
+		Player.RunFrames(400);
+		Assert.False(manager.isLoadingRace);
+		Collider body = Rig.Body();
+		Rig.Enter(gates[0], body);
+		Assert.True(gates[1].activeSelf);
+		Assert.False(meta.activeSelf);
+		Player.RunFrames(50);
+		Rig.Enter(gates[1], body);
+		Assert.True(meta.activeSelf);
+		Rig.Enter(meta, body);
+		Assert.Equal(1, manager.laps);
+		Assert.Equal("Laps: 1", manager.lapsText.text);
+		Assert.StartsWith("Last lap: ", GameObject.Find("LastTime").GetComponent<Text>().text);
+		Assert.True(gates[0].activeSelf);
+		Assert.False(meta.activeSelf);
+	}
+
+	[Fact]
+	public void PauseIsRefusedWhileTheRaceCountsDown()
+	{
+		RaceTrack(out GameObject[] gates, out GameObject meta);
+		Player.RunFrames(200);
+		Input.SetKey(KeyCode.Escape, true);
+		Player.RunFrames(1);
+		Input.SetKey(KeyCode.Escape, false);
+		Assert.Empty(PauseButtons());
+		Player.RunFrames(200);
+		Input.SetKey(KeyCode.Escape, true);
+		Player.RunFrames(1);
+		Input.SetKey(KeyCode.Escape, false);
+		Assert.Equal(3, PauseButtons().Length);
+	}
+
+	[Fact]
+	public void FunTrackHoldsTheCarUntilThrottleAndRestartsFromThePauseMenu()
+	{
+		var manager = Rig.Drive<FreeTrackManager>(SceneType.FunTrack);
+		Player.RunFrames(200);
+		var input = (TrackManager.CarInput)typeof(TrackManager).GetField("carInput", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(manager);
+		Assert.False(input.canMove);
+		Input.SetKey(KeyCode.W, true);
+		Player.RunFrames(2);
+		Input.SetKey(KeyCode.W, false);
+		Assert.True(input.canMove);
+		Transform car = GameObject.Find("Car/VPP BluePrint").transform;
+		car.position = new Vector3(100f, 0f, 40f);
+		UIManager.Get().Show("PauseQuitMenu");
+		Assert.Equal(new[] { "GUI_Pause_QuitGarageButton", "GUI_Pause_RestartButton", "GUI_Pause_ContinueButton" }, PauseButtons());
+		Rig.Accept(UIManager.Get().transform.Find("PauseQuitMenu/Content/Buttons").GetChild(1));
+		Player.RunFrames(60);
+		Assert.False(input.canMove);
+		Assert.Equal(new Vector3(5f, 0f, 5f), car.position);
+		manager.ReturnToGarage();
+		Assert.Equal("garage", Player.Run(300));
+	}
+
+	[Fact]
+	public void DragStripLightsGoGreenFourSecondsAfterThrottleAndTheFinishStopsTheClock()
+	{
+		var manager = Rig.Drive<SpeedTrackManager>(SceneType.DragStrip);
+		var lights = new GameObject("StartLights").AddComponent<StartLights>();
+		GameObject[] bulbs = Enumerable.Range(0, 5).Select(i => new GameObject(((StartLightType)i).ToString())).ToArray();
+		foreach (GameObject b in bulbs) b.SetActive(false);
+		Rig.Set(lights, "lights", bulbs);
+		var finish = new GameObject("Finish").AddComponent<SpeedTest>();
+		Text time = new GameObject("Time").AddComponent<Text>();
+		Rig.Set(finish, "timeText", time);
+		Rig.Set(manager, "startLights", lights);
+		Rig.Set(manager, "speedTest", finish);
+		Player.RunFrames(200);
+		Assert.True(bulbs[(int)StartLightType.Stage].activeSelf);
+		Input.SetKey(KeyCode.W, true);
+		Player.RunFrames(190);
+		Assert.True(bulbs[(int)StartLightType.Yellow3].activeSelf);
+		Assert.False(bulbs[(int)StartLightType.Green].activeSelf);
+		Player.RunFrames(20);
+		Input.SetKey(KeyCode.W, false);
+		Assert.True(bulbs[(int)StartLightType.Green].activeSelf);
+		Player.RunFrames(100);
+		Rig.Enter(finish.gameObject, Rig.Body());
+		Assert.True(manager.IsFinished);
+		string shown = time.text;
+		Assert.InRange(float.Parse(shown, System.Globalization.CultureInfo.InvariantCulture), 1.8f, 2.2f);
+		Player.RunFrames(10);
+		Assert.Equal(shown, time.text);
+		Assert.Equal(new[] { "GUI_Pause_QuitGarageButton", "GUI_Pause_RestartButton" }, PauseButtons());
+	}
 }
