@@ -386,4 +386,53 @@ public class TrackTests : GameTest
 		Assert.Equal(shown, time.text);
 		Assert.Equal(new[] { "GUI_Pause_QuitGarageButton", "GUI_Pause_RestartButton" }, PauseButtons());
 	}
+
+	// A workshop item's install folder with its upload_config.txt.
+	string Package(string name, string config)
+	{
+		string folder = Path.Combine(SaveDir, "workshop", name);
+		Directory.CreateDirectory(folder);
+		File.WriteAllText(Path.Combine(folder, "upload_config.txt"), "[General]\n" + config);
+		return folder;
+	}
+
+	[Fact]
+	public void CustomTrackListShowsWorkshopTracksAndPickingOneLoadsIt()
+	{
+		Rig.Managers(typeof(InputManager));
+		new GameObject("GameScript").AddComponent<GameScript>().CurrentSceneType = SceneType.Garage;
+		Rig.SelectButton();
+		string track = Package("hill", "package_name=Hill Climb\ntype_track=Race\n");
+		var workshop = new GameObject("WorkShopTest").AddComponent<WorkShopTest>();
+		workshop.itemsPaths.Add(track);
+		workshop.itemsPaths.Add(Package("paint", "package_name=Livery pack\n"));
+		var window = (TrackSelectAskWindow)Rig.Add(new GameObject("TrackSelectAskWindow"), typeof(TrackSelectAskWindow));
+		Transform content = Rig.Tree(window.gameObject, "Scroll View/Viewport/Content");
+		window.Prepare(SceneType.CustomTrack);
+		Assert.Equal(1, content.childCount);
+		Assert.Equal("Hill Climb", content.GetChild(0).Find("TextCarName").GetComponent<Text>().text);
+		Rig.Accept(content.GetChild(0));
+		Assert.Equal("Custom_track", Player.Run(300));
+		Assert.Equal(track, GlobalData.CustomTrackPathToFolder);
+	}
+
+	[Fact]
+	public void CustomTrackLoaderAppliesTheTrackSettingsBeforeTheCarIsPlaced()
+	{
+		GlobalData.CustomTrackPathToFolder = Package("moon", "package_name=Moon\ntype_track=Free\ngravity=0,-1.6,0\nrender_distance=800\n");
+		var camera = new GameObject("Main Camera").AddComponent<Camera>();
+		camera.tag = "MainCamera";
+		var loader = new GameObject("CustomTrackLoader").AddComponent<CustomTrackLoader>();
+		Rig.Drive<FreeTrackManager>(SceneType.CustomTrack);
+		try
+		{
+			Player.RunFrames(5);
+			Assert.True(loader.GetIsLoaded());
+			Assert.False(loader.IsRaceTrack());
+			Assert.Equal(new Vector3(0f, -1.6f, 0f), Physics.gravity);
+			Assert.Equal(800f, camera.farClipPlane);
+			Assert.Equal(new Vector3(5f, 0f, 5f), GameObject.Find("Car/VPP BluePrint").transform.position);
+		}
+		finally { Physics.gravity = new Vector3(0f, -9.81f, 0f); }
+	}
 }
