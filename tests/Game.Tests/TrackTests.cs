@@ -10,6 +10,9 @@ using Xunit;
 // Scene objects for the drive jobs, joined as the engine would join them.
 public static class Rig
 {
+	// Windows beside the UIManager that the next Managers call builds, e.g. the dyno canvas.
+	public static Action<GameObject> Canvas;
+
 	// The managers every scene holds.
 	public static void Managers(params Type[] more)
 	{
@@ -17,11 +20,15 @@ public static class Rig
 			typeof(GroupInventory), typeof(GameMode), typeof(GameManager), typeof(SoundManager), typeof(ScreenFader) }.Concat(more))
 			Add(new GameObject(t.Name), t);
 		// The UI canvas with the windows the drive jobs open; UIManager registers them when it wakes.
+		var root = new GameObject("Canvas", typeof(RectTransform));
+		root.SetActive(false);
 		var ui = new GameObject("UIManager", typeof(RectTransform));
-		ui.SetActive(false);
+		ui.transform.SetParent(root.transform, false);
 		Add(ui, typeof(UIManager));
+		Canvas?.Invoke(root);
+		Canvas = null;
 		Tree(ui, "Blocker", "Ask", "PauseQuitMenu:PauseQuitMenu,CanvasGroup", "PauseQuitMenu/Content/Buttons", "PauseQuitMenu/Content/TextBG/Text:Text");
-		ui.SetActive(true);
+		root.SetActive(true);
 		var button = new GameObject("ButtonsWindowButton", typeof(RectTransform));
 		button.SetActive(false);
 		Tree(button, ":Image,ButtonAction,ButtonsWindowMenuItem", "Text:Text");
@@ -166,7 +173,6 @@ public static class Rig
 
 public class TrackTests : GameTest
 {
-	public override void Dispose() { System.IO.File.AppendAllLines("/tmp/t7log.txt", Debug.lines.Where(l => l.Contains("Exception") || l.Contains("rror"))); base.Dispose(); }
 
 	[Fact]
 	public void CarSelectSendsTheCarToTheTestTrack()
