@@ -13,7 +13,7 @@ public class PauseTests : GameTest
 	static void Scene(SceneType type)
 	{
 		Rig.Managers(typeof(InputManager));
-		new GameObject("GameScript").AddComponent<GameScript>().CurrentSceneType = type;
+		GameScript.Get().CurrentSceneType = type;
 		Player.RunFrames(2);
 	}
 
@@ -43,7 +43,6 @@ public class PauseTests : GameTest
 		var events = new GameObject("EventsObjectsEnabler").AddComponent<EventsObjectsEnabler>();
 		DateTime today = DateTime.Today;
 		Rig.Set(events, "states", new[] { Event("Shed", today, today), Event("Junkyard", today.AddDays(1), today.AddDays(1)) });
-		new GameObject("GameScript").AddComponent<GameScript>().CurrentSceneType = SceneType.Garage;
 		Player.RunFrames(2);
 		Assert.True(SceneManager.GetSceneByName("Shed").isLoaded);
 		Assert.False(SceneManager.GetSceneByName("Junkyard").isLoaded);

@@ -16,6 +16,8 @@ public static class Rig
 	// The managers every scene holds.
 	public static void Managers(params Type[] more)
 	{
+		// The pad and keyboard maps start as the player's defaults, all enabled.
+		Rewired.ReInput.userDataStore.Load();
 		foreach (Type t in new[] { typeof(ProfileManager), typeof(Localization), typeof(GameInventory), typeof(CarBundleLoader), typeof(Inventory),
 			typeof(GroupInventory), typeof(GameMode), typeof(GameManager), typeof(SoundManager), typeof(ScreenFader) }.Concat(more))
 			Add(new GameObject(t.Name), t);
@@ -33,6 +35,7 @@ public static class Rig
 		button.SetActive(false);
 		Tree(button, ":Image,ButtonAction,ButtonsWindowMenuItem", "Text:Text");
 		Resources.assets["UI/ButtonsWindowButton"] = button;
+		new GameObject("GameScript").AddComponent<GameScript>().CurrentSceneType = SceneType.Garage;
 		var ask = new GameObject("NewAskWindow", typeof(RectTransform));
 		ask.SetActive(false);
 		Tree(ask, ":AskWindowBehaviour", "Text:Text");
@@ -58,8 +61,6 @@ public static class Rig
 		car.carToLoad = "car_coupe";
 		car.loadOnStart = true;
 		car.groundPosition = place;
-		GameScript script = new GameObject("GameScript").AddComponent<GameScript>();
-		script.CurrentSceneType = SceneType.Garage;
 		Player.RunFrames(10);
 		GameManager.IsGameReady = true;
 		return car;
@@ -117,9 +118,8 @@ public static class Rig
 	public static void SelectButton()
 	{
 		var b = new GameObject("SelectCarButton", typeof(RectTransform));
-		b.SetActive(false);
 		b.AddComponent<ButtonAction>();
-		Tree(b, "CarImage:Image", "TextCarName:Text", "CarColor:Image");
+		Tree(b, ":Button,SelectCarButton", "CarImage:Image", "TextCarName:Text", "CarColor:Image");
 		Resources.assets["UI/SelectCarButton"] = b;
 	}
 
@@ -128,7 +128,7 @@ public static class Rig
 	public static T Drive<T>(SceneType type) where T : TrackManager
 	{
 		Managers(typeof(InputManager), typeof(AchievementSystem));
-		new GameObject("GameScript").AddComponent<GameScript>().CurrentSceneType = type;
+		GameScript.Get().CurrentSceneType = type;
 		var car = new GameObject("Car");
 		GameObject bp = Tree(car, "VPP BluePrint/Model/Wheels", "VPP BluePrint/Model/Collider").parent.parent.gameObject;
 		bp.AddComponent<VehiclePhysics.VPVehicleController>();
@@ -406,7 +406,6 @@ public class TrackTests : GameTest
 	public void CustomTrackListShowsWorkshopTracksAndPickingOneLoadsIt()
 	{
 		Rig.Managers(typeof(InputManager));
-		new GameObject("GameScript").AddComponent<GameScript>().CurrentSceneType = SceneType.Garage;
 		Rig.SelectButton();
 		string track = Package("hill", "package_name=Hill Climb\ntype_track=Race\n");
 		var workshop = new GameObject("WorkShopTest").AddComponent<WorkShopTest>();

@@ -1,0 +1,113 @@
+using System.Linq;
+using Host;
+using UnityEngine;
+using Xunit;
+
+public class GamepadTests : GameTest
+{
+	// One frame with the key down, one with it up.
+	static void Press(KeyCode key)
+	{
+		Input.SetKey(key, true);
+		Player.RunFrames(1);
+		Input.SetKey(key, false);
+		Player.RunFrames(1);
+	}
+
+	// A grid of select buttons, columns x rows, filled row by row with count buttons; each records its submit in submitted.
+	static SelectCarButton[] Grid(int columns, int rows, int count, bool wrap, System.Collections.Generic.List<int> submitted)
+	{
+		Rig.Managers(typeof(InputManager));
+		var grid = (UIGridManager)Rig.Add(new GameObject("Grid"), typeof(UIGridManager));
+		Rig.Set(grid, "infiniteScroll", wrap);
+		grid.SetGridSize(columns, rows);
+		var buttons = new SelectCarButton[count];
+		for (int i = 0; i < count; i++)
+		{
+			int n = i;
+			var b = new GameObject("Button" + i, typeof(UnityEngine.UI.Button), typeof(ButtonAction));
+			b.transform.SetParent(grid.transform, false);
+			buttons[i] = b.AddComponent<SelectCarButton>();
+			grid.AddGridItem(buttons[i], () => submitted.Add(n));
+		}
+		grid.SetEnabled(true);
+		grid.SelectFirst();
+		return buttons;
+	}
+
+	static int Selected(SelectCarButton[] buttons)
+	{
+		return System.Array.FindIndex(buttons, b => b.IsSelected());
+	}
+
+	[Fact]
+	public void PadMovesOverTheGridStopsAtItsEdgesReachesTheShortLastRowAndSubmits()
+	{
+		var submitted = new System.Collections.Generic.List<int>();
+		SelectCarButton[] buttons = Grid(3, 2, 4, false, submitted);
+		Assert.Equal(0, Selected(buttons));
+		Press(KeyCode.D);
+		Assert.Equal(1, Selected(buttons));
+		Press(KeyCode.D);
+		Press(KeyCode.D);
+		Assert.Equal(2, Selected(buttons));
+		Press(KeyCode.S);
+		Assert.Equal(3, Selected(buttons));
+		Assert.Single(buttons, b => b.IsSelected());
+		Press(KeyCode.Return);
+		Assert.Equal(new[] { 3 }, submitted);
+	}
+
+	[Fact]
+	public void GridWithInfiniteScrollWrapsFromTheLastColumnToTheFirst()
+	{
+		var submitted = new System.Collections.Generic.List<int>();
+		SelectCarButton[] buttons = Grid(3, 1, 3, true, submitted);
+		Press(KeyCode.A);
+		Assert.Equal(2, Selected(buttons));
+		Press(KeyCode.D);
+		Assert.Equal(0, Selected(buttons));
+	}
+
+	[Fact]
+	public void ConsoleCarSelectRunsTheFirstCarsDriveOnEnter()
+	{
+		GameSettings.ConsoleMode = true;
+		try
+		{
+			GlobalData.SelectedCarLoader = "";
+			CarLoader car = Rig.Car();
+			car.SetOilLevel(1f);
+			Rig.SelectButton();
+			var window = new GameObject("CarSelectAskWindow");
+			var grid = (UIGridManager)Rig.Add(window, typeof(UIGridManager));
+			grid.SetGridSize(1, 3);
+			Rig.Tree(window, "Scroll View/Viewport/Content");
+			var select = (CarSelectAskWindow)Rig.Add(window, typeof(CarSelectAskWindow));
+			select.Prepare(SceneType.RaceTrack);
+			Assert.True(window.GetComponentInChildren<SelectCarButton>().IsSelected());
+		Assert.Equal("", GlobalData.SelectedCarLoader);
+			Press(KeyCode.Return);
+			Assert.Equal("Race_track_1", Player.Run(300));
+			Assert.Equal(car.GetSaveName(), GlobalData.SelectedCarLoader);
+		}
+		finally { GameSettings.ConsoleMode = false; }
+	}
+
+	[Fact]
+	public void CursorFollowsTheLookAxisWithinTheScreenAndHoldsWhenDisabled()
+	{
+		Rig.Managers(typeof(InputManager));
+		Cursor3D cursor = new GameObject("Cursor3D").AddComponent<Cursor3D>();
+		Assert.Equal(new Vector2(Screen.width / 2f, Screen.height / 2f), cursor.GetCursorPos());
+		Rewired.Player pad = Rewired.ReInput.players.GetPlayer(0);
+		pad.SetAxis("Mouse X", 1f);
+		Player.RunFrames(1000);
+		Assert.Equal(new Vector2(Screen.width, Screen.height / 2f), cursor.GetCursorPos());
+		pad.SetAxis("Mouse X", -1f);
+		cursor.SetCursorIsEnable(false);
+		Player.RunFrames(10);
+		pad.SetAxis("Mouse X", 0f);
+		Assert.Equal(Screen.width, cursor.GetCursorPos().x);
+	}
+}
