@@ -29,7 +29,7 @@ public static class Rig
 		Add(ui, typeof(UIManager));
 		Canvas?.Invoke(root);
 		Canvas = null;
-		Tree(ui, "Blocker", "Ask", "PauseQuitMenu:PauseQuitMenu,CanvasGroup", "PauseQuitMenu/Content/Buttons", "PauseQuitMenu/Content/TextBG/Text:Text");
+		Tree(ui, "Blocker", "Ask", "Info", "PauseQuitMenu:PauseQuitMenu,CanvasGroup", "PauseQuitMenu/Content/Buttons", "PauseQuitMenu/Content/TextBG/Text:Text");
 		root.SetActive(true);
 		var button = new GameObject("ButtonsWindowButton", typeof(RectTransform));
 		button.SetActive(false);
@@ -40,6 +40,10 @@ public static class Rig
 		ask.SetActive(false);
 		Tree(ask, ":AskWindowBehaviour", "Text:Text");
 		Resources.assets["UI/NewAskWindow"] = ask;
+		var info = new GameObject("NewInformationWindow", typeof(RectTransform));
+		info.SetActive(false);
+		Tree(info, "Text:Text");
+		Resources.assets["UI/NewInformationWindow"] = info;
 	}
 
 	// A garage car loaded from the Coupe bundle; part prefabs are art, so plain objects named as the config asks.
@@ -439,5 +443,26 @@ public class TrackTests : GameTest
 			Assert.Equal(new Vector3(5f, 0f, 5f), GameObject.Find("Car/VPP BluePrint").transform.position);
 		}
 		finally { Physics.gravity = new Vector3(0f, -9.81f, 0f); }
+	}
+
+	[Fact]
+	public void OffroadAndDragStripMarkersStayShutWithoutTheirAddOns()
+	{
+		Rig.Managers();
+		var map = new GameObject("MenuMap");
+		Rig.Tree(map, "Content:UIListManager", "Content/Selector:UIStringSelector");
+		var menu = (MenuMap)Rig.Add(map, typeof(MenuMap));
+		foreach (string marker in new[] { "junkyard", "parking", "carSalon", "raceTrack", "testTrack", "carAuctions", "funTruck", "offroadTruck", "speedTestTrack", "customTrack" })
+		{
+			var m = new GameObject(marker, typeof(Button), typeof(ButtonAction), typeof(MapMarker));
+			Rig.Tree(m, "LocationName:Text");
+			Rig.Set(menu, marker, m.transform);
+		}
+		menu.Prepare();
+		Transform info = UIManager.Get().transform.Find("Info");
+		Rig.Accept(GameObject.Find("offroadTruck").transform);
+		Rig.Accept(GameObject.Find("speedTestTrack").transform);
+		Assert.Equal(new[] { "This needs the add-on: Offroad track", "This needs the add-on: Speed track" }, info.Cast<Transform>().Select(w => w.Find("Text").GetComponent<Text>().text));
+		Assert.Null(GameObject.Find("CarSelectAskWindow"));
 	}
 }
