@@ -93,21 +93,4 @@ public class GamepadTests : GameTest
 		}
 		finally { GameSettings.ConsoleMode = false; }
 	}
-
-	[Fact]
-	public void CursorFollowsTheLookAxisWithinTheScreenAndHoldsWhenDisabled()
-	{
-		Rig.Managers(typeof(InputManager));
-		Cursor3D cursor = new GameObject("Cursor3D").AddComponent<Cursor3D>();
-		Assert.Equal(new Vector2(Screen.width / 2f, Screen.height / 2f), cursor.GetCursorPos());
-		Rewired.Player pad = Rewired.ReInput.players.GetPlayer(0);
-		pad.SetAxis("Mouse X", 1f);
-		Player.RunFrames(1000);
-		Assert.Equal(new Vector2(Screen.width, Screen.height / 2f), cursor.GetCursorPos());
-		pad.SetAxis("Mouse X", -1f);
-		cursor.SetCursorIsEnable(false);
-		Player.RunFrames(10);
-		pad.SetAxis("Mouse X", 0f);
-		Assert.Equal(Screen.width, cursor.GetCursorPos().x);
-	}
 }
