@@ -11,22 +11,22 @@ public class DynoTests : GameTest
 	// The dyno stand with its fans, rollers and camera; the dyno window beside the UIManager; the main camera.
 	static DynoManager Dyno(out CarLoader car, out Transform window)
 	{
-		Rig.Canvas = canvas => Rig.Tree(canvas, "CanvasDyno:MenuDyno", "CanvasDyno/Dyno:CanvasGroup", "CanvasDyno/Dyno/ChartMask:Image", "CanvasDyno/Dyno/ChartMask/EngineChart:CP.ProChart.LineChart",
+		TrackRig.Canvas = canvas => TrackRig.Tree(canvas, "CanvasDyno:MenuDyno", "CanvasDyno/Dyno:CanvasGroup", "CanvasDyno/Dyno/ChartMask:Image", "CanvasDyno/Dyno/ChartMask/EngineChart:CP.ProChart.LineChart",
 			"CanvasDyno/Dyno/EngineName:Text", "CanvasDyno/Dyno/EngineMask/EnginePreview:Image", "CanvasDyno/Dyno/ValueMaxPower:Text", "CanvasDyno/Dyno/ValueMaxTorque:Text",
 			"CanvasDyno/Dyno/ValueMaxPowerDyno:Text", "CanvasDyno/Dyno/ValueMaxTorqueDyno:Text", "CanvasDyno/Dyno/ValueDiffVal:Text", "CanvasDyno/Dyno/CarPreview:Image",
 			"CanvasDyno/Dyno/BookmarkSprite/CarName:Text", "CanvasDyno/Dyno/StartButton:Button,ButtonAction");
-		car = Rig.Car();
+		car = TrackRig.Car();
 		window = GameObject.Find("Canvas/CanvasDyno").transform;
 		var camera = new GameObject("Main Camera", typeof(Camera), typeof(FPSCamera), typeof(CameraManager));
 		camera.tag = "MainCamera";
 		new GameObject("Cursor3D").AddComponent<Cursor3D>();
 		new GameObject("Player").AddComponent<CharacterController>();
 		var stand = new GameObject("Dyno");
-		Rig.Tree(stand, "FansAudioSource:AudioSource", "RollAudioSource:AudioSource", "DynoCamera", "Platform", "FrontWheels");
+		TrackRig.Tree(stand, "FansAudioSource:AudioSource", "RollAudioSource:AudioSource", "DynoCamera", "Platform", "FrontWheels");
 		var dyno = stand.AddComponent<DynoManager>();
-		Rig.Set(dyno, "platform", stand.transform.Find("Platform"));
-		Rig.Set(dyno, "engineAudio", new GameObject("EngineAudio").AddComponent<EngineStartAudio>());
-		Rig.Set(dyno, "fans", new[] { new GameObject("Fan1").transform, new GameObject("Fan2").transform });
+		TrackRig.Set(dyno, "platform", stand.transform.Find("Platform"));
+		TrackRig.Set(dyno, "engineAudio", new GameObject("EngineAudio").AddComponent<EngineStartAudio>());
+		TrackRig.Set(dyno, "fans", new[] { new GameObject("Fan1").transform, new GameObject("Fan2").transform });
 		dyno.rolls = Enumerable.Range(0, 4).Select(i => new GameObject("Roll" + i).transform).ToArray();
 		dyno.frontWheels = stand.transform.Find("FrontWheels");
 		dyno.ConnectCarLoader(car);
@@ -40,7 +40,7 @@ public class DynoTests : GameTest
 		dyno.RunDyno();
 		Assert.Equal("DynoCamera", Camera.main.transform.parent.name);
 		Assert.Equal("-", window.Find("Dyno/ValueMaxPowerDyno").GetComponent<Text>().text);
-		Rig.Accept(window.Find("Dyno/StartButton"));
+		TrackRig.Accept(window.Find("Dyno/StartButton"));
 		Assert.False(dyno.canRunDyno);
 		Host.Player.RunFrames(2000);
 		Assert.True(dyno.canCloseDyno);
@@ -54,7 +54,7 @@ public class DynoTests : GameTest
 	[Fact]
 	public void DynoPlaceNeedsGarageLevelThreeAndTheDynoAddOn()
 	{
-		Rig.Managers();
+		TrackRig.Managers();
 		new GameObject("CarLoaderPlaces").AddComponent<CarLoaderPlaces>().places = Enumerable.Range(0, 8).Select(i => new GameObject("Place" + i).transform).ToArray();
 		Assert.False(GameManager.Get().CheckOptionIsAvaiable("move_pathTest"));
 		Singleton<UpgradeSystem>.Instance.UnlockUpgrade("garage_upgrade", 3);
@@ -78,13 +78,13 @@ public class DynoTests : GameTest
 	public void DiagnosticPathMeasuresBrakesThenSuspensionAndCompletesTheTest()
 	{
 		string[] fills = { "Brake-FrontLeftFill", "Brake-FrontRightFill", "Brake-RearLeftFill", "Brake-RearRightFill", "Susp-FrontLeftFill", "Susp-FrontRightFill", "Susp-RearLeftFill", "Susp-RearRightFill" };
-		Rig.Canvas = canvas =>
+		TrackRig.Canvas = canvas =>
 		{
-			Rig.Tree(canvas, "UIManager/PathTest:PathTest,CanvasGroup", "UIManager/PathTest/CommandValue:Text");
-			foreach (string w in new[] { "FrontRightWheel", "FrontLeftWheel", "RearRightWheel", "RearLeftWheel" }) Rig.Tree(canvas, "UIManager/PathTest/" + w + ":Image");
-			foreach (string f in fills) Rig.Tree(canvas, "UIManager/PathTest/" + f + ":Image", "UIManager/PathTest/" + f + "/Value:Text");
+			TrackRig.Tree(canvas, "UIManager/PathTest:PathTest,CanvasGroup", "UIManager/PathTest/CommandValue:Text");
+			foreach (string w in new[] { "FrontRightWheel", "FrontLeftWheel", "RearRightWheel", "RearLeftWheel" }) TrackRig.Tree(canvas, "UIManager/PathTest/" + w + ":Image");
+			foreach (string f in fills) TrackRig.Tree(canvas, "UIManager/PathTest/" + f + ":Image", "UIManager/PathTest/" + f + "/Value:Text");
 		};
-		CarLoader car = Rig.Car();
+		CarLoader car = TrackRig.Car();
 		var camera = new GameObject("Main Camera", typeof(Camera), typeof(FPSCamera), typeof(OrbitCamera), typeof(CameraManager));
 		camera.tag = "MainCamera";
 		new GameObject("Player").AddComponent<CharacterController>();
@@ -93,13 +93,13 @@ public class DynoTests : GameTest
 		car.GetRoot().transform.rotation = Quaternion.Euler(0f, -90f, 0f);
 		Transform fl = car.GetWheelFLHandle().transform, rl = car.GetWheelRLHandle().transform;
 		var path = new GameObject("DiagnosticPath");
-		Transform brakes = Rig.Tree(path, "BrakeRollers"), shaker = Rig.Tree(path, "Shaker");
-		Rig.Tree(path, "PlayerSpawnPosition", "Manager:AudioSource");
+		Transform brakes = TrackRig.Tree(path, "BrakeRollers"), shaker = TrackRig.Tree(path, "Shaker");
+		TrackRig.Tree(path, "PlayerSpawnPosition", "Manager:AudioSource");
 		brakes.position = new Vector3(fl.position.x - 0.5f, 0f, 0f);
 		shaker.position = new Vector3(brakes.position.x - (rl.position.x - fl.position.x) - 1f, 0f, 0f);
 		var manager = path.transform.Find("Manager").gameObject.AddComponent<PathTestManager>();
 		manager.places = new[] { brakes, shaker };
-		foreach (string source in new[] { "shakeEnterSource", "shakeSource", "brakeRollSource" }) Rig.Set(manager, source, manager.GetComponent<AudioSource>());
+		foreach (string source in new[] { "shakeEnterSource", "shakeSource", "brakeRollSource" }) TrackRig.Set(manager, source, manager.GetComponent<AudioSource>());
 		manager.SetCarLoader(car);
 		manager.SitingInCar();
 		Host.Player.RunFrames(60);

@@ -17,9 +17,9 @@ public class GamepadTests : GameTest
 	// A grid of select buttons, columns x rows, filled row by row with count buttons; each records its submit in submitted.
 	static SelectCarButton[] Grid(int columns, int rows, int count, bool wrap, System.Collections.Generic.List<int> submitted)
 	{
-		Rig.Managers(typeof(InputManager));
-		var grid = (UIGridManager)Rig.Add(new GameObject("Grid"), typeof(UIGridManager));
-		Rig.Set(grid, "infiniteScroll", wrap);
+		TrackRig.Managers(typeof(InputManager));
+		var grid = (UIGridManager)TrackRig.Add(new GameObject("Grid"), typeof(UIGridManager));
+		TrackRig.Set(grid, "infiniteScroll", wrap);
 		grid.SetGridSize(columns, rows);
 		var buttons = new SelectCarButton[count];
 		for (int i = 0; i < count; i++)
@@ -76,14 +76,14 @@ public class GamepadTests : GameTest
 		try
 		{
 			GlobalData.SelectedCarLoader = "";
-			CarLoader car = Rig.Car();
+			CarLoader car = TrackRig.Car();
 			car.SetOilLevel(1f);
-			Rig.SelectButton();
+			TrackRig.SelectButton();
 			var window = new GameObject("CarSelectAskWindow");
-			var grid = (UIGridManager)Rig.Add(window, typeof(UIGridManager));
+			var grid = (UIGridManager)TrackRig.Add(window, typeof(UIGridManager));
 			grid.SetGridSize(1, 3);
-			Rig.Tree(window, "Scroll View/Viewport/Content");
-			var select = (CarSelectAskWindow)Rig.Add(window, typeof(CarSelectAskWindow));
+			TrackRig.Tree(window, "Scroll View/Viewport/Content");
+			var select = (CarSelectAskWindow)TrackRig.Add(window, typeof(CarSelectAskWindow));
 			select.Prepare(SceneType.RaceTrack);
 			Assert.True(window.GetComponentInChildren<SelectCarButton>().IsSelected());
 		Assert.Equal("", GlobalData.SelectedCarLoader);

@@ -12,7 +12,7 @@ public class PauseTests : GameTest
 	// A scene of the given type with its GameScript; the pause key is pressed for one frame.
 	static void Scene(SceneType type)
 	{
-		Rig.Managers(typeof(InputManager));
+		TrackRig.Managers(typeof(InputManager));
 		GameScript.Get().CurrentSceneType = type;
 		Player.RunFrames(2);
 	}
@@ -39,17 +39,17 @@ public class PauseTests : GameTest
 	[Fact]
 	public void SeasonalSceneLoadsForTodayAndIsUnloadedBeforeThePauseMenuQuitLeavesTheGarage()
 	{
-		Rig.Managers(typeof(InputManager));
+		TrackRig.Managers(typeof(InputManager));
 		var events = new GameObject("EventsObjectsEnabler").AddComponent<EventsObjectsEnabler>();
 		DateTime today = DateTime.Today;
-		Rig.Set(events, "states", new[] { Event("Shed", today, today), Event("Junkyard", today.AddDays(1), today.AddDays(1)) });
+		TrackRig.Set(events, "states", new[] { Event("Shed", today, today), Event("Junkyard", today.AddDays(1), today.AddDays(1)) });
 		Player.RunFrames(2);
 		Assert.True(SceneManager.GetSceneByName("Shed").isLoaded);
 		Assert.False(SceneManager.GetSceneByName("Junkyard").isLoaded);
 		Assert.Equal("", SceneManager.GetActiveScene().name);
 		Transform[] buttons = Pause();
 		Assert.Equal(new[] { "GUI_Pause_QuitMenuSaveButton", "GUI_Pause_QuitMenuButton", "GUI_Pause_ContinueButton" }, buttons.Select(Title));
-		Rig.Accept(buttons[1]);
+		TrackRig.Accept(buttons[1]);
 		bool unloaded = false;
 		for (int i = 0; i < 200 && SceneManager.GetActiveScene().name == ""; i++)
 		{
@@ -68,7 +68,7 @@ public class PauseTests : GameTest
 		GlobalData.TestToShow = "ExamineReport";
 		Transform[] buttons = Pause();
 		Assert.Equal(new[] { "GUI_Pause_QuitGarageButton", "GUI_Pause_ContinueButton" }, buttons.Select(Title));
-		Rig.Accept(buttons[0]);
+		TrackRig.Accept(buttons[0]);
 		Assert.Equal("garage", Player.Run(300));
 		Assert.Equal("", GlobalData.SelectedCarLoader);
 		Assert.Equal("", GlobalData.TestToShow);
@@ -80,7 +80,7 @@ public class PauseTests : GameTest
 		Scene(SceneType.Garage);
 		Transform[] buttons = Pause();
 		Assert.True(UIManager.Get().IsActive("PauseQuitMenu"));
-		Rig.Accept(buttons[2]);
+		TrackRig.Accept(buttons[2]);
 		Player.RunFrames(20);
 		Assert.False(UIManager.Get().IsActive("PauseQuitMenu"));
 	}

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using Xunit;
 
 // Scene objects for the drive jobs, joined as the engine would join them.
-public static class Rig
+public static class TrackRig
 {
 	// Windows beside the UIManager that the next Managers call builds, e.g. the dyno canvas.
 	public static Action<GameObject> Canvas;
@@ -181,14 +181,14 @@ public class TrackTests : GameTest
 	[Fact]
 	public void CarSelectSendsTheCarToTheTestTrack()
 	{
-		CarLoader car = Rig.Car();
-		Rig.SelectButton();
-		var window = (CarSelectAskWindow)Rig.Add(new GameObject("CarSelectAskWindow"), typeof(CarSelectAskWindow));
-		Transform content = Rig.Tree(window.gameObject, "Scroll View/Viewport/Content");
+		CarLoader car = TrackRig.Car();
+		TrackRig.SelectButton();
+		var window = (CarSelectAskWindow)TrackRig.Add(new GameObject("CarSelectAskWindow"), typeof(CarSelectAskWindow));
+		Transform content = TrackRig.Tree(window.gameObject, "Scroll View/Viewport/Content");
 		car.SetOilLevel(1f);
 		window.Prepare(SceneType.TestTrack);
 		Assert.Equal(1, content.childCount);
-		Rig.Accept(content.GetChild(0));
+		TrackRig.Accept(content.GetChild(0));
 		Assert.Equal("Test_track_1", Player.Run(300));
 		Assert.Equal(car.GetSaveName(), GlobalData.SelectedCarLoader);
 		Assert.Equal("ExamineReport", GlobalData.TestToShow);
@@ -198,18 +198,18 @@ public class TrackTests : GameTest
 	static TestTrackManager TestTrack(out GameObject[] tests, out Transform items)
 	{
 		var row = new GameObject("CheckListItem", typeof(RectTransform));
-		Rig.Tree(row, "Text:Text", "ImgON:Image", "ImgOFF:Image");
+		TrackRig.Tree(row, "Text:Text", "ImgON:Image", "ImgOFF:Image");
 		Resources.assets["UI/CheckListItem"] = row;
-		var manager = Rig.Drive<TestTrackManager>(SceneType.TestTrack);
+		var manager = TrackRig.Drive<TestTrackManager>(SceneType.TestTrack);
 		var canvas = new GameObject("CanvasDrive");
-		items = Rig.Tree(canvas, "TestDriveCheckList/Items");
+		items = TrackRig.Tree(canvas, "TestDriveCheckList/Items");
 		tests = new[] { new GameObject("TestDrive"), new GameObject("TestBrakes"), new GameObject("TestSuspension") };
 		tests[0].AddComponent<TestOnTestTrack>();
 		tests[1].AddComponent<BrakeTest>();
 		var suspension = tests[2].AddComponent<SuspensionTest>();
 		suspension.testElementsList = new System.Collections.Generic.List<Transform> { new GameObject("Bump1").transform, new GameObject("Bump2").transform };
-		Rig.Set(manager, "CanvasDrive", canvas);
-		Rig.Set(manager, "ListOfTestOnTestTrack", tests.Select(t => t.GetComponent<TestOnTestTrack>()).ToList());
+		TrackRig.Set(manager, "CanvasDrive", canvas);
+		TrackRig.Set(manager, "ListOfTestOnTestTrack", tests.Select(t => t.GetComponent<TestOnTestTrack>()).ToList());
 		Player.RunFrames(5);
 		return manager;
 	}
@@ -217,20 +217,20 @@ public class TrackTests : GameTest
 	// Drives the checklist: into the drive area, into the brake area and to a stop, over both bumps.
 	static void DriveAllTests(GameObject[] tests)
 	{
-		Collider body = Rig.Body();
-		Rig.Enter(tests[0], body);
+		Collider body = TrackRig.Body();
+		TrackRig.Enter(tests[0], body);
 		Assert.True(tests[1].activeSelf);
 		PrepareCarPhysics.Get().speed = 20f;
-		Rig.Enter(tests[1], body);
+		TrackRig.Enter(tests[1], body);
 		Player.RunFrames(3);
 		Assert.True(tests[1].activeSelf);
 		PrepareCarPhysics.Get().speed = 0f;
 		Player.RunFrames(1);
 		Assert.True(tests[2].activeSelf);
 		SuspensionTest suspension = tests[2].GetComponent<SuspensionTest>();
-		Rig.Enter(tests[2], body);
+		TrackRig.Enter(tests[2], body);
 		Assert.True(suspension.testElementsList[1].gameObject.activeSelf);
-		Rig.Enter(tests[2], body);
+		TrackRig.Enter(tests[2], body);
 	}
 
 	[Fact]
@@ -269,7 +269,7 @@ public class TrackTests : GameTest
 		Player.RunFrames(1);
 		Input.SetKey(KeyCode.Escape, false);
 		Assert.Equal(new[] { "GUI_Pause_QuitGarageButton", "GUI_Pause_RestartButton", "GUI_Pause_ContinueButton" }, PauseButtons());
-		Rig.Accept(UIManager.Get().transform.Find("PauseQuitMenu/Content/Buttons").GetChild(0));
+		TrackRig.Accept(UIManager.Get().transform.Find("PauseQuitMenu/Content/Buttons").GetChild(0));
 		Assert.Equal("garage", Player.Run(300));
 		Assert.Equal(1, GlobalData.NewMileage);
 		Assert.Equal("", GlobalData.TestToShow);
@@ -291,14 +291,14 @@ public class TrackTests : GameTest
 	// Race track with two gates and the finish; the laps and last-lap texts on the drive canvas.
 	static RaceTrackManager RaceTrack(out GameObject[] gates, out GameObject meta)
 	{
-		var manager = Rig.Drive<RaceTrackManager>(SceneType.RaceTrack);
+		var manager = TrackRig.Drive<RaceTrackManager>(SceneType.RaceTrack);
 		gates = new[] { new GameObject("CheckPoint1"), new GameObject("CheckPoint2") };
 		meta = new GameObject("Meta");
 		foreach (GameObject g in gates.Append(meta)) g.AddComponent<CheckPoints>();
 		manager.lapsText = new GameObject("Laps").AddComponent<Text>();
-		Rig.Set(manager, "lastTimeText", new GameObject("LastTime").AddComponent<Text>());
-		Rig.Set(manager, "checkPoints", gates.ToList());
-		Rig.Set(manager, "meta", meta);
+		TrackRig.Set(manager, "lastTimeText", new GameObject("LastTime").AddComponent<Text>());
+		TrackRig.Set(manager, "checkPoints", gates.ToList());
+		TrackRig.Set(manager, "meta", meta);
 		Player.RunFrames(1);
 		return manager;
 	}
@@ -311,14 +311,14 @@ public class TrackTests : GameTest
 		Assert.False(gates[1].activeSelf || meta.activeSelf);
 		Player.RunFrames(400);
 		Assert.False(manager.isLoadingRace);
-		Collider body = Rig.Body();
-		Rig.Enter(gates[0], body);
+		Collider body = TrackRig.Body();
+		TrackRig.Enter(gates[0], body);
 		Assert.True(gates[1].activeSelf);
 		Assert.False(meta.activeSelf);
 		Player.RunFrames(50);
-		Rig.Enter(gates[1], body);
+		TrackRig.Enter(gates[1], body);
 		Assert.True(meta.activeSelf);
-		Rig.Enter(meta, body);
+		TrackRig.Enter(meta, body);
 		Assert.Equal(1, manager.laps);
 		Assert.Equal("Laps: 1", manager.lapsText.text);
 		Assert.StartsWith("Last lap: ", GameObject.Find("LastTime").GetComponent<Text>().text);
@@ -345,7 +345,7 @@ public class TrackTests : GameTest
 	[Fact]
 	public void FunTrackHoldsTheCarUntilThrottleAndRestartsFromThePauseMenu()
 	{
-		var manager = Rig.Drive<FreeTrackManager>(SceneType.FunTrack);
+		var manager = TrackRig.Drive<FreeTrackManager>(SceneType.FunTrack);
 		Player.RunFrames(200);
 		var input = (TrackManager.CarInput)typeof(TrackManager).GetField("carInput", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(manager);
 		Assert.False(input.canMove);
@@ -357,7 +357,7 @@ public class TrackTests : GameTest
 		car.position = new Vector3(100f, 0f, 40f);
 		UIManager.Get().Show("PauseQuitMenu");
 		Assert.Equal(new[] { "GUI_Pause_QuitGarageButton", "GUI_Pause_RestartButton", "GUI_Pause_ContinueButton" }, PauseButtons());
-		Rig.Accept(UIManager.Get().transform.Find("PauseQuitMenu/Content/Buttons").GetChild(1));
+		TrackRig.Accept(UIManager.Get().transform.Find("PauseQuitMenu/Content/Buttons").GetChild(1));
 		Player.RunFrames(60);
 		Assert.False(input.canMove);
 		Assert.Equal(new Vector3(5f, 0f, 5f), car.position);
@@ -368,16 +368,16 @@ public class TrackTests : GameTest
 	[Fact]
 	public void DragStripLightsGoGreenFourSecondsAfterThrottleAndTheFinishStopsTheClock()
 	{
-		var manager = Rig.Drive<SpeedTrackManager>(SceneType.DragStrip);
+		var manager = TrackRig.Drive<SpeedTrackManager>(SceneType.DragStrip);
 		var lights = new GameObject("StartLights").AddComponent<StartLights>();
 		GameObject[] bulbs = Enumerable.Range(0, 5).Select(i => new GameObject(((StartLightType)i).ToString())).ToArray();
 		foreach (GameObject b in bulbs) b.SetActive(false);
-		Rig.Set(lights, "lights", bulbs);
+		TrackRig.Set(lights, "lights", bulbs);
 		var finish = new GameObject("Finish").AddComponent<SpeedTest>();
 		Text time = new GameObject("Time").AddComponent<Text>();
-		Rig.Set(finish, "timeText", time);
-		Rig.Set(manager, "startLights", lights);
-		Rig.Set(manager, "speedTest", finish);
+		TrackRig.Set(finish, "timeText", time);
+		TrackRig.Set(manager, "startLights", lights);
+		TrackRig.Set(manager, "speedTest", finish);
 		Player.RunFrames(200);
 		Assert.True(bulbs[(int)StartLightType.Stage].activeSelf);
 		Input.SetKey(KeyCode.W, true);
@@ -388,7 +388,7 @@ public class TrackTests : GameTest
 		Input.SetKey(KeyCode.W, false);
 		Assert.True(bulbs[(int)StartLightType.Green].activeSelf);
 		Player.RunFrames(100);
-		Rig.Enter(finish.gameObject, Rig.Body());
+		TrackRig.Enter(finish.gameObject, TrackRig.Body());
 		Assert.True(manager.IsFinished);
 		string shown = time.text;
 		Assert.InRange(float.Parse(shown, System.Globalization.CultureInfo.InvariantCulture), 1.8f, 2.2f);
@@ -409,18 +409,18 @@ public class TrackTests : GameTest
 	[Fact]
 	public void CustomTrackListShowsWorkshopTracksAndPickingOneLoadsIt()
 	{
-		Rig.Managers(typeof(InputManager));
-		Rig.SelectButton();
+		TrackRig.Managers(typeof(InputManager));
+		TrackRig.SelectButton();
 		string track = Package("hill", "package_name=Hill Climb\ntype_track=Race\n");
 		var workshop = new GameObject("WorkShopTest").AddComponent<WorkShopTest>();
 		workshop.itemsPaths.Add(track);
 		workshop.itemsPaths.Add(Package("paint", "package_name=Livery pack\n"));
-		var window = (TrackSelectAskWindow)Rig.Add(new GameObject("TrackSelectAskWindow"), typeof(TrackSelectAskWindow));
-		Transform content = Rig.Tree(window.gameObject, "Scroll View/Viewport/Content");
+		var window = (TrackSelectAskWindow)TrackRig.Add(new GameObject("TrackSelectAskWindow"), typeof(TrackSelectAskWindow));
+		Transform content = TrackRig.Tree(window.gameObject, "Scroll View/Viewport/Content");
 		window.Prepare(SceneType.CustomTrack);
 		Assert.Equal(1, content.childCount);
 		Assert.Equal("Hill Climb", content.GetChild(0).Find("TextCarName").GetComponent<Text>().text);
-		Rig.Accept(content.GetChild(0));
+		TrackRig.Accept(content.GetChild(0));
 		Assert.Equal("Custom_track", Player.Run(300));
 		Assert.Equal(track, GlobalData.CustomTrackPathToFolder);
 	}
@@ -432,7 +432,7 @@ public class TrackTests : GameTest
 		var camera = new GameObject("Main Camera").AddComponent<Camera>();
 		camera.tag = "MainCamera";
 		var loader = new GameObject("CustomTrackLoader").AddComponent<CustomTrackLoader>();
-		Rig.Drive<FreeTrackManager>(SceneType.CustomTrack);
+		TrackRig.Drive<FreeTrackManager>(SceneType.CustomTrack);
 		try
 		{
 			Player.RunFrames(5);
@@ -448,20 +448,20 @@ public class TrackTests : GameTest
 	[Fact]
 	public void OffroadAndDragStripMarkersStayShutWithoutTheirAddOns()
 	{
-		Rig.Managers();
+		TrackRig.Managers();
 		var map = new GameObject("MenuMap");
-		Rig.Tree(map, "Content:UIListManager", "Content/Selector:UIStringSelector");
-		var menu = (MenuMap)Rig.Add(map, typeof(MenuMap));
+		TrackRig.Tree(map, "Content:UIListManager", "Content/Selector:UIStringSelector");
+		var menu = (MenuMap)TrackRig.Add(map, typeof(MenuMap));
 		foreach (string marker in new[] { "junkyard", "parking", "carSalon", "raceTrack", "testTrack", "carAuctions", "funTruck", "offroadTruck", "speedTestTrack", "customTrack" })
 		{
 			var m = new GameObject(marker, typeof(Button), typeof(ButtonAction), typeof(MapMarker));
-			Rig.Tree(m, "LocationName:Text");
-			Rig.Set(menu, marker, m.transform);
+			TrackRig.Tree(m, "LocationName:Text");
+			TrackRig.Set(menu, marker, m.transform);
 		}
 		menu.Prepare();
 		Transform info = UIManager.Get().transform.Find("Info");
-		Rig.Accept(GameObject.Find("offroadTruck").transform);
-		Rig.Accept(GameObject.Find("speedTestTrack").transform);
+		TrackRig.Accept(GameObject.Find("offroadTruck").transform);
+		TrackRig.Accept(GameObject.Find("speedTestTrack").transform);
 		Assert.Equal(new[] { "This needs the add-on: Offroad track", "This needs the add-on: Speed track" }, info.Cast<Transform>().Select(w => w.Find("Text").GetComponent<Text>().text));
 		Assert.Null(GameObject.Find("CarSelectAskWindow"));
 	}
