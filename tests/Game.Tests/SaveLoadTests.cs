@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using Host;
 using UnityEngine;
@@ -16,12 +17,16 @@ internal static class GarageScene
 			typeof(Inventory), typeof(GroupInventory), typeof(GarageLook), typeof(Localization), typeof(ScreenFader), typeof(GameMode), typeof(GameInventory),
 			typeof(SoundManager) })
 			Add(t.Name, t);
+		OrderGenerator.Get().enabled = false;
 		Transform ui = Add("UIManager", typeof(UIManager)).transform;
 		ui.parent = new GameObject("UI").transform;
 		Tree(ui, "Popup/PopupElements", "CanvasInventory/Inventory/Content/ScrollRect/Content",
-			"TutorialWarning", "StatsContainer:HorizontalLayoutGroup", "StatsContainer/Experience/ToNextLevel:Text");
+			"TutorialWarning", "Blocker", "ErrorInfoWindow/Text2:Text", "ErrorInfoWindow/Option1Button:ButtonAction", "ErrorInfoWindow/Option2Button:ButtonAction",
+			"StatsContainer:HorizontalLayoutGroup", "StatsContainer/Experience/ToNextLevel:Text");
 		foreach (string stat in new[] { "Money", "Experience", "Level", "Orders" })
 			Tree(ui, "StatsContainer/" + stat + "/Current:Text", "StatsContainer/" + stat + "/Current/Add:Text,Outline");
+		ui.Find("TutorialWarning").gameObject.SetActive(false);
+		ui.Find("ErrorInfoWindow").gameObject.SetActive(false);
 		Set(Warehouse.Get(), "warehouseMenuDropdown", Warehouse.Get().gameObject.AddComponent<UnityEngine.UI.Dropdown>());
 		Set(GameScript.Get(), "EngineStand", Tree(GameScript.Get().transform, "Stand/EngineStand").Find("Stand/EngineStand"));
 		Prefab("UI/PopupElement", "Content/Text:Text", "Content/Title:Text");
@@ -33,6 +38,10 @@ internal static class GarageScene
 		gl.garageLevel = gl.GetComponent<GarageLevel>();
 		gl.carLoader = new CarLoader[carLoaders];
 		for (int i = 0; i < carLoaders; i++) gl.carLoader[i] = (CarLoader)Add("#CarLoader" + (i + 1), typeof(CarLoader));
+		CarLoaderPlaces places = CarLoaderPlaces.Get();
+		places.carLoaders = gl.carLoader;
+		places.places = ((CarPlace[])Enum.GetValues(typeof(CarPlace))).Select(p => new GameObject(p.ToString()).transform).ToArray();
+		gl.carLifter = new[] { CarPlace.CarLifter1, CarPlace.CarLifter2, CarPlace.CarLifter3 }.Select(p => places.places[(int)p].gameObject.AddComponent<CarLifter>()).ToArray();
 		return gl;
 	}
 
@@ -77,6 +86,33 @@ internal static class GarageScene
 		return go;
 	}
 
+	// Placeholders for the car part prefabs (art) that the test car's config names, with the children CarLoader looks up.
+	internal static void CarParts()
+	{
+		Prefab("#Dummy", "walNapedowy_1(0)/koncowka_tyl", "walNapedowy_1(0)/koncowka_przod", "walNapedowy_1(0)/srodek_tyl");
+		foreach (string n in new[] { "tire_standard", "rim_17", "seat_standard", "steering_wheel_standard", "bench_standard", "engine_i4" })
+			Prefab(n);
+	}
+
+	// A new game without the tutorial (as the difficulty menu starts it), the garage loaded.
+	internal static GameLoader Load(int carLoaders = 0)
+	{
+		GameLoader gl = Build(carLoaders);
+		CarParts();
+		Singleton<TutorialManager>.Instance.CompleteAllTutorials();
+		Singleton<TutorialManager>.Instance.Save();
+		RunLoad(gl);
+		return gl;
+	}
+
+	internal static CarLoader LoadCar(CarLoader cl, string car)
+	{
+		cl.StartCoroutine(cl.LoadCar(car));
+		for (int i = 0; i < 200 && !cl.IsCarLoaded(); i++) Player.RunFrames(1);
+		Assert.True(cl.IsCarLoaded());
+		return cl;
+	}
+
 	internal static void Set(object target, string field, object value)
 	{
 		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
@@ -90,16 +126,16 @@ internal static class GarageScene
 	}
 }
 
-public class SaveLoadTests : GameTest
+// Saves go to a folder inside the test's own folder, so the profile backup beside it is removed with it.
+public abstract class GarageTest : GameTest
 {
-	// The difficulty menu's "Normal without tutorial": every tutorial marked complete and saved before the garage loads.
-	static void NewGameWithoutTutorial()
-	{
-		Singleton<TutorialManager>.Instance.CompleteAllTutorials();
-		Singleton<TutorialManager>.Instance.Save();
-	}
+	protected GarageTest() { Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", Path.Combine(SaveDir, "data")); }
 
-	string Profile(string file) { return Path.Combine(SaveDir, "profile0", file); }
+	protected string Profile(string file) { return Path.Combine(SaveDir, "data", "profile0", file); }
+}
+
+public class SaveLoadTests : GarageTest
+{
 
 	[Fact]
 	public void SaveWritesTheProfileFilesParkingPlaceholdersAndDate()
@@ -121,18 +157,18 @@ public class SaveLoadTests : GameTest
 	}
 
 	[Fact]
-	public void SavedMoneyExpAndInventoryComeBackOnLoad()
+	public void SavedMoneyExpInventoryAndCarComeBackOnLoad()
 	{
-		GameLoader gl = GarageScene.Build();
-		NewGameWithoutTutorial();
-		GarageScene.RunLoad(gl);
+		GameLoader gl = GarageScene.Load(1);
+		GarageScene.LoadCar(gl.carLoader[0], "car_coupe").SetMileage(4321);
 		GlobalData.SetPlayerMoney(12345);
 		GlobalData.AddPlayerExp(300);
 		Inventory.Get().Add("tarczaWentylowana_1", 0.5f, Color.white, false, false);
 		Assert.True(gl.Save());
 
 		Player.Reset();
-		gl = GarageScene.Build();
+		gl = GarageScene.Build(1);
+		GarageScene.CarParts();
 		GlobalData.SetPlayerMoney(1);
 		GlobalData.AddPlayerExp(5);
 		GarageScene.RunLoad(gl);
@@ -140,6 +176,37 @@ public class SaveLoadTests : GameTest
 		Assert.Equal(12345, GlobalData.GetPlayerMoney());
 		Assert.Equal(300, GlobalData.GetPlayerExp());
 		Assert.Equal(0.5f, Assert.Single(Inventory.Get().GetItems("tarczaWentylowana_1")).Condition);
+		Assert.Equal("car_coupe", gl.carLoader[0].carToLoad);
+		Assert.Equal(4321, gl.carLoader[0].GetMileage());
 		Assert.Equal("12,345", UIManager.Get().transform.Find("StatsContainer/Money/Current").GetComponent<UnityEngine.UI.Text>().text);
+	}
+
+	[Fact]
+	public void NewGameWithTutorialAsksForTheTutorialCarsAndUnlocksAllUpgrades()
+	{
+		GameLoader gl = GarageScene.Build(2);
+		gl.carLoader[0].gameObject.AddComponent<CarDebug>();
+		GarageScene.RunLoad(gl);
+		Assert.True(UIManager.Get().transform.Find("TutorialWarning").gameObject.activeSelf);
+		Assert.Equal(3f, Singleton<UpgradeSystem>.Instance.GetUpgradeValue("garage_upgrade"));
+		Assert.Contains("LoadCar car_boltcape", Debug.lines);
+		Assert.Contains("LoadCar car_mayenm3", Debug.lines);
+	}
+
+	[Fact]
+	public void ACarWhoseConfigFailsIsReportedAfterLoad()
+	{
+		GameLoader gl = GarageScene.Load(1);
+		GarageScene.LoadCar(gl.carLoader[0], "car_coupe").ConfigVersion = 7;
+		gl.Save();
+
+		Player.Reset();
+		gl = GarageScene.Build(1);
+		GarageScene.RunLoad(gl);
+		Player.RunFrames(100);
+		Assert.Equal("", gl.carLoader[0].carToLoad);
+		Transform window = UIManager.Get().transform.Find("ErrorInfoWindow");
+		Assert.True(window.gameObject.activeSelf);
+		Assert.Equal(" - car_coupe\n", window.Find("Text2").GetComponent<UnityEngine.UI.Text>().text);
 	}
 }

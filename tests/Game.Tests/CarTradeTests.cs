@@ -1,0 +1,8 @@
+using System.IO;
+using Host;
+using UnityEngine;
+using Xunit;
+
+public class CarTradeTests : GarageTest
+{
+}
