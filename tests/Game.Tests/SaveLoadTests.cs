@@ -15,7 +15,7 @@ internal static class GarageScene
 	{
 		foreach (Type t in new[] { typeof(ProfileManager), typeof(GameScript), typeof(CarLoaderPlaces), typeof(OrderGenerator), typeof(Warehouse),
 			typeof(Inventory), typeof(GroupInventory), typeof(GarageLook), typeof(Localization), typeof(ScreenFader), typeof(GameMode), typeof(GameInventory),
-			typeof(SoundManager) })
+			typeof(SoundManager), typeof(AchievementSystem) })
 			Add(t.Name, t);
 		OrderGenerator.Get().enabled = false;
 		Transform ui = Add("UIManager", typeof(UIManager)).transform;
@@ -208,5 +208,39 @@ public class SaveLoadTests : GarageTest
 		Transform window = UIManager.Get().transform.Find("ErrorInfoWindow");
 		Assert.True(window.gameObject.activeSelf);
 		Assert.Equal(" - car_coupe\n", window.Find("Text2").GetComponent<UnityEngine.UI.Text>().text);
+	}
+
+	[Fact]
+	public void SandboxSkipsTheTutorialAndGivesTheTopLevelAndUnlimitedMoney()
+	{
+		GameLoader gl = GarageScene.Build();
+		Singleton<DifficultyManager>.Instance.SetDifficultyLevel(DifficultyLevel.Sandbox);
+		try
+		{
+			GarageScene.RunLoad(gl);
+			Assert.False(UIManager.Get().transform.Find("TutorialWarning").gameObject.activeSelf);
+			Assert.Equal(55, GlobalData.GetPlayerLevel());
+			Assert.True(GameSettings.UnlimitedMoney);
+			Assert.Equal("3", File.ReadAllText(Profile("difficulty.txt")));
+		}
+		finally
+		{
+			Singleton<DifficultyManager>.Instance.SetDifficultyLevel(DifficultyLevel.Normal);
+			Singleton<DifficultyManager>.Instance.ActivateDifficultyLevel();
+		}
+	}
+
+	[Fact]
+	public void TestModeAddsExpAndMoneyOnTopAndUnlocksEverything()
+	{
+		GameLoader gl = GarageScene.Load();
+		GlobalData.SetPlayerMoney(100);
+		int exp = GlobalData.GetPlayerExp();
+		gl.StartCoroutine(gl.LoadTestMode());
+		Player.RunFrames(1);
+		Assert.Equal(500100, GlobalData.GetPlayerMoney());
+		Assert.Equal(exp + 10000, GlobalData.GetPlayerExp());
+		Assert.Equal(3f, Singleton<UpgradeSystem>.Instance.GetUpgradeValue("garage_upgrade"));
+		Assert.True(Singleton<TutorialManager>.Instance.AllTutorialsComplete());
 	}
 }
