@@ -13,7 +13,7 @@ internal static class GarageScene
 {
 	internal static GameLoader Build(int carLoaders = 0)
 	{
-		foreach (Type t in new[] { typeof(ProfileManager), typeof(GameScript), typeof(CarLoaderPlaces), typeof(OrderGenerator), typeof(Warehouse),
+		foreach (Type t in new[] { typeof(ProfileManager), typeof(CarLoaderPlaces), typeof(OrderGenerator), typeof(Warehouse),
 			typeof(Inventory), typeof(GroupInventory), typeof(GarageLook), typeof(Localization), typeof(ScreenFader), typeof(GameMode), typeof(GameInventory),
 			typeof(SoundManager), typeof(AchievementSystem) })
 			Add(t.Name, t);
@@ -27,9 +27,11 @@ internal static class GarageScene
 			Tree(ui, "StatsContainer/" + stat + "/Current:Text", "StatsContainer/" + stat + "/Current/Add:Text,Outline");
 		ui.Find("TutorialWarning").gameObject.SetActive(false);
 		ui.Find("ErrorInfoWindow").gameObject.SetActive(false);
+		Add("GameScript", typeof(GameScript), typeof(Raycast));
 		Set(Warehouse.Get(), "warehouseMenuDropdown", Warehouse.Get().gameObject.AddComponent<UnityEngine.UI.Dropdown>());
 		Set(GameScript.Get(), "EngineStand", Tree(GameScript.Get().transform, "Stand/EngineStand").Find("Stand/EngineStand"));
 		Prefab("UI/PopupElement", "Content/Text:Text", "Content/Title:Text");
+		Prefab("UI/PopupElementGameMode", ":PopupBehaviour", "Content/Text:Text");
 		Prefab("UI/NewInventoryItem", ":ButtonAction", "InventoryItem:Image", "Text:Text", "Condition:Image", "ConditionPercentage:Text", "ConditionText:Text",
 			"LiveryIcon", "QualityCorner:Image", "QualityCorner/QualityText:Text", "TuningCorner", "TuningCorner/TuningText:Text", "Color:Image",
 			"OptimizedBG:Image", "Brand:Image");
@@ -72,7 +74,7 @@ internal static class GarageScene
 				t = t.Find(n) ?? new GameObject(n) { transform = { parent = t } }.transform;
 			if (parts.Length > 1)
 				foreach (string c in parts[1].Split(','))
-					t.gameObject.AddComponent(typeof(GameLoader).Assembly.GetType(c) ?? typeof(GameLoader).Assembly.GetType("UnityEngine.UI." + c));
+					t.gameObject.AddComponent(typeof(GameLoader).Assembly.GetTypes().First(x => x.Name == c && typeof(Component).IsAssignableFrom(x)));
 		}
 		return root;
 	}
@@ -86,12 +88,37 @@ internal static class GarageScene
 		return go;
 	}
 
+	// The car info window (clicking a car), the ask window it opens, and the GameManager that runs their buttons.
+	internal static Transform CarInfo()
+	{
+		Add("GameManager", typeof(GameManager));
+		Transform ui = UIManager.Get().transform;
+		Tree(ui, "Ask", "CarInfo:CanvasGroup,CarInfoWindow").Find("CarInfo").gameObject.SetActive(false);
+		Tree(ui, "CarInfo/MainInfo/BookmarkSprite/CarName:Text", "CarInfo/MainInfo/CarColor:Image", "CarInfo/MainInfo/CarFactoryColor:Image",
+			"CarInfo/MainInfo/ValueOddo:Text", "CarInfo/MainInfo/CarPreview:Image", "CarInfo/EngineInfo/EngineName:Text", "CarInfo/EngineInfo/ValueMaxPower:Text",
+			"CarInfo/EngineInfo/ValueMaxTorque:Text", "CarInfo/EngineInfo/EngineMask/EnginePreview:Image", "CarInfo/EngineInfo/EngineChart:LineChart",
+			"CarInfo/EngineInfo/TextFactoryPower:Text", "CarInfo/EngineInfo/Scroll View:Scrollbar,TextScroller", "CarInfo/EngineInfo/Scroll View/Viewport/ValueSwapOptions:Text",
+			"CarInfo/PartsList/Content/ScrollRect/Content", "CarInfo/BuyCarRow/ValuePrice:Text", "CarInfo/BuyCarRow/ValueNegotiateChance:Text", "CarInfo/BuyCarRow/BG1",
+			"CarInfo/BuyCarRow/NegotiateChance", "CarInfo/BuyCarRow/NegotiateButton", "CarInfo/BuyCarRow/BuyButton:ButtonAction",
+			"CarInfo/SellCarRow/ValueRestorationBonus:Text", "CarInfo/SellCarRow/ValuePrice:Text", "CarInfo/SellCarRow/SellButton:ButtonAction",
+			"CarInfo/MoveCarRow/TestDriveButton", "CarInfo/MoveCarRow/MoveToGarageButton:ButtonAction", "CarInfo/MoveCarRow/ValuePrice:Text", "CarInfo/JobAdditional",
+			"CarInfo/OrderList/TasksList/LayoutGroup:VerticalLayoutGroup", "CarInfo/FinishOrderRow");
+		foreach (string bar in new[] { "Body", "Parts", "Frame", "Interior" })
+			Tree(ui, "CarInfo/MainInfo/" + bar + "ConditionBar/ValueConditionPercentage:Text", "CarInfo/MainInfo/" + bar + "ConditionBar/ImageCondition:Image");
+		foreach (ButtonAction b in ui.GetComponentsInChildren<ButtonAction>(true)) b.interactable = true;
+		Set(ui.GetComponentInChildren<TextScroller>(true), "scrollbar", ui.GetComponentInChildren<UnityEngine.UI.Scrollbar>(true));
+		Prefab("UI/PartBar", "PartName:Text", "ConditionBar/ImageCondition:Image", "ConditionBar/ValueConditionPercentage:Text", "Quality:Text");
+		Prefab("UI/NewAskWindow", ":AskWindowBehaviour", "Text:Text");
+		return ui.Find("CarInfo");
+	}
+
 	// Placeholders for the car part prefabs (art) that the test car's config names, with the children CarLoader looks up.
 	internal static void CarParts()
 	{
 		Prefab("#Dummy", "walNapedowy_1(0)/koncowka_tyl", "walNapedowy_1(0)/koncowka_przod", "walNapedowy_1(0)/srodek_tyl");
-		foreach (string n in new[] { "tire_standard", "rim_17", "seat_standard", "steering_wheel_standard", "bench_standard", "engine_i4" })
+		foreach (string n in new[] { "tire_standard", "rim_17", "seat_standard", "steering_wheel_standard", "bench_standard" })
 			Prefab(n);
+		Prefab("engine_i4", "alternator_1:PartScript");
 	}
 
 	// A new game without the tutorial (as the difficulty menu starts it), the garage loaded.
