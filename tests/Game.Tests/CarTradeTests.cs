@@ -10,7 +10,7 @@ public class CarTradeTests : GarageTest
 	public void SellingARestoredCarPaysPriceAndBonusDeletesItAndSaves()
 	{
 		GameLoader gl = GarageScene.Load(1);
-		Transform carInfo = GarageScene.CarInfo();
+		Transform carInfo = UIManager.Get().transform.Find("CarInfo");
 		CarLoader cl = GarageScene.LoadCar(CarLoaderPlaces.Get().GetPlaceForLoadCar(), "car_coupe");
 		cl.SetMileage(250000);
 		GameScript.Get().ReloadCarsOnScene();
@@ -29,5 +29,59 @@ public class CarTradeTests : GarageTest
 		Assert.Equal("", cl.carToLoad);
 		Assert.Null(new NewCarData().Load(0, "#CarLoader1.dat").carToLoad);
 		Assert.Equal(GlobalData.GetPlayerMoney(), new NewGlobalDataWrapper().Load(0).playerMoney);
+	}
+
+	// The dealer scene with one car for sale; the player has 50000.
+	static CarLoader Dealer()
+	{
+		UnityEngine.SceneManagement.SceneManager.LoadScene("Auto_salon");
+		Player.RunFrames(1);
+		GarageScene.Managers(SceneType.Salon);
+		GarageScene.CarParts();
+		CarLoader cl = (CarLoader)GarageScene.Add("CarLoader", typeof(CarLoader));
+		GarageScene.Set(GarageScene.Add("SalonManager", typeof(SalonManager)), "carLoaders", new[] { cl });
+		for (int i = 0; i < 500 && !GameManager.IsGameReady; i++) Player.RunFrames(1);
+		GlobalData.SetPlayerMoney(50000);
+		GameScript.Get().ReloadCarsOnScene();
+		GameScript.Get().SetIOMouseOver(cl.GetRoot().transform.Find("model(Clone)/hood").gameObject, "#hood", null);
+		return cl;
+	}
+
+	// Clicks the car info's buy button, accepts the price, then picks where the car goes.
+	static void Buy(string placeButton)
+	{
+		Transform ui = UIManager.Get().transform;
+		UIManager.Get().Show("MenuCheckOrder");
+		Player.RunFrames(1);
+		ui.Find("CarInfo/BuyCarRow/BuyButton").GetComponent<ButtonAction>().SimulateClick();
+		ui.Find("Ask").GetComponentInChildren<AskWindowBehaviour>().ButtonAccept();
+		Player.RunFrames(20);
+		ui.Find("CarLocationAskWindow/" + placeButton).GetComponent<ButtonAction>().SimulateClick();
+		Player.RunFrames(200);
+	}
+
+	[Fact]
+	public void BuyingADealerCarForTheGarageTakesThePriceAndWritesTheFirstGarageSlot()
+	{
+		CarLoader cl = Dealer();
+		int price = cl.GetCarPrice();
+		Buy("GarageButton");
+		Assert.Equal(50000 - price, GlobalData.GetPlayerMoney());
+		Assert.Equal(50000 - price, new NewGlobalDataWrapper().Load(0).playerMoney);
+		NewCarData car = new NewCarData().Load(0, "#CarLoader1.dat");
+		Assert.Equal("car_coupe", car.carToLoad);
+		Assert.Equal(0, car.mileage);
+		Assert.Equal("", cl.carToLoad);
+	}
+
+	[Fact]
+	public void ABoughtCarSentToTheParkingTakesTheFirstFreeParkingPlace()
+	{
+		CarLoader cl = Dealer();
+		new NewCarData { carToLoad = "car_coupe" }.Save(0, "#ParkingLvl1CarLoader0.dat");
+		Buy("ParkingButton");
+		Assert.Equal("car_coupe", new NewCarData().Load(0, "#ParkingLvl1CarLoader1.dat").carToLoad);
+		Assert.False(File.Exists(Profile("#CarLoader1.dat")));
+		Assert.Equal("", cl.carToLoad);
 	}
 }

@@ -13,28 +13,12 @@ internal static class GarageScene
 {
 	internal static GameLoader Build(int carLoaders = 0)
 	{
-		foreach (Type t in new[] { typeof(ProfileManager), typeof(CarLoaderPlaces), typeof(OrderGenerator), typeof(Warehouse),
-			typeof(Inventory), typeof(GroupInventory), typeof(GarageLook), typeof(Localization), typeof(ScreenFader), typeof(GameMode), typeof(GameInventory),
-			typeof(SoundManager), typeof(AchievementSystem) })
+		Managers(SceneType.Garage);
+		foreach (Type t in new[] { typeof(CarLoaderPlaces), typeof(OrderGenerator), typeof(Warehouse), typeof(GroupInventory), typeof(GarageLook) })
 			Add(t.Name, t);
 		OrderGenerator.Get().enabled = false;
-		Transform ui = Add("UIManager", typeof(UIManager)).transform;
-		ui.parent = new GameObject("UI").transform;
-		Tree(ui, "Popup/PopupElements", "CanvasInventory/Inventory/Content/ScrollRect/Content",
-			"TutorialWarning", "Blocker", "ErrorInfoWindow/Text2:Text", "ErrorInfoWindow/Option1Button:ButtonAction", "ErrorInfoWindow/Option2Button:ButtonAction",
-			"StatsContainer:HorizontalLayoutGroup", "StatsContainer/Experience/ToNextLevel:Text");
-		foreach (string stat in new[] { "Money", "Experience", "Level", "Orders" })
-			Tree(ui, "StatsContainer/" + stat + "/Current:Text", "StatsContainer/" + stat + "/Current/Add:Text,Outline");
-		ui.Find("TutorialWarning").gameObject.SetActive(false);
-		ui.Find("ErrorInfoWindow").gameObject.SetActive(false);
-		Add("GameScript", typeof(GameScript), typeof(Raycast));
 		Set(Warehouse.Get(), "warehouseMenuDropdown", Warehouse.Get().gameObject.AddComponent<UnityEngine.UI.Dropdown>());
 		Set(GameScript.Get(), "EngineStand", Tree(GameScript.Get().transform, "Stand/EngineStand").Find("Stand/EngineStand"));
-		Prefab("UI/PopupElement", "Content/Text:Text", "Content/Title:Text");
-		Prefab("UI/PopupElementGameMode", ":PopupBehaviour", "Content/Text:Text");
-		Prefab("UI/NewInventoryItem", ":ButtonAction", "InventoryItem:Image", "Text:Text", "Condition:Image", "ConditionPercentage:Text", "ConditionText:Text",
-			"LiveryIcon", "QualityCorner:Image", "QualityCorner/QualityText:Text", "TuningCorner", "TuningCorner/TuningText:Text", "Color:Image",
-			"OptimizedBG:Image", "Brand:Image");
 		Add("Camera", typeof(Camera), typeof(FPSCamera)).gameObject.tag = "MainCamera";
 		GameLoader gl = (GameLoader)Add("GameLoader", typeof(GameLoader), typeof(GarageLevel));
 		gl.garageLevel = gl.GetComponent<GarageLevel>();
@@ -45,6 +29,50 @@ internal static class GarageScene
 		places.places = ((CarPlace[])Enum.GetValues(typeof(CarPlace))).Select(p => new GameObject(p.ToString()).transform).ToArray();
 		gl.carLifter = new[] { CarPlace.CarLifter1, CarPlace.CarLifter2, CarPlace.CarLifter3 }.Select(p => places.places[(int)p].gameObject.AddComponent<CarLifter>()).ToArray();
 		return gl;
+	}
+
+	// What every scene with the player in it holds: profile, UI (HUD, popups, car info and ask windows), input, sound.
+	internal static void Managers(SceneType sceneType)
+	{
+		foreach (Type t in new[] { typeof(ProfileManager), typeof(Inventory), typeof(Localization), typeof(ScreenFader), typeof(GameMode), typeof(GameInventory),
+			typeof(SoundManager), typeof(AchievementSystem), typeof(GameManager) })
+			Add(t.Name, t);
+		var ui = new GameObject("UIManager");
+		ui.SetActive(false);
+		ui.transform.parent = new GameObject("UI").transform;
+		Tree(ui.transform, "Popup/PopupElements", "CanvasInventory/Inventory/Content/ScrollRect/Content", "Ask", "Blocker", "TutorialWarning",
+			"ErrorInfoWindow/Text2:Text", "ErrorInfoWindow/Option1Button:ButtonAction", "ErrorInfoWindow/Option2Button:ButtonAction",
+			"StatsContainer:HorizontalLayoutGroup", "StatsContainer/Experience/ToNextLevel:Text",
+			"CarLocationAskWindow:RectTransform,CanvasGroup,CarLocationAskWindow", "CarLocationAskWindow/ParkingButton:Button,ButtonAction",
+			"CarLocationAskWindow/GarageButton:Button,ButtonAction", "CarInfo:CanvasGroup,CarInfoWindow", "CarInfo/MainInfo/BookmarkSprite/CarName:Text",
+			"CarInfo/MainInfo/CarColor:Image", "CarInfo/MainInfo/CarFactoryColor:Image",
+			"CarInfo/MainInfo/ValueOddo:Text", "CarInfo/MainInfo/CarPreview:Image", "CarInfo/EngineInfo/EngineName:Text", "CarInfo/EngineInfo/ValueMaxPower:Text",
+			"CarInfo/EngineInfo/ValueMaxTorque:Text", "CarInfo/EngineInfo/EngineMask/EnginePreview:Image", "CarInfo/EngineInfo/EngineChart:LineChart",
+			"CarInfo/EngineInfo/TextFactoryPower:Text", "CarInfo/EngineInfo/Scroll View:Scrollbar,TextScroller", "CarInfo/EngineInfo/Scroll View/Viewport/ValueSwapOptions:Text",
+			"CarInfo/PartsList/Content/ScrollRect/Content", "CarInfo/BuyCarRow/ValuePrice:Text", "CarInfo/BuyCarRow/ValueNegotiateChance:Text", "CarInfo/BuyCarRow/BG1",
+			"CarInfo/BuyCarRow/NegotiateChance", "CarInfo/BuyCarRow/NegotiateButton", "CarInfo/BuyCarRow/BuyButton:ButtonAction",
+			"CarInfo/SellCarRow/ValueRestorationBonus:Text", "CarInfo/SellCarRow/ValuePrice:Text", "CarInfo/SellCarRow/SellButton:ButtonAction",
+			"CarInfo/MoveCarRow/TestDriveButton", "CarInfo/MoveCarRow/MoveToGarageButton:ButtonAction", "CarInfo/MoveCarRow/ValuePrice:Text", "CarInfo/JobAdditional",
+			"CarInfo/OrderList/TasksList/LayoutGroup:VerticalLayoutGroup", "CarInfo/FinishOrderRow");
+		foreach (string stat in new[] { "Money", "Experience", "Level", "Orders" })
+			Tree(ui.transform, "StatsContainer/" + stat + "/Current:Text", "StatsContainer/" + stat + "/Current/Add:Text,Outline");
+		foreach (string bar in new[] { "Body", "Parts", "Frame", "Interior" })
+			Tree(ui.transform, "CarInfo/MainInfo/" + bar + "ConditionBar/ValueConditionPercentage:Text", "CarInfo/MainInfo/" + bar + "ConditionBar/ImageCondition:Image");
+		foreach (ButtonAction b in ui.GetComponentsInChildren<ButtonAction>(true)) b.interactable = true;
+		Set(ui.GetComponentInChildren<TextScroller>(true), "scrollbar", ui.GetComponentInChildren<UnityEngine.UI.Scrollbar>(true));
+		foreach (string window in new[] { "TutorialWarning", "ErrorInfoWindow", "CarInfo" })
+			ui.transform.Find(window).gameObject.SetActive(false);
+		ui.AddComponent<UIManager>();
+		ui.SetActive(true);
+		Prefab("UI/PopupElement", "Content/Text:Text", "Content/Title:Text");
+		Prefab("UI/PopupElementGameMode", ":PopupBehaviour", "Content/Text:Text");
+		Prefab("UI/NewInventoryItem", ":ButtonAction", "InventoryItem:Image", "Text:Text", "Condition:Image", "ConditionPercentage:Text", "ConditionText:Text",
+			"LiveryIcon", "QualityCorner:Image", "QualityCorner/QualityText:Text", "TuningCorner", "TuningCorner/TuningText:Text", "Color:Image",
+			"OptimizedBG:Image", "Brand:Image");
+		Prefab("UI/PartBar", "PartName:Text", "ConditionBar/ImageCondition:Image", "ConditionBar/ValueConditionPercentage:Text", "Quality:Text");
+		Prefab("UI/NewAskWindow", ":AskWindowBehaviour", "Text:Text");
+		Add("GameScript", typeof(GameScript), typeof(Raycast));
+		GameScript.Get().CurrentSceneType = sceneType;
 	}
 
 	// A scene object with its components as the engine loads them: serialized lists and arrays empty, not null.
@@ -71,9 +99,17 @@ internal static class GarageScene
 			string[] parts = p.Split(':');
 			Transform t = root;
 			foreach (string n in parts[0].Split('/', StringSplitOptions.RemoveEmptyEntries))
-				t = t.Find(n) ?? new GameObject(n) { transform = { parent = t } }.transform;
+			{
+				Transform child = t.Find(n);
+				if (child == null)
+				{
+					child = new GameObject(n, p.Contains("RectTransform") ? typeof(RectTransform) : typeof(Transform)).transform;
+					child.SetParent(t, false);
+				}
+				t = child;
+			}
 			if (parts.Length > 1)
-				foreach (string c in parts[1].Split(','))
+				foreach (string c in parts[1].Split(',').Where(c => c != "RectTransform"))
 					t.gameObject.AddComponent(typeof(GameLoader).Assembly.GetTypes().First(x => x.Name == c && typeof(Component).IsAssignableFrom(x)));
 		}
 		return root;
@@ -86,30 +122,6 @@ internal static class GarageScene
 		Tree(go.transform, paths).gameObject.SetActive(true);
 		Resources.assets[path] = go;
 		return go;
-	}
-
-	// The car info window (clicking a car), the ask window it opens, and the GameManager that runs their buttons.
-	internal static Transform CarInfo()
-	{
-		Add("GameManager", typeof(GameManager));
-		Transform ui = UIManager.Get().transform;
-		Tree(ui, "Ask", "CarInfo:CanvasGroup,CarInfoWindow").Find("CarInfo").gameObject.SetActive(false);
-		Tree(ui, "CarInfo/MainInfo/BookmarkSprite/CarName:Text", "CarInfo/MainInfo/CarColor:Image", "CarInfo/MainInfo/CarFactoryColor:Image",
-			"CarInfo/MainInfo/ValueOddo:Text", "CarInfo/MainInfo/CarPreview:Image", "CarInfo/EngineInfo/EngineName:Text", "CarInfo/EngineInfo/ValueMaxPower:Text",
-			"CarInfo/EngineInfo/ValueMaxTorque:Text", "CarInfo/EngineInfo/EngineMask/EnginePreview:Image", "CarInfo/EngineInfo/EngineChart:LineChart",
-			"CarInfo/EngineInfo/TextFactoryPower:Text", "CarInfo/EngineInfo/Scroll View:Scrollbar,TextScroller", "CarInfo/EngineInfo/Scroll View/Viewport/ValueSwapOptions:Text",
-			"CarInfo/PartsList/Content/ScrollRect/Content", "CarInfo/BuyCarRow/ValuePrice:Text", "CarInfo/BuyCarRow/ValueNegotiateChance:Text", "CarInfo/BuyCarRow/BG1",
-			"CarInfo/BuyCarRow/NegotiateChance", "CarInfo/BuyCarRow/NegotiateButton", "CarInfo/BuyCarRow/BuyButton:ButtonAction",
-			"CarInfo/SellCarRow/ValueRestorationBonus:Text", "CarInfo/SellCarRow/ValuePrice:Text", "CarInfo/SellCarRow/SellButton:ButtonAction",
-			"CarInfo/MoveCarRow/TestDriveButton", "CarInfo/MoveCarRow/MoveToGarageButton:ButtonAction", "CarInfo/MoveCarRow/ValuePrice:Text", "CarInfo/JobAdditional",
-			"CarInfo/OrderList/TasksList/LayoutGroup:VerticalLayoutGroup", "CarInfo/FinishOrderRow");
-		foreach (string bar in new[] { "Body", "Parts", "Frame", "Interior" })
-			Tree(ui, "CarInfo/MainInfo/" + bar + "ConditionBar/ValueConditionPercentage:Text", "CarInfo/MainInfo/" + bar + "ConditionBar/ImageCondition:Image");
-		foreach (ButtonAction b in ui.GetComponentsInChildren<ButtonAction>(true)) b.interactable = true;
-		Set(ui.GetComponentInChildren<TextScroller>(true), "scrollbar", ui.GetComponentInChildren<UnityEngine.UI.Scrollbar>(true));
-		Prefab("UI/PartBar", "PartName:Text", "ConditionBar/ImageCondition:Image", "ConditionBar/ValueConditionPercentage:Text", "Quality:Text");
-		Prefab("UI/NewAskWindow", ":AskWindowBehaviour", "Text:Text");
-		return ui.Find("CarInfo");
 	}
 
 	// Placeholders for the car part prefabs (art) that the test car's config names, with the children CarLoader looks up.
