@@ -40,7 +40,7 @@ internal static class GarageScene
 		var ui = new GameObject("UIManager");
 		ui.SetActive(false);
 		ui.transform.parent = new GameObject("UI").transform;
-		Tree(ui.transform, "Popup/PopupElements", "CanvasInventory/Inventory/Content/ScrollRect/Content", "Ask", "Blocker", "TutorialWarning",
+		Tree(ui.transform, "Popup/PopupElements", "CanvasInventory/Inventory/Content/ScrollRect/Content", "Ask", "Info", "Blocker", "TutorialWarning",
 			"ErrorInfoWindow/Text2:Text", "ErrorInfoWindow/Option1Button:ButtonAction", "ErrorInfoWindow/Option2Button:ButtonAction",
 			"StatsContainer:HorizontalLayoutGroup", "StatsContainer/Experience/ToNextLevel:Text",
 			"CarLocationAskWindow:RectTransform,CanvasGroup,CarLocationAskWindow", "CarLocationAskWindow/ParkingButton:Button,ButtonAction",
@@ -58,9 +58,18 @@ internal static class GarageScene
 			Tree(ui.transform, "StatsContainer/" + stat + "/Current:Text", "StatsContainer/" + stat + "/Current/Add:Text,Outline");
 		foreach (string bar in new[] { "Body", "Parts", "Frame", "Interior" })
 			Tree(ui.transform, "CarInfo/MainInfo/" + bar + "ConditionBar/ValueConditionPercentage:Text", "CarInfo/MainInfo/" + bar + "ConditionBar/ImageCondition:Image");
+		Tree(ui.transform, "ParkingMenu:CanvasGroup,ParkingMenu", "ParkingMenu/ParkingList/LayoutGroup:UIListManager", "ParkingMenu/ParkingDetails/ParkingName:Text",
+			"ParkingMenu/ParkingDetails/GoToParkingButton:ButtonAction", "ParkingMenu/ParkingDetails/BuyParkingButton:ButtonAction");
+		for (int i = 0; i < 14; i++)
+			Tree(ui.transform, "ParkingMenu/ParkingList/LayoutGroup/Floor" + i + ":UIElement", "ParkingMenu/ParkingList/LayoutGroup/Floor" + i + "/ValueCars:Text",
+				"ParkingMenu/ParkingList/LayoutGroup/Floor" + i + "/Name:Text");
+		for (int i = 0; i < 12; i++)
+			Tree(ui.transform, "ParkingMenu/ParkingDetails/LayoutGroup/Car" + i + "/CarName:Text", "ParkingMenu/ParkingDetails/LayoutGroup/Car" + i + "/EngineName:Text",
+				"ParkingMenu/ParkingDetails/LayoutGroup/Car" + i + "/CarColor:Image");
+		Set(ui.GetComponentInChildren<UIListManager>(true), "elements", ui.GetComponentsInChildren<UIElement>(true).ToList());
 		foreach (ButtonAction b in ui.GetComponentsInChildren<ButtonAction>(true)) b.interactable = true;
 		Set(ui.GetComponentInChildren<TextScroller>(true), "scrollbar", ui.GetComponentInChildren<UnityEngine.UI.Scrollbar>(true));
-		foreach (string window in new[] { "TutorialWarning", "ErrorInfoWindow", "CarInfo" })
+		foreach (string window in new[] { "TutorialWarning", "ErrorInfoWindow", "CarInfo", "ParkingMenu" })
 			ui.transform.Find(window).gameObject.SetActive(false);
 		ui.AddComponent<UIManager>();
 		ui.SetActive(true);
@@ -71,6 +80,7 @@ internal static class GarageScene
 			"OptimizedBG:Image", "Brand:Image");
 		Prefab("UI/PartBar", "PartName:Text", "ConditionBar/ImageCondition:Image", "ConditionBar/ValueConditionPercentage:Text", "Quality:Text");
 		Prefab("UI/NewAskWindow", ":AskWindowBehaviour", "Text:Text");
+		Prefab("UI/NewInformationWindow", ":AskWindowBehaviour", "Text:Text");
 		Add("GameScript", typeof(GameScript), typeof(Raycast));
 		GameScript.Get().CurrentSceneType = sceneType;
 	}

@@ -1,0 +1,86 @@
+using System.IO;
+using System.Linq;
+using Host;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class ParkingTests : GarageTest
+{
+	[Fact]
+	public void BuyingTheFirstParkingFloorCosts50000AndOpensIt()
+	{
+		GarageScene.Load();
+		GlobalData.SetPlayerMoney(60000);
+		Transform menu = UIManager.Get().transform.Find("ParkingMenu");
+		UIManager.Get().Show("ParkingMenu");
+		Assert.False(menu.Find("ParkingList/LayoutGroup/Floor2").gameObject.activeSelf);
+
+		menu.Find("ParkingList/LayoutGroup/Floor1").GetComponent<UIElement>().OnElementSelect(1);
+		menu.Find("ParkingDetails/BuyParkingButton").GetComponent<ButtonAction>().SimulateClick();
+		UIManager.Get().transform.Find("Ask").GetComponentInChildren<AskWindowBehaviour>().ButtonAccept();
+
+		Assert.Equal(10000, GlobalData.GetPlayerMoney());
+		Assert.Equal(24, GlobalData.GetMaxParkingPlacesAmount());
+		Assert.True(menu.Find("ParkingDetails/GoToParkingButton").gameObject.activeSelf);
+		Assert.True(menu.Find("ParkingList/LayoutGroup/Floor2").gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void CheaperParkingHalvesTheFloorPriceAndAFloorBeyondTheMoneyIsNotBought()
+	{
+		GarageScene.Load();
+		Singleton<UpgradeSystem>.Instance.UnlockUpgrade("cheaper_parking", 1);
+		GlobalData.SetPlayerMoney(30000);
+		Transform menu = UIManager.Get().transform.Find("ParkingMenu");
+		Transform ui = UIManager.Get().transform;
+		UIManager.Get().Show("ParkingMenu");
+		for (int floor = 1; floor <= 2; floor++)
+		{
+			menu.Find("ParkingList/LayoutGroup/Floor" + floor).GetComponent<UIElement>().OnElementSelect(floor);
+			menu.Find("ParkingDetails/BuyParkingButton").GetComponent<ButtonAction>().SimulateClick();
+			ui.Find("Ask").GetComponentsInChildren<AskWindowBehaviour>().Last().ButtonAccept();
+		}
+		Assert.Equal(5000, GlobalData.GetPlayerMoney());
+		Assert.Equal(1f, Singleton<UpgradeSystem>.Instance.GetUpgradeValue("parking_upgrade"));
+		Assert.Equal(1, ui.Find("Info").childCount);
+	}
+
+	[Fact]
+	public void TheParkingFloorLoadsItsCarsAndACarMovedToTheGarageLeavesItsPlace()
+	{
+		GarageScene.Load(1);
+		CarLoader car = GarageScene.LoadCar(GarageScene.Add("Buy", typeof(CarLoader)) as CarLoader, "car_coupe");
+		car.SaveCarToFile("#ParkingLvl1CarLoader14", false);
+		car.SaveCarToFile("#ParkingLvl1CarLoader17", false);
+		GlobalData.GoToParkingLevel = 1;
+
+		Player.Reset();
+		UnityEngine.SceneManagement.SceneManager.LoadScene("Parking");
+		Player.RunFrames(1);
+		GarageScene.Managers(SceneType.Parking);
+		GarageScene.CarParts();
+		var loaders = new CarLoader[12];
+		for (int i = 0; i < 12; i++) loaders[i] = (CarLoader)GarageScene.Add("ParkingCarLoader" + i, typeof(CarLoader));
+		Component parking = GarageScene.Add("ParkingManager", typeof(ParkingManager));
+		GarageScene.Set(parking, "carLoaders", loaders);
+		Transform floor = new GameObject("Parking").transform;
+		GarageScene.Set(parking, "parking", floor);
+		for (int i = 0; i < 500 && !GameManager.IsGameReady; i++) Player.RunFrames(1);
+		Assert.Equal("car_coupe", loaders[2].carToLoad);
+		Assert.Equal(5f, floor.position.y);
+
+		GameScript.Get().SetIOMouseOver(loaders[2].GetRoot().transform.Find("model(Clone)/hood").gameObject, "#hood", null);
+		UIManager.Get().Show("MenuCheckOrder");
+		Player.RunFrames(1);
+		UIManager.Get().transform.Find("CarInfo/MoveCarRow/MoveToGarageButton").GetComponent<ButtonAction>().SimulateClick();
+		Player.RunFrames(200);
+		Assert.Equal("car_coupe", new NewCarData().Load(0, "#CarLoader1.dat").carToLoad);
+		Assert.False(File.Exists(Profile("#ParkingLvl1CarLoader14.dat")));
+
+		((ParkingManager)parking).Save();
+		Assert.Equal("car_coupe", new NewCarData().Load(0, "#ParkingLvl1CarLoader12.dat").carToLoad);
+		Assert.Equal("-", File.ReadAllText(Profile("#ParkingLvl1CarLoader17.dat")));
+		GlobalData.GoToParkingLevel = 0;
+	}
+}
