@@ -144,9 +144,10 @@ internal static class GarageScene
 	}
 
 	// A new game without the tutorial (as the difficulty menu starts it), the garage loaded.
-	internal static GameLoader Load(int carLoaders = 0)
+	internal static GameLoader Load(int carLoaders = 0, Action<GameLoader> setup = null)
 	{
 		GameLoader gl = Build(carLoaders);
+		setup?.Invoke(gl);
 		CarParts();
 		Singleton<TutorialManager>.Instance.CompleteAllTutorials();
 		Singleton<TutorialManager>.Instance.Save();
