@@ -87,4 +87,67 @@ public class GarageTests : GarageTest
 			SteamApps.ownedDlc.Remove(6);
 		}
 	}
+
+	// An Ogg Vorbis file holding only the headers the player reads: 44100 Hz, the given length.
+	static void Song(string path, int seconds)
+	{
+		var b = new byte[58];
+		"OggS"u8.CopyTo(b);
+		BitConverter.GetBytes((long)seconds * 44100).CopyTo(b, 6);
+		b[26] = 1;
+		b[27] = 30;
+		b[28] = 1;
+		"vorbis"u8.CopyTo(b.AsSpan(29));
+		b[39] = 2;
+		BitConverter.GetBytes(44100).CopyTo(b, 40);
+		Directory.CreateDirectory(Path.GetDirectoryName(path));
+		File.WriteAllBytes(path, b);
+	}
+
+	[Fact]
+	public void TheJukeboxPlaysSkipsTurnsOffChangesStationAndResumesTheStationOnLoad()
+	{
+		// The game's data with two music stations of the player's own: Music0 (a, b, c) and Music1 (d).
+		string data = Path.Combine(SaveDir, "Assets");
+		string assets = Application.dataPath;
+		Directory.CreateDirectory(Path.Combine(data, "StreamingAssets"));
+		Directory.CreateSymbolicLink(Path.Combine(data, "Resources"), Path.Combine(assets, "Resources"));
+		foreach (string d in new[] { "Cars", "Localizations" })
+			Directory.CreateSymbolicLink(Path.Combine(data, "StreamingAssets", d), Path.Combine(assets, "StreamingAssets", d));
+		foreach (string song in new[] { "Music0/a", "Music0/b", "Music0/c", "Music1/d" })
+			Song(Path.Combine(data, "StreamingAssets", "Music", song + ".ogg"), 180);
+		Environment.SetEnvironmentVariable("GAME_DATA_PATH", data);
+		try
+		{
+			Text nowPlaying = null;
+			Action<GameLoader> jukebox = gl =>
+			{
+				Jukebox box = (Jukebox)GarageScene.Add("Jukebox", typeof(Jukebox), typeof(AudioSource));
+				box.radioMenu = (RadioMenu)GarageScene.Add("RadioStations", typeof(RadioMenu));
+				nowPlaying = GarageScene.Tree(box.radioMenu.transform, "RadioControls/ValueNowPlaying:Text").GetComponentInChildren<Text>();
+			};
+			GameLoader garage = GarageScene.Load(0, jukebox);
+			Assert.Equal("a", nowPlaying.text);
+			Jukebox.Get().NextSong();
+			Jukebox.Get().NextSong();
+			Jukebox.Get().NextSong();
+			Assert.Equal("a", nowPlaying.text);
+			Jukebox.Get().TurnOffOrOn();
+			Jukebox.Get().NextSong();
+			Assert.Equal("a", nowPlaying.text);
+			Assert.False(Jukebox.Get().GetComponent<AudioSource>().isPlaying);
+			Jukebox.Get().ChangeStation(1);
+			Assert.Equal("d", nowPlaying.text);
+			Assert.True(Jukebox.Get().GetComponent<AudioSource>().isPlaying);
+			garage.Save();
+
+			Player.Reset();
+			GarageScene.Load(0, jukebox);
+			Assert.Equal("d", nowPlaying.text);
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("GAME_DATA_PATH", null);
+		}
+	}
 }
