@@ -196,7 +196,7 @@ public class SaveLoadTests : GarageTest
 		File.WriteAllText(Profile("#ParkingLvl1CarLoader4.dat"), "car");
 		Assert.True(gl.Save());
 		foreach (string f in new[] { "tutorial.dat", "machines.dat", "GlobalData.dat", "unlockedPositions.dat", "warehouse.dat", "inventory.dat",
-			"groupInventory.dat", "upgrades.dat", "garageLook.dat", "JobData.dat" })
+			"groupInventory.dat", "upgrades.dat", "garageLook.dat", "JobData.dat", "carloaderdata.dat", "carlifter2.dat" })
 			Assert.True(File.Exists(Profile(f)), f);
 		Assert.Equal("-", File.ReadAllText(Profile("#ParkingLvl1CarLoader3.dat")));
 		Assert.Equal("car", File.ReadAllText(Profile("#ParkingLvl1CarLoader4.dat")));
@@ -207,10 +207,15 @@ public class SaveLoadTests : GarageTest
 	}
 
 	[Fact]
-	public void SavedMoneyExpInventoryAndCarComeBackOnLoad()
+	public void SavedMoneyExpInventoryAndCarOnItsRaisedLifterComeBackOnLoad()
 	{
 		GameLoader gl = GarageScene.Load(1);
 		GarageScene.LoadCar(gl.carLoader[0], "car_coupe").SetMileage(4321);
+		CarLoaderPlaces.Get().ChangeGroundPosition(gl.carLoader[0], -1, CarPlace.CarLifter1);
+		gl.carLifter[0].Action(0);
+		Player.RunFrames(200);
+		gl.carLifter[0].Action(0);
+		Player.RunFrames(200);
 		GlobalData.SetPlayerMoney(12345);
 		GlobalData.AddPlayerExp(300);
 		Inventory.Get().Add("tarczaWentylowana_1", 0.5f, Color.white, false, false);
@@ -228,6 +233,9 @@ public class SaveLoadTests : GarageTest
 		Assert.Equal(0.5f, Assert.Single(Inventory.Get().GetItems("tarczaWentylowana_1")).Condition);
 		Assert.Equal("car_coupe", gl.carLoader[0].carToLoad);
 		Assert.Equal(4321, gl.carLoader[0].GetMileage());
+		Assert.Equal(CarPlace.CarLifter1, (CarPlace)gl.carLoader[0].GetPlaceNo());
+		Assert.Equal(gl.carLoader[0], gl.carLifter[0].GetConnectedCarLoader());
+		Assert.Equal(CarLifterState.Up, gl.carLifter[0].GetCarLifterState());
 		Assert.Equal("12,345", UIManager.Get().transform.Find("StatsContainer/Money/Current").GetComponent<UnityEngine.UI.Text>().text);
 	}
 
