@@ -34,7 +34,11 @@ internal static class GarageScene
 	// What every scene with the player in it holds: profile, UI (HUD, popups, car info and ask windows), input, sound.
 	internal static void Managers(SceneType sceneType)
 	{
-		foreach (Type t in new[] { typeof(ProfileManager), typeof(Inventory), typeof(Localization), typeof(ScreenFader), typeof(GameMode), typeof(GameInventory),
+		var localization = new GameObject("Localization");
+		localization.SetActive(false);
+		Set(localization.AddComponent<Localization>(), "localizeOnAwake", true);
+		localization.SetActive(true);
+		foreach (Type t in new[] { typeof(ProfileManager), typeof(Inventory), typeof(ScreenFader), typeof(GameMode), typeof(GameInventory),
 			typeof(SoundManager), typeof(AchievementSystem), typeof(GameManager) })
 			Add(t.Name, t);
 		var ui = new GameObject("UIManager");
@@ -203,7 +207,9 @@ public class SaveLoadTests : GarageTest
 		Assert.Equal("-", File.ReadAllText(Profile("#ParkingLvl1CarLoader167.dat")));
 		Assert.False(File.Exists(Profile("#ParkingLvl1CarLoader168.dat")));
 		Assert.Matches(@"^\d{4}-\d\d-\d\d \d{1,2}:\d\d:\d\d$", File.ReadAllText(Profile("lastSave.txt")));
-		Assert.Equal(1, UIManager.Get().transform.Find("Popup/PopupElements").childCount);
+		Transform popup = UIManager.Get().transform.Find("Popup/PopupElements").GetChild(0);
+		Assert.Equal("Game saved", popup.Find("Content/Title").GetComponent<UnityEngine.UI.Text>().text);
+		Assert.Equal("Saved.", popup.Find("Content/Text").GetComponent<UnityEngine.UI.Text>().text);
 	}
 
 	[Fact]
@@ -300,5 +306,25 @@ public class SaveLoadTests : GarageTest
 		Assert.Equal(exp + 10000, GlobalData.GetPlayerExp());
 		Assert.Equal(3f, Singleton<UpgradeSystem>.Instance.GetUpgradeValue("garage_upgrade"));
 		Assert.True(Singleton<TutorialManager>.Instance.AllTutorialsComplete());
+	}
+
+	[Fact]
+	public void MileageDrivenOnTheTrackIsAddedOnceToTheCarThatDroveIt()
+	{
+		GameLoader gl = GarageScene.Load(2);
+		GarageScene.LoadCar(gl.carLoader[0], "car_coupe").SetMileage(1000);
+		GarageScene.LoadCar(gl.carLoader[1], "car_coupe").SetMileage(1000);
+		gl.Save();
+		GlobalData.SelectedCarLoader = "#CarLoader2";
+		GlobalData.NewMileage = 25;
+
+		Player.Reset();
+		gl = GarageScene.Build(2);
+		GarageScene.CarParts();
+		GarageScene.RunLoad(gl);
+		Assert.Equal(1000, gl.carLoader[0].GetMileage());
+		Assert.Equal(1025, gl.carLoader[1].GetMileage());
+		Assert.Equal(0, GlobalData.NewMileage);
+		GlobalData.SelectedCarLoader = string.Empty;
 	}
 }
