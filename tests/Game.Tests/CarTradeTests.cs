@@ -1,20 +1,18 @@
 using System.IO;
 using Host;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
-public class CarTradeTests : GarageTest
+public class CarTradeTests : ProfileTest
 {
 	[Fact]
 	public void SellingARestoredCarPaysPriceAndBonusDeletesItAndSaves()
 	{
-		GameLoader gl = GarageScene.Load(1);
+		WorkshopScene.Load(1);
 		Transform carInfo = UIManager.Get().transform.Find("CarInfo");
-		CarLoader cl = GarageScene.LoadCar(CarLoaderPlaces.Get().GetPlaceForLoadCar(), "car_coupe");
+		CarLoader cl = WorkshopScene.LoadCar(CarLoaderPlaces.Get().GetPlaceForLoadCar(), "car_coupe");
 		cl.SetMileage(250000);
-		GameScript.Get().ReloadCarsOnScene();
-		GameScript.Get().SetIOMouseOver(cl.GetRoot().transform.Find("model(Clone)/hood").gameObject, "#hood", null);
+		WorkshopScene.PointAt(cl);
 		int money = GlobalData.GetPlayerMoney();
 		int price = cl.GetCarPrice();
 
@@ -36,14 +34,13 @@ public class CarTradeTests : GarageTest
 	{
 		UnityEngine.SceneManagement.SceneManager.LoadScene("Auto_salon");
 		Player.RunFrames(1);
-		GarageScene.Managers(SceneType.Salon);
-		GarageScene.CarParts();
-		CarLoader cl = (CarLoader)GarageScene.Add("CarLoader", typeof(CarLoader));
-		GarageScene.Set(GarageScene.Add("SalonManager", typeof(SalonManager)), "carLoaders", new[] { cl });
+		WorkshopScene.Managers(SceneType.Salon);
+		WorkshopScene.CarParts();
+		CarLoader cl = (CarLoader)WorkshopScene.Add("CarLoader", typeof(CarLoader));
+		WorkshopScene.Set(WorkshopScene.Add("SalonManager", typeof(SalonManager)), "carLoaders", new[] { cl });
 		for (int i = 0; i < 500 && !GameManager.IsGameReady; i++) Player.RunFrames(1);
 		GlobalData.SetPlayerMoney(50000);
-		GameScript.Get().ReloadCarsOnScene();
-		GameScript.Get().SetIOMouseOver(cl.GetRoot().transform.Find("model(Clone)/hood").gameObject, "#hood", null);
+		WorkshopScene.PointAt(cl);
 		return cl;
 	}
 

@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class GarageTests : GarageTest
+public class GarageTests : ProfileTest
 {
 	GameObject[] levels;
 
@@ -16,9 +16,9 @@ public class GarageTests : GarageTest
 	GameLoader LoadWithLevels()
 	{
 		levels = Enumerable.Range(0, 4).Select(i => new GameObject("Level" + i)).ToArray();
-		return GarageScene.Load(0, gl =>
+		return WorkshopScene.Load(0, gl =>
 		{
-			for (int i = 0; i < 4; i++) GarageScene.Set(gl.garageLevel, "level" + i + "ObjectsToActivate", new List<GameObject> { levels[i] });
+			for (int i = 0; i < 4; i++) WorkshopScene.Set(gl.garageLevel, "level" + i + "ObjectsToActivate", new List<GameObject> { levels[i] });
 		});
 	}
 
@@ -52,7 +52,7 @@ public class GarageTests : GarageTest
 
 	Renderer ChooseWoodSaveAndReload()
 	{
-		GameLoader gl = GarageScene.Load();
+		GameLoader gl = WorkshopScene.Load();
 		Renderer wall = Wall(gl);
 		GarageLook.Get().NextMaterial();
 		GarageLook.Get().NextMaterial();
@@ -62,7 +62,7 @@ public class GarageTests : GarageTest
 
 		Player.Reset();
 		Renderer reloaded = null;
-		GarageScene.Load(0, g => reloaded = Wall(g));
+		WorkshopScene.Load(0, g => reloaded = Wall(g));
 		return reloaded;
 	}
 
@@ -122,11 +122,11 @@ public class GarageTests : GarageTest
 			Text nowPlaying = null;
 			Action<GameLoader> jukebox = gl =>
 			{
-				Jukebox box = (Jukebox)GarageScene.Add("Jukebox", typeof(Jukebox), typeof(AudioSource));
-				box.radioMenu = (RadioMenu)GarageScene.Add("RadioStations", typeof(RadioMenu));
-				nowPlaying = GarageScene.Tree(box.radioMenu.transform, "RadioControls/ValueNowPlaying:Text").GetComponentInChildren<Text>();
+				Jukebox box = (Jukebox)WorkshopScene.Add("Jukebox", typeof(Jukebox), typeof(AudioSource));
+				box.radioMenu = (RadioMenu)WorkshopScene.Add("RadioStations", typeof(RadioMenu));
+				nowPlaying = WorkshopScene.Tree(box.radioMenu.transform, "RadioControls/ValueNowPlaying:Text").GetComponentInChildren<Text>();
 			};
-			GameLoader garage = GarageScene.Load(0, jukebox);
+			GameLoader garage = WorkshopScene.Load(0, jukebox);
 			Assert.Equal("a", nowPlaying.text);
 			Jukebox.Get().NextSong();
 			Jukebox.Get().NextSong();
@@ -142,7 +142,7 @@ public class GarageTests : GarageTest
 			garage.Save();
 
 			Player.Reset();
-			GarageScene.Load(0, jukebox);
+			WorkshopScene.Load(0, jukebox);
 			Assert.Equal("d", nowPlaying.text);
 		}
 		finally

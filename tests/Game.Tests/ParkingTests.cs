@@ -2,15 +2,14 @@ using System.IO;
 using System.Linq;
 using Host;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
-public class ParkingTests : GarageTest
+public class ParkingTests : ProfileTest
 {
 	[Fact]
 	public void BuyingTheFirstParkingFloorCosts50000AndOpensIt()
 	{
-		GarageScene.Load();
+		WorkshopScene.Load();
 		GlobalData.SetPlayerMoney(60000);
 		Transform menu = UIManager.Get().transform.Find("ParkingMenu");
 		UIManager.Get().Show("ParkingMenu");
@@ -29,7 +28,7 @@ public class ParkingTests : GarageTest
 	[Fact]
 	public void CheaperParkingHalvesTheFloorPriceAndAFloorBeyondTheMoneyIsNotBought()
 	{
-		GarageScene.Load();
+		WorkshopScene.Load();
 		Singleton<UpgradeSystem>.Instance.UnlockUpgrade("cheaper_parking", 1);
 		GlobalData.SetPlayerMoney(30000);
 		Transform menu = UIManager.Get().transform.Find("ParkingMenu");
@@ -49,8 +48,8 @@ public class ParkingTests : GarageTest
 	[Fact]
 	public void TheParkingFloorLoadsItsCarsAndACarMovedToTheGarageLeavesItsPlace()
 	{
-		GarageScene.Load(1);
-		CarLoader car = GarageScene.LoadCar(GarageScene.Add("Buy", typeof(CarLoader)) as CarLoader, "car_coupe");
+		WorkshopScene.Load(1);
+		CarLoader car = WorkshopScene.LoadCar(WorkshopScene.Add("Buy", typeof(CarLoader)) as CarLoader, "car_coupe");
 		car.SaveCarToFile("#ParkingLvl1CarLoader14", false);
 		car.SaveCarToFile("#ParkingLvl1CarLoader17", false);
 		GlobalData.GoToParkingLevel = 1;
@@ -58,19 +57,19 @@ public class ParkingTests : GarageTest
 		Player.Reset();
 		UnityEngine.SceneManagement.SceneManager.LoadScene("Parking");
 		Player.RunFrames(1);
-		GarageScene.Managers(SceneType.Parking);
-		GarageScene.CarParts();
+		WorkshopScene.Managers(SceneType.Parking);
+		WorkshopScene.CarParts();
 		var loaders = new CarLoader[12];
-		for (int i = 0; i < 12; i++) loaders[i] = (CarLoader)GarageScene.Add("ParkingCarLoader" + i, typeof(CarLoader));
-		Component parking = GarageScene.Add("ParkingManager", typeof(ParkingManager));
-		GarageScene.Set(parking, "carLoaders", loaders);
+		for (int i = 0; i < 12; i++) loaders[i] = (CarLoader)WorkshopScene.Add("ParkingCarLoader" + i, typeof(CarLoader));
+		Component parking = WorkshopScene.Add("ParkingManager", typeof(ParkingManager));
+		WorkshopScene.Set(parking, "carLoaders", loaders);
 		Transform floor = new GameObject("Parking").transform;
-		GarageScene.Set(parking, "parking", floor);
+		WorkshopScene.Set(parking, "parking", floor);
 		for (int i = 0; i < 500 && !GameManager.IsGameReady; i++) Player.RunFrames(1);
 		Assert.Equal("car_coupe", loaders[2].carToLoad);
 		Assert.Equal(5f, floor.position.y);
 
-		GameScript.Get().SetIOMouseOver(loaders[2].GetRoot().transform.Find("model(Clone)/hood").gameObject, "#hood", null);
+		WorkshopScene.PointAt(loaders[2]);
 		UIManager.Get().Show("MenuCheckOrder");
 		Player.RunFrames(1);
 		UIManager.Get().transform.Find("CarInfo/MoveCarRow/MoveToGarageButton").GetComponent<ButtonAction>().SimulateClick();

@@ -7,9 +7,9 @@ using Host;
 using UnityEngine;
 using Xunit;
 
-// The garage scene as the engine would load it: the game's managers, one object each, with their inspector fields, and
+// The game's scenes as the engine would load them (the garage, or the managers any scene with the player holds): the game's managers, one object each, with their inspector fields, and
 // the UI prefabs (engine art) that the code instantiates, holding just the children it looks up.
-internal static class GarageScene
+internal static class WorkshopScene
 {
 	internal static GameLoader Build(int carLoaders = 0)
 	{
@@ -167,6 +167,13 @@ internal static class GarageScene
 		return cl;
 	}
 
+	// The player's pointer on the car's hood, as the raycast reports it.
+	internal static void PointAt(CarLoader car)
+	{
+		GameScript.Get().ReloadCarsOnScene();
+		GameScript.Get().SetIOMouseOver(car.GetRoot().transform.Find("model(Clone)/hood").gameObject, "#hood", null);
+	}
+
 	internal static void Set(object target, string field, object value)
 	{
 		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
@@ -181,20 +188,19 @@ internal static class GarageScene
 }
 
 // Saves go to a folder inside the test's own folder, so the profile backup beside it is removed with it.
-public abstract class GarageTest : GameTest
+public abstract class ProfileTest : GameTest
 {
-	protected GarageTest() { Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", Path.Combine(SaveDir, "data")); }
+	protected ProfileTest() { Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", Path.Combine(SaveDir, "data")); }
 
 	protected string Profile(string file) { return Path.Combine(SaveDir, "data", "profile0", file); }
 }
 
-public class SaveLoadTests : GarageTest
+public class SaveLoadTests : ProfileTest
 {
-
 	[Fact]
 	public void SaveWritesTheProfileFilesParkingPlaceholdersAndDate()
 	{
-		GameLoader gl = GarageScene.Build();
+		GameLoader gl = WorkshopScene.Build();
 		Directory.CreateDirectory(Profile(""));
 		File.WriteAllText(Profile("#ParkingLvl1CarLoader3.dat"), "");
 		File.WriteAllText(Profile("#ParkingLvl1CarLoader4.dat"), "car");
@@ -215,8 +221,8 @@ public class SaveLoadTests : GarageTest
 	[Fact]
 	public void SavedMoneyExpInventoryAndCarOnItsRaisedLifterComeBackOnLoad()
 	{
-		GameLoader gl = GarageScene.Load(1);
-		GarageScene.LoadCar(gl.carLoader[0], "car_coupe").SetMileage(4321);
+		GameLoader gl = WorkshopScene.Load(1);
+		WorkshopScene.LoadCar(gl.carLoader[0], "car_coupe").SetMileage(4321);
 		CarLoaderPlaces.Get().ChangeGroundPosition(gl.carLoader[0], -1, CarPlace.CarLifter1);
 		gl.carLifter[0].Action(0);
 		Player.RunFrames(200);
@@ -228,11 +234,11 @@ public class SaveLoadTests : GarageTest
 		Assert.True(gl.Save());
 
 		Player.Reset();
-		gl = GarageScene.Build(1);
-		GarageScene.CarParts();
+		gl = WorkshopScene.Build(1);
+		WorkshopScene.CarParts();
 		GlobalData.SetPlayerMoney(1);
 		GlobalData.AddPlayerExp(5);
-		GarageScene.RunLoad(gl);
+		WorkshopScene.RunLoad(gl);
 		Player.RunFrames(100);
 		Assert.Equal(12345, GlobalData.GetPlayerMoney());
 		Assert.Equal(300, GlobalData.GetPlayerExp());
@@ -248,9 +254,9 @@ public class SaveLoadTests : GarageTest
 	[Fact]
 	public void NewGameWithTutorialAsksForTheTutorialCarsAndUnlocksAllUpgrades()
 	{
-		GameLoader gl = GarageScene.Build(2);
+		GameLoader gl = WorkshopScene.Build(2);
 		gl.carLoader[0].gameObject.AddComponent<CarDebug>();
-		GarageScene.RunLoad(gl);
+		WorkshopScene.RunLoad(gl);
 		Assert.True(UIManager.Get().transform.Find("TutorialWarning").gameObject.activeSelf);
 		Assert.Equal(3f, Singleton<UpgradeSystem>.Instance.GetUpgradeValue("garage_upgrade"));
 		Assert.Contains("LoadCar car_boltcape", Debug.lines);
@@ -260,13 +266,13 @@ public class SaveLoadTests : GarageTest
 	[Fact]
 	public void ACarWhoseConfigFailsIsReportedAfterLoad()
 	{
-		GameLoader gl = GarageScene.Load(1);
-		GarageScene.LoadCar(gl.carLoader[0], "car_coupe").ConfigVersion = 7;
+		GameLoader gl = WorkshopScene.Load(1);
+		WorkshopScene.LoadCar(gl.carLoader[0], "car_coupe").ConfigVersion = 7;
 		gl.Save();
 
 		Player.Reset();
-		gl = GarageScene.Build(1);
-		GarageScene.RunLoad(gl);
+		gl = WorkshopScene.Build(1);
+		WorkshopScene.RunLoad(gl);
 		Player.RunFrames(100);
 		Assert.Equal("", gl.carLoader[0].carToLoad);
 		Transform window = UIManager.Get().transform.Find("ErrorInfoWindow");
@@ -277,11 +283,11 @@ public class SaveLoadTests : GarageTest
 	[Fact]
 	public void SandboxSkipsTheTutorialAndGivesTheTopLevelAndUnlimitedMoney()
 	{
-		GameLoader gl = GarageScene.Build();
+		GameLoader gl = WorkshopScene.Build();
 		Singleton<DifficultyManager>.Instance.SetDifficultyLevel(DifficultyLevel.Sandbox);
 		try
 		{
-			GarageScene.RunLoad(gl);
+			WorkshopScene.RunLoad(gl);
 			Assert.False(UIManager.Get().transform.Find("TutorialWarning").gameObject.activeSelf);
 			Assert.Equal(55, GlobalData.GetPlayerLevel());
 			Assert.True(GameSettings.UnlimitedMoney);
@@ -297,7 +303,7 @@ public class SaveLoadTests : GarageTest
 	[Fact]
 	public void TestModeAddsExpAndMoneyOnTopAndUnlocksEverything()
 	{
-		GameLoader gl = GarageScene.Load();
+		GameLoader gl = WorkshopScene.Load();
 		GlobalData.SetPlayerMoney(100);
 		int exp = GlobalData.GetPlayerExp();
 		gl.StartCoroutine(gl.LoadTestMode());
@@ -311,17 +317,17 @@ public class SaveLoadTests : GarageTest
 	[Fact]
 	public void MileageDrivenOnTheTrackIsAddedOnceToTheCarThatDroveIt()
 	{
-		GameLoader gl = GarageScene.Load(2);
-		GarageScene.LoadCar(gl.carLoader[0], "car_coupe").SetMileage(1000);
-		GarageScene.LoadCar(gl.carLoader[1], "car_coupe").SetMileage(1000);
+		GameLoader gl = WorkshopScene.Load(2);
+		WorkshopScene.LoadCar(gl.carLoader[0], "car_coupe").SetMileage(1000);
+		WorkshopScene.LoadCar(gl.carLoader[1], "car_coupe").SetMileage(1000);
 		gl.Save();
 		GlobalData.SelectedCarLoader = "#CarLoader2";
 		GlobalData.NewMileage = 25;
 
 		Player.Reset();
-		gl = GarageScene.Build(2);
-		GarageScene.CarParts();
-		GarageScene.RunLoad(gl);
+		gl = WorkshopScene.Build(2);
+		WorkshopScene.CarParts();
+		WorkshopScene.RunLoad(gl);
 		Assert.Equal(1000, gl.carLoader[0].GetMileage());
 		Assert.Equal(1025, gl.carLoader[1].GetMileage());
 		Assert.Equal(0, GlobalData.NewMileage);
