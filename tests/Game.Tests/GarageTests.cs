@@ -150,4 +150,18 @@ public class GarageTests : ProfileTest
 			Environment.SetEnvironmentVariable("GAME_DATA_PATH", null);
 		}
 	}
+
+	[Fact]
+	public void WithNoSongsOnTheStationsTheJukeboxStaysSilentAndTheGarageLoads()
+	{
+		WorkshopScene.Load(0, g =>
+		{
+			Jukebox box = (Jukebox)WorkshopScene.Add("Jukebox", typeof(Jukebox), typeof(AudioSource));
+			box.radioMenu = (RadioMenu)WorkshopScene.Add("RadioStations", typeof(RadioMenu));
+		});
+		Jukebox.Get().NextSong();
+		Jukebox.Get().ChangeStation(3);
+		Assert.False(Jukebox.Get().GetComponent<AudioSource>().isPlaying);
+		Assert.Equal("", Jukebox.Get().GetAudioName());
+	}
 }

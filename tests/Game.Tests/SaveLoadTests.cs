@@ -297,6 +297,7 @@ public class SaveLoadTests : ProfileTest
 		{
 			Singleton<DifficultyManager>.Instance.SetDifficultyLevel(DifficultyLevel.Normal);
 			Singleton<DifficultyManager>.Instance.ActivateDifficultyLevel();
+			GlobalData.Load();
 		}
 	}
 
