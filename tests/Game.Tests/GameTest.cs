@@ -4,13 +4,16 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Each test starts from a fresh engine stand-in and its own save folder.
+// Each test starts from a fresh engine stand-in and its own save folder, inside a folder of its own
+// (the game writes profile backups beside the save folder).
 public abstract class GameTest : IDisposable
 {
-	protected readonly string SaveDir = Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
+	readonly string root = Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
+	protected readonly string SaveDir;
 
 	protected GameTest()
 	{
+		SaveDir = Path.Combine(root, "save");
 		Directory.CreateDirectory(SaveDir);
 		Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", SaveDir);
 		Host.Player.Reset();
@@ -19,6 +22,6 @@ public abstract class GameTest : IDisposable
 	public void Dispose()
 	{
 		Host.Player.Reset();
-		Directory.Delete(SaveDir, true);
+		Directory.Delete(root, true);
 	}
 }
