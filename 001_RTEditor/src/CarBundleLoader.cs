@@ -10,7 +10,7 @@ using Random = UnityEngine.Random;
 /// The car list. Each folder under StreamingAssets/Cars is one car "bundle" ("car_" + folder name
 /// in lower case, asked for as "&lt;car&gt;.cms"): config.txt, config1.txt ... and
 /// bodyconfig.txt, bodyconfig1.txt ... The model is art; its stand-in is an empty object with one
-/// empty child for each line of the model's list file (e.g. model.txt). Config keys read here:
+/// child mesh for each line of the model's list file (e.g. model.txt). Config keys read here:
 /// [0_main] name, suffix, dlc; [8_logic] minLevel, spawns (scene names, comma separated).
 /// </summary>
 public class CarBundleLoader : Singleton<CarBundleLoader>
@@ -202,7 +202,7 @@ public class CarBundleLoader : Singleton<CarBundleLoader>
 			{
 				if (line.Trim().Length > 0)
 				{
-					new GameObject(line.Trim()).transform.SetParent(model.transform, false);
+					new GameObject(line.Trim(), typeof(MeshRenderer)).transform.SetParent(model.transform, false);
 				}
 			}
 		}
