@@ -10,6 +10,7 @@ public static class Garage
 {
 	public static GameScript Script;
 	public static CarLoader Car;
+	public static Transform[] Places;
 
 	// Part prefabs are art: plain objects named as the car config asks for.
 	public static void Prefabs()
@@ -40,11 +41,29 @@ public static class Garage
 		Tree(item, "InventoryItem:Image", "Text:Text", "Condition:Image", "ConditionPercentage:Text", "ConditionText:Text", "LiveryIcon", "QualityCorner:Image",
 			"QualityCorner/QualityText:Text", "TuningCorner/TuningText:Text", "Color:Image", "OptimizedBG:Image", "Brand:Image");
 		Resources.assets["UI/NewInventoryItem"] = item;
+		// The garage places, in CarPlace order; the lifts carry a CarLifter with a "#lifter" switch.
+		Places = new Transform[8];
+		for (int i = 0; i < 8; i++)
+		{
+			Places[i] = new GameObject(((CarPlace)i).ToString()).transform;
+			Places[i].position = new Vector3(i * 5f, 0f, 0f);
+			if (i >= 2 && i <= 4)
+			{
+				Places[i].gameObject.AddComponent<CarLifter>();
+				new GameObject("#lifter", typeof(InteractiveObject)).transform.SetParent(Places[i], false);
+			}
+		}
 		Car = new GameObject("CarLoader").AddComponent<CarLoader>();
 		Car.carToLoad = "car_coupe";
 		Car.loadOnStart = true;
 		Car.addInteractiveObject = true;
+		Car.groundPosition = Places[(int)CarPlace.CarLifter1];
+		Car.SetupLoadPlace((int)CarPlace.CarLifter1);
+		CarLoaderPlaces places = new GameObject("CarLoaderPlaces").AddComponent<CarLoaderPlaces>();
+		places.carLoaders = new[] { Car };
+		places.places = Places;
 		Script = new GameObject("GameScript").AddComponent<GameScript>();
+		Script.CurrentSceneType = SceneType.Garage;
 		Player.RunFrames(10);
 		return Car;
 	}
