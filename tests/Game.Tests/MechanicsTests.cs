@@ -34,4 +34,59 @@ public class MechanicsTests : GameTest
 		Assert.True(CarLoaderPlaces.Get().GetOccupied(CarPlace.Entrance1));
 		Assert.False(CarLoaderPlaces.Get().GetOccupied(CarPlace.CarLifter1));
 	}
+
+	// The movable equipment beside the garage: tools the engine scene would place, each an interactive object.
+	static ToolsMoveManager Equipment()
+	{
+		ToolsMoveManager tools = new GameObject("ToolsMoveManager").AddComponent<ToolsMoveManager>();
+		tools.welder = new GameObject("Welder", typeof(InteractiveObject)).transform;
+		tools.oilbin = new GameObject("Oilbin", typeof(InteractiveObject)).transform;
+		return tools;
+	}
+
+	[Fact]
+	public void TheWelderMovedToTheCarRepairsItsBodyForItsCost()
+	{
+		CarLoader car = Garage.Build();
+		ToolsMoveManager tools = Equipment();
+		car.SetCondition(car.GetCarPart("body"), 0.3f);
+		GlobalData.AddPlayerMoney(5000);
+		int money = GlobalData.GetPlayerMoney();
+		tools.MoveTo(IOSpecialType.Welder, CarPlace.CarLifter1);
+		Assert.True(car.WelderIsConnected);
+		tools.Use(IOSpecialType.Welder);
+		Assert.Equal(1f, car.GetCarPart("body").condition);
+		Assert.Equal(money - GlobalData.Cost_UseWelder, GlobalData.GetPlayerMoney());
+	}
+
+	[Fact]
+	public void TheOilBinDrainsTheOilAndTheCanPoursFreshOil()
+	{
+		Garage.Prefabs();
+		new GameObject("korek_spustowy_1(0)").transform.SetParent(((GameObject)Resources.assets["engine_i4"]).transform, false);
+		CarLoader car = Garage.Build();
+		ToolsMoveManager tools = Equipment();
+		GameObject drain = new GameObject("Oil_drain");
+		new GameObject("Particles", typeof(ParticleSystem)).transform.SetParent(drain.transform, false);
+		ToolsManager manager = (ToolsManager)Garage.Add(new GameObject("ToolsManager"), typeof(ToolsManager));
+		typeof(ToolsManager).GetField("Oil_drain_h", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(manager, drain);
+		car.SetOilLevelAndCondition(0.6f, 0.4f);
+		int money = GlobalData.GetPlayerMoney();
+		tools.MoveTo(IOSpecialType.Oilbin, CarPlace.CarLifter1);
+		tools.Use(IOSpecialType.Oilbin);
+		Player.RunFrames(100);
+		Assert.Equal(0.6f, car.GetOilLevel());
+		Player.RunFrames(60);
+		Assert.Equal(0f, car.GetOilLevel());
+		Assert.Equal(0f, car.GetOilCondition());
+		Assert.Equal(money - GlobalData.Cost_UseOilbin, GlobalData.GetPlayerMoney());
+
+		PuszkaWlewOleju can = new GameObject("Oil_refill").AddComponent<PuszkaWlewOleju>();
+		can.carLoader = car;
+		Singleton<InputManager>.Instance.ChangeInput(true, true, true);
+		Rewired.ReInput.players.GetPlayer(0).SetButton("ActionMechanic", true);
+		Player.RunFrames(100);
+		Assert.InRange(car.GetOilLevel(), 0.35f, 0.45f);
+		Assert.Equal(car.GetOilLevel(), car.GetOilCondition(), 3);
+	}
 }

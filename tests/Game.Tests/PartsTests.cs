@@ -15,6 +15,8 @@ public static class Garage
 	// Part prefabs are art: plain objects named as the car config asks for.
 	public static void Prefabs()
 	{
+		if (Resources.assets.ContainsKey("#Dummy"))
+			return;
 		foreach (string n in new[] { "#Dummy", "tire_standard", "rim_17", "seat_standard", "steering_wheel_standard", "bench_standard", "engine_i4" })
 		{
 			var go = new GameObject(n);
