@@ -67,6 +67,8 @@ public static class Garage
 		Script = new GameObject("GameScript").AddComponent<GameScript>();
 		Script.CurrentSceneType = SceneType.Garage;
 		Player.RunFrames(10);
+		// GameLoader marks the garage ready once it has loaded.
+		GameManager.IsGameReady = true;
 		return Car;
 	}
 
@@ -80,7 +82,7 @@ public static class Garage
 			foreach (string n in parts[0].Split('/'))
 			{
 				Transform c = t.Find(n);
-				if (c == null) { c = new GameObject(n).transform; c.SetParent(t, false); }
+				if (c == null) { c = new GameObject(n, typeof(RectTransform)).transform; c.SetParent(t, false); }
 				t = c;
 			}
 			if (parts.Length > 1)
@@ -92,7 +94,7 @@ public static class Garage
 	public static System.Type Type(string name)
 	{
 		System.Reflection.Assembly a = typeof(GameScript).Assembly;
-		return a.GetType(name) ?? a.GetType("UnityEngine.UI." + name) ?? a.GetType("UnityEngine." + name);
+		return a.GetType(name) ?? a.GetType("UnityEngine.UI." + name) ?? a.GetType("UnityEngine." + name) ?? a.GetType("UnityEngine.UI.Extensions." + name);
 	}
 
 	// Adds a component as a scene holds it: serialized lists and arrays the inspector leaves empty are empty, not null.
