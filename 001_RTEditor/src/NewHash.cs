@@ -30,6 +30,15 @@ public class NewHash : Hashtable
 	}
 
 	/// <summary>
+	/// As in the constructor, a key added again replaces its value: the chooser adds "Item" to a
+	/// preview hash that already holds one.
+	/// </summary>
+	public override void Add(object key, object value)
+	{
+		this[key] = value;
+	}
+
+	/// <summary>
 	/// Copies every entry of other into this one, replacing values under the same key.
 	/// </summary>
 	public void Add(NewHash other)

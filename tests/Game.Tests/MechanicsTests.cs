@@ -1,3 +1,4 @@
+using System.Linq;
 using Host;
 using Mk2.Scripting;
 using UnityEngine;
@@ -88,5 +89,64 @@ public class MechanicsTests : GameTest
 		Player.RunFrames(100);
 		Assert.InRange(car.GetOilLevel(), 0.35f, 0.45f);
 		Assert.Equal(car.GetOilLevel(), car.GetOilCondition(), 3);
+	}
+
+	static void Hold(string action, bool held)
+	{
+		Singleton<InputManager>.Instance.ChangeInput(true, true, true);
+		Rewired.ReInput.players.GetPlayer(0).SetButton(action, held);
+	}
+
+	[Fact]
+	public void HoldingTheActionOnAPartInExamineModeExaminesItAfterASecond()
+	{
+		Garage.EngineParts("alternator_1");
+		CarLoader car = Garage.Build();
+		PartScript part = car.GetEngine().GetComponentInChildren<PartScript>();
+		GameMode.Get().SetCurrentMode(gameMode.ExamineCondition);
+		Garage.Script.SetPartMouseOver(part);
+		Hold("ActionMechanic", true);
+		Player.RunFrames(40);
+		Assert.False(part.IsExamined());
+		Player.RunFrames(15);
+		Assert.True(part.IsExamined());
+	}
+
+	[Fact]
+	public void InstantExamineUpgradeExaminesThreeMountedParts()
+	{
+		Garage.EngineParts("alternator_1", "rozrusznik_1", "swieca_1", "filtrOleju_1", "pasekRozrzadu_1");
+		CarLoader car = Garage.Build();
+		car.RunInstantExamine();
+		Assert.DoesNotContain(car.GetEngine().GetComponentsInChildren<PartScript>(), p => p.IsExamined());
+		Singleton<UpgradeSystem>.Instance.UnlockUpgrade("instant_examine", 1);
+		car.RunInstantExamine();
+		Assert.Equal(3, car.GetEngine().GetComponentsInChildren<PartScript>().Count(p => p.IsExamined()));
+	}
+
+	[Fact]
+	public void TheMultimeterIsLockedUntilBoughtThenReportsTheElectronicParts()
+	{
+		Garage.EngineParts("alternator_1", "rozrusznik_1", "swieca_1");
+		CarLoader car = Garage.Build();
+		GameObject camera = new GameObject("Camera", typeof(Camera));
+		camera.tag = "MainCamera";
+		GameObject meter = new GameObject("Multimeter", typeof(RotateObjectByMouse));
+		Garage.Tree(meter, "Multimeter_1_switch", "Canvas/Text:Text");
+		meter.SetActive(false);
+		ToolsManager tools = (ToolsManager)Garage.Add(new GameObject("ToolsManager"), typeof(ToolsManager));
+		var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+		typeof(ToolsManager).GetField("Multimeter_h", flags).SetValue(tools, meter);
+		typeof(ToolsManager).GetField("CarToolsRenderCamera", flags).SetValue(tools, new GameObject("CarToolsRenderCamera"));
+		Point(car.GetCarPart("hood").handle, "#hood");
+
+		Assert.False(GameManager.Get().CheckOptionIsAvaiable("electronic"));
+		Singleton<UpgradeSystem>.Instance.UnlockUpgrade("unlock_electronic", 1);
+		Assert.True(GameManager.Get().CheckOptionIsAvaiable("electronic"));
+		tools.ShowAndUse(ExamineType.Electronic);
+		Player.RunFrames(600);
+		Assert.Equal(ExamineType.Electronic, Garage.Script.GetCurrentExamineType());
+		Assert.Equal(new[] { "alternator_1", "rozrusznik_1" }, car.GetEngine().GetComponentsInChildren<PartScript>().Where(p => p.IsExamined()).Select(p => p.GetID()));
+		Assert.Equal("Parts examined: 2", UIManager.Get().transform.Find("ExamineReport/Buttons/TextExamineReport").GetComponent<UnityEngine.UI.Text>().text);
 	}
 }

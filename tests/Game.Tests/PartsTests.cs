@@ -11,6 +11,10 @@ public static class Garage
 	public static GameScript Script;
 	public static CarLoader Car;
 	public static Transform[] Places;
+	static GameObject holder;
+	// An inventory entry's children, as the item prefab and the chooser's preview hold them.
+	static readonly string[] Item = { "InventoryItem:Image", "Text:Text", "Condition:Image", "ConditionPercentage:Text", "ConditionText:Text", "LiveryIcon",
+		"QualityCorner:Image", "QualityCorner/QualityText:Text", "TuningCorner/TuningText:Text", "Color:Image", "OptimizedBG:Image", "Brand:Image" };
 
 	// Part prefabs are art: plain objects named as the car config asks for.
 	public static void Prefabs()
@@ -18,31 +22,54 @@ public static class Garage
 		if (Resources.assets.ContainsKey("#Dummy"))
 			return;
 		foreach (string n in new[] { "#Dummy", "tire_standard", "rim_17", "seat_standard", "steering_wheel_standard", "bench_standard", "engine_i4" })
-		{
-			var go = new GameObject(n);
-			go.SetActive(false);
-			Resources.assets[n] = go;
-		}
+			Prefab(n, new GameObject(n));
 		var shaft = new GameObject("walNapedowy_1(0)");
 		shaft.transform.SetParent(((GameObject)Resources.assets["#Dummy"]).transform, false);
 		foreach (string j in new[] { "koncowka_tyl", "koncowka_przod", "srodek_tyl" })
 			new GameObject(j).transform.SetParent(shaft.transform, false);
 	}
 
+	// Registers an engine-built prefab: kept out of the running scene under an inactive holder, itself active like a prefab asset.
+	public static GameObject Prefab(string path, GameObject go)
+	{
+		if (holder == null)
+		{
+			holder = new GameObject("Prefabs");
+			holder.SetActive(false);
+		}
+		go.transform.SetParent(holder.transform, false);
+		Resources.assets[path] = go;
+		return go;
+	}
+
+	// Puts parts of the catalogue on the engine prefab, each a PartScript under the engine.
+	public static void EngineParts(params string[] ids)
+	{
+		Prefabs();
+		foreach (string id in ids)
+			new GameObject(id).AddComponent<PartScript>().transform.SetParent(((GameObject)Resources.assets["engine_i4"]).transform, false);
+	}
+
 	public static CarLoader Build()
 	{
 		Prefabs();
+		// The UI windows exist before the UIManager wakes and registers them.
+		GameObject ui = new GameObject("UIManager", typeof(RectTransform));
+		Tree(ui, "CanvasInventory/Inventory/Content/ScrollRect/Content", "NewChooseItemsMenu:CanvasGroup", "NewChooseItemsMenu/ItemPreview/Preview:ButtonAction,Button", "NewChooseItemsMenu/ItemPreview/NewInventoryItem",
+			"NewChooseItemsMenu/ItemPreview/NewInventoryGroupItem", "NewChooseItemsMenu/SmallItems/Scroll View/Viewport/Content", "ItemsToChoose/SmallItems/Scroll View/Viewport/Content",
+			"ItemsToChoose/SmallItems/Scroll View/Frame1", "ItemsToChoose:ItemsToChoose,CanvasGroup", "NewChooseItemsMenu/WindowTitle:Text,TextLocalize", "ExamineReport:ExamineReport,CanvasGroup", "ExamineReport/MainWindow/PartsList/Content/ScrollRect/Content",
+			"ExamineReport/Buttons/TextExamineReport:Text", "ExamineReport/Buttons/CloseButton:ButtonAction");
+		// The chooser's preview of the picked entry (the first child of ItemPreview).
+		GameObject preview = ui.transform.Find("NewChooseItemsMenu/ItemPreview/Preview").gameObject;
+		Tree(preview, Item);
+		Tree(preview, "InventoryItem:AspectRatioFitter", "QualityBG:Image", "QualityValue:Text", "ConditionBackground", "ConditionBG", "ColorBG", "ColorText",
+			"EngineChartBG", "EngineChart", "EnginePowerBG", "TextFactoryPower", "ValueMaxPower:Text", "ValueMaxTorque:Text");
 		foreach (System.Type t in new[] { typeof(ProfileManager), typeof(Localization), typeof(GameInventory), typeof(CarBundleLoader), typeof(Inventory),
-			typeof(GroupInventory), typeof(GameMode), typeof(UIManager), typeof(GameManager), typeof(SoundManager) })
-			Add(new GameObject(t.Name), t);
-		Tree(UIManager.Get().gameObject, "CanvasInventory/Inventory/Content/ScrollRect/Content", "NewChooseItemsMenu:CanvasGroup", "NewChooseItemsMenu/ItemPreview/NewInventoryItem",
-			"NewChooseItemsMenu/ItemPreview/NewInventoryGroupItem", "NewChooseItemsMenu/SmallItems/Scroll View/Viewport/Content", "ItemsToChoose:ItemsToChoose,CanvasGroup", "ItemsToChoose/SmallItems/Scroll View/Viewport/Content");
-		GameObject item = new GameObject("NewInventoryItem");
-		item.SetActive(false);
-		item.AddComponent<ButtonAction>();
-		Tree(item, "InventoryItem:Image", "Text:Text", "Condition:Image", "ConditionPercentage:Text", "ConditionText:Text", "LiveryIcon", "QualityCorner:Image",
-			"QualityCorner/QualityText:Text", "TuningCorner/TuningText:Text", "Color:Image", "OptimizedBG:Image", "Brand:Image");
-		Resources.assets["UI/NewInventoryItem"] = item;
+			typeof(GroupInventory), typeof(GameMode), typeof(UIManager), typeof(GameManager), typeof(SoundManager), typeof(AchievementSystem) })
+			Add(t == typeof(UIManager) ? ui : new GameObject(t.Name), t);
+		GameObject bar = Prefab("UI/PartBar", new GameObject("PartBar", typeof(RectTransform)));
+		Tree(bar, "ConditionBar/ImageCondition:Image", "ConditionBar/ValueConditionPercentage:Text", "PartName:Text");
+		Tree(Prefab("UI/NewInventoryItem", new GameObject("NewInventoryItem", typeof(RectTransform), typeof(ButtonAction))), Item);
 		// The garage places, in CarPlace order; the lifts carry a CarLifter with a "#lifter" switch.
 		Places = new Transform[8];
 		for (int i = 0; i < 8; i++)
@@ -134,9 +161,9 @@ public class PartsTests : GameTest
 		GameMode.Get().SetCurrentMode(gameMode.GarageAssemble);
 		Garage.Click("#door_front_left", 1);
 		Player.RunFrames(2);
-		// The chooser's preview of the item stores it as the one to mount; clicking it sends SelectItem.
-		GameManager.Get().SelectedItemToMount = door;
-		GameManager.Get().ButtonAccept(new NewHash("Type", "SelectItem", "Item", door));
+		// The chooser lists the door; Enter confirms its preview.
+		Singleton<InputManager>.Instance.ChangeInput(true, true, true);
+		Rewired.ReInput.players.GetPlayer(0).SetButton("UIEnter", true);
 		Player.RunFrames(5);
 		Assert.False(car.IsPartUnmounted("door_front_left"));
 		Assert.Empty(Inventory.Get().GetItems("car_coupe-door_front_left"));
