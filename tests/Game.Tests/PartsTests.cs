@@ -58,7 +58,7 @@ public static class Garage
 		Tree(ui, "CanvasInventory/Inventory/Content/ScrollRect/Content", "NewChooseItemsMenu:CanvasGroup", "NewChooseItemsMenu/ItemPreview/Preview:ButtonAction,Button", "NewChooseItemsMenu/ItemPreview/NewInventoryItem",
 			"NewChooseItemsMenu/ItemPreview/NewInventoryGroupItem", "NewChooseItemsMenu/SmallItems/Scroll View/Viewport/Content", "ItemsToChoose/SmallItems/Scroll View/Viewport/Content",
 			"ItemsToChoose/SmallItems/Scroll View/Frame1", "ItemsToChoose:ItemsToChoose,CanvasGroup", "NewChooseItemsMenu/WindowTitle:Text,TextLocalize", "ExamineReport:ExamineReport,CanvasGroup", "ExamineReport/MainWindow/PartsList/Content/ScrollRect/Content",
-			"ExamineReport/Buttons/TextExamineReport:Text", "ExamineReport/Buttons/CloseButton:ButtonAction");
+			"ExamineReport/Buttons/TextExamineReport:Text", "ExamineReport/Buttons/CloseButton:ButtonAction", "Blocker", "Info", "CreateGroupMenu:CanvasGroup");
 		// The chooser's preview of the picked entry (the first child of ItemPreview).
 		GameObject preview = ui.transform.Find("NewChooseItemsMenu/ItemPreview/Preview").gameObject;
 		Tree(preview, Item);
@@ -69,6 +69,10 @@ public static class Garage
 			Add(t == typeof(UIManager) ? ui : new GameObject(t.Name), t);
 		GameObject bar = Prefab("UI/PartBar", new GameObject("PartBar", typeof(RectTransform)));
 		Tree(bar, "ConditionBar/ImageCondition:Image", "ConditionBar/ValueConditionPercentage:Text", "PartName:Text");
+		GameObject group = Prefab("UI/NewInventoryGroupItem", new GameObject("NewInventoryGroupItem", typeof(RectTransform), typeof(ButtonAction)));
+		Tree(group, Item);
+		Tree(group, "Item1:Image", "Item2:Image", "Item3:Image", "Item4:Image");
+		Tree(Prefab("UI/NewInformationWindow", new GameObject("NewInformationWindow", typeof(RectTransform))), "Text:Text");
 		Tree(Prefab("UI/NewInventoryItem", new GameObject("NewInventoryItem", typeof(RectTransform), typeof(ButtonAction))), Item);
 		// The garage places, in CarPlace order; the lifts carry a CarLifter with a "#lifter" switch.
 		Places = new Transform[8];
@@ -167,5 +171,39 @@ public class PartsTests : GameTest
 		Player.RunFrames(5);
 		Assert.False(car.IsPartUnmounted("door_front_left"));
 		Assert.Empty(Inventory.Get().GetItems("car_coupe-door_front_left"));
+	}
+
+	[Fact]
+	public void TheEngineCraneTakesTheDrainedEngineOutAsAGroupThatSavesAndSeparates()
+	{
+		Garage.EngineParts("alternator_1", "rozrusznik_1");
+		((GameObject)Resources.assets["engine_i4"]).AddComponent<InteractiveObject>().type = "#engine";
+		CarLoader car = Garage.Build();
+		new GameObject("ScreenFader").AddComponent<ScreenFader>();
+		Garage.Add(new GameObject("ToolsManager"), typeof(ToolsManager));
+		ToolsMoveManager tools = new GameObject("ToolsMoveManager").AddComponent<ToolsMoveManager>();
+		tools.engineCrane = new GameObject("EngineCrane", typeof(InteractiveObject)).transform;
+		tools.MoveTo(IOSpecialType.EngineCrane, CarPlace.CarLifter1);
+
+		car.SetOilLevelAndCondition(0.5f, 1f);
+		tools.Use(IOSpecialType.EngineCrane);
+		Player.RunFrames(100);
+		Assert.Empty(GroupInventory.Get().GetGroupInventory());
+		Assert.Equal("Drain the oil first.", UIManager.Get().transform.Find("Info").GetComponentInChildren<UnityEngine.UI.Text>().text);
+
+		car.SetOilLevelAndCondition(0f, 0f);
+		tools.Use(IOSpecialType.EngineCrane);
+		Player.RunFrames(200);
+		NewGroupItem engine = GroupInventory.Get().GetGroupInventory().Single();
+		Assert.Equal("engine_i4", engine.GroupName);
+		Assert.Equal(new[] { "alternator_1", "rozrusznik_1" }, engine.ItemList.Select(i => i.ID));
+		Assert.All(car.GetEngine().GetComponentsInChildren<PartScript>(true), p => Assert.True(p.IsUnmounted()));
+
+		GroupInventory.Get().Save();
+		GameManager.Get().ButtonAccept(new NewHash("Type", "Separate", "Item", engine));
+		Assert.Empty(GroupInventory.Get().GetGroupInventory());
+		Assert.Equal(2, Inventory.Get().GetItems("All").Count);
+		GroupInventory.Get().Load();
+		Assert.Equal(new[] { "alternator_1", "rozrusznik_1" }, GroupInventory.Get().GetGroupInventory().Single().ItemList.Select(i => i.ID));
 	}
 }
