@@ -55,7 +55,8 @@ public static class Garage
 		Prefabs();
 		// The UI windows exist before the UIManager wakes and registers them.
 		GameObject ui = new GameObject("UIManager", typeof(RectTransform));
-		Tree(ui, "CanvasInventory/Inventory/Content/ScrollRect/Content", "NewChooseItemsMenu:CanvasGroup", "NewChooseItemsMenu/ItemPreview/Preview:ButtonAction,Button", "NewChooseItemsMenu/ItemPreview/NewInventoryItem",
+		Tree(ui, "CanvasInventory/Inventory/Content/ScrollRect/Content", "CanvasWarehouse/Warehouse/ContentWarehouse/ScrollRect/Content",
+			"CanvasWarehouse/Warehouse/ContentInventory/ScrollRect/Content", "NewChooseItemsMenu:CanvasGroup", "NewChooseItemsMenu/ItemPreview/Preview:ButtonAction,Button", "NewChooseItemsMenu/ItemPreview/NewInventoryItem",
 			"NewChooseItemsMenu/ItemPreview/NewInventoryGroupItem", "NewChooseItemsMenu/SmallItems/Scroll View/Viewport/Content", "ItemsToChoose/SmallItems/Scroll View/Viewport/Content",
 			"ItemsToChoose/SmallItems/Scroll View/Frame1", "ItemsToChoose:ItemsToChoose,CanvasGroup", "NewChooseItemsMenu/WindowTitle:Text,TextLocalize", "ExamineReport:ExamineReport,CanvasGroup", "ExamineReport/MainWindow/PartsList/Content/ScrollRect/Content",
 			"ExamineReport/Buttons/TextExamineReport:Text", "ExamineReport/Buttons/CloseButton:ButtonAction", "Blocker", "Info", "CreateGroupMenu:CanvasGroup");
@@ -205,5 +206,38 @@ public class PartsTests : GameTest
 		Assert.Equal(2, Inventory.Get().GetItems("All").Count);
 		GroupInventory.Get().Load();
 		Assert.Equal(new[] { "alternator_1", "rozrusznik_1" }, GroupInventory.Get().GetGroupInventory().Single().ItemList.Select(i => i.ID));
+	}
+
+	[Fact]
+	public void TheCraneSwapsInAnotherEngineOnlyOnThePlayersOwnCar()
+	{
+		Garage.EngineParts("alternator_1");
+		GameObject i6 = Garage.Prefab("engine_i6", new GameObject("engine_i6"));
+		foreach (string id in new[] { "alternator_1", "swieca_1" })
+			new GameObject(id).AddComponent<PartScript>().transform.SetParent(i6.transform, false);
+		CarLoader car = Garage.Build();
+		new GameObject("ScreenFader").AddComponent<ScreenFader>();
+		ToolsMoveManager tools = new GameObject("ToolsMoveManager").AddComponent<ToolsMoveManager>();
+		tools.engineCrane = new GameObject("EngineCrane", typeof(InteractiveObject)).transform;
+		tools.MoveTo(IOSpecialType.EngineCrane, CarPlace.CarLifter1);
+		NewGroupItem engine = new NewGroupItem("engine_i6", new System.Collections.Generic.List<NewInventoryItem> { new NewInventoryItem("alternator_1", 0.8f, true) }, Vector3.one);
+		GroupInventory.Get().Add(engine);
+		NewHash pick = new NewHash("Type", "SelectGroup", "EngineCraneMount", true, "Item", engine);
+
+		car.SetCustomerCar(true, 1);
+		GameManager.Get().ButtonAccept(pick);
+		Player.RunFrames(100);
+		Assert.Equal("engine_i4", car.GetEngine().name);
+		Assert.Equal("Only your own car can get another engine.", UIManager.Get().transform.Find("Info").GetComponentInChildren<UnityEngine.UI.Text>().text);
+
+		car.SetCustomerCar(false, -1);
+		GameManager.Get().ButtonAccept(pick);
+		Player.RunFrames(200);
+		Assert.Equal("engine_i6", car.GetEngine().name);
+		Assert.Equal("engine_i6", car.GetEngineSwap());
+		PartScript[] parts = car.GetEngine().GetComponentsInChildren<PartScript>(true);
+		Assert.Equal(0.8f, parts.Single(p => p.GetID() == "alternator_1").GetCondition());
+		Assert.True(parts.Single(p => p.GetID() == "swieca_1").IsUnmounted());
+		Assert.Empty(GroupInventory.Get().GetGroupInventory());
 	}
 }
