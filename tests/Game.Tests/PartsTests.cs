@@ -240,4 +240,25 @@ public class PartsTests : GameTest
 		Assert.True(parts.Single(p => p.GetID() == "swieca_1").IsUnmounted());
 		Assert.Empty(GroupInventory.Get().GetGroupInventory());
 	}
+
+	[Fact]
+	public void ANewEngineBlockGoesOnTheStandOnceTheGarageIsUpgraded()
+	{
+		Garage.EngineParts("alternator_1", "swieca_1");
+		Garage.Build();
+		Transform stand = new GameObject("EngineStandBase").transform;
+		new GameObject("EngineStand", typeof(PartScriptCuller)).transform.SetParent(stand, false);
+		typeof(GameScript).GetField("EngineStand", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Garage.Script, stand.Find("EngineStand"));
+
+		Assert.False(GameManager.Get().CheckOptionIsAvaiable("engine_new"));
+		Singleton<UpgradeSystem>.Instance.UnlockUpgrade("garage_upgrade", 1);
+		Singleton<UpgradeSystem>.Instance.UnlockUpgrade("garage_upgrade", 2);
+		Assert.True(GameManager.Get().CheckOptionIsAvaiable("engine_new"));
+		GameManager.Get().ButtonAccept(new NewHash("Type", "NewEngine", "Item", new NewInventoryItem("engine_i4", true)));
+		Player.RunFrames(5);
+		Transform block = stand.Find("EngineStand/engine_i4");
+		Assert.NotNull(block);
+		Assert.All(block.GetComponentsInChildren<PartScript>(true), p => Assert.True(p.IsUnmounted()));
+		Assert.Equal("engine_i4", Garage.Script.GetGroupOnEngineStand().GroupName);
+	}
 }
