@@ -56,4 +56,81 @@ public class InteractionTests : GameTest
 		Press("UISubmit");
 		Assert.Equal(gameMode.ExamineCondition, GameMode.Get().GetCurrentMode());
 	}
+
+	// The tuning panel as the UI holds it: ten gear rows after a header, a gear count selector and a final drive slider.
+	static GearboxesMenu TuneMenu()
+	{
+		GameObject menu = new GameObject("TuneMenu", typeof(RectTransform), typeof(CanvasGroup));
+		Garage.Tree(menu, "Content/Bg/Header", "Content/GearsAmount/ButtonNext:Button", "Content/GearsAmount/ButtonPrev:Button", "Content/GearsAmount/OptionText:Text",
+			"Content/GearsAmount:UINumberSelector", "Content/GearsAmountText:Text", "Content/FinalRatio:Slider");
+		for (int i = 1; i <= 10; i++)
+			Garage.Tree(menu, "Content/Bg/Gear" + i + ":Slider", "Content/Bg/Gear" + i + "/ValueKMH:Text");
+		foreach (UnityEngine.UI.Slider slider in menu.GetComponentsInChildren<UnityEngine.UI.Slider>())
+		{
+			slider.minValue = 0.1f;
+			slider.maxValue = 6f;
+		}
+		menu.transform.SetParent(UIManager.Get().transform, false);
+		GearboxesMenu tune = (GearboxesMenu)Garage.Add(menu, typeof(GearboxesMenu));
+		var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+		typeof(GearboxesMenu).GetField("gearsAmountText", flags).SetValue(tune, menu.transform.Find("Content/GearsAmountText").GetComponent<UnityEngine.UI.Text>());
+		typeof(GearboxesMenu).GetField("gearsFinalRatioSlider", flags).SetValue(tune, menu.transform.Find("Content/FinalRatio").GetComponent<UnityEngine.UI.Slider>());
+		tune.OnActiveStateChanged = (w, b) => { };
+		return tune;
+	}
+
+	[Fact]
+	public void TuneMenuSetsTheTunedGearboxRatiosWhichTheCarFileKeeps()
+	{
+		Garage.Prefabs();
+		GameObject box = new GameObject("r4_gearbox_rwd", typeof(PartScript), typeof(GearboxHandle));
+		box.transform.SetParent(((GameObject)Resources.assets["engine_i4"]).transform, false);
+		CarLoader car = Garage.Build();
+		GearboxesMenu tune = TuneMenu();
+		PieMenuController pie = Pie();
+		GearboxHandle handle = car.GetRoot().GetComponentInChildren<GearboxHandle>();
+		handle.GetComponent<PartScript>().TunePart("t_r4_gearbox_rwd");
+		GameObject hood = car.GetCarPart("hood").handle;
+		Player.RunFrames(2);
+
+		// Customer cars are refused.
+		car.SetCustomerCar(true, 1);
+		GameMode.Get().SetCurrentMode(gameMode.Garage);
+		Garage.Script.SetIOMouseOver(hood, "#hood", hood.GetComponent<InteractiveObject>());
+		Press("PieMenu");
+		// !GarageDisassemble=mode_garage, mode_part_unmount, mode_group_unmount, inventory, settings, tune_menu
+		PointAt(pie, 5, 6);
+		Press("UISubmit");
+		Assert.Equal("Customer cars cannot be tuned.", UIManager.Get().transform.Find("Info").GetComponentInChildren<UnityEngine.UI.Text>().text);
+		Assert.False(tune.IsActive());
+
+		Press("UIEnter");
+		Player.RunFrames(30);
+		Assert.False(UIManager.Get().IsActive("Info"));
+
+		car.SetCustomerCar(false, -1);
+		GameMode.Get().SetCurrentMode(gameMode.Garage);
+		Garage.Script.SetIOMouseOverNull();
+		Garage.Script.SetIOMouseOver(hood, "#hood", hood.GetComponent<InteractiveObject>());
+		Press("PieMenu");
+		PointAt(pie, 5, 6);
+		Press("UISubmit");
+		Assert.True(tune.IsActive());
+		tune.transform.Find("Content/GearsAmount/ButtonNext").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+		tune.transform.Find("Content/Bg/Gear6").GetComponent<UnityEngine.UI.Slider>().value = 0.7f;
+		tune.transform.Find("Content/FinalRatio").GetComponent<UnityEngine.UI.Slider>().value = 2.5f;
+		tune.ChangeFinalRatioAmount();
+		tune.UpdateGearbox();
+		float[] ratios = { -3.3f, 3.3f, 2.2f, 1.5f, 1.1f, 0.9f, 0.7f };
+		Assert.Equal(ratios, handle.gearRatio);
+		Assert.Equal(2.5f, handle.finalDriveRatio);
+
+		car.SaveCarToFile();
+		handle.gearRatio = null;
+		car.StartCoroutine(car.LoadCarFromFile("CarLoader"));
+		Player.RunFrames(30);
+		handle = car.GetRoot().GetComponentInChildren<GearboxHandle>();
+		Assert.Equal(ratios, handle.gearRatio);
+		Assert.Equal(2.5f, handle.finalDriveRatio);
+	}
 }

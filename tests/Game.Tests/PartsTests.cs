@@ -53,6 +53,9 @@ public static class Garage
 	public static CarLoader Build()
 	{
 		Prefabs();
+		// The platform input outlives a scene: buttons an earlier run held are let go.
+		foreach (string action in new[] { "UIEnter", "ActionMechanic", "PieMenu", "UISubmit" })
+			Rewired.ReInput.players.GetPlayer(0).SetButton(action, false);
 		// The UI windows exist before the UIManager wakes and registers them.
 		GameObject ui = new GameObject("UIManager", typeof(RectTransform));
 		Tree(ui, "CanvasInventory/Inventory/Content/ScrollRect/Content", "CanvasWarehouse/Warehouse/ContentWarehouse/ScrollRect/Content",
@@ -73,7 +76,7 @@ public static class Garage
 		GameObject group = Prefab("UI/NewInventoryGroupItem", new GameObject("NewInventoryGroupItem", typeof(RectTransform), typeof(ButtonAction)));
 		Tree(group, Item);
 		Tree(group, "Item1:Image", "Item2:Image", "Item3:Image", "Item4:Image");
-		Tree(Prefab("UI/NewInformationWindow", new GameObject("NewInformationWindow", typeof(RectTransform))), "Text:Text");
+		Tree(Prefab("UI/NewInformationWindow", new GameObject("NewInformationWindow", typeof(RectTransform), typeof(AskWindowBehaviour))), "Text:Text");
 		Tree(Prefab("UI/NewInventoryItem", new GameObject("NewInventoryItem", typeof(RectTransform), typeof(ButtonAction))), Item);
 		// The garage places, in CarPlace order; the lifts carry a CarLifter with a "#lifter" switch.
 		Places = new Transform[8];
@@ -169,6 +172,8 @@ public class PartsTests : GameTest
 		// The chooser lists the door; Enter confirms its preview.
 		Singleton<InputManager>.Instance.ChangeInput(true, true, true);
 		Rewired.ReInput.players.GetPlayer(0).SetButton("UIEnter", true);
+		Player.RunFrames(1);
+		Rewired.ReInput.players.GetPlayer(0).SetButton("UIEnter", false);
 		Player.RunFrames(5);
 		Assert.False(car.IsPartUnmounted("door_front_left"));
 		Assert.Empty(Inventory.Get().GetItems("car_coupe-door_front_left"));

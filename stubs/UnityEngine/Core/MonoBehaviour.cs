@@ -204,9 +204,10 @@ namespace UnityEngine
 				}
 			RunCoroutines(false);
 			Each("LateUpdate");
-			RunCoroutines(true);
+			// Destroyed objects are gone before the frame ends, so WaitForEndOfFrame resumes after them.
 			foreach (var d in destroyQueue.ToArray())
 				if (d.Item2 <= Time.time) { destroyQueue.Remove(d); DestroyNow(d.Item1); }
+			RunCoroutines(true);
 			SceneManagement.SceneManager.LoadPending();
 		}
 	}
