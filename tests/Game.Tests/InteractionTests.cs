@@ -133,4 +133,49 @@ public class InteractionTests : GameTest
 		Assert.Equal(ratios, handle.gearRatio);
 		Assert.Equal(2.5f, handle.finalDriveRatio);
 	}
+
+	[Fact]
+	public void SittingInTheCarTheEngineStartsOnlyWithAWorkingStarterAndStopsOnExit()
+	{
+		Garage.EngineParts("rozrusznik_1");
+		((GameObject)Resources.assets["seat_standard"]).AddComponent<InteractiveObject>();
+		CarLoader car = Garage.Build();
+		GameObject camera = new GameObject("Camera", typeof(Camera), typeof(FPSCamera), typeof(OrbitCamera), typeof(CameraManager));
+		camera.tag = "MainCamera";
+		new GameObject("ScreenFader").AddComponent<ScreenFader>();
+		EngineStartAudio engine = new GameObject("EngineStartAudio").AddComponent<EngineStartAudio>();
+		PieMenuController pie = Pie();
+		PartScript starter = car.GetEngine().GetComponentInChildren<PartScript>();
+		starter.SetCondition(0.1f);
+
+		GameMode.Get().SetCurrentMode(gameMode.GarageAssemble);
+		GameObject seat = car.GetCarPart("seatLeft").handle;
+		Garage.Script.SetIOMouseOver(seat, "#seatLeft", seat.GetComponent<InteractiveObject>());
+		Garage.Script.ClickIO(0);
+		Player.RunFrames(100);
+		Assert.Equal(gameMode.Interior, GameMode.Get().GetCurrentMode());
+		Assert.Same(Garage.Script.SitInsidePosition, camera.transform.parent);
+
+		// !InsideCar=car_run, car_drive, mode_interior_assemble, mode_interior_disassemble
+		Press("PieMenu");
+		PointAt(pie, 0, 4);
+		Press("UISubmit");
+		Player.RunFrames(50);
+		Assert.False(engine.working);
+
+		starter.SetCondition(1f);
+		GameMode.Get().SetCurrentMode(gameMode.Interior);
+		Player.RunFrames(30);
+		Press("PieMenu");
+		PointAt(pie, 0, 4);
+		Press("UISubmit");
+		Player.RunFrames(50);
+		Assert.True(engine.working);
+		Assert.Equal(800f, engine.currentRpm);
+
+		Press("ExitFromMechanic");
+		Player.RunFrames(100);
+		Assert.False(engine.working);
+		Assert.Equal(gameMode.Garage, GameMode.Get().GetCurrentMode());
+	}
 }

@@ -54,7 +54,7 @@ public static class Garage
 	{
 		Prefabs();
 		// The platform input outlives a scene: buttons an earlier run held are let go.
-		foreach (string action in new[] { "UIEnter", "ActionMechanic", "PieMenu", "UISubmit" })
+		foreach (string action in new[] { "UIEnter", "ActionMechanic", "PieMenu", "UISubmit", "ExitFromMechanic" })
 			Rewired.ReInput.players.GetPlayer(0).SetButton(action, false);
 		// The UI windows exist before the UIManager wakes and registers them.
 		GameObject ui = new GameObject("UIManager", typeof(RectTransform));
