@@ -36,6 +36,17 @@ public class MechanicsTests : GameTest
 		Assert.False(CarLoaderPlaces.Get().GetOccupied(CarPlace.CarLifter1));
 	}
 
+	[Fact]
+	public void MoveCarIsRefusedWhileTheFrontWheelsDifferInSize()
+	{
+		CarLoader car = Garage.Build();
+		car.SetWheelSize(225, 17, 45, WheelType.FrontLeft);
+		GameManager.Get().ButtonAccept(new NewHash("Type", "MoveCar", "PositionFrom", car, "PositionTo", (int)CarPlace.Entrance1));
+		Player.RunFrames(60);
+		Assert.Equal(Garage.Places[(int)CarPlace.CarLifter1], car.groundPosition);
+		Assert.Equal("The front wheels differ in size.", UIManager.Get().transform.Find("Info").GetComponentInChildren<UnityEngine.UI.Text>().text);
+	}
+
 	// The movable equipment beside the garage: tools the engine scene would place, each an interactive object.
 	static ToolsMoveManager Equipment()
 	{

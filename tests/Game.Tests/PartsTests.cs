@@ -23,6 +23,11 @@ public static class Garage
 			return;
 		foreach (string n in new[] { "#Dummy", "tire_standard", "rim_17", "seat_standard", "steering_wheel_standard", "bench_standard", "engine_i4" })
 			Prefab(n, new GameObject(n));
+		// A sized rim has a centre and a width mesh (a rim without children is a one-piece wheel).
+		Tree((GameObject)Resources.assets["rim_17"], "srodek:SkinnedMeshRenderer", "szerokosc:SkinnedMeshRenderer");
+		((GameObject)Resources.assets["tire_standard"]).AddComponent<SkinnedMeshRenderer>();
+		// The config's placeholder stands in for the suspension sets too, which carry a box collider.
+		((GameObject)Resources.assets["#Dummy"]).AddComponent<BoxCollider>();
 		var shaft = new GameObject("walNapedowy_1(0)");
 		shaft.transform.SetParent(((GameObject)Resources.assets["#Dummy"]).transform, false);
 		foreach (string j in new[] { "koncowka_tyl", "koncowka_przod", "srodek_tyl" })
