@@ -185,6 +185,21 @@ public class PartsTests : GameTest
 	}
 
 	[Fact]
+	public void AClickOpensTheHoodButNotADoorWhileTheCarIsOnALifter()
+	{
+		CarLoader car = Garage.Build();
+		GameMode.Get().SetCurrentMode(gameMode.GarageDisassemble);
+		Garage.Click("#hood", 0);
+		Garage.Click("#door_front_left", 0);
+		Player.RunFrames(100);
+		Assert.True(car.GetCarPart("hood").switched);
+		Assert.False(car.GetCarPart("door_front_left").switched);
+		Garage.Click("#hood", 0);
+		Player.RunFrames(100);
+		Assert.False(car.GetCarPart("hood").switched);
+	}
+
+	[Fact]
 	public void TheEngineCraneTakesTheDrainedEngineOutAsAGroupThatSavesAndSeparates()
 	{
 		Garage.EngineParts("alternator_1", "rozrusznik_1");
