@@ -17,6 +17,7 @@ public abstract class GameTest : IDisposable
 		Directory.CreateDirectory(SaveDir);
 		Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", SaveDir);
 		Host.Player.Reset();
+		Rewired.ReInput.players = new Rewired.ReInput.PlayerHelper();
 	}
 
 	public void Dispose()

@@ -1,0 +1,163 @@
+using System.Linq;
+using Host;
+using Mk2.Scripting;
+using UnityEngine;
+using Xunit;
+
+public class MechanicsTests : GameTest
+{
+	static void Point(GameObject go, string type)
+	{
+		Garage.Script.SetIOMouseOver(go, type, go.GetComponent<InteractiveObject>());
+	}
+
+	[Fact]
+	public void ClickingTheLifterRaisesTheCarOnIt()
+	{
+		CarLoader car = Garage.Build();
+		CarLifter lifter = Garage.Places[(int)CarPlace.CarLifter1].GetComponent<CarLifter>();
+		float y = car.GetRoot().transform.position.y;
+		Point(lifter.transform.Find("#lifter").gameObject, "#lifter");
+		Garage.Script.ClickIO(0);
+		Player.RunFrames(200);
+		Assert.Equal(CarLifterState.Middle, lifter.GetCarLifterState());
+		Assert.Equal(y + lifter.heights[1], car.GetRoot().transform.position.y, 3);
+	}
+
+	[Fact]
+	public void MoveCarTakesTheCarOffTheLifterToTheEntrance()
+	{
+		CarLoader car = Garage.Build();
+		GameManager.Get().ButtonAccept(new NewHash("Type", "MoveCar", "PositionFrom", car, "PositionTo", (int)CarPlace.Entrance1));
+		Player.RunFrames(60);
+		Assert.Equal(Garage.Places[(int)CarPlace.Entrance1], car.groundPosition);
+		Assert.False(car.IsCarOnLifter());
+		Assert.True(CarLoaderPlaces.Get().GetOccupied(CarPlace.Entrance1));
+		Assert.False(CarLoaderPlaces.Get().GetOccupied(CarPlace.CarLifter1));
+	}
+
+	[Fact]
+	public void MoveCarIsRefusedWhileTheFrontWheelsDifferInSize()
+	{
+		CarLoader car = Garage.Build();
+		car.SetWheelSize(225, 17, 45, WheelType.FrontLeft);
+		GameManager.Get().ButtonAccept(new NewHash("Type", "MoveCar", "PositionFrom", car, "PositionTo", (int)CarPlace.Entrance1));
+		Player.RunFrames(60);
+		Assert.Equal(Garage.Places[(int)CarPlace.CarLifter1], car.groundPosition);
+		Assert.Equal("The front wheels differ in size.", UIManager.Get().transform.Find("Info").GetComponentInChildren<UnityEngine.UI.Text>().text);
+	}
+
+	// The movable equipment beside the garage: tools the engine scene would place, each an interactive object.
+	static ToolsMoveManager Equipment()
+	{
+		ToolsMoveManager tools = new GameObject("ToolsMoveManager").AddComponent<ToolsMoveManager>();
+		tools.welder = new GameObject("Welder", typeof(InteractiveObject)).transform;
+		tools.oilbin = new GameObject("Oilbin", typeof(InteractiveObject)).transform;
+		return tools;
+	}
+
+	[Fact]
+	public void TheWelderMovedToTheCarRepairsItsBodyForItsCost()
+	{
+		CarLoader car = Garage.Build();
+		ToolsMoveManager tools = Equipment();
+		car.SetCondition(car.GetCarPart("body"), 0.3f);
+		GlobalData.AddPlayerMoney(5000);
+		int money = GlobalData.GetPlayerMoney();
+		tools.MoveTo(IOSpecialType.Welder, CarPlace.CarLifter1);
+		Assert.True(car.WelderIsConnected);
+		tools.Use(IOSpecialType.Welder);
+		Assert.Equal(1f, car.GetCarPart("body").condition);
+		Assert.Equal(money - GlobalData.Cost_UseWelder, GlobalData.GetPlayerMoney());
+	}
+
+	[Fact]
+	public void TheOilBinDrainsTheOilAndTheCanPoursFreshOil()
+	{
+		Garage.Prefabs();
+		new GameObject("korek_spustowy_1(0)").transform.SetParent(((GameObject)Resources.assets["engine_i4"]).transform, false);
+		CarLoader car = Garage.Build();
+		ToolsMoveManager tools = Equipment();
+		GameObject drain = new GameObject("Oil_drain");
+		new GameObject("Particles", typeof(ParticleSystem)).transform.SetParent(drain.transform, false);
+		ToolsManager manager = (ToolsManager)Garage.Add(new GameObject("ToolsManager"), typeof(ToolsManager));
+		typeof(ToolsManager).GetField("Oil_drain_h", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(manager, drain);
+		car.SetOilLevelAndCondition(0.6f, 0.4f);
+		int money = GlobalData.GetPlayerMoney();
+		tools.MoveTo(IOSpecialType.Oilbin, CarPlace.CarLifter1);
+		tools.Use(IOSpecialType.Oilbin);
+		Player.RunFrames(100);
+		Assert.Equal(0.6f, car.GetOilLevel());
+		Player.RunFrames(60);
+		Assert.Equal(0f, car.GetOilLevel());
+		Assert.Equal(0f, car.GetOilCondition());
+		Assert.Equal(money - GlobalData.Cost_UseOilbin, GlobalData.GetPlayerMoney());
+
+		PuszkaWlewOleju can = new GameObject("Oil_refill").AddComponent<PuszkaWlewOleju>();
+		can.carLoader = car;
+		Singleton<InputManager>.Instance.ChangeInput(true, true, true);
+		Rewired.ReInput.players.GetPlayer(0).SetButton("ActionMechanic", true);
+		Player.RunFrames(100);
+		Assert.InRange(car.GetOilLevel(), 0.35f, 0.45f);
+		Assert.Equal(car.GetOilLevel(), car.GetOilCondition(), 3);
+	}
+
+	static void Hold(string action, bool held)
+	{
+		Singleton<InputManager>.Instance.ChangeInput(true, true, true);
+		Rewired.ReInput.players.GetPlayer(0).SetButton(action, held);
+	}
+
+	[Fact]
+	public void HoldingTheActionOnAPartInExamineModeExaminesItAfterASecond()
+	{
+		Garage.EngineParts("alternator_1");
+		CarLoader car = Garage.Build();
+		PartScript part = car.GetEngine().GetComponentInChildren<PartScript>();
+		GameMode.Get().SetCurrentMode(gameMode.ExamineCondition);
+		Garage.Script.SetPartMouseOver(part);
+		Hold("ActionMechanic", true);
+		Player.RunFrames(40);
+		Assert.False(part.IsExamined());
+		Player.RunFrames(15);
+		Assert.True(part.IsExamined());
+	}
+
+	[Fact]
+	public void InstantExamineUpgradeExaminesThreeMountedParts()
+	{
+		Garage.EngineParts("alternator_1", "rozrusznik_1", "swieca_1", "filtrOleju_1", "pasekRozrzadu_1");
+		CarLoader car = Garage.Build();
+		car.RunInstantExamine();
+		Assert.DoesNotContain(car.GetEngine().GetComponentsInChildren<PartScript>(), p => p.IsExamined());
+		Singleton<UpgradeSystem>.Instance.UnlockUpgrade("instant_examine", 1);
+		car.RunInstantExamine();
+		Assert.Equal(3, car.GetEngine().GetComponentsInChildren<PartScript>().Count(p => p.IsExamined()));
+	}
+
+	[Fact]
+	public void TheMultimeterIsLockedUntilBoughtThenReportsTheElectronicParts()
+	{
+		Garage.EngineParts("alternator_1", "rozrusznik_1", "swieca_1");
+		CarLoader car = Garage.Build();
+		GameObject camera = new GameObject("Camera", typeof(Camera));
+		camera.tag = "MainCamera";
+		GameObject meter = new GameObject("Multimeter", typeof(RotateObjectByMouse));
+		Garage.Tree(meter, "Multimeter_1_switch", "Canvas/Text:Text");
+		meter.SetActive(false);
+		ToolsManager tools = (ToolsManager)Garage.Add(new GameObject("ToolsManager"), typeof(ToolsManager));
+		var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+		typeof(ToolsManager).GetField("Multimeter_h", flags).SetValue(tools, meter);
+		typeof(ToolsManager).GetField("CarToolsRenderCamera", flags).SetValue(tools, new GameObject("CarToolsRenderCamera"));
+		Point(car.GetCarPart("hood").handle, "#hood");
+
+		Assert.False(GameManager.Get().CheckOptionIsAvaiable("electronic"));
+		Singleton<UpgradeSystem>.Instance.UnlockUpgrade("unlock_electronic", 1);
+		Assert.True(GameManager.Get().CheckOptionIsAvaiable("electronic"));
+		tools.ShowAndUse(ExamineType.Electronic);
+		Player.RunFrames(600);
+		Assert.Equal(ExamineType.Electronic, Garage.Script.GetCurrentExamineType());
+		Assert.Equal(new[] { "alternator_1", "rozrusznik_1" }, car.GetEngine().GetComponentsInChildren<PartScript>().Where(p => p.IsExamined()).Select(p => p.GetID()));
+		Assert.Equal("Parts examined: 2", UIManager.Get().transform.Find("ExamineReport/Buttons/TextExamineReport").GetComponent<UnityEngine.UI.Text>().text);
+	}
+}
