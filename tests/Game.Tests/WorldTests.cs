@@ -1,0 +1,83 @@
+using System.Linq;
+using System.Reflection;
+using Host;
+using UnityEngine;
+using Xunit;
+
+// Shared scene setup for the world, order and paint tests: the car prefabs are engine art, so each is a bare placeholder.
+static class World
+{
+	public static void CarPrefabs()
+	{
+		foreach (string n in new[] { "#Dummy", "tire_standard", "rim_17", "seat_standard", "steering_wheel_standard", "bench_standard", "engine_i4" })
+			Resources.assets[n] = new GameObject(n);
+		// The driveshaft placeholder carries the joints SetDriveshaft places.
+		Transform shaft = new GameObject("walNapedowy_1(0)").transform;
+		shaft.SetParent(((GameObject)Resources.assets["#Dummy"]).transform, false);
+		foreach (string n in new[] { "koncowka_tyl", "koncowka_przod", "srodek_tyl" })
+			new GameObject(n).transform.SetParent(shaft, false);
+	}
+
+	public static T Add<T>(string name, Transform parent = null) where T : Component
+	{
+		var go = new GameObject(name);
+		if (parent) go.transform.SetParent(parent, false);
+		return go.AddComponent<T>();
+	}
+
+	public static void Set(object target, string field, object value)
+	{
+		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+	}
+
+	public static void NoExceptions()
+	{
+		Assert.DoesNotContain(Debug.lines, l => l.StartsWith("[Exception]"));
+	}
+
+	public static CarLoader LoadCar(string car = "car_coupe")
+	{
+		CarLoader cl = Add<CarLoader>("CarLoader");
+		cl.StartCoroutine(cl.LoadCar(car));
+		Player.RunFrames(5);
+		return cl;
+	}
+
+	// The game's base scene objects: inventory, UI under a canvas, fader.
+	public static UIManager Base()
+	{
+		CarPrefabs();
+		Add<GameInventory>("GameInventory");
+		Add<ScreenFader>("ScreenFader");
+		Add<ProfileManager>("ProfileManager");
+		Add<GameMode>("GameMode");
+		UIManager ui = Add<UIManager>("UIManager", new GameObject("Canvas").transform);
+		Transform stats = Add<UnityEngine.UI.HorizontalLayoutGroup>("StatsContainer", ui.transform).transform;
+		foreach (string n in new[] { "Money", "Experience", "Orders", "Level" })
+		{
+			Transform box = new GameObject(n).transform;
+			box.SetParent(stats, false);
+			Add<UnityEngine.UI.Text>("ToNextLevel", box);
+			Add<UnityEngine.UI.Text>("Add", Add<UnityEngine.UI.Text>("Current", box).transform).gameObject.AddComponent<UnityEngine.UI.Outline>();
+		}
+		return ui;
+	}
+}
+
+public class WorldTests : GameTest
+{
+	[Fact]
+	public void DealerFillsEveryStandWithANewCar()
+	{
+		World.Base();
+		var salon = new GameObject("Salon");
+		var loaders = new[] { World.Add<CarLoader>("Car1"), World.Add<CarLoader>("Car2") };
+		World.Set(salon.AddComponent<SalonManager>(), "carLoaders", loaders);
+		Player.RunFrames(300);
+		Assert.All(loaders, c => Assert.Equal("car_coupe", c.carToLoad));
+		Assert.All(loaders, c => Assert.Equal(0, c.GetMileage()));
+		Assert.All(loaders, c => Assert.Equal(CarFrom.Salon, c.carFrom));
+		Assert.True(GameManager.IsGameReady);
+		World.NoExceptions();
+	}
+}
