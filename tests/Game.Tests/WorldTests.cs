@@ -30,6 +30,33 @@ static class World
 		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
 	}
 
+	// A UI element at path under root (the missing steps are plain objects), with its component.
+	public static T Ui<T>(Transform root, string path) where T : Component
+	{
+		foreach (string n in path.Split('/'))
+		{
+			Transform next = root.Find(n);
+			if (!next)
+			{
+				next = new GameObject(n).transform;
+				next.SetParent(root, false);
+			}
+			root = next;
+		}
+		return root.GetComponent<T>() ?? root.gameObject.AddComponent<T>();
+	}
+
+	public static void Scene(string name)
+	{
+		UnityEngine.SceneManagement.SceneManager.LoadScene(name);
+		Player.RunFrames(1);
+	}
+
+	public static void Money(int money)
+	{
+		typeof(GlobalData).GetField("playerMoney", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, money);
+	}
+
 	public static void NoExceptions()
 	{
 		Assert.DoesNotContain(Debug.lines, l => l.StartsWith("[Exception]"));
@@ -51,7 +78,11 @@ static class World
 		Add<ScreenFader>("ScreenFader");
 		Add<ProfileManager>("ProfileManager");
 		Add<GameMode>("GameMode");
+		Add<SoundManager>("SoundManager");
+		Add<Localization>("Localization").Localize();
+		Add<LiverysManager>("LiverysManager");
 		UIManager ui = Add<UIManager>("UIManager", new GameObject("Canvas").transform);
+		new GameObject("Blocker").transform.SetParent(ui.transform, false);
 		Transform stats = Add<UnityEngine.UI.HorizontalLayoutGroup>("StatsContainer", ui.transform).transform;
 		foreach (string n in new[] { "Money", "Experience", "Orders", "Level" })
 		{

@@ -1,0 +1,115 @@
+using Host;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class PaintTests : GameTest
+{
+	CarPaintLogic paint;
+
+	// The paintshop menu with the controls CarPaintLogic looks up, and the money the player holds.
+	CarPaintLogic Paintshop(int money)
+	{
+		World.Scene("garage");
+		World.Base();
+		World.Add<GameManager>("GameManager");
+		World.Add<AchievementSystem>("AchievementSystem");
+		World.Money(money);
+		Transform menu = new GameObject("CarPaintMenu").transform;
+		World.Ui<UIListManager>(menu, "Content");
+		foreach (string n in new[] { "H", "S", "V" })
+		{
+			World.Ui<Slider>(menu, "Content/ColorMixer/Slider" + n).maxValue = n == "H" ? 360 : 100;
+			World.Ui<Text>(menu, "Content/ColorMixer/TextValue" + n);
+		}
+		World.Ui<Text>(menu, "Content/Price/TextPriceValue");
+		World.Ui<Image>(menu, "Content/QuickColors/FactoryColor");
+		World.Ui<Image>(menu, "Content/QuickColors/CurrentColor");
+		foreach (string n in new[] { "QuickColors/ButtonSetFactory", "QuickColors/ButtonSetCurrent", "GarageButtons/ButtonExit", "GarageButtons/ButtonChangeColor" })
+			World.Ui<ButtonAction>(menu, "Content/" + n);
+		World.Ui<Text>(menu, "Content/GarageButtons/ButtonChangeColor/Text").gameObject.AddComponent<TextLocalize>();
+		foreach (string n in new[] { "PaintType", "Livery" })
+		{
+			World.Ui<Text>(menu, "Content/" + n + "/Selector/OptionText");
+			World.Ui<Button>(menu, "Content/" + n + "/Selector/ButtonNext");
+			World.Ui<UIStringSelector>(menu, "Content/" + n + "/Selector");
+		}
+		paint = World.Add<CarPaintLogic>("CarPaintLogic");
+		World.Set(paint, "CarPaintMenu", menu);
+		World.Set(paint, "partSpawnPosition", new GameObject("PartSpawn").transform);
+		return paint;
+	}
+
+	Transform Menu(string path) { return ((Transform)typeof(CarPaintLogic).GetField("CarPaintMenu", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(paint)).Find("Content/" + path); }
+
+	void Mix(float h, float s, float v)
+	{
+		Menu("ColorMixer/SliderH").GetComponent<Slider>().value = h;
+		Menu("ColorMixer/SliderS").GetComponent<Slider>().value = s;
+		Menu("ColorMixer/SliderV").GetComponent<Slider>().value = v;
+		Player.RunFrames(1);
+	}
+
+	void Next(string selector)
+	{
+		Menu(selector + "/Selector/ButtonNext").GetComponent<Button>().onClick.Invoke();
+	}
+
+	void Click(string button)
+	{
+		Menu(button).GetComponent<ButtonAction>().SimulateClick();
+	}
+
+	[Fact]
+	public void PaintingTheCarCostsAThousandAndSetsColourAndLivery()
+	{
+		Paintshop(5000);
+		CarLoader car = World.LoadCar();
+		paint.SetCarLoader(car);
+		paint.PrepareCarPaint();
+		Next("Livery");
+		Mix(0, 100, 100);
+		Click("GarageButtons/ButtonChangeColor");
+		Player.RunFrames(1);
+		Assert.Equal(4000, GlobalData.GetPlayerMoney());
+		Assert.Equal(Color.red, car.GetCarColor());
+		Assert.All(car.GetCarParts(), p => Assert.Equal("Stripes", p.livery));
+		Assert.Equal(Color.red, paint.GetBackupColor());
+		World.NoExceptions();
+	}
+
+	[Fact]
+	public void PaintingWithoutEnoughMoneyTakesNothing()
+	{
+		Paintshop(999);
+		Resources.assets["UI/NewInformationWindow"] = World.Ui<Text>(new GameObject("NewInformationWindow").transform, "Text").transform.parent.gameObject;
+		World.Ui<Transform>(UIManager.Get().transform, "Info");
+		CarLoader car = World.LoadCar();
+		paint.SetCarLoader(car);
+		paint.PrepareCarPaint();
+		Color before = paint.GetBackupColor();
+		Mix(120, 100, 100);
+		Click("GarageButtons/ButtonChangeColor");
+		Assert.Equal(999, GlobalData.GetPlayerMoney());
+		Assert.Equal(before, paint.GetBackupColor());
+		Assert.Equal("Not enough money.", UIManager.Get().transform.Find("Info").GetComponentInChildren<Text>().text);
+	}
+
+	[Fact]
+	public void PaintingAPartCostsAHundredAndMarksItPainted()
+	{
+		Paintshop(150);
+		var item = new NewInventoryItem("car_coupe-hood", 1f, true);
+		paint.PreparePartPaint(item);
+		Next("PaintType");
+		Next("Livery");
+		Mix(240, 100, 100);
+		Click("GarageButtons/ButtonChangeColor");
+		Assert.Equal(50, GlobalData.GetPlayerMoney());
+		Assert.Equal(Color.blue, item.GetItemColor());
+		Assert.Equal(PaintType.Matt, item.paintType);
+		Assert.Equal("Stripes", item.extraParameters.GetFromKey("Livery"));
+		Assert.Equal(true, item.extraParameters.GetFromKey("IsPainted"));
+		World.NoExceptions();
+	}
+}
