@@ -112,4 +112,22 @@ public class PaintTests : GameTest
 		Assert.Equal(true, item.extraParameters.GetFromKey("IsPainted"));
 		World.NoExceptions();
 	}
+
+	[Fact]
+	public void LiveryFromTheCarFolderLoadsOnceAndIsFreedWithTheCar()
+	{
+		World.Base();
+		CarLoader car = World.LoadCar();
+		Livery stripes = Assert.Single(LiverysManager.Instance.GetLiverysForCar("car_coupe"));
+		Assert.Equal("Stripes", stripes.Name);
+		Assert.True(car.SetCarLivery(null, "Stripes", 1f));
+		Texture texture = LiverysManager.Instance.GetLivery("car_coupe", "Stripes");
+		Assert.Equal("Stripes", texture.name);
+		Assert.Same(texture, stripes.texture);
+		LiverysManager.Instance.RemoveLivery("car_coupe", "Stripes");
+		Assert.Same(texture, stripes.texture);
+		car.DeleteCar();
+		Assert.True(stripes.texture == null);
+		Assert.Null(LiverysManager.Instance.GetLivery("car_coupe", "stripes"));
+	}
 }
