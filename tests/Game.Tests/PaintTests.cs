@@ -82,8 +82,6 @@ public class PaintTests : GameTest
 	public void PaintingWithoutEnoughMoneyTakesNothing()
 	{
 		Paintshop(999);
-		Resources.assets["UI/NewInformationWindow"] = World.Ui<Text>(new GameObject("NewInformationWindow").transform, "Text").transform.parent.gameObject;
-		World.Ui<Transform>(UIManager.Get().transform, "Info");
 		CarLoader car = World.LoadCar();
 		paint.SetCarLoader(car);
 		paint.PrepareCarPaint();

@@ -2,6 +2,7 @@ using System.Linq;
 using System.Reflection;
 using Host;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 // Shared scene setup for the world, order and paint tests: the car prefabs are engine art, so each is a bare placeholder.
@@ -83,13 +84,15 @@ static class World
 		Add<LiverysManager>("LiverysManager");
 		UIManager ui = Add<UIManager>("UIManager", new GameObject("Canvas").transform);
 		new GameObject("Blocker").transform.SetParent(ui.transform, false);
-		Transform stats = Add<UnityEngine.UI.HorizontalLayoutGroup>("StatsContainer", ui.transform).transform;
+		Ui<Transform>(ui.transform, "Info");
+		Resources.assets["UI/NewInformationWindow"] = Ui<Text>(new GameObject("NewInformationWindow").transform, "Text").transform.parent.gameObject;
+		Transform stats = Add<HorizontalLayoutGroup>("StatsContainer", ui.transform).transform;
 		foreach (string n in new[] { "Money", "Experience", "Orders", "Level" })
 		{
 			Transform box = new GameObject(n).transform;
 			box.SetParent(stats, false);
-			Add<UnityEngine.UI.Text>("ToNextLevel", box);
-			Add<UnityEngine.UI.Text>("Add", Add<UnityEngine.UI.Text>("Current", box).transform).gameObject.AddComponent<UnityEngine.UI.Outline>();
+			Add<Text>("ToNextLevel", box);
+			Add<Text>("Add", Add<Text>("Current", box).transform).gameObject.AddComponent<Outline>();
 		}
 		return ui;
 	}

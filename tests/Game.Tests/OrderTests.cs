@@ -1,0 +1,115 @@
+using System.IO;
+using System.Linq;
+using Host;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class OrderTests : GameTest
+{
+	OrderGenerator orders;
+	CarLoader car;
+
+	// A garage with the order board, one free arrival place and its car loader, at level 1 with the tutorials done.
+	void Garage()
+	{
+		World.Scene("garage");
+		UIManager ui = World.Base();
+		World.Add<GameManager>("GameManager");
+		World.Add<AchievementSystem>("AchievementSystem");
+		World.Add<Raycast>("GameScript").gameObject.AddComponent<GameScript>();
+		TutorialManager.Instance.CompleteAllTutorials();
+		GlobalData.PlayerLevel = 1;
+		GlobalData.Jobs = 0;
+		GlobalData.MissionsFinished = 0;
+		GlobalData.CurrentMissionDone = false;
+		GameManager.IsGameReady = true;
+		World.Money(0);
+		World.Ui<MenuOrders>(ui.transform, "MenuOrders").gameObject.AddComponent<CanvasGroup>();
+		World.Ui<Transform>(ui.transform, "MenuOrders/OrderList/LayoutGroup");
+		Transform details = World.Ui<Transform>(ui.transform, "MenuOrders/OrderDetails");
+		foreach (string n in new[] { "CarPreview", "CarColor", "CarFactoryColor" }) World.Ui<Image>(details, n);
+		foreach (string n in new[] { "CarName", "DescriptionScrollView/Viewport/Content" }) World.Ui<Text>(details, n);
+		foreach (string n in new[] { "TakeJobButton", "DeclineJobButton" }) World.Ui<ButtonAction>(details, n).interactable = true;
+		World.Ui<Transform>(details, "Blocker");
+		// The order board entry prefab.
+		Transform item = new GameObject("OrderItem", typeof(RectTransform)).transform;
+		World.Ui<Transform>(item, "SelectedImage");
+		foreach (string n in new[] { "OrderTypeValue", "CarName", "BodyConditionBar/ValueConditionPercentage", "ValueOddo", "EngineName", "BonusTypeValue", "TimeValue" })
+			World.Ui<Text>(item, n);
+		World.Ui<Image>(item, "BodyConditionBar/ImageCondition");
+		World.Ui<Image>(item, "SpecialBG");
+		World.Set(item.gameObject.AddComponent<JobExistingTimer>(), "timerText", item.Find("TimeValue").GetComponent<Text>());
+		item.gameObject.AddComponent<OrderItem>();
+		item.gameObject.AddComponent<ButtonAction>().interactable = true;
+		Resources.assets["UI/OrderItem"] = item.gameObject;
+		orders = World.Add<OrderGenerator>("OrderGenerator");
+		World.Set(orders, "ordersData", Resources.Load<TextAsset>("Config/OrdersData"));
+		CarLoaderPlaces places = World.Add<CarLoaderPlaces>("CarLoaderPlaces");
+		car = World.Add<CarLoader>("CarLoader");
+		places.carLoaders = new[] { car };
+		places.places = new[] { new GameObject("Entrance1").transform };
+		Player.RunFrames(1);
+	}
+
+	Transform Board { get { return UIManager.Get().transform.Find("MenuOrders/OrderList/LayoutGroup"); } }
+
+	// Clicks the order's board entry, then a button of the details panel.
+	void Open(int entry, string button)
+	{
+		Board.GetChild(entry).GetComponent<ButtonAction>().SimulateClick();
+		Player.RunFrames(2);
+		UIManager.Get().transform.Find("MenuOrders/OrderDetails/" + button).GetComponent<ButtonAction>().SimulateClick();
+	}
+
+	[Fact]
+	public void OrdersArriveOnTheTimerUpToTheSlotsAndExpire()
+	{
+		Garage();
+		Player.RunFrames(520);
+		Assert.Equal(1, GlobalData.Jobs);
+		Job first = Board.GetChild(0).GetComponent<OrderItem>().job;
+		Assert.InRange(first.timeToEnd, 121, 299);
+		Assert.Contains(first.jobParts, p => p.type == "Engine" || p.type == "Brakes");
+		Assert.StartsWith("Coupe ", Board.GetChild(0).Find("CarName").GetComponent<Text>().text);
+		// Level 1 has two slots, each for another car version.
+		Player.RunFrames(3000);
+		Assert.Equal(2, GlobalData.Jobs);
+		Assert.NotEqual(first.configVersion, Board.GetChild(1).GetComponent<OrderItem>().job.configVersion);
+		Player.RunFrames((int)(first.timeToEnd * 50) - 2900);
+		Assert.DoesNotContain(Board.Cast<Transform>(), t => t.GetComponent<OrderItem>().job == first);
+		Assert.Equal(1, GlobalData.Jobs);
+		World.NoExceptions();
+	}
+
+	[Fact]
+	public void DecliningAnOrderRemovesIt()
+	{
+		Garage();
+		orders.GenerateNewJob();
+		Player.RunFrames(1);
+		Open(0, "DeclineJobButton");
+		Player.RunFrames(1);
+		Assert.Equal(0, GlobalData.Jobs);
+		Assert.Equal(0, Board.childCount);
+		Assert.Equal("No orders at the moment.", UIManager.Get().transform.Find("Info").GetComponentInChildren<Text>().text);
+	}
+
+	[Fact]
+	public void TakingAnOrderBringsTheCustomerCar()
+	{
+		Garage();
+		orders.GenerateNewJob();
+		Player.RunFrames(1);
+		Job job = Board.GetChild(0).GetComponent<OrderItem>().job;
+		Open(0, "TakeJobButton");
+		Player.RunFrames(200);
+		Assert.Equal("car_coupe", car.carToLoad);
+		Assert.True(car.GetCustomerCar());
+		Assert.Equal(job.id, car.GetOrderConnection());
+		Assert.Same(job, orders.GetJobForCarLoader(0));
+		Assert.Equal(job.Mileage, car.GetMileage());
+		Assert.Equal(0, GlobalData.Jobs);
+		World.NoExceptions();
+	}
+}
