@@ -112,4 +112,56 @@ public class OrderTests : GameTest
 		Assert.Equal(0, GlobalData.Jobs);
 		World.NoExceptions();
 	}
+
+	// Takes a fresh order into the garage, with the save objects the end of an order writes through.
+	Job TakeOrder()
+	{
+		Garage();
+		World.Add<Inventory>("Inventory");
+		World.Add<Warehouse>("Warehouse");
+		World.Add<GroupInventory>("GroupInventory");
+		World.Add<GarageLook>("GarageLook").Sections = new System.Collections.Generic.List<Section>();
+		GameLoader loader = World.Add<GameLoader>("GameLoader");
+		loader.carLoader = new[] { car };
+		loader.carLifter = new CarLifter[0];
+		loader.loadOnStart = false;
+		// The car info window the finish is asked from.
+		Transform info = World.Ui<CarInfoWindow>(UIManager.Get().transform, "CarInfo").transform;
+		info.gameObject.AddComponent<CanvasGroup>();
+		GameObject scroll = World.Ui<Transform>(info, "EngineInfo/Scroll View").gameObject;
+		scroll.SetActive(false);
+		scroll.AddComponent<TextScroller>();
+		orders.GenerateNewJob();
+		Player.RunFrames(1);
+		Job job = Board.GetChild(0).GetComponent<OrderItem>().job;
+		Open(0, "TakeJobButton");
+		Player.RunFrames(200);
+		return job;
+	}
+
+	[Fact]
+	public void FinishingAnOrderPaysIncomeAndXpAndSaves()
+	{
+		Job job = TakeOrder();
+		UIManager.Get().StartCoroutine(UIManager.Get().EndJob(job, car, 2500, true, 120));
+		Player.RunFrames(5);
+		Assert.Equal(2500, GlobalData.GetPlayerMoney());
+		Assert.Equal(120, GlobalData.GetPlayerExp());
+		Assert.Null(orders.GetJobForCarLoader(0));
+		Assert.True(string.IsNullOrEmpty(car.carToLoad));
+		Assert.Empty(new NewJobsData().Load(0, "JobData.dat").selectedJobs);
+		World.NoExceptions();
+	}
+
+	[Fact]
+	public void AnOrderWithoutOilCannotBeFinished()
+	{
+		Job job = TakeOrder();
+		car.SetOilLevel(0f);
+		UIManager.Get().StartCoroutine(UIManager.Get().EndJob(job, car, 2500, true, 120));
+		Player.RunFrames(5);
+		Assert.Equal(0, GlobalData.GetPlayerMoney());
+		Assert.Same(job, orders.GetJobForCarLoader(0));
+		Assert.Equal("car_coupe", car.carToLoad);
+	}
 }

@@ -53,9 +53,10 @@ static class World
 		Player.RunFrames(1);
 	}
 
-	public static void Money(int money)
+	public static void Money(int money, int exp = 0)
 	{
 		typeof(GlobalData).GetField("playerMoney", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, money);
+		typeof(GlobalData).GetField("playerExp", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, exp);
 	}
 
 	public static void NoExceptions()
