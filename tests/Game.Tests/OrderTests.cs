@@ -113,11 +113,13 @@ public class OrderTests : GameTest
 		World.NoExceptions();
 	}
 
-	// Takes a fresh order into the garage, with the save objects the end of an order writes through.
-	Job TakeOrder()
+	// Takes a fresh order (or the story order) into the garage, with the save objects the end of an order writes through.
+	Job TakeOrder(bool mission = false)
 	{
 		Garage();
-		World.Add<Inventory>("Inventory");
+		GlobalData.PlayerLevel = 2;
+		// The inventory as the garage load leaves it for a new profile.
+		World.Add<Inventory>("Inventory").Load();
 		World.Add<Warehouse>("Warehouse");
 		World.Add<GroupInventory>("GroupInventory");
 		World.Add<GarageLook>("GarageLook").Sections = new System.Collections.Generic.List<Section>();
@@ -131,20 +133,32 @@ public class OrderTests : GameTest
 		GameObject scroll = World.Ui<Transform>(info, "EngineInfo/Scroll View").gameObject;
 		scroll.SetActive(false);
 		scroll.AddComponent<TextScroller>();
-		orders.GenerateNewJob();
+		GlobalData.CurrentMissionDone = mission;
+		if (!mission) orders.GenerateNewJob();
 		Player.RunFrames(1);
 		Job job = Board.GetChild(0).GetComponent<OrderItem>().job;
+		Assert.Equal(mission, job.IsMission);
 		Open(0, "TakeJobButton");
 		Player.RunFrames(200);
 		return job;
+	}
+
+	// The finish the car info window's ask window starts, for a job done. The special-case roll is made to miss:
+	// the inventory entry it would add is built from UI art.
+	void Finish(Job job, int income, int xp)
+	{
+		int seed = 0;
+		while (new System.Random(seed).Next(0, 101) < 40) seed++;
+		Random.InitState(seed);
+		UIManager.Get().StartCoroutine(UIManager.Get().EndJob(job, car, income, true, xp));
+		Player.RunFrames(5);
 	}
 
 	[Fact]
 	public void FinishingAnOrderPaysIncomeAndXpAndSaves()
 	{
 		Job job = TakeOrder();
-		UIManager.Get().StartCoroutine(UIManager.Get().EndJob(job, car, 2500, true, 120));
-		Player.RunFrames(5);
+		Finish(job, 2500, 120);
 		Assert.Equal(2500, GlobalData.GetPlayerMoney());
 		Assert.Equal(120, GlobalData.GetPlayerExp());
 		Assert.Null(orders.GetJobForCarLoader(0));
@@ -158,10 +172,29 @@ public class OrderTests : GameTest
 	{
 		Job job = TakeOrder();
 		car.SetOilLevel(0f);
-		UIManager.Get().StartCoroutine(UIManager.Get().EndJob(job, car, 2500, true, 120));
-		Player.RunFrames(5);
+		Finish(job, 2500, 120);
 		Assert.Equal(0, GlobalData.GetPlayerMoney());
 		Assert.Same(job, orders.GetJobForCarLoader(0));
 		Assert.Equal("car_coupe", car.carToLoad);
+	}
+
+	[Fact]
+	public void FinishingTheStoryOrderOffersTheNextOne()
+	{
+		Job job = TakeOrder(mission: true);
+		Assert.Equal("car_coupe", car.carToLoad);
+		Assert.Equal(126000, car.GetMileage());
+		Assert.Equal(0.25f, car.GetCarPart("hood").condition);
+		Assert.Equal(0.3f, car.GetOilLevel());
+		Assert.Equal(new[] { "MISSION_0", "MISSION_0_OIL" }, job.jobParts.Select(p => p.desc));
+		Assert.Equal(new[] { "hood" }, job.jobParts[0].partList);
+		Assert.Equal(0, GlobalData.Jobs);
+		Finish(job, 1000, 50);
+		Assert.Equal(1, GlobalData.MissionsFinished);
+		Job next = Board.GetChild(0).GetComponent<OrderItem>().job;
+		Assert.True(next.IsMission);
+		Assert.Equal("MISSION_1", next.LocalizationID);
+		Assert.Equal(1, next.configVersion);
+		World.NoExceptions();
 	}
 }
