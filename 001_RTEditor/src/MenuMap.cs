@@ -277,7 +277,7 @@ public class MenuMap : MonoBehaviour
                                             { "Type", "ChangeScene" },
                                             { "NewScene", "Junkyard" },
                                             { "SceneType", SceneType.Junkyard },
-                                            { "Cost", junkyardTravelPrice },
+                                            { "Price", junkyardTravelPrice },
                                         };
                                     GameManager.Get().ButtonAccept(hash2);
                                 })
@@ -302,7 +302,7 @@ public class MenuMap : MonoBehaviour
                                             { "Type", "ChangeScene" },
                                             { "NewScene", "Junkyard" },
                                             { "SceneType", SceneType.Junkyard },
-                                            { "Cost", junkyardTravelPrice },
+                                            { "Price", junkyardTravelPrice },
                                         };
                                     GameManager.Get().ButtonAccept(hash2);
                                 })

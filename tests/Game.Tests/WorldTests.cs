@@ -59,6 +59,42 @@ static class World
 		typeof(GlobalData).GetField("playerExp", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, exp);
 	}
 
+	// Accepts the ask window the UI shows last.
+	public static string Accept()
+	{
+		Transform ask = UIManager.Get().transform.Find("Ask");
+		AskWindowBehaviour window = ask.GetChild(ask.childCount - 1).GetComponent<AskWindowBehaviour>();
+		string text = window.transform.Find("Text").GetComponent<Text>().text;
+		window.ButtonAccept();
+		return text;
+	}
+
+	public static string Info()
+	{
+		Transform info = UIManager.Get().transform.Find("Info");
+		return info.childCount == 0 ? null : info.GetChild(info.childCount - 1).Find("Text").GetComponent<Text>().text;
+	}
+
+	// The garage with its managers, a free arrival place, at the given level with the tutorials done.
+	public static UIManager Garage(int level, int money)
+	{
+		Scene("garage");
+		UIManager ui = Base();
+		Add<GameManager>("GameManager");
+		Add<AchievementSystem>("AchievementSystem");
+		Add<Raycast>("GameScript").gameObject.AddComponent<GameScript>();
+		TutorialManager.Instance.CompleteAllTutorials();
+		GlobalData.PlayerLevel = level;
+		GlobalData.ShedsAvailable = 0;
+		GlobalData.ShedsVisible = new bool[21];
+		GameSettings.TravelHaveCost = true;
+		Money(money);
+		CarLoaderPlaces places = Add<CarLoaderPlaces>("CarLoaderPlaces");
+		places.carLoaders = new[] { Add<CarLoader>("CarLoader") };
+		places.places = new[] { new GameObject("Entrance1").transform };
+		return ui;
+	}
+
 	public static void NoExceptions()
 	{
 		Assert.DoesNotContain(Debug.lines, l => l.StartsWith("[Exception]"));
@@ -86,6 +122,9 @@ static class World
 		UIManager ui = Add<UIManager>("UIManager", new GameObject("Canvas").transform);
 		new GameObject("Blocker").transform.SetParent(ui.transform, false);
 		Ui<Transform>(ui.transform, "Info");
+		Ui<Transform>(ui.transform, "Ask");
+		Resources.assets["UI/NewAskWindow"] = Ui<Text>(new GameObject("NewAskWindow").transform, "Text").transform.parent.gameObject;
+		((GameObject)Resources.assets["UI/NewAskWindow"]).AddComponent<AskWindowBehaviour>();
 		Resources.assets["UI/NewInformationWindow"] = Ui<Text>(new GameObject("NewInformationWindow").transform, "Text").transform.parent.gameObject;
 		Transform stats = Add<HorizontalLayoutGroup>("StatsContainer", ui.transform).transform;
 		foreach (string n in new[] { "Money", "Experience", "Orders", "Level" })
@@ -114,5 +153,92 @@ public class WorldTests : GameTest
 		Assert.All(loaders, c => Assert.Equal(CarFrom.Salon, c.carFrom));
 		Assert.True(GameManager.IsGameReady);
 		World.NoExceptions();
+	}
+
+	MenuMap map;
+
+	static Transform Marker(string name, Transform parent)
+	{
+		Transform marker = new GameObject(name).transform;
+		marker.SetParent(parent, false);
+		marker.gameObject.AddComponent<Button>();
+		marker.gameObject.AddComponent<ButtonAction>().interactable = true;
+		marker.gameObject.AddComponent<MapMarker>();
+		World.Ui<Text>(marker, "LocationName");
+		return marker;
+	}
+
+	// The travel map beside the UI, as the garage canvas holds it, with three hidden barn markers.
+	void Map(int level, int money)
+	{
+		UIManager ui = World.Garage(level, money);
+		var canvas = new GameObject("CanvasMap");
+		canvas.transform.SetParent(ui.transform.parent, false);
+		World.Ui<UIListManager>(canvas.transform, "Content");
+		World.Ui<UIStringSelector>(canvas.transform, "Content/Selector");
+		map = canvas.AddComponent<MenuMap>();
+		foreach (string f in new[] { "junkyard", "parking", "carSalon", "raceTrack", "testTrack", "carAuctions", "funTruck", "offroadTruck", "speedTestTrack", "customTrack" })
+			World.Set(map, f, Marker(f, map.transform));
+		var sheds = new Transform[3];
+		for (int i = 0; i < 3; i++) { sheds[i] = Marker("Shed" + i, map.transform); sheds[i].gameObject.SetActive(false); }
+		World.Set(map, "sheds", sheds);
+		Player.RunFrames(1);
+		map.Prepare();
+	}
+
+	bool Open(string marker) { return map.transform.Find(marker).GetComponent<ButtonAction>().interactable; }
+
+	void Click(string marker) { map.transform.Find(marker).GetComponent<ButtonAction>().SimulateClick(); }
+
+	[Fact]
+	public void TravelToTheJunkyardAsksAndChargesFiveHundred()
+	{
+		Map(12, 800);
+		Assert.True(Open("junkyard"));
+		Click("junkyard");
+		Assert.Equal("This costs " + Helper.MoneyToString(500) + ". Go on?", World.Accept());
+		Assert.Equal(300, GlobalData.GetPlayerMoney());
+		Assert.True(Player.RunUntilSceneLoaded("Junkyard", 300));
+	}
+
+	[Fact]
+	public void DestinationsOpenByLevelAndAfterTheTutorials()
+	{
+		Map(11, 800);
+		Assert.False(Open("junkyard"));
+		Assert.False(Open("carAuctions"));
+		Assert.True(Open("carSalon"));
+		Map(18, 800);
+		Assert.True(Open("junkyard"));
+		Assert.True(Open("carAuctions"));
+		TutorialManager.Instance.DisableAllTutorials();
+		map.Prepare();
+		Assert.False(Open("junkyard"));
+		Assert.False(Open("carSalon"));
+		Assert.True(Open("testTrack"));
+	}
+
+	[Fact]
+	public void FreeTravelSkipsTheAskAndChargesNothing()
+	{
+		Map(18, 800);
+		GameSettings.TravelHaveCost = false;
+		Click("carAuctions");
+		Assert.Equal(0, UIManager.Get().transform.Find("Ask").childCount);
+		Assert.True(Player.RunUntilSceneLoaded("Auction_room_2", 300));
+		Assert.Equal(800, GlobalData.GetPlayerMoney());
+	}
+
+	[Fact]
+	public void TooLittleMoneyOrNoAddOnKeepsThePlayerHome()
+	{
+		Map(18, 150);
+		Click("carAuctions");
+		Assert.Equal("Not enough money.", World.Info());
+		Click("offroadTruck");
+		Assert.StartsWith("This needs the add-on", World.Info());
+		Player.RunFrames(100);
+		Assert.Equal("garage", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+		Assert.Equal(150, GlobalData.GetPlayerMoney());
 	}
 }
