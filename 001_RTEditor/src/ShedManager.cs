@@ -316,8 +316,7 @@ public class ShedManager : MonoBehaviour
         yield return new WaitForEndOfFrame();
         StartCoroutine(cl.SetRandomColorPanels(percRandomPartsColor, rangeColorPartsCondition.x, rangeColorPartsCondition.y));
         yield return new WaitForEndOfFrame();
-        // This step uses the serialized carLoader, not cl, the car being built here.
-        carLoader.SetRandomCarLivery();
+        cl.SetRandomCarLivery();
         yield return new WaitForEndOfFrame();
         cl.RunInstantExamine();
         yield return new WaitForEndOfFrame();

@@ -3,6 +3,7 @@ using System.Reflection;
 using Host;
 using UnityEngine;
 using UnityEngine.UI;
+using Mk2.Scripting;
 using Xunit;
 
 // Shared scene setup for the world, order and paint tests: the car prefabs are engine art, so each is a bare placeholder.
@@ -12,6 +13,8 @@ static class World
 	{
 		foreach (string n in new[] { "#Dummy", "tire_standard", "rim_17", "seat_standard", "steering_wheel_standard", "bench_standard", "engine_i4" })
 			Resources.assets[n] = new GameObject(n);
+		// The engine is one interactive part.
+		((GameObject)Resources.assets["engine_i4"]).AddComponent<InteractiveObject>();
 		// The driveshaft placeholder carries the joints SetDriveshaft places.
 		Transform shaft = new GameObject("walNapedowy_1(0)").transform;
 		shaft.SetParent(((GameObject)Resources.assets["#Dummy"]).transform, false);
@@ -82,7 +85,7 @@ static class World
 		UIManager ui = Base();
 		Add<GameManager>("GameManager");
 		Add<AchievementSystem>("AchievementSystem");
-		Add<Raycast>("GameScript").gameObject.AddComponent<GameScript>();
+		Add<Raycast>("GameScript").gameObject.AddComponent<GameScript>().CurrentSceneType = SceneType.Garage;
 		TutorialManager.Instance.CompleteAllTutorials();
 		GlobalData.PlayerLevel = level;
 		GlobalData.ShedsAvailable = 0;
@@ -123,6 +126,7 @@ static class World
 		new GameObject("Blocker").transform.SetParent(ui.transform, false);
 		Ui<Transform>(ui.transform, "Info");
 		Ui<Transform>(ui.transform, "Ask");
+		Ui<Transform>(ui.transform.parent, "CanvasInventory/Inventory/Content/ScrollRect/Content");
 		Resources.assets["UI/NewAskWindow"] = Ui<Text>(new GameObject("NewAskWindow").transform, "Text").transform.parent.gameObject;
 		((GameObject)Resources.assets["UI/NewAskWindow"]).AddComponent<AskWindowBehaviour>();
 		Resources.assets["UI/NewInformationWindow"] = Ui<Text>(new GameObject("NewInformationWindow").transform, "Text").transform.parent.gameObject;
@@ -240,5 +244,70 @@ public class WorldTests : GameTest
 		Player.RunFrames(100);
 		Assert.Equal("garage", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 		Assert.Equal(150, GlobalData.GetPlayerMoney());
+	}
+
+	[Fact]
+	public void ReadingABarnMapPutsABarnOnTheMapToTravelTo()
+	{
+		Map(6, 500);
+		// The map item given on a level-up, in the saved inventory.
+		var item = new NewInventoryItem("specialMap", 1f, true);
+		new NewInventoryData { inventoryList = new System.Collections.Generic.List<NewInventoryItem> { item } }.Save(0, "inventory.dat");
+		Inventory inventory = World.Add<Inventory>("Inventory");
+		inventory.Load();
+		item = inventory.GetItems()[0];
+		GameManager.CanMount = GameManager.CanUnmount = true;
+		var button = World.Add<ButtonAction>("InventoryItem");
+		button.interactable = true;
+		button.Set(new NewHash("WindowType", "Inventory", "ItemType", "Single", "Item", item));
+		button.SimulateClick();
+		World.Accept();
+		Assert.Empty(inventory.GetItems());
+		Transform barn = map.transform.Cast<Transform>().Single(t => t.name.StartsWith("Shed") && t.gameObject.activeSelf);
+		int index = int.Parse(barn.name.Substring(4));
+		Assert.True(GlobalData.ShedsVisible[index]);
+		Assert.Equal(1, GlobalData.ShedsAvailable);
+		barn.GetComponent<ButtonAction>().SimulateClick();
+		World.Accept();
+		Assert.Equal(400, GlobalData.GetPlayerMoney());
+		Assert.False(GlobalData.ShedsVisible[index]);
+		Assert.Equal(0, GlobalData.ShedsAvailable);
+		Assert.True(Player.RunUntilSceneLoaded("Shed", 300));
+	}
+
+	[Fact]
+	public void ABarnIsBuiltWithJunkPilesACarAndOneSpecialCase()
+	{
+		World.Scene("Shed");
+		World.Base();
+		World.Add<Raycast>("GameScript").gameObject.AddComponent<GameScript>().CurrentSceneType = SceneType.Shed;
+		GameObject Piece(string name) { return new GameObject(name); }
+		GameObject helper = Piece("Helper");
+		foreach (string n in new[] { "PG_place_helper_1_1", "PG_place_helper_1_2", "PG_place_helper_1_1", "Car_place_helper", "PlayerSpawnPosition" })
+			new GameObject(n).transform.SetParent(helper.transform, false);
+		var group = new ShedElements { Floor = new[] { Piece("Floor") }, Base = new[] { Piece("Base") }, Ceiling = new[] { Piece("Ceiling") }, Helpers = new[] { helper } };
+		GameObject shed = new GameObject("ShedManager");
+		shed.SetActive(false);
+		ShedManager manager = shed.AddComponent<ShedManager>();
+		World.Set(manager, "ShedElements", new System.Collections.Generic.List<ShedElements> { group });
+		World.Set(manager, "PG1x1", new[] { Piece("Pile") });
+		World.Set(manager, "PG1x2", new[] { Piece("BigPile") });
+		World.Set(manager, "AG1x1", new GameObject[0]);
+		World.Set(manager, "GroundMaterials", new Material[0]);
+		World.Set(manager, "WoodMaterials", new Material[0]);
+		World.Set(manager, "reflectionProbe", World.Add<ReflectionProbe>("Probe"));
+		World.Set(manager, "player", new GameObject("Player").transform);
+		shed.SetActive(true);
+		Player.RunFrames(300);
+		Junk[] piles = Object.FindObjectsOfType<Junk>();
+		Assert.Equal(3, piles.Length);
+		Assert.All(piles, p => Assert.Equal("#PGPlace", p.name));
+		Assert.All(piles, p => Assert.InRange(p.ItemsInTrash.Count(i => i.ID != "specialCase"), 1, 5));
+		Assert.Single(piles.SelectMany(p => p.ItemsInTrash), i => i.ID == "specialCase");
+		CarLoader car = GameObject.Find("CarPosition").GetComponent<CarLoader>();
+		Assert.Equal("car_coupe", car.carToLoad);
+		Assert.Equal(0, car.ConfigVersion);
+		Assert.True(GameManager.IsGameReady);
+		World.NoExceptions();
 	}
 }
