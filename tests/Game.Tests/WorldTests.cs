@@ -50,6 +50,16 @@ static class World
 		return root.GetComponent<T>() ?? root.gameObject.AddComponent<T>();
 	}
 
+	// The inventory list entry prefab CreateInventoryItem fills.
+	public static void InventoryEntry()
+	{
+		Transform entry = new GameObject("NewInventoryItem").transform;
+		entry.gameObject.AddComponent<ButtonAction>().interactable = true;
+		foreach (string n in new[] { "InventoryItem", "Condition", "Color", "OptimizedBG", "Brand", "QualityCorner" }) Ui<Image>(entry, n);
+		foreach (string n in new[] { "Text", "ConditionPercentage", "ConditionText", "LiveryIcon", "QualityCorner/QualityText" }) Ui<Text>(entry, n);
+		Resources.assets["UI/NewInventoryItem"] = entry.gameObject;
+	}
+
 	public static void Scene(string name)
 	{
 		UnityEngine.SceneManagement.SceneManager.LoadScene(name);
@@ -111,8 +121,8 @@ static class World
 		return cl;
 	}
 
-	// The game's base scene objects: inventory, UI under a canvas, fader.
-	public static UIManager Base()
+	// The game's base scene objects; windows the UI wires on waking can be put under it first.
+	public static UIManager Base(System.Action<Transform> windows = null)
 	{
 		CarPrefabs();
 		Add<GameInventory>("GameInventory");
@@ -122,13 +132,13 @@ static class World
 		Add<SoundManager>("SoundManager");
 		Add<Localization>("Localization").Localize();
 		Add<LiverysManager>("LiverysManager");
-		UIManager ui = Add<UIManager>("UIManager", new GameObject("Canvas").transform);
+		var root = new GameObject("UIManager");
+		root.transform.SetParent(new GameObject("Canvas").transform, false);
+		root.SetActive(false);
+		UIManager ui = root.AddComponent<UIManager>();
 		new GameObject("Blocker").transform.SetParent(ui.transform, false);
 		Ui<Transform>(ui.transform, "Info");
 		Ui<Transform>(ui.transform, "Ask");
-		Ui<Transform>(ui.transform.parent, "CanvasInventory/Inventory/Content/ScrollRect/Content");
-		Resources.assets["UI/NewAskWindow"] = Ui<Text>(new GameObject("NewAskWindow").transform, "Text").transform.parent.gameObject;
-		((GameObject)Resources.assets["UI/NewAskWindow"]).AddComponent<AskWindowBehaviour>();
 		Resources.assets["UI/NewInformationWindow"] = Ui<Text>(new GameObject("NewInformationWindow").transform, "Text").transform.parent.gameObject;
 		Transform stats = Add<HorizontalLayoutGroup>("StatsContainer", ui.transform).transform;
 		foreach (string n in new[] { "Money", "Experience", "Orders", "Level" })
@@ -138,6 +148,11 @@ static class World
 			Add<Text>("ToNextLevel", box);
 			Add<Text>("Add", Add<Text>("Current", box).transform).gameObject.AddComponent<Outline>();
 		}
+		if (windows != null) windows(ui.transform);
+		root.SetActive(true);
+		Ui<Transform>(ui.transform.parent, "CanvasInventory/Inventory/Content/ScrollRect/Content");
+		Resources.assets["UI/NewAskWindow"] = Ui<Text>(new GameObject("NewAskWindow").transform, "Text").transform.parent.gameObject;
+		((GameObject)Resources.assets["UI/NewAskWindow"]).AddComponent<AskWindowBehaviour>();
 		return ui;
 	}
 }
@@ -309,5 +324,103 @@ public class WorldTests : GameTest
 		Assert.Equal(0, car.ConfigVersion);
 		Assert.True(GameManager.IsGameReady);
 		World.NoExceptions();
+	}
+
+	// A barn with one junk pile the player looks at, and the exchange and summary windows.
+	Junk Barn(SceneType place = SceneType.Shed)
+	{
+		World.Scene(place.ToString());
+		World.Base(ui =>
+		{
+			Transform exchange = World.Ui<CanvasGroup>(ui, "ItemsExchange").transform;
+			exchange.gameObject.AddComponent<GraphicRaycaster>();
+			exchange.gameObject.AddComponent<ItemsExchangeMenu>();
+			foreach (string n in new[] { "ContentTrash", "ContentInventory" }) World.Ui<Transform>(exchange, n + "/ScrollRect/Content").parent.gameObject.AddComponent<ScrollToSelectedNew>();
+			foreach (string n in new[] { "ContentTrash", "ContentInventory" }) World.Ui<Scrollbar>(exchange, n + "/Scrollbar");
+			Transform summary = World.Ui<CanvasGroup>(ui, "TakenItemsSummary").transform;
+			summary.gameObject.AddComponent<TakenItemsSummary>();
+			World.Ui<Transform>(summary, "MainWindow/PartsList/Content/ScrollRect/Content");
+			foreach (string n in new[] { "ValuePrice", "ValueDiscount", "ValuePriceFinal" }) World.Ui<Text>(summary, "FinishRow/" + n);
+			foreach (string n in new[] { "BuyButton", "QuitButton" }) World.Ui<ButtonAction>(summary, "FinishRow/" + n).interactable = true;
+		});
+		World.InventoryEntry();
+		World.Ui<Transform>(UIManager.Get().transform.parent, "CanvasWarehouse/Warehouse/ContentInventory/ScrollRect/Content");
+		Transform row = new GameObject("PartBarJunkBarn").transform;
+		foreach (string n in new[] { "PartName", "Price", "ConditionBar/ValueConditionPercentage" }) World.Ui<Text>(row, n);
+		World.Ui<Image>(row, "ConditionBar/ImageCondition");
+		World.Ui<Button>(row, "ImageMark");
+		Resources.assets["UI/PartBarJunkBarn"] = row.gameObject;
+		World.Add<GameManager>("GameManager");
+		World.Add<Raycast>("GameScript").gameObject.AddComponent<GameScript>().CurrentSceneType = SceneType.Shed;
+		World.Add<Inventory>("Inventory").Load();
+		World.Money(1000);
+		TempInventory.Instance.CleanListOfItems();
+		Junk pile = World.Add<Junk>("#PGPlace");
+		pile.ItemsInTrash.Add(new NewInventoryItem("car_coupe-hood", 0.5f, true));
+		pile.ItemsInTrash.Add(new NewInventoryItem("filtrOleju_1", 0.02f, true));
+		GameScript.Get().SetIOMouseOver(pile.gameObject, "#PGPlace", pile.gameObject.AddComponent<InteractiveObject>());
+		Player.RunFrames(1);
+		return pile;
+	}
+
+	Transform Window(string path) { return UIManager.Get().transform.Find(path); }
+
+	// Opens the pile and takes every item in it.
+	void TakeAll()
+	{
+		UIManager.Get().Show("ItemsExchange");
+		Player.RunFrames(2);
+		foreach (Transform entry in Window("ItemsExchange/ContentTrash/ScrollRect/Content").Cast<Transform>().ToArray())
+			entry.GetComponent<ButtonAction>().SimulateClick();
+	}
+
+	[Fact]
+	public void ItemsTakenFromAPileArePaidForAtHalfPriceOnLeaving()
+	{
+		Junk pile = Barn();
+		TakeAll();
+		Assert.Empty(pile.ItemsInTrash);
+		Assert.Equal(2, Inventory.Get().GetItems().Count);
+		Assert.Equal(2, TempInventory.Instance.GetItemsCount());
+		Assert.Equal(2, Window("ItemsExchange/ContentInventory/ScrollRect/Content").childCount);
+		UIManager.Get().Show("TakenItemsSummary");
+		// Hood 450 at half condition is 225, half of it 112; the filter is worth 1 at 0.02 and costs the minimum 1.
+		Assert.Equal("113 $", Window("TakenItemsSummary/FinishRow/ValuePriceFinal").GetComponent<Text>().text);
+		Window("TakenItemsSummary/FinishRow/BuyButton").GetComponent<ButtonAction>().SimulateClick();
+		Assert.Equal(887, GlobalData.GetPlayerMoney());
+		Assert.True(Player.RunUntilSceneLoaded("garage", 300));
+		Assert.Equal(2, TempInventory.Instance.GetItemsCount());
+		World.NoExceptions();
+	}
+
+	[Fact]
+	public void LeavingWithoutPayingLeavesTheItemsBehind()
+	{
+		Barn();
+		TakeAll();
+		UIManager.Get().Show("TakenItemsSummary");
+		Window("TakenItemsSummary/FinishRow/QuitButton").GetComponent<ButtonAction>().SimulateClick();
+		Assert.Equal(1000, GlobalData.GetPlayerMoney());
+		Assert.Equal(0, TempInventory.Instance.GetItemsCount());
+	}
+
+	[Fact]
+	public void PuttingAnItemBackTakesItOffTheBill()
+	{
+		Junk pile = Barn();
+		TakeAll();
+		Window("ItemsExchange/ContentInventory/ScrollRect/Content").GetChild(0).GetComponent<ButtonAction>().SimulateClick();
+		Assert.Single(pile.ItemsInTrash);
+		Assert.Equal(1, TempInventory.Instance.GetItemsCount());
+		Assert.Single(Inventory.Get().GetItems());
+	}
+
+	[Fact]
+	public void TheJunkyardChargesFortySevenPercent()
+	{
+		Barn(SceneType.Junkyard);
+		TakeAll();
+		UIManager.Get().Show("TakenItemsSummary");
+		Assert.Equal("106 $", Window("TakenItemsSummary/FinishRow/ValuePriceFinal").GetComponent<Text>().text);
 	}
 }
