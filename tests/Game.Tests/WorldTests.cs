@@ -351,7 +351,7 @@ public class WorldTests : GameTest
 		World.Ui<Button>(row, "ImageMark");
 		Resources.assets["UI/PartBarJunkBarn"] = row.gameObject;
 		World.Add<GameManager>("GameManager");
-		World.Add<Raycast>("GameScript").gameObject.AddComponent<GameScript>().CurrentSceneType = SceneType.Shed;
+		World.Add<Raycast>("GameScript").gameObject.AddComponent<GameScript>().CurrentSceneType = place;
 		World.Add<Inventory>("Inventory").Load();
 		World.Money(1000);
 		TempInventory.Instance.CleanListOfItems();
