@@ -423,4 +423,82 @@ public class WorldTests : GameTest
 		UIManager.Get().Show("TakenItemsSummary");
 		Assert.Equal("106 $", Window("TakenItemsSummary/FinishRow/ValuePriceFinal").GetComponent<Text>().text);
 	}
+
+
+	// The auction room: its panel with the buttons and texts the inspector joins, the stage car loader, the car location window.
+	void AuctionRoom(int money)
+	{
+		World.Scene("Auction_room_2");
+		World.Base(ui =>
+		{
+			Transform ask = new GameObject("CarLocationAskWindow", typeof(RectTransform)).transform;
+			ask.SetParent(ui, false);
+			ask.gameObject.AddComponent<CanvasGroup>();
+			ask.gameObject.AddComponent<CarLocationAskWindow>();
+			foreach (string n in new[] { "ParkingButton", "GarageButton" }) World.Ui<ButtonAction>(ask, n).gameObject.AddComponent<Button>();
+		});
+		World.Add<GameManager>("GameManager");
+		World.Add<AchievementSystem>("AchievementSystem");
+		World.Add<Raycast>("GameScript").gameObject.AddComponent<GameScript>().CurrentSceneType = SceneType.Auction;
+		World.Money(money);
+		Transform room = new GameObject("Room").transform;
+		Transform panel = World.Ui<Transform>(room, "Canvas/AuctionsPanel");
+		GameObject logic = new GameObject("AuctionLogic");
+		logic.transform.SetParent(room, false);
+		logic.SetActive(false);
+		AuctionLogic auction = logic.AddComponent<AuctionLogic>();
+		foreach (string f in new[] { "TextCarName", "TextCarNo", "TextStartBid", "TextCurrentBid", "TextCarsToday", "TextCarEngine", "TextCarOddo", "TextCurrentBidder" })
+			World.Set(auction, f, World.Ui<Text>(panel, f));
+		foreach (string f in new[] { "ButtonSkipCar", "ButtonRaise", "ButtonStartAuction", "ButtonQuit" })
+		{
+			World.Ui<ButtonAction>(panel, f);
+			World.Set(auction, f, World.Ui<Button>(panel, f));
+		}
+		World.Ui<Text>(panel, "ButtonRaise/Text");
+		World.Set(auction, "Stars", Enumerable.Range(0, 5).Select(i => World.Ui<Image>(panel, "Star" + i)).ToArray());
+		foreach (string f in new[] { "Timer", "Timer2", "ColorBG1", "ColorBG2" }) World.Set(auction, f, World.Ui<Image>(panel, f));
+		World.Set(auction, "CarThumb", World.Ui<Image>(panel, "Thumb/CarThumb"));
+		CarLoader stage = World.Add<CarLoader>("CarLoader");
+		stage.groundPosition = new GameObject("Stage").transform;
+		World.Set(auction, "carLoader", stage);
+		logic.SetActive(true);
+		Player.RunFrames(300);
+	}
+
+	Transform Panel(string name) { return GameObject.Find("Room").transform.Find("Canvas/AuctionsPanel/" + name); }
+
+	void Press(string button) { Panel(button).GetComponent<ButtonAction>().SimulateClick(); }
+
+	[Fact]
+	public void OutbiddingTheComputerWinsTheCarAndPaysTheBid()
+	{
+		AuctionRoom(10000000);
+		Assert.StartsWith("Coupe", Panel("TextCarName").GetComponent<Text>().text);
+		Assert.True(Panel("ButtonStartAuction").GetComponent<ButtonAction>().interactable);
+		int start = int.Parse(Panel("TextStartBid").GetComponent<Text>().text.Replace(" $", ""));
+		Press("ButtonStartAuction");
+		var ask = UIManager.Get().transform.Find("CarLocationAskWindow").GetComponent<CarLocationAskWindow>();
+		int bid = 0;
+		for (int i = 0; i < 5000 && !ask.IsActive(); i++)
+		{
+			if (Panel("ButtonRaise").GetComponent<ButtonAction>().interactable) Press("ButtonRaise");
+			bid = int.Parse(Panel("TextCurrentBid").GetComponent<Text>().text.Replace(" $", ""));
+			Player.RunFrames(1);
+		}
+		Assert.True(ask.IsActive());
+		Assert.Equal("You", Panel("TextCurrentBidder").GetComponent<Text>().text);
+		Assert.True(bid > start);
+		Assert.Equal(10000000 - bid, GlobalData.GetPlayerMoney());
+		World.NoExceptions();
+	}
+
+	[Fact]
+	public void TheLastCarCannotBeSkippedAndQuitGoesHome()
+	{
+		AuctionRoom(0);
+		Assert.False(Panel("ButtonSkipCar").GetComponent<ButtonAction>().interactable);
+		Press("ButtonQuit");
+		Assert.True(Player.RunUntilSceneLoaded("garage", 500));
+		Assert.Equal(0, GlobalData.GetPlayerMoney());
+	}
 }
