@@ -49,6 +49,9 @@ public class OrderTests : GameTest
 		car = World.Add<CarLoader>("CarLoader");
 		places.carLoaders = new[] { car };
 		places.places = new[] { new GameObject("Entrance1").transform };
+		// The parts the level 1 faults fall on: the oil filter on the engine, a brake disc on each wheel set.
+		World.Add<PartScript>("filtrOleju_1", ((GameObject)Resources.assets["engine_i4"]).transform);
+		World.Add<PartScript>("tarczaWentylowana_1", ((GameObject)Resources.assets["#Dummy"]).transform);
 		Player.RunFrames(1);
 	}
 
@@ -110,6 +113,10 @@ public class OrderTests : GameTest
 		Assert.Same(job, orders.GetJobForCarLoader(0));
 		Assert.Equal(job.Mileage, car.GetMileage());
 		Assert.Equal(0, GlobalData.Jobs);
+		// Each task's faults are broken parts of the car.
+		PartScript[] parts = car.GetRoot().GetComponentsInChildren<PartScript>();
+		Assert.All(job.jobParts, p => Assert.NotEmpty(p.partList));
+		Assert.All(job.jobParts.SelectMany(p => p.partList), path => Assert.InRange(parts.Single(x => x.GetGameObjectPathWithoutRoot() == path).GetCondition(), 0f, 0.3f));
 		World.NoExceptions();
 	}
 
