@@ -282,9 +282,11 @@ public class WorldTests : GameTest
 		int index = int.Parse(barn.name.Substring(4));
 		Assert.True(GlobalData.ShedsVisible[index]);
 		Assert.Equal(1, GlobalData.ShedsAvailable);
+		// The tow upgrade bought while the map is open halves the 100 trip.
+		UpgradeSystem.Instance.UnlockUpgrade("cheaper_tow", 1);
 		barn.GetComponent<ButtonAction>().SimulateClick();
 		World.Accept();
-		Assert.Equal(400, GlobalData.GetPlayerMoney());
+		Assert.Equal(450, GlobalData.GetPlayerMoney());
 		Assert.False(GlobalData.ShedsVisible[index]);
 		Assert.Equal(0, GlobalData.ShedsAvailable);
 		Assert.True(Player.RunUntilSceneLoaded("Shed", 300));
