@@ -10,21 +10,15 @@ public class OrderTests : GameTest
 	OrderGenerator orders;
 	CarLoader car;
 
-	// A garage with the order board, one free arrival place and its car loader, at level 1 with the tutorials done.
+	// The garage at level 1 with the order board.
 	void Garage()
 	{
-		World.Scene("garage");
-		UIManager ui = World.Base();
-		World.Add<GameManager>("GameManager");
-		World.Add<AchievementSystem>("AchievementSystem");
-		World.Add<Raycast>("GameScript").gameObject.AddComponent<GameScript>();
-		TutorialManager.Instance.CompleteAllTutorials();
-		GlobalData.PlayerLevel = 1;
+		UIManager ui = World.Garage(1, 0);
+		car = CarLoaderPlaces.Get().carLoaders[0];
 		GlobalData.Jobs = 0;
 		GlobalData.MissionsFinished = 0;
 		GlobalData.CurrentMissionDone = false;
 		GameManager.IsGameReady = true;
-		World.Money(0);
 		World.Ui<MenuOrders>(ui.transform, "MenuOrders").gameObject.AddComponent<CanvasGroup>();
 		World.Ui<Transform>(ui.transform, "MenuOrders/OrderList/LayoutGroup");
 		Transform details = World.Ui<Transform>(ui.transform, "MenuOrders/OrderDetails");
@@ -45,10 +39,6 @@ public class OrderTests : GameTest
 		Resources.assets["UI/OrderItem"] = item.gameObject;
 		orders = World.Add<OrderGenerator>("OrderGenerator");
 		World.Set(orders, "ordersData", Resources.Load<TextAsset>("Config/OrdersData"));
-		CarLoaderPlaces places = World.Add<CarLoaderPlaces>("CarLoaderPlaces");
-		car = World.Add<CarLoader>("CarLoader");
-		places.carLoaders = new[] { car };
-		places.places = new[] { new GameObject("Entrance1").transform };
 		// The parts the level 1 faults fall on: the oil filter on the engine, a brake disc on each wheel set.
 		World.Add<PartScript>("filtrOleju_1", ((GameObject)Resources.assets["engine_i4"]).transform);
 		World.Add<PartScript>("tarczaWentylowana_1", ((GameObject)Resources.assets["#Dummy"]).transform);

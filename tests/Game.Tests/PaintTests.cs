@@ -10,11 +10,7 @@ public class PaintTests : GameTest
 	// The paintshop menu with the controls CarPaintLogic looks up, and the money the player holds.
 	CarPaintLogic Paintshop(int money)
 	{
-		World.Scene("garage");
-		World.Base();
-		World.Add<GameManager>("GameManager");
-		World.Add<AchievementSystem>("AchievementSystem");
-		World.Money(money);
+		World.Garage(1, money);
 		Transform menu = new GameObject("CarPaintMenu").transform;
 		World.Ui<UIListManager>(menu, "Content");
 		foreach (string n in new[] { "H", "S", "V" })
