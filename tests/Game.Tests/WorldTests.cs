@@ -66,10 +66,11 @@ static class World
 		Player.RunFrames(1);
 	}
 
-	public static void Money(int money, int exp = 0)
+	// The player's money, with no XP yet (GlobalData is static, so each test sets its own).
+	public static void Money(int money)
 	{
 		typeof(GlobalData).GetField("playerMoney", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, money);
-		typeof(GlobalData).GetField("playerExp", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, exp);
+		typeof(GlobalData).GetField("playerExp", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0);
 	}
 
 	// Accepts the ask window the UI shows last.
