@@ -1,0 +1,197 @@
+using System.IO;
+using System.Linq;
+using Host;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class OrderTests : GameTest
+{
+	OrderGenerator orders;
+	CarLoader car;
+
+	// The garage at level 1 with the order board.
+	void Garage()
+	{
+		UIManager ui = World.Garage(1, 0);
+		car = CarLoaderPlaces.Get().carLoaders[0];
+		GlobalData.Jobs = 0;
+		GlobalData.MissionsFinished = 0;
+		GlobalData.CurrentMissionDone = false;
+		GameManager.IsGameReady = true;
+		World.Ui<MenuOrders>(ui.transform, "MenuOrders").gameObject.AddComponent<CanvasGroup>();
+		World.Ui<Transform>(ui.transform, "MenuOrders/OrderList/LayoutGroup");
+		Transform details = World.Ui<Transform>(ui.transform, "MenuOrders/OrderDetails");
+		foreach (string n in new[] { "CarPreview", "CarColor", "CarFactoryColor" }) World.Ui<Image>(details, n);
+		foreach (string n in new[] { "CarName", "DescriptionScrollView/Viewport/Content" }) World.Ui<Text>(details, n);
+		foreach (string n in new[] { "TakeJobButton", "DeclineJobButton" }) World.Ui<ButtonAction>(details, n).interactable = true;
+		World.Ui<Transform>(details, "Blocker");
+		// The order board entry prefab.
+		Transform item = new GameObject("OrderItem", typeof(RectTransform)).transform;
+		World.Ui<Transform>(item, "SelectedImage");
+		foreach (string n in new[] { "OrderTypeValue", "CarName", "BodyConditionBar/ValueConditionPercentage", "ValueOddo", "EngineName", "BonusTypeValue", "TimeValue" })
+			World.Ui<Text>(item, n);
+		World.Ui<Image>(item, "BodyConditionBar/ImageCondition");
+		World.Ui<Image>(item, "SpecialBG");
+		World.Set(item.gameObject.AddComponent<JobExistingTimer>(), "timerText", item.Find("TimeValue").GetComponent<Text>());
+		item.gameObject.AddComponent<OrderItem>();
+		item.gameObject.AddComponent<ButtonAction>().interactable = true;
+		Resources.assets["UI/OrderItem"] = item.gameObject;
+		orders = World.Add<OrderGenerator>("OrderGenerator");
+		World.Set(orders, "ordersData", Resources.Load<TextAsset>("Config/OrdersData"));
+		// The parts the level 1 faults fall on: the oil filter on the engine, a brake disc on each wheel set.
+		World.Add<PartScript>("filtrOleju_1", ((GameObject)Resources.assets["engine_i4"]).transform);
+		World.Add<PartScript>("tarczaWentylowana_1", ((GameObject)Resources.assets["#Dummy"]).transform);
+		Player.RunFrames(1);
+	}
+
+	Transform Board { get { return UIManager.Get().transform.Find("MenuOrders/OrderList/LayoutGroup"); } }
+
+	// Clicks the order's board entry, then a button of the details panel.
+	void Open(int entry, string button)
+	{
+		Board.GetChild(entry).GetComponent<ButtonAction>().SimulateClick();
+		Player.RunFrames(2);
+		UIManager.Get().transform.Find("MenuOrders/OrderDetails/" + button).GetComponent<ButtonAction>().SimulateClick();
+	}
+
+	[Fact]
+	public void OrdersArriveOnTheTimerUpToTheSlotsAndExpire()
+	{
+		Garage();
+		Player.RunFrames(520);
+		Assert.Equal(1, GlobalData.Jobs);
+		Job first = Board.GetChild(0).GetComponent<OrderItem>().job;
+		Assert.InRange(first.timeToEnd, 121, 299);
+		Assert.Contains(first.jobParts, p => p.type == "Engine" || p.type == "Brakes");
+		Assert.StartsWith("Coupe ", Board.GetChild(0).Find("CarName").GetComponent<Text>().text);
+		// Level 1 has two slots, each for another car version.
+		Player.RunFrames(3000);
+		Assert.Equal(2, GlobalData.Jobs);
+		Assert.NotEqual(first.configVersion, Board.GetChild(1).GetComponent<OrderItem>().job.configVersion);
+		Player.RunFrames((int)(first.timeToEnd * 50) - 2900);
+		Assert.DoesNotContain(Board.Cast<Transform>(), t => t.GetComponent<OrderItem>().job == first);
+		Assert.Equal(1, GlobalData.Jobs);
+		World.NoExceptions();
+	}
+
+	[Fact]
+	public void DecliningAnOrderRemovesIt()
+	{
+		Garage();
+		orders.GenerateNewJob();
+		Player.RunFrames(1);
+		Open(0, "DeclineJobButton");
+		Player.RunFrames(1);
+		Assert.Equal(0, GlobalData.Jobs);
+		Assert.Equal(0, Board.childCount);
+		Assert.Equal("No orders at the moment.", UIManager.Get().transform.Find("Info").GetComponentInChildren<Text>().text);
+	}
+
+	[Fact]
+	public void TakingAnOrderBringsTheCustomerCar()
+	{
+		Garage();
+		orders.GenerateNewJob();
+		Player.RunFrames(1);
+		Job job = Board.GetChild(0).GetComponent<OrderItem>().job;
+		Open(0, "TakeJobButton");
+		Player.RunFrames(200);
+		Assert.Equal("car_coupe", car.carToLoad);
+		Assert.True(car.GetCustomerCar());
+		Assert.Equal(job.id, car.GetOrderConnection());
+		Assert.Same(job, orders.GetJobForCarLoader(0));
+		Assert.Equal(job.Mileage, car.GetMileage());
+		Assert.Equal(0, GlobalData.Jobs);
+		// Each task's faults are broken parts of the car.
+		PartScript[] parts = car.GetRoot().GetComponentsInChildren<PartScript>();
+		Assert.All(job.jobParts, p => Assert.NotEmpty(p.partList));
+		Assert.All(job.jobParts.SelectMany(p => p.partList), path => Assert.InRange(parts.Single(x => x.GetGameObjectPathWithoutRoot() == path).GetCondition(), 0f, 0.3f));
+		World.NoExceptions();
+	}
+
+	// Takes a fresh order (or the story order) into the garage, with the save objects the end of an order writes through.
+	Job TakeOrder(bool mission = false)
+	{
+		Garage();
+		GlobalData.PlayerLevel = 2;
+		// The inventory as the garage load leaves it for a new profile.
+		World.Add<Inventory>("Inventory").Load();
+		World.Add<Warehouse>("Warehouse");
+		World.Add<GroupInventory>("GroupInventory");
+		World.Add<GarageLook>("GarageLook").Sections = new System.Collections.Generic.List<Section>();
+		GameLoader loader = World.Add<GameLoader>("GameLoader");
+		loader.carLoader = new[] { car };
+		loader.carLifter = new CarLifter[0];
+		loader.loadOnStart = false;
+		// The car info window the finish is asked from.
+		Transform info = World.Ui<CarInfoWindow>(UIManager.Get().transform, "CarInfo").transform;
+		info.gameObject.AddComponent<CanvasGroup>();
+		GameObject scroll = World.Ui<Transform>(info, "EngineInfo/Scroll View").gameObject;
+		scroll.SetActive(false);
+		scroll.AddComponent<TextScroller>();
+		GlobalData.CurrentMissionDone = mission;
+		if (!mission) orders.GenerateNewJob();
+		Player.RunFrames(1);
+		Job job = Board.GetChild(0).GetComponent<OrderItem>().job;
+		Assert.Equal(mission, job.IsMission);
+		Open(0, "TakeJobButton");
+		Player.RunFrames(200);
+		return job;
+	}
+
+	// The finish the car info window's ask window starts, for a job done. The special-case roll is made to miss:
+	// the inventory entry it would add is built from UI art.
+	void Finish(Job job, int income, int xp)
+	{
+		int seed = 0;
+		while (new System.Random(seed).Next(0, 101) < 40) seed++;
+		Random.InitState(seed);
+		UIManager.Get().StartCoroutine(UIManager.Get().EndJob(job, car, income, true, xp));
+		Player.RunFrames(5);
+	}
+
+	[Fact]
+	public void FinishingAnOrderPaysIncomeAndXpAndSaves()
+	{
+		Job job = TakeOrder();
+		Finish(job, 2500, 120);
+		Assert.Equal(2500, GlobalData.GetPlayerMoney());
+		Assert.Equal(120, GlobalData.GetPlayerExp());
+		Assert.Null(orders.GetJobForCarLoader(0));
+		Assert.True(string.IsNullOrEmpty(car.carToLoad));
+		Assert.Empty(new NewJobsData().Load(0, "JobData.dat").selectedJobs);
+		World.NoExceptions();
+	}
+
+	[Fact]
+	public void AnOrderWithoutOilCannotBeFinished()
+	{
+		Job job = TakeOrder();
+		car.SetOilLevel(0f);
+		Finish(job, 2500, 120);
+		Assert.Equal(0, GlobalData.GetPlayerMoney());
+		Assert.Same(job, orders.GetJobForCarLoader(0));
+		Assert.Equal("car_coupe", car.carToLoad);
+	}
+
+	[Fact]
+	public void FinishingTheStoryOrderOffersTheNextOne()
+	{
+		Job job = TakeOrder(mission: true);
+		Assert.Equal("car_coupe", car.carToLoad);
+		Assert.Equal(126000, car.GetMileage());
+		Assert.Equal(0.25f, car.GetCarPart("hood").condition);
+		Assert.Equal(0.3f, car.GetOilLevel());
+		Assert.Equal(new[] { "MISSION_0", "MISSION_0_OIL" }, job.jobParts.Select(p => p.desc));
+		Assert.Equal(new[] { "hood" }, job.jobParts[0].partList);
+		Assert.Equal(0, GlobalData.Jobs);
+		Finish(job, 1000, 50);
+		Assert.Equal(1, GlobalData.MissionsFinished);
+		Job next = Board.GetChild(0).GetComponent<OrderItem>().job;
+		Assert.True(next.IsMission);
+		Assert.Equal("MISSION_1", next.LocalizationID);
+		Assert.Equal(1, next.configVersion);
+		World.NoExceptions();
+	}
+}
