@@ -1,3 +1,4 @@
+using System.Linq;
 using Host;
 using UnityEngine;
 using UnityEngine.UI;
@@ -76,7 +77,7 @@ public class ShowroomTests : GameTest
 		Assert.Equal("car_coupe", showroom.GetCarToLoad());
 		Assert.False(UIManager.Get().IsActive("ShowroomSelectCar"));
 		Assert.Equal("Coupe", Rig.Get<Text>(showroom, "carInfo_carName").text);
-		Assert.Single(Rig.Get<Dropdown>(showroom, "DropdownVersion").options);
+		Assert.Equal(new[] { "Coupe 1.6", "Coupe 2.0" }, Rig.Get<Dropdown>(showroom, "DropdownVersion").options.Select(o => o.text));
 	}
 
 	[Fact]
