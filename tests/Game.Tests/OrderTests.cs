@@ -64,11 +64,13 @@ public class OrderTests : GameTest
 		Job first = Board.GetChild(0).GetComponent<OrderItem>().job;
 		Assert.InRange(first.timeToEnd, 121, 299);
 		Assert.Contains(first.jobParts, p => p.type == "Engine" || p.type == "Brakes");
-		Assert.StartsWith("Coupe ", Board.GetChild(0).Find("CarName").GetComponent<Text>().text);
+		// Every shipped car version is in the level 1 pool.
+		Assert.Contains(Board.GetChild(0).Find("CarName").GetComponent<Text>().text, new[] { "Bolt Cape 1.6", "Coupe 1.6", "Coupe 2.0", "Mayen M3 1.6", "Mayen M3 2.0" });
 		// Level 1 has two slots, each for another car version.
 		Player.RunFrames(3000);
 		Assert.Equal(2, GlobalData.Jobs);
-		Assert.NotEqual(first.configVersion, Board.GetChild(1).GetComponent<OrderItem>().job.configVersion);
+		Job second = Board.GetChild(1).GetComponent<OrderItem>().job;
+		Assert.NotEqual((first.carFile, first.configVersion), (second.carFile, second.configVersion));
 		Player.RunFrames((int)(first.timeToEnd * 50) - 2900);
 		Assert.DoesNotContain(Board.Cast<Transform>(), t => t.GetComponent<OrderItem>().job == first);
 		Assert.Equal(1, GlobalData.Jobs);
@@ -97,7 +99,7 @@ public class OrderTests : GameTest
 		Job job = Board.GetChild(0).GetComponent<OrderItem>().job;
 		Open(0, "TakeJobButton");
 		Player.RunFrames(200);
-		Assert.Equal("car_coupe", car.carToLoad);
+		Assert.Equal(job.carFile, car.carToLoad);
 		Assert.True(car.GetCustomerCar());
 		Assert.Equal(job.id, car.GetOrderConnection());
 		Assert.Same(job, orders.GetJobForCarLoader(0));
@@ -172,7 +174,7 @@ public class OrderTests : GameTest
 		Finish(job, 2500, 120);
 		Assert.Equal(0, GlobalData.GetPlayerMoney());
 		Assert.Same(job, orders.GetJobForCarLoader(0));
-		Assert.Equal("car_coupe", car.carToLoad);
+		Assert.Equal(job.carFile, car.carToLoad);
 	}
 
 	[Fact]

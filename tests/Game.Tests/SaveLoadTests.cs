@@ -252,15 +252,19 @@ public class SaveLoadTests : ProfileTest
 	}
 
 	[Fact]
-	public void NewGameWithTutorialAsksForTheTutorialCarsAndUnlocksAllUpgrades()
+	public void NewGameWithTutorialPutsTheTutorialCarsOnLifters1And2AndUnlocksAllUpgrades()
 	{
 		GameLoader gl = WorkshopScene.Build(2);
 		gl.carLoader[0].gameObject.AddComponent<CarDebug>();
+		WorkshopScene.CarParts();
 		WorkshopScene.RunLoad(gl);
 		Assert.True(UIManager.Get().transform.Find("TutorialWarning").gameObject.activeSelf);
 		Assert.Equal(3f, Singleton<UpgradeSystem>.Instance.GetUpgradeValue("garage_upgrade"));
-		Assert.Contains("LoadCar car_boltcape", Debug.lines);
-		Assert.Contains("LoadCar car_mayenm3", Debug.lines);
+		// The shipped tutorial cars: car_boltcape on lifter 1, car_mayenm3 in its config version 1 on lifter 2.
+		Assert.Equal(("car_boltcape", 0, "Bolt Cape 1.6"), (gl.carLoader[0].carToLoad, gl.carLoader[0].ConfigVersion, gl.carLoader[0].GetNameWithSufix()));
+		Assert.Equal(("car_mayenm3", 1, "Mayen M3 2.0"), (gl.carLoader[1].carToLoad, gl.carLoader[1].ConfigVersion, gl.carLoader[1].GetNameWithSufix()));
+		Assert.Same(gl.carLoader[0], gl.carLifter[0].GetConnectedCarLoader());
+		Assert.Same(gl.carLoader[1], gl.carLifter[1].GetConnectedCarLoader());
 	}
 
 	[Fact]

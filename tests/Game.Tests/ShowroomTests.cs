@@ -66,9 +66,8 @@ public class ShowroomTests : GameTest
 	{
 		ShowroomController showroom = Showroom(out CarLoader carLoader);
 		Assert.True(UIManager.Get().IsActive("ShowroomSelectCar"));
-		Assert.Equal(1, CarList().childCount);
-		Transform button = CarList().GetChild(0);
-		Assert.Equal("Coupe", button.Find("TextCarName").GetComponent<Text>().text);
+		Assert.Equal(new[] { "Bolt Cape", "Coupe", "Mayen M3" }, CarList().Cast<Transform>().Select(b => b.Find("TextCarName").GetComponent<Text>().text));
+		Transform button = CarList().GetChild(1);
 
 		button.GetComponent<ButtonAction>().SimulateClick();
 		Player.RunFrames(100);
@@ -89,7 +88,7 @@ public class ShowroomTests : GameTest
 		Player.RunFrames(30);
 
 		Assert.True(UIManager.Get().IsActive("ShowroomSelectCar"));
-		Assert.Equal(1, CarList().childCount);
+		Assert.Equal(3, CarList().childCount);
 	}
 
 	[Fact]
