@@ -18,6 +18,8 @@ public abstract class GameTest : IDisposable
 		Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", SaveDir);
 		Host.Player.Reset();
 		Rewired.ReInput.players = new Rewired.ReInput.PlayerHelper();
+		// The barn, dealer and parking scenes lock mounting; only the garage's loader unlocks it again.
+		GameManager.CanMount = GameManager.CanUnmount = true;
 	}
 
 	public void Dispose()
