@@ -144,11 +144,58 @@ public class OrderTests : GameTest
 	// the inventory entry it would add is built from UI art.
 	void Finish(Job job, int income, int xp)
 	{
+		MissSpecialCase();
+		UIManager.Get().StartCoroutine(UIManager.Get().EndJob(job, car, income, true, xp));
+		Player.RunFrames(5);
+	}
+
+	static void MissSpecialCase()
+	{
 		int seed = 0;
 		while (new System.Random(seed).Next(0, 101) < 40) seed++;
 		Random.InitState(seed);
-		UIManager.Get().StartCoroutine(UIManager.Get().EndJob(job, car, income, true, xp));
+	}
+
+	[Fact]
+	public void TheCarInfoWindowPaysTheRepairsTimesTheIncomeUpgradeAndTheXpBonus()
+	{
+		Job job = TakeOrder(mission: true);
+		job.BonusToExp = true;
+		UpgradeSystem.Instance.UnlockUpgrade("bigger_income", 1);
+		// The rest of the car info window the order check fills, and its task entries (UI art).
+		Transform info = UIManager.Get().transform.Find("CarInfo");
+		WorkshopScene.Tree(info, "MainInfo/BookmarkSprite/CarName:Text,ContentSizeFitter", "MainInfo/CarColor:Image", "MainInfo/CarFactoryColor:Image", "MainInfo/ValueOddo:Text",
+			"MainInfo/CarPreview:Image", "EngineInfo/EngineName:Text", "EngineInfo/ValueMaxPower:Text", "EngineInfo/ValueMaxTorque:Text", "EngineInfo/EngineMask/EnginePreview:Image",
+			"EngineInfo/EngineChart:LineChart", "EngineInfo/TextFactoryPower:Text", "EngineInfo/Scroll View/Viewport/ValueSwapOptions:Text", "PartsList", "BuyCarRow", "SellCarRow",
+			"MoveCarRow", "JobAdditional/BonusTypeValue:Text", "JobAdditional/OrderTypeValue:Text", "JobAdditional/MinConditionBar/ValueConditionPercentage:Text",
+			"JobAdditional/MinConditionBar/ImageCondition:Image", "OrderList/TasksList/LayoutGroup:VerticalLayoutGroup", "OrderList/PartsContent/ScrollRect/Content", "OrderList/PartsContent/Scrollbar:Scrollbar",
+			"FinishOrderRow/ValueMoneySpent:Text", "FinishOrderRow/ValueTaskBonus:Text", "FinishOrderRow/ValueJobBonus:Text", "FinishOrderRow/ValuePayout:Text",
+			"FinishOrderRow/FinishOrderButton:ButtonAction,Button");
+		foreach (string bar in new[] { "Body", "Parts", "Frame", "Interior" })
+			WorkshopScene.Tree(info, "MainInfo/" + bar + "ConditionBar/ValueConditionPercentage:Text", "MainInfo/" + bar + "ConditionBar/ImageCondition:Image");
+		GameObject task = WorkshopScene.Prefab("UI/TaskResizable", ":ButtonAction", "TaskName:Text", "Background:Image", "Selected");
+		task.SetActive(false);
+		TaskBehaviour entry = task.AddComponent<TaskBehaviour>();
+		World.Set(entry, "background", task.transform.Find("Background").gameObject);
+		World.Set(entry, "goToActiveWhenSelected", task.transform.Find("Selected").gameObject);
+		task.SetActive(true);
+		WorkshopScene.Prefab("UI/OrderPartBar", "ImageMark:Image,ImageMarkButton,ButtonAction", "SelectedImage", "TextPartName:Text", "ImageIsFixed_yes", "ImageIsFixed_no");
+		// The hood made new and the oil changed: both tasks are done.
+		car.GetCarPart("hood").condition = 1f;
+		car.SetOilLevelAndCondition(1f, 1f);
+		WorkshopScene.PointAt(car);
+		UIManager.Get().Show("MenuCheckOrder");
+		Player.RunFrames(2);
+		// Hood 450 and oil 50; task bonuses half the spend so far (225 + 250), job bonus half the spend (250): 1225, times 1.05.
+		Assert.Equal(Helper.MoneyToString(1286), info.Find("FinishOrderRow/ValuePayout").GetComponent<Text>().text);
+		MissSpecialCase();
+		info.Find("FinishOrderRow/FinishOrderButton").GetComponent<ButtonAction>().SimulateClick();
 		Player.RunFrames(5);
+		Assert.Equal(1286, GlobalData.GetPlayerMoney());
+		// 1 for the hood, 2 for the oil, 100 for the whole order, a quarter more for the bonus.
+		Assert.Equal(128, GlobalData.GetPlayerExp());
+		Assert.Equal(1, GlobalData.MissionsFinished);
+		World.NoExceptions();
 	}
 
 	[Fact]
