@@ -334,4 +334,16 @@ public class SaveLoadTests : ProfileTest
 		Assert.Equal(0, GlobalData.NewMileage);
 		GlobalData.SelectedCarLoader = string.Empty;
 	}
+
+	[Fact]
+	public void ItemsPaidForAtTheJunkyardJoinTheSavedInventoryBackInTheGarage()
+	{
+		// The inventory saved before the trip, and the items the junkyard left in the basket that outlives the scene change.
+		new NewInventoryData { inventoryList = new List<NewInventoryItem> { new NewInventoryItem("tarczaWentylowana_1", 0.5f, true) } }.Save(0, "inventory.dat");
+		TempInventory.Instance.AddItem(new NewInventoryItem("car_coupe-hood", 0.5f, true));
+		TempInventory.Instance.AddItem(new NewInventoryItem("filtrOleju_1", 0.02f, true));
+		WorkshopScene.Load();
+		Assert.Equal(new[] { "car_coupe-hood", "filtrOleju_1", "tarczaWentylowana_1" }, Inventory.Get().GetItems().Select(i => i.ID).OrderBy(id => id));
+		Assert.Equal(0, TempInventory.Instance.GetItemsCount());
+	}
 }
