@@ -29,25 +29,17 @@ public class AchievementTests : GameTest
 	}
 
 	[Fact]
-	public void GameOverStopsCountingPastThree()
+	public void GameOverStopsCountingPastThreeAndMoneyCollectCountsOnlySingleSteps()
 	{
 		List<IncrementAchievement> tiers = Tiers();
 
 		AchievementSystem.Get().IncrementStat(StatisticID.stat_gameover, 4);
 		Assert.Equal(0, tiers[8].CurrentAmount);
-
 		AchievementSystem.Get().IncrementStat(StatisticID.stat_gameover, 1);
 		Assert.True(tiers[8].CheckIsDone());
-	}
-
-	[Fact]
-	public void MoneyCollectCountsOnlySingleSteps()
-	{
-		List<IncrementAchievement> tiers = Tiers();
 
 		AchievementSystem.Get().IncrementStat(StatisticID.stat_moneycollect, 5);
 		Assert.Equal(0, tiers[11].CurrentAmount);
-
 		AchievementSystem.Get().IncrementStat(StatisticID.stat_moneycollect);
 		Assert.True(tiers[11].CheckIsDone());
 	}

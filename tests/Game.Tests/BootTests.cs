@@ -86,15 +86,10 @@ public class BootTests : GameTest, IDisposable
 	}
 
 	[Fact]
-	public void EditorAndUploadOptionsOpenTheirToolScenes()
+	public void EditorAndUploadOptionsOpenTheirToolScenesAndSafeModeBootsToTheMenu()
 	{
 		Assert.Contains("[Player] run ended in scene Car_Editor", Launch("editor"));
 		Assert.Contains("[Player] run ended in scene WorkshopUploader", Launch("upload"));
-	}
-
-	[Fact]
-	public void SafeModeStillBootsToTheMenu()
-	{
 		string log = Launch("safeMode");
 		Assert.Contains("Run game in safe mode", log);
 		Assert.Contains("[Player] run ended in scene Menu", log);

@@ -68,6 +68,8 @@ public class CarTradeTests : ProfileTest
 		NewCarData car = new NewCarData().Load(0, "#CarLoader1.dat");
 		Assert.Equal("car_coupe", car.carToLoad);
 		Assert.Equal(0, car.mileage);
+		// A car without a plate number gets a random one: letters, a dash and five signs.
+		Assert.Matches("^[A-Y]{1,3}-[0-8A-Y]{5}$", car.licensePlateNumberFront);
 		Assert.Equal("", cl.carToLoad);
 	}
 

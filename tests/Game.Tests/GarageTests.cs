@@ -50,7 +50,9 @@ public class GarageTests : ProfileTest
 		return wall;
 	}
 
-	Renderer ChooseWoodSaveAndReload()
+	// The look is restored on load only with DLC 6.
+	[Fact]
+	public void ASavedGarageLookIsRestoredOnlyWithDlc6()
 	{
 		GameLoader gl = WorkshopScene.Load();
 		Renderer wall = Wall(gl);
@@ -61,26 +63,16 @@ public class GarageTests : ProfileTest
 		gl.Save();
 
 		Player.Reset();
-		Renderer reloaded = null;
-		WorkshopScene.Load(0, g => reloaded = Wall(g));
-		return reloaded;
-	}
-
-	[Fact]
-	public void ASavedGarageLookIsNotRestoredWithoutItsDlc()
-	{
-		Renderer wall = ChooseWoodSaveAndReload();
+		WorkshopScene.Load(0, g => wall = Wall(g));
 		Assert.Equal("Plaster", wall.sharedMaterials[0].name);
 		Assert.Equal(0, GarageLook.Get().Sections[0].saveMaterial);
-	}
 
-	[Fact]
-	public void ASavedGarageLookIsRestoredWithDlc6()
-	{
+		Player.Reset();
 		SteamApps.ownedDlc.Add(6);
 		try
 		{
-			Assert.Equal("Wood", ChooseWoodSaveAndReload().sharedMaterials[0].name);
+			WorkshopScene.Load(0, g => wall = Wall(g));
+			Assert.Equal("Wood", wall.sharedMaterials[0].name);
 		}
 		finally
 		{

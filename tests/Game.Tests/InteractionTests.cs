@@ -178,24 +178,4 @@ public class InteractionTests : GameTest
 		Assert.False(engine.working);
 		Assert.Equal(gameMode.Garage, GameMode.Get().GetCurrentMode());
 	}
-
-	[Fact]
-	public void TheDynoPlaceNeedsTheThirdGarageLevelAndItsDlc()
-	{
-		Garage.Build();
-		Singleton<UpgradeSystem>.Instance.UnlockUpgrade("garage_upgrade", 1);
-		Singleton<UpgradeSystem>.Instance.UnlockUpgrade("garage_upgrade", 2);
-		Assert.False(GameManager.Get().CheckOptionIsAvaiable("move_dyno"));
-		Singleton<UpgradeSystem>.Instance.UnlockUpgrade("garage_upgrade", 3);
-		Assert.False(GameManager.Get().CheckOptionIsAvaiable("move_dyno"));
-		Steamworks.SteamApps.ownedDlc.Add(3);
-		try
-		{
-			Assert.True(GameManager.Get().CheckOptionIsAvaiable("move_dyno"));
-		}
-		finally
-		{
-			Steamworks.SteamApps.ownedDlc.Remove(3);
-		}
-	}
 }

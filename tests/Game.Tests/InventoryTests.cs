@@ -234,7 +234,7 @@ public class InventoryTests : GarageTest
 	}
 
 	[Fact]
-	public void SellingAnItemFromTheInventoryPaysHalfItsPrice()
+	public void SellingAnItemOrAGroupFromTheInventoryPaysHalfItsPrice()
 	{
 		Item("wahacz_1", 0.5f);
 		Entry(InvList, 0).SimulateClick();
@@ -243,16 +243,12 @@ public class InventoryTests : GarageTest
 		Assert.Equal(0, Count("wahacz_1"));
 		Player.RunFrames(1);
 		Assert.Equal(0, Root.transform.Find(InvList).childCount);
-	}
 
-	[Fact]
-	public void SellingAGroupPaysHalfThePriceOfItsParts()
-	{
 		var parts = new System.Collections.Generic.List<NewInventoryItem> { new NewInventoryItem("amortyzator_1", 1f, true), new NewInventoryItem("sprezyna_1", 0.5f, true) };
 		GroupInventory.Get().Add("amortyzator_1", parts, Vector3.one);
 		Entry(InvList, 0).SimulateClick();
 		Accept();
-		Assert.Equal(4000 + 55, GlobalData.GetPlayerMoney());
+		Assert.Equal(4000 + 27 + 55, GlobalData.GetPlayerMoney());
 		Assert.Empty(GroupInventory.Get().GetGroupInventory());
 		NoExceptions();
 	}

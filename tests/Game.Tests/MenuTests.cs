@@ -185,18 +185,14 @@ public class MenuTests : GameTest
 		Assert.Equal("2026-03-01 9:15:00", menu.LastSave.text);
 		Assert.True(menu.Continue.interactable);
 		Assert.Same(menu.Continue.gameObject, menu.Horizontal.items[0]);
-		Scene.NoExceptions();
-	}
 
-	[Fact]
-	public void WithoutASaveContinueIsDisabledAndMovesSecond()
-	{
-		MenuScene.Profile(0, "name.txt", "Anna");
-		var menu = new MenuScene();
-		MenuScene.Settle();
+		// Without a save Continue is disabled and moves second.
+		File.Delete(Path.Combine(SaveDir, "profile0", "lastSave.txt"));
+		menu.Manager.UpdatePlayerData();
 		Assert.False(menu.Continue.interactable);
 		Assert.Same(menu.NewGame.gameObject, menu.Horizontal.items[0]);
 		Assert.Equal("-", menu.LastSave.text);
+		Scene.NoExceptions();
 	}
 
 	// New game from the main menu, then one of the difficulty window's buttons.
@@ -262,9 +258,16 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void LeavingTheGarageSavesAndGoesThroughTheLoadingScreen()
+	public void LeavingTheMenuDoesNotSaveLeavingTheGarageSavesAndGoesThroughTheLoadingScreen()
 	{
 		GlobalData.SetProfileDifficultyLevel((int)DifficultyLevel.Normal);
+		MenuScene.Managers(SceneType.Menu);
+		GameManager.Get().SelectSceneToLoad("garage", SceneType.Garage);
+		Assert.True(Player.RunUntilSceneLoaded("garage", 100));
+		Assert.False(MenuScene.Exists(0, "GlobalData.dat"));
+		Assert.False(MenuScene.Exists(0, "tutorial.dat"));
+
+		Player.Reset();
 		MenuScene.Managers(SceneType.Garage);
 		GameManager.Get().SelectSceneToLoad("Junkyard", SceneType.Junkyard);
 		Assert.True(Player.RunUntilSceneLoaded("Junkyard", 100));
@@ -274,16 +277,6 @@ public class MenuTests : GameTest
 		Player.RunFrames(2);
 		Assert.Null(Object.FindObjectOfType<SceneLoader>());
 		Scene.NoExceptions();
-	}
-
-	[Fact]
-	public void LeavingTheMenuDoesNotSave()
-	{
-		MenuScene.Managers(SceneType.Menu);
-		GameManager.Get().SelectSceneToLoad("garage", SceneType.Garage);
-		Assert.True(Player.RunUntilSceneLoaded("garage", 100));
-		Assert.False(MenuScene.Exists(0, "GlobalData.dat"));
-		Assert.False(MenuScene.Exists(0, "tutorial.dat"));
 	}
 
 	// The credits scene as the inspector joins it: a crawling text with its end flag below the screen.

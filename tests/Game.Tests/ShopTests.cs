@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Text.RegularExpressions;
 using Host;
 using UnityEngine;
 using UnityEngine.UI;
@@ -145,12 +144,6 @@ public class ShopTests : GarageTest
 		Player.RunFrames(1);
 		Assert.Equal(0, list.childCount);
 		NoExceptions();
-	}
-
-	[Fact]
-	public void ACarPlateNumberIsLettersADashAndFiveSigns()
-	{
-		Assert.Matches(new Regex("^[A-Y]{1,3}-[0-8A-Y]{5}$"), Singleton<LicensePlateGenerator>.Instance.GetRandom());
 	}
 
 	[Fact]

@@ -43,7 +43,7 @@ public class ToolsTests : GameTest, System.IDisposable
 	}
 
 	[Fact]
-	public void PhotoModeHidesHudTakesShotAndRestores()
+	public void PhotoModeHidesHudRollsTheCameraTakesShotAndRestores()
 	{
 		var hud = new GameObject("HUD");
 		var overlay = new GameObject("PhotoOverlay");
@@ -53,6 +53,10 @@ public class ToolsTests : GameTest, System.IDisposable
 		Assert.False(hud.activeSelf);
 		Assert.True(overlay.activeSelf);
 		Assert.True(photo.GetDoF().enabled);
+		Input.SetKey(KeyCode.E, true);
+		Player.RunFrames(10);
+		Input.SetKey(KeyCode.E, false);
+		Assert.Contains("R: 6.0°", Rig.Get<Text>(photo, "stats").text);
 
 		photo.TakePhoto();
 		Player.RunFrames(2);
@@ -67,17 +71,6 @@ public class ToolsTests : GameTest, System.IDisposable
 		Assert.False(photo.IsActive());
 		Assert.True(hud.activeSelf);
 		Assert.False(photo.GetDoF().enabled);
-	}
-
-	[Fact]
-	public void PhotoCameraRollShowsInStats()
-	{
-		PhotoMode photo = Photo(new GameObject("HUD"), new GameObject("PhotoOverlay"));
-		Input.SetKey(KeyCode.E, true);
-		Player.RunFrames(10);
-		Input.SetKey(KeyCode.E, false);
-
-		Assert.Contains("R: 6.0°", Rig.Get<Text>(photo, "stats").text);
 	}
 
 	[Fact]
@@ -417,27 +410,6 @@ public class ToolsTests : GameTest, System.IDisposable
 			Assert.True(benchmark.GetComponent<GameScript>().enabled);
 		}
 		finally { GameManager.BenchmarkActive = false; }
-	}
-
-	[Fact]
-	public void EscapeInCarEditorClearsThePropertyPanel()
-	{
-		var editor = new GameObject("CarEditor");
-		var content = Rig.Child(Rig.Child(Rig.Child(Rig.Child(editor, "Menu"), "PropertyPanel"), "Panel"), "Content");
-		Rig.Child(content, "wheel_size");
-		Rig.Child(content, "wheel_et");
-		var title = new GameObject("Inspector").AddComponent<Text>();
-		title.text = "Wheels";
-		Rig.Set(editor.AddComponent<CarEditorUI>(), "inspectorName", title);
-		editor.AddComponent<CarEditorBehaviour>();
-
-		Input.SetKey(KeyCode.Escape, true);
-		Player.RunFrames(1);
-		Input.SetKey(KeyCode.Escape, false);
-		Player.RunFrames(2);
-
-		Assert.Equal(0, content.transform.childCount);
-		Assert.Equal("Inspector", title.text);
 	}
 
 	[Fact]

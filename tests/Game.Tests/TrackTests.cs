@@ -444,25 +444,4 @@ public class TrackTests : GameTest
 		}
 		finally { Physics.gravity = new Vector3(0f, -9.81f, 0f); }
 	}
-
-	[Fact]
-	public void OffroadAndDragStripMarkersStayShutWithoutTheirAddOns()
-	{
-		TrackRig.Managers();
-		var map = new GameObject("MenuMap");
-		TrackRig.Tree(map, "Content:UIListManager", "Content/Selector:UIStringSelector");
-		var menu = (MenuMap)TrackRig.Add(map, typeof(MenuMap));
-		foreach (string marker in new[] { "junkyard", "parking", "carSalon", "raceTrack", "testTrack", "carAuctions", "funTruck", "offroadTruck", "speedTestTrack", "customTrack" })
-		{
-			var m = new GameObject(marker, typeof(Button), typeof(ButtonAction), typeof(MapMarker));
-			TrackRig.Tree(m, "LocationName:Text");
-			TrackRig.Set(menu, marker, m.transform);
-		}
-		menu.Prepare();
-		Transform info = UIManager.Get().transform.Find("Info");
-		TrackRig.Accept(GameObject.Find("offroadTruck").transform);
-		TrackRig.Accept(GameObject.Find("speedTestTrack").transform);
-		Assert.Equal(new[] { "This needs the add-on: Offroad track", "This needs the add-on: Speed track" }, info.Cast<Transform>().Select(w => w.Find("Text").GetComponent<Text>().text));
-		Assert.Null(GameObject.Find("CarSelectAskWindow"));
-	}
 }

@@ -256,7 +256,9 @@ public class WorldTests : GameTest
 		Click("carAuctions");
 		Assert.Equal("Not enough money.", World.Info());
 		Click("offroadTruck");
-		Assert.StartsWith("This needs the add-on", World.Info());
+		Assert.Equal("This needs the add-on: Offroad track", World.Info());
+		Click("speedTestTrack");
+		Assert.Equal("This needs the add-on: Speed track", World.Info());
 		Player.RunFrames(100);
 		Assert.Equal("garage", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 		Assert.Equal(150, GlobalData.GetPlayerMoney());
@@ -396,12 +398,14 @@ public class WorldTests : GameTest
 		World.NoExceptions();
 	}
 
+	// The junkyard charges 47% instead of half.
 	[Fact]
-	public void LeavingWithoutPayingLeavesTheItemsBehind()
+	public void TheJunkyardChargesFortySevenPercentAndLeavingWithoutPayingLeavesTheItemsBehind()
 	{
-		Barn();
+		Barn(SceneType.Junkyard);
 		TakeAll();
 		UIManager.Get().Show("TakenItemsSummary");
+		Assert.Equal("106 $", Window("TakenItemsSummary/FinishRow/ValuePriceFinal").GetComponent<Text>().text);
 		Window("TakenItemsSummary/FinishRow/QuitButton").GetComponent<ButtonAction>().SimulateClick();
 		Assert.Equal(1000, GlobalData.GetPlayerMoney());
 		Assert.Equal(0, TempInventory.Instance.GetItemsCount());
@@ -417,16 +421,6 @@ public class WorldTests : GameTest
 		Assert.Equal(1, TempInventory.Instance.GetItemsCount());
 		Assert.Single(Inventory.Get().GetItems());
 	}
-
-	[Fact]
-	public void TheJunkyardChargesFortySevenPercent()
-	{
-		Barn(SceneType.Junkyard);
-		TakeAll();
-		UIManager.Get().Show("TakenItemsSummary");
-		Assert.Equal("106 $", Window("TakenItemsSummary/FinishRow/ValuePriceFinal").GetComponent<Text>().text);
-	}
-
 
 	// The auction room: its panel with the buttons and texts the inspector joins, the stage car loader, the car location window.
 	void AuctionRoom(int money)
