@@ -5,8 +5,15 @@ using UnityEngine.UI;
 using UnityEngine.Video;
 using Xunit;
 
-public class TutorialTests : GameTest
+public class TutorialTests : GameTest, System.IDisposable
 {
+	void System.IDisposable.Dispose()
+	{
+		GameSettings.gfx_noVideo = false;
+		System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", null);
+		base.Dispose();
+	}
+
 	// The game UI's tutorial window (as the inspector builds it) beside a UIManager.
 	static TutorialWindow Window()
 	{
@@ -31,14 +38,16 @@ public class TutorialTests : GameTest
 	}
 
 	[Fact]
-	public void ShownTutorialIsMarkedAndSavedToTutorialDat()
+	public void ShownTutorialIsMarkedAndSavedToTutorialDatAndItsMissingMovieTurnsVideoOff()
 	{
+		GameSettings.gfx_noVideo = false;
 		TutorialWindow window = Window();
 		TutorialManager tutorials = Singleton<TutorialManager>.Instance;
 
 		tutorials.ShowTutorial(0);
 		Assert.True(UIManager.Get().IsActive("TutorialWindow"));
 		Assert.Equal("Welcome to the garage", window.transform.Find("TutorialTitle").GetComponent<Text>().text);
+		Assert.True(GameSettings.gfx_noVideo);
 
 		Assert.True(tutorials.Save());
 		Assert.True(File.Exists(Path.Combine(SaveDir, "profile0", "tutorial.dat")));
@@ -63,42 +72,21 @@ public class TutorialTests : GameTest
 	}
 
 	[Fact]
-	public void MissingTutorialMovieTurnsVideoOff()
-	{
-		GameSettings.gfx_noVideo = false;
-		Window();
-		try
-		{
-			Singleton<TutorialManager>.Instance.ShowTutorial(1);
-			Assert.True(GameSettings.gfx_noVideo);
-		}
-		finally { GameSettings.gfx_noVideo = false; }
-	}
-
-	[Fact]
 	public void TutorialMoviePlaysFromStreamingAssets()
 	{
 		GameSettings.gfx_noVideo = false;
 		string assets = Path.Combine(SaveDir, "Assets");
 		Rig.TempAssets(assets);
-		try
-		{
-			Directory.CreateDirectory(Path.Combine(assets, "StreamingAssets", "Movies"));
-			File.WriteAllText(Path.Combine(assets, "StreamingAssets", "Movies", "tutorial_1.mp4"), "movie");
-			TutorialWindow window = Window();
+		Directory.CreateDirectory(Path.Combine(assets, "StreamingAssets", "Movies"));
+		File.WriteAllText(Path.Combine(assets, "StreamingAssets", "Movies", "tutorial_1.mp4"), "movie");
+		TutorialWindow window = Window();
 
-			Singleton<TutorialManager>.Instance.ShowTutorial(0);
+		Singleton<TutorialManager>.Instance.ShowTutorial(0);
 
-			VideoPlayer player = window.transform.Find("Video Player").GetComponent<VideoPlayer>();
-			Assert.True(player.isPlaying);
-			Assert.EndsWith("Movies/tutorial_1.mp4", player.url);
-			Assert.False(GameSettings.gfx_noVideo);
-			Assert.True(window.transform.Find("VideoImage").gameObject.activeSelf);
-		}
-		finally
-		{
-			GameSettings.gfx_noVideo = false;
-			System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", null);
-		}
+		VideoPlayer player = window.transform.Find("Video Player").GetComponent<VideoPlayer>();
+		Assert.True(player.isPlaying);
+		Assert.EndsWith("Movies/tutorial_1.mp4", player.url);
+		Assert.False(GameSettings.gfx_noVideo);
+		Assert.True(window.transform.Find("VideoImage").gameObject.activeSelf);
 	}
 }
