@@ -6,8 +6,16 @@ using Xunit;
 
 public class ParkingTests : ProfileTest
 {
+	// Picks a floor of the parking menu, clicks buy and accepts the newest ask window.
+	static void BuyFloor(Transform menu, int floor)
+	{
+		menu.Find("ParkingList/LayoutGroup/Floor" + floor).GetComponent<UIElement>().OnElementSelect(floor);
+		menu.Find("ParkingDetails/BuyParkingButton").GetComponent<ButtonAction>().SimulateClick();
+		UIManager.Get().transform.Find("Ask").GetComponentsInChildren<AskWindowBehaviour>().Last().ButtonAccept();
+	}
+
 	[Fact]
-	public void BuyingTheFirstParkingFloorCosts50000AndOpensIt()
+	public void AParkingFloorCosts50000TimesItsNumberHalvedByCheaperParkingAndOneBeyondTheMoneyIsNotBought()
 	{
 		WorkshopScene.Load();
 		GlobalData.SetPlayerMoney(60000);
@@ -15,34 +23,19 @@ public class ParkingTests : ProfileTest
 		UIManager.Get().Show("ParkingMenu");
 		Assert.False(menu.Find("ParkingList/LayoutGroup/Floor2").gameObject.activeSelf);
 
-		menu.Find("ParkingList/LayoutGroup/Floor1").GetComponent<UIElement>().OnElementSelect(1);
-		menu.Find("ParkingDetails/BuyParkingButton").GetComponent<ButtonAction>().SimulateClick();
-		UIManager.Get().transform.Find("Ask").GetComponentInChildren<AskWindowBehaviour>().ButtonAccept();
-
+		BuyFloor(menu, 1);
 		Assert.Equal(10000, GlobalData.GetPlayerMoney());
 		Assert.Equal(24, GlobalData.GetMaxParkingPlacesAmount());
 		Assert.True(menu.Find("ParkingDetails/GoToParkingButton").gameObject.activeSelf);
 		Assert.True(menu.Find("ParkingList/LayoutGroup/Floor2").gameObject.activeSelf);
-	}
 
-	[Fact]
-	public void CheaperParkingHalvesTheFloorPriceAndAFloorBeyondTheMoneyIsNotBought()
-	{
-		WorkshopScene.Load();
 		Singleton<UpgradeSystem>.Instance.UnlockUpgrade("cheaper_parking", 1);
-		GlobalData.SetPlayerMoney(30000);
-		Transform menu = UIManager.Get().transform.Find("ParkingMenu");
-		Transform ui = UIManager.Get().transform;
-		UIManager.Get().Show("ParkingMenu");
-		for (int floor = 1; floor <= 2; floor++)
-		{
-			menu.Find("ParkingList/LayoutGroup/Floor" + floor).GetComponent<UIElement>().OnElementSelect(floor);
-			menu.Find("ParkingDetails/BuyParkingButton").GetComponent<ButtonAction>().SimulateClick();
-			ui.Find("Ask").GetComponentsInChildren<AskWindowBehaviour>().Last().ButtonAccept();
-		}
-		Assert.Equal(5000, GlobalData.GetPlayerMoney());
-		Assert.Equal(1f, Singleton<UpgradeSystem>.Instance.GetUpgradeValue("parking_upgrade"));
-		Assert.Equal(1, ui.Find("Info").childCount);
+		GlobalData.SetPlayerMoney(60000);
+		BuyFloor(menu, 2);
+		BuyFloor(menu, 3);
+		Assert.Equal(10000, GlobalData.GetPlayerMoney());
+		Assert.Equal(2f, Singleton<UpgradeSystem>.Instance.GetUpgradeValue("parking_upgrade"));
+		Assert.Equal(1, UIManager.Get().transform.Find("Info").childCount);
 	}
 
 	[Fact]
