@@ -18,19 +18,9 @@ static class Scene
 		bool active = go.activeSelf;
 		go.SetActive(false);
 		T c = go.AddComponent<T>();
-		for (int i = 0; i < fields.Length; i += 2) Set(c, (string)fields[i], fields[i + 1]);
+		for (int i = 0; i < fields.Length; i += 2) Rig.Set(c, (string)fields[i], fields[i + 1]);
 		go.SetActive(active);
 		return c;
-	}
-
-	public static void Set(object target, string field, object value)
-	{
-		for (Type t = target.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null) { f.SetValue(target, value); return; }
-		}
-		throw new MissingFieldException(target.GetType().Name, field);
 	}
 
 	public static GameObject Child(GameObject parent, string name)

@@ -37,7 +37,7 @@ public class CarTradeTests : ProfileTest
 		WorkshopScene.Managers(SceneType.Salon);
 		WorkshopScene.CarParts();
 		CarLoader cl = (CarLoader)WorkshopScene.Add("CarLoader", typeof(CarLoader));
-		WorkshopScene.Set(WorkshopScene.Add("SalonManager", typeof(SalonManager)), "carLoaders", new[] { cl });
+		Rig.Set(WorkshopScene.Add("SalonManager", typeof(SalonManager)), "carLoaders", new[] { cl });
 		for (int i = 0; i < 500 && !GameManager.IsGameReady; i++) Player.RunFrames(1);
 		GlobalData.SetPlayerMoney(50000);
 		WorkshopScene.PointAt(cl);

@@ -24,9 +24,9 @@ public class DynoTests : GameTest
 		var stand = new GameObject("Dyno");
 		TrackRig.Tree(stand, "FansAudioSource:AudioSource", "RollAudioSource:AudioSource", "DynoCamera", "Platform", "FrontWheels");
 		var dyno = stand.AddComponent<DynoManager>();
-		TrackRig.Set(dyno, "platform", stand.transform.Find("Platform"));
-		TrackRig.Set(dyno, "engineAudio", new GameObject("EngineAudio").AddComponent<EngineStartAudio>());
-		TrackRig.Set(dyno, "fans", new[] { new GameObject("Fan1").transform, new GameObject("Fan2").transform });
+		Rig.Set(dyno, "platform", stand.transform.Find("Platform"));
+		Rig.Set(dyno, "engineAudio", new GameObject("EngineAudio").AddComponent<EngineStartAudio>());
+		Rig.Set(dyno, "fans", new[] { new GameObject("Fan1").transform, new GameObject("Fan2").transform });
 		dyno.rolls = Enumerable.Range(0, 4).Select(i => new GameObject("Roll" + i).transform).ToArray();
 		dyno.frontWheels = stand.transform.Find("FrontWheels");
 		dyno.ConnectCarLoader(car);
@@ -99,7 +99,7 @@ public class DynoTests : GameTest
 		shaker.position = new Vector3(brakes.position.x - (rl.position.x - fl.position.x) - 1f, 0f, 0f);
 		var manager = path.transform.Find("Manager").gameObject.AddComponent<PathTestManager>();
 		manager.places = new[] { brakes, shaker };
-		foreach (string source in new[] { "shakeEnterSource", "shakeSource", "brakeRollSource" }) TrackRig.Set(manager, source, manager.GetComponent<AudioSource>());
+		foreach (string source in new[] { "shakeEnterSource", "shakeSource", "brakeRollSource" }) Rig.Set(manager, source, manager.GetComponent<AudioSource>());
 		manager.SetCarLoader(car);
 		manager.SitingInCar();
 		Host.Player.RunFrames(60);

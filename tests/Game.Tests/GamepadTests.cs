@@ -19,7 +19,7 @@ public class GamepadTests : GameTest
 	{
 		TrackRig.Managers(typeof(InputManager));
 		var grid = (UIGridManager)TrackRig.Add(new GameObject("Grid"), typeof(UIGridManager));
-		TrackRig.Set(grid, "infiniteScroll", wrap);
+		Rig.Set(grid, "infiniteScroll", wrap);
 		grid.SetGridSize(columns, rows);
 		var buttons = new SelectCarButton[count];
 		for (int i = 0; i < count; i++)

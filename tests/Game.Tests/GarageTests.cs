@@ -18,7 +18,7 @@ public class GarageTests : ProfileTest
 		levels = Enumerable.Range(0, 4).Select(i => new GameObject("Level" + i)).ToArray();
 		return WorkshopScene.Load(0, gl =>
 		{
-			for (int i = 0; i < 4; i++) WorkshopScene.Set(gl.garageLevel, "level" + i + "ObjectsToActivate", new List<GameObject> { levels[i] });
+			for (int i = 0; i < 4; i++) Rig.Set(gl.garageLevel, "level" + i + "ObjectsToActivate", new List<GameObject> { levels[i] });
 		});
 	}
 

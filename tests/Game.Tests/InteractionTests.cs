@@ -10,7 +10,7 @@ public class InteractionTests : GameTest
 	static PieMenuController Pie()
 	{
 		GameObject go = new GameObject("PieMenu", typeof(RectTransform));
-		Garage.Tree(go, "Container", "Container/Layout/FilledImage:Image", "Container/Layout/Title:Text", "Container/Layout/Text:Text", "Container/Layout/Arrow",
+		TrackRig.Tree(go, "Container", "Container/Layout/FilledImage:Image", "Container/Layout/Title:Text", "Container/Layout/Text:Text", "Container/Layout/Arrow",
 			"Container/Layout/IconTemplate:Image", "Container/Layout/IconTemplate/Locked", "Container/Elements:RadialLayout,CanvasGroup");
 		go.SetActive(false);
 		PieMenuController pie = go.AddComponent<PieMenuController>();
@@ -61,17 +61,17 @@ public class InteractionTests : GameTest
 	static GearboxesMenu TuneMenu()
 	{
 		GameObject menu = new GameObject("TuneMenu", typeof(RectTransform), typeof(CanvasGroup));
-		Garage.Tree(menu, "Content/Bg/Header", "Content/GearsAmount/ButtonNext:Button", "Content/GearsAmount/ButtonPrev:Button", "Content/GearsAmount/OptionText:Text",
+		TrackRig.Tree(menu, "Content/Bg/Header", "Content/GearsAmount/ButtonNext:Button", "Content/GearsAmount/ButtonPrev:Button", "Content/GearsAmount/OptionText:Text",
 			"Content/GearsAmount:UINumberSelector", "Content/GearsAmountText:Text", "Content/FinalRatio:Slider");
 		for (int i = 1; i <= 10; i++)
-			Garage.Tree(menu, "Content/Bg/Gear" + i + ":Slider", "Content/Bg/Gear" + i + "/ValueKMH:Text");
+			TrackRig.Tree(menu, "Content/Bg/Gear" + i + ":Slider", "Content/Bg/Gear" + i + "/ValueKMH:Text");
 		foreach (UnityEngine.UI.Slider slider in menu.GetComponentsInChildren<UnityEngine.UI.Slider>())
 		{
 			slider.minValue = 0.1f;
 			slider.maxValue = 6f;
 		}
 		menu.transform.SetParent(UIManager.Get().transform, false);
-		GearboxesMenu tune = (GearboxesMenu)Garage.Add(menu, typeof(GearboxesMenu));
+		GearboxesMenu tune = (GearboxesMenu)TrackRig.Add(menu, typeof(GearboxesMenu));
 		var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
 		typeof(GearboxesMenu).GetField("gearsAmountText", flags).SetValue(tune, menu.transform.Find("Content/GearsAmountText").GetComponent<UnityEngine.UI.Text>());
 		typeof(GearboxesMenu).GetField("gearsFinalRatioSlider", flags).SetValue(tune, menu.transform.Find("Content/FinalRatio").GetComponent<UnityEngine.UI.Slider>());

@@ -67,11 +67,6 @@ public abstract class GarageTest : GameTest
 	// More scene objects a test class needs before the UIManager wakes.
 	protected virtual void BuildScene() { }
 
-	protected static void Set(object target, string field, object value)
-	{
-		target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(target, value);
-	}
-
 	// The GameObject at the '/'-separated path under root, made as needed, with the given components.
 	public static GameObject At(GameObject root, string path, params Type[] comps)
 	{
@@ -206,7 +201,7 @@ public class InventoryTests : GarageTest
 		At(wh, "ContentInventory/Scrollbar", typeof(Scrollbar));
 		At(wh, "ContentWarehouse/Scrollbar", typeof(Scrollbar));
 		var warehouse = new GameObject("Warehouse", typeof(Warehouse)).GetComponent<Warehouse>();
-		Set(warehouse, "warehouseMenuDropdown", wh.AddComponent<Dropdown>());
+		Rig.Set(warehouse, "warehouseMenuDropdown", wh.AddComponent<Dropdown>());
 		warehouse.Load();
 		Item("wahacz_1", 0.5f);
 		Ui.Show("Warehouse");

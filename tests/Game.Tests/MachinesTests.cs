@@ -22,8 +22,8 @@ public class MachinesTests : GarageTest
 		At(UiGo, "CreateGroupMenu", typeof(CanvasGroup));
 		Resources.assets["UI/BigPreview"] = Preview(Prefab("BigPreview"));
 		var preview = new GameObject("CameraPartPreview").AddComponent<CameraPartPreview>();
-		Set(preview, "CameraRenderPart", new GameObject("Camera"));
-		Set(preview, "Spawn", new GameObject("Spawn").transform);
+		Rig.Set(preview, "CameraRenderPart", new GameObject("Camera"));
+		Rig.Set(preview, "Spawn", new GameObject("Spawn").transform);
 	}
 
 	// A big item preview: the picked part's picture, name, condition and quality.
@@ -39,11 +39,11 @@ public class MachinesTests : GarageTest
 
 	public MachinesTests()
 	{
-		Set(GameScript.Get(), "ASRepairTable", new GameObject("Sound").AddComponent<AudioSource>());
+		Rig.Set(GameScript.Get(), "ASRepairTable", new GameObject("Sound").AddComponent<AudioSource>());
 		foreach (string machine in new[] { "TireChanger", "BatteryCharger", "EngineStand", "WheelBalancer", "SpringClamp" })
 		{
 			var io = new GameObject(machine, typeof(InteractiveObject));
-			Set(GameScript.Get(), machine, At(io, "Load").transform);
+			Rig.Set(GameScript.Get(), machine, At(io, "Load").transform);
 		}
 		At(GameObject.Find("BatteryCharger"), "Car_battery_charger_1_no_battery_LOD0");
 		At(GameObject.Find("BatteryCharger"), "Car_battery_charger_1_with_battery_LOD0").SetActive(false);

@@ -80,7 +80,7 @@ public class MechanicsTests : GameTest
 		ToolsMoveManager tools = Equipment();
 		GameObject drain = new GameObject("Oil_drain");
 		new GameObject("Particles", typeof(ParticleSystem)).transform.SetParent(drain.transform, false);
-		ToolsManager manager = (ToolsManager)Garage.Add(new GameObject("ToolsManager"), typeof(ToolsManager));
+		ToolsManager manager = (ToolsManager)TrackRig.Add(new GameObject("ToolsManager"), typeof(ToolsManager));
 		typeof(ToolsManager).GetField("Oil_drain_h", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(manager, drain);
 		car.SetOilLevelAndCondition(0.6f, 0.4f);
 		int money = GlobalData.GetPlayerMoney();
@@ -143,9 +143,9 @@ public class MechanicsTests : GameTest
 		GameObject camera = new GameObject("Camera", typeof(Camera));
 		camera.tag = "MainCamera";
 		GameObject meter = new GameObject("Multimeter", typeof(RotateObjectByMouse));
-		Garage.Tree(meter, "Multimeter_1_switch", "Canvas/Text:Text");
+		TrackRig.Tree(meter, "Multimeter_1_switch", "Canvas/Text:Text");
 		meter.SetActive(false);
-		ToolsManager tools = (ToolsManager)Garage.Add(new GameObject("ToolsManager"), typeof(ToolsManager));
+		ToolsManager tools = (ToolsManager)TrackRig.Add(new GameObject("ToolsManager"), typeof(ToolsManager));
 		var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
 		typeof(ToolsManager).GetField("Multimeter_h", flags).SetValue(tools, meter);
 		typeof(ToolsManager).GetField("CarToolsRenderCamera", flags).SetValue(tools, new GameObject("CarToolsRenderCamera"));

@@ -20,24 +20,11 @@ class MenuScene
 	public Text ProfileName, Difficulty, LastSave;
 	public Transform Items, Ask;
 
-	public static GameObject At(GameObject root, string path, params Type[] comps)
-	{
-		Transform t = root.transform;
-		foreach (string part in path.Split('/'))
-		{
-			Transform c = t.Find(part);
-			if (c == null) { c = new GameObject(part, typeof(RectTransform)).transform; c.SetParent(t, false); }
-			t = c;
-		}
-		foreach (Type ty in comps) if (t.GetComponent(ty) == null) t.gameObject.AddComponent(ty);
-		return t.gameObject;
-	}
-
 	static GameObject Prefab(string name, params string[] texts)
 	{
 		var go = new GameObject(name, typeof(RectTransform));
 		go.SetActive(false);
-		foreach (string p in texts) At(go, p, typeof(Text));
+		foreach (string p in texts) GarageTest.At(go, p, typeof(Text));
 		return go;
 	}
 
@@ -63,7 +50,7 @@ class MenuScene
 		Resources.assets["UI/MainMenuItem"] = item;
 		GameObject input = Prefab("InputWindow", "Text");
 		input.transform.Find("Text").gameObject.AddComponent<TextLocalize>();
-		At(input, "InputField", typeof(InputField));
+		GarageTest.At(input, "InputField", typeof(InputField));
 		input.AddComponent<CanvasGroup>();
 		input.AddComponent<AskWindowBehaviour>();
 		Resources.assets["UI/InputWindow"] = input;
@@ -78,39 +65,39 @@ class MenuScene
 
 		Managers(SceneType.Menu);
 		Root = new GameObject("Menu");
-		GameObject canvas = At(Root, "Canvas", typeof(Canvas));
-		Ask = At(canvas, "Ask").transform;
-		At(canvas, "Blocker");
-		At(canvas, "EventSystem", typeof(UnityEngine.EventSystems.EventSystem));
-		GameObject difficulty = At(canvas, "DifficultyMenu", typeof(CanvasGroup));
-		At(difficulty, "Content/Buttons");
-		At(difficulty, "Content/TextBG/Text", typeof(Text));
+		GameObject canvas = GarageTest.At(Root, "Canvas", typeof(Canvas));
+		Ask = GarageTest.At(canvas, "Ask").transform;
+		GarageTest.At(canvas, "Blocker");
+		GarageTest.At(canvas, "EventSystem", typeof(UnityEngine.EventSystems.EventSystem));
+		GameObject difficulty = GarageTest.At(canvas, "DifficultyMenu", typeof(CanvasGroup));
+		GarageTest.At(difficulty, "Content/Buttons");
+		GarageTest.At(difficulty, "Content/TextBG/Text", typeof(Text));
 		difficulty.SetActive(false);
 		difficulty.AddComponent<DifficultyMenu>();
 		canvas.AddComponent<UIManager>();
 
-		GameObject menu = At(Root, "MainMenu");
-		GameObject down = At(menu, "DownMenu");
+		GameObject menu = GarageTest.At(Root, "MainMenu");
+		GameObject down = GarageTest.At(menu, "DownMenu");
 		Continue = MenuButton(down, "Continue");
 		NewGame = MenuButton(down, "NewGame");
 		Horizontal = down.AddComponent<HorizontalItemsMove>();
 		Horizontal.items = new[] { Continue.gameObject, NewGame.gameObject };
-		Items = At(menu, "Settings/Items").transform;
+		Items = GarageTest.At(menu, "Settings/Items").transform;
 		VerticalItemsMove vertical = Items.parent.gameObject.AddComponent<VerticalItemsMove>();
-		ProfileName = At(menu, "ProfileName", typeof(Text)).GetComponent<Text>();
-		Difficulty = At(menu, "ProfileName/Difficulty", typeof(Text)).GetComponent<Text>();
-		LastSave = At(menu, "LastSave", typeof(Text)).GetComponent<Text>();
-		CarLoader car = At(Root, "MenuCar").AddComponent<CarLoader>();
+		ProfileName = GarageTest.At(menu, "ProfileName", typeof(Text)).GetComponent<Text>();
+		Difficulty = GarageTest.At(menu, "ProfileName/Difficulty", typeof(Text)).GetComponent<Text>();
+		LastSave = GarageTest.At(menu, "LastSave", typeof(Text)).GetComponent<Text>();
+		CarLoader car = GarageTest.At(Root, "MenuCar").AddComponent<CarLoader>();
 		Drawer = Scene.Add<SettingsDrawer>(menu, "PlaceToDraw", Items, "configFile", Resources.Load<TextAsset>("Config/SettingsConfig"),
-			"verticalItemsMove", vertical, "horizontalItemsMove", Horizontal, "horizontalMoveBlocker", At(menu, "MoveBlocker"), "patchInfo", At(menu, "PatchInfo"));
+			"verticalItemsMove", vertical, "horizontalItemsMove", Horizontal, "horizontalMoveBlocker", GarageTest.At(menu, "MoveBlocker"), "patchInfo", GarageTest.At(menu, "PatchInfo"));
 		Manager = Scene.Add<MainMenuManager>(menu, "carLoader", car, "ButtonContinueCarrer", Continue, "horizontalItemsMove", Horizontal,
 			"verticalItemsMove", vertical, "textProfileName", ProfileName, "textLastSave", LastSave);
 	}
 
 	static Button MenuButton(GameObject parent, string name)
 	{
-		GameObject go = At(parent, name, typeof(Button), typeof(MainMenuDownMenuItem), typeof(DownMenuButton));
-		At(go, "Text/Mark");
+		GameObject go = GarageTest.At(parent, name, typeof(Button), typeof(MainMenuDownMenuItem), typeof(DownMenuButton));
+		GarageTest.At(go, "Text/Mark");
 		go.transform.Find("Text").gameObject.AddComponent<Text>();
 		return go.GetComponent<Button>();
 	}
@@ -328,7 +315,7 @@ public class MenuTests : GameTest
 		try
 		{
 			OpenCredits();
-			Scene.Set(credits, "speed", 0f);
+			Rig.Set(credits, "speed", 0f);
 			Player.RunFrames(150);
 			Assert.Equal("Credits", SceneManager.GetActiveScene().name);
 			Rewired.ReInput.players.GetPlayer(0).SetButton("UICancel", true);

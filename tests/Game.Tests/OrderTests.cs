@@ -33,12 +33,12 @@ public class OrderTests : GameTest
 			World.Ui<Text>(item, n);
 		World.Ui<Image>(item, "BodyConditionBar/ImageCondition");
 		World.Ui<Image>(item, "SpecialBG");
-		World.Set(item.gameObject.AddComponent<JobExistingTimer>(), "timerText", item.Find("TimeValue").GetComponent<Text>());
+		Rig.Set(item.gameObject.AddComponent<JobExistingTimer>(), "timerText", item.Find("TimeValue").GetComponent<Text>());
 		item.gameObject.AddComponent<OrderItem>();
 		item.gameObject.AddComponent<ButtonAction>().interactable = true;
 		Resources.assets["UI/OrderItem"] = item.gameObject;
 		orders = World.Add<OrderGenerator>("OrderGenerator");
-		World.Set(orders, "ordersData", Resources.Load<TextAsset>("Config/OrdersData"));
+		Rig.Set(orders, "ordersData", Resources.Load<TextAsset>("Config/OrdersData"));
 		// The parts the level 1 faults fall on: the oil filter on the engine, a brake disc on each wheel set.
 		World.Add<PartScript>("filtrOleju_1", ((GameObject)Resources.assets["engine_i4"]).transform);
 		World.Add<PartScript>("tarczaWentylowana_1", ((GameObject)Resources.assets["#Dummy"]).transform);
@@ -74,7 +74,7 @@ public class OrderTests : GameTest
 		Player.RunFrames((int)(first.timeToEnd * 50) - 2900);
 		Assert.DoesNotContain(Board.Cast<Transform>(), t => t.GetComponent<OrderItem>().job == first);
 		Assert.Equal(1, GlobalData.Jobs);
-		World.NoExceptions();
+		Scene.NoExceptions();
 	}
 
 	[Fact]
@@ -109,7 +109,7 @@ public class OrderTests : GameTest
 		PartScript[] parts = car.GetRoot().GetComponentsInChildren<PartScript>();
 		Assert.All(job.jobParts, p => Assert.NotEmpty(p.partList));
 		Assert.All(job.jobParts.SelectMany(p => p.partList), path => Assert.InRange(parts.Single(x => x.GetGameObjectPathWithoutRoot() == path).GetCondition(), 0f, 0.3f));
-		World.NoExceptions();
+		Scene.NoExceptions();
 	}
 
 	// Takes a fresh order (or the story order) into the garage, with the save objects the end of an order writes through.
@@ -163,7 +163,7 @@ public class OrderTests : GameTest
 		Assert.Null(orders.GetJobForCarLoader(0));
 		Assert.True(string.IsNullOrEmpty(car.carToLoad));
 		Assert.Empty(new NewJobsData().Load(0, "JobData.dat").selectedJobs);
-		World.NoExceptions();
+		Scene.NoExceptions();
 	}
 
 	[Fact]
@@ -194,6 +194,6 @@ public class OrderTests : GameTest
 		Assert.True(next.IsMission);
 		Assert.Equal("MISSION_1", next.LocalizationID);
 		Assert.Equal(1, next.configVersion);
-		World.NoExceptions();
+		Scene.NoExceptions();
 	}
 }

@@ -31,8 +31,8 @@ public class PaintTests : GameTest
 			World.Ui<UIStringSelector>(menu, "Content/" + n + "/Selector");
 		}
 		paint = World.Add<CarPaintLogic>("CarPaintLogic");
-		World.Set(paint, "CarPaintMenu", menu);
-		World.Set(paint, "partSpawnPosition", new GameObject("PartSpawn").transform);
+		Rig.Set(paint, "CarPaintMenu", menu);
+		Rig.Set(paint, "partSpawnPosition", new GameObject("PartSpawn").transform);
 		return paint;
 	}
 
@@ -71,7 +71,7 @@ public class PaintTests : GameTest
 		Assert.Equal(Color.red, car.GetCarColor());
 		Assert.All(car.GetCarParts(), p => Assert.Equal("Stripes", p.livery));
 		Assert.Equal(Color.red, paint.GetBackupColor());
-		World.NoExceptions();
+		Scene.NoExceptions();
 	}
 
 	[Fact]
@@ -104,7 +104,7 @@ public class PaintTests : GameTest
 		Assert.Equal(PaintType.Matt, item.paintType);
 		Assert.Equal("Stripes", item.extraParameters.GetFromKey("Livery"));
 		Assert.Equal(true, item.extraParameters.GetFromKey("IsPainted"));
-		World.NoExceptions();
+		Scene.NoExceptions();
 	}
 
 	[Fact]

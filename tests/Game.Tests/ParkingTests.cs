@@ -55,9 +55,9 @@ public class ParkingTests : ProfileTest
 		var loaders = new CarLoader[12];
 		for (int i = 0; i < 12; i++) loaders[i] = (CarLoader)WorkshopScene.Add("ParkingCarLoader" + i, typeof(CarLoader));
 		Component parking = WorkshopScene.Add("ParkingManager", typeof(ParkingManager));
-		WorkshopScene.Set(parking, "carLoaders", loaders);
+		Rig.Set(parking, "carLoaders", loaders);
 		Transform floor = new GameObject("Parking").transform;
-		WorkshopScene.Set(parking, "parking", floor);
+		Rig.Set(parking, "parking", floor);
 		for (int i = 0; i < 500 && !GameManager.IsGameReady; i++) Player.RunFrames(1);
 		Assert.Equal("car_coupe", loaders[2].carToLoad);
 		Assert.Equal(5f, floor.position.y);

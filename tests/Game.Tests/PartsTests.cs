@@ -24,7 +24,7 @@ public static class Garage
 		foreach (string n in new[] { "#Dummy", "tire_standard", "rim_17", "seat_standard", "steering_wheel_standard", "bench_standard", "engine_i4" })
 			Prefab(n, new GameObject(n));
 		// A sized rim has a centre and a width mesh (a rim without children is a one-piece wheel).
-		Tree((GameObject)Resources.assets["rim_17"], "srodek:SkinnedMeshRenderer", "szerokosc:SkinnedMeshRenderer");
+		TrackRig.Tree((GameObject)Resources.assets["rim_17"], "srodek:SkinnedMeshRenderer", "szerokosc:SkinnedMeshRenderer");
 		((GameObject)Resources.assets["tire_standard"]).AddComponent<SkinnedMeshRenderer>();
 		// The config's placeholder stands in for the suspension sets too, which carry a box collider.
 		((GameObject)Resources.assets["#Dummy"]).AddComponent<BoxCollider>();
@@ -63,26 +63,26 @@ public static class Garage
 			Rewired.ReInput.players.GetPlayer(0).SetButton(action, false);
 		// The UI windows exist before the UIManager wakes and registers them.
 		GameObject ui = new GameObject("UIManager", typeof(RectTransform));
-		Tree(ui, "CanvasInventory/Inventory/Content/ScrollRect/Content", "CanvasWarehouse/Warehouse/ContentWarehouse/ScrollRect/Content",
+		TrackRig.Tree(ui, "CanvasInventory/Inventory/Content/ScrollRect/Content", "CanvasWarehouse/Warehouse/ContentWarehouse/ScrollRect/Content",
 			"CanvasWarehouse/Warehouse/ContentInventory/ScrollRect/Content", "NewChooseItemsMenu:CanvasGroup", "NewChooseItemsMenu/ItemPreview/Preview:ButtonAction,Button", "NewChooseItemsMenu/ItemPreview/NewInventoryItem",
 			"NewChooseItemsMenu/ItemPreview/NewInventoryGroupItem", "NewChooseItemsMenu/SmallItems/Scroll View/Viewport/Content", "ItemsToChoose/SmallItems/Scroll View/Viewport/Content",
 			"ItemsToChoose/SmallItems/Scroll View/Frame1", "ItemsToChoose:ItemsToChoose,CanvasGroup", "NewChooseItemsMenu/WindowTitle:Text,TextLocalize", "ExamineReport:ExamineReport,CanvasGroup", "ExamineReport/MainWindow/PartsList/Content/ScrollRect/Content",
 			"ExamineReport/Buttons/TextExamineReport:Text", "ExamineReport/Buttons/CloseButton:ButtonAction", "Blocker", "Info", "CreateGroupMenu:CanvasGroup");
 		// The chooser's preview of the picked entry (the first child of ItemPreview).
 		GameObject preview = ui.transform.Find("NewChooseItemsMenu/ItemPreview/Preview").gameObject;
-		Tree(preview, Item);
-		Tree(preview, "InventoryItem:AspectRatioFitter", "QualityBG:Image", "QualityValue:Text", "ConditionBackground", "ConditionBG", "ColorBG", "ColorText",
+		TrackRig.Tree(preview, Item);
+		TrackRig.Tree(preview, "InventoryItem:AspectRatioFitter", "QualityBG:Image", "QualityValue:Text", "ConditionBackground", "ConditionBG", "ColorBG", "ColorText",
 			"EngineChartBG", "EngineChart", "EnginePowerBG", "TextFactoryPower", "ValueMaxPower:Text", "ValueMaxTorque:Text");
 		foreach (System.Type t in new[] { typeof(ProfileManager), typeof(Localization), typeof(GameInventory), typeof(CarBundleLoader), typeof(Inventory),
 			typeof(GroupInventory), typeof(GameMode), typeof(UIManager), typeof(GameManager), typeof(SoundManager), typeof(AchievementSystem) })
-			Add(t == typeof(UIManager) ? ui : new GameObject(t.Name), t);
+			TrackRig.Add(t == typeof(UIManager) ? ui : new GameObject(t.Name), t);
 		GameObject bar = Prefab("UI/PartBar", new GameObject("PartBar", typeof(RectTransform)));
-		Tree(bar, "ConditionBar/ImageCondition:Image", "ConditionBar/ValueConditionPercentage:Text", "PartName:Text");
+		TrackRig.Tree(bar, "ConditionBar/ImageCondition:Image", "ConditionBar/ValueConditionPercentage:Text", "PartName:Text");
 		GameObject group = Prefab("UI/NewInventoryGroupItem", new GameObject("NewInventoryGroupItem", typeof(RectTransform), typeof(ButtonAction)));
-		Tree(group, Item);
-		Tree(group, "Item1:Image", "Item2:Image", "Item3:Image", "Item4:Image");
-		Tree(Prefab("UI/NewInformationWindow", new GameObject("NewInformationWindow", typeof(RectTransform), typeof(AskWindowBehaviour))), "Text:Text");
-		Tree(Prefab("UI/NewInventoryItem", new GameObject("NewInventoryItem", typeof(RectTransform), typeof(ButtonAction))), Item);
+		TrackRig.Tree(group, Item);
+		TrackRig.Tree(group, "Item1:Image", "Item2:Image", "Item3:Image", "Item4:Image");
+		TrackRig.Tree(Prefab("UI/NewInformationWindow", new GameObject("NewInformationWindow", typeof(RectTransform), typeof(AskWindowBehaviour))), "Text:Text");
+		TrackRig.Tree(Prefab("UI/NewInventoryItem", new GameObject("NewInventoryItem", typeof(RectTransform), typeof(ButtonAction))), Item);
 		// The garage places, in CarPlace order; the lifts carry a CarLifter with a "#lifter" switch.
 		Places = new Transform[8];
 		for (int i = 0; i < 8; i++)
@@ -110,41 +110,6 @@ public static class Garage
 		// GameLoader marks the garage ready once it has loaded.
 		GameManager.IsGameReady = true;
 		return Car;
-	}
-
-	// Builds children by path under root; ":Image,Text" adds those UnityEngine.UI components to the last one.
-	public static void Tree(GameObject root, params string[] specs)
-	{
-		foreach (string spec in specs)
-		{
-			string[] parts = spec.Split(':');
-			Transform t = root.transform;
-			foreach (string n in parts[0].Split('/'))
-			{
-				Transform c = t.Find(n);
-				if (c == null) { c = new GameObject(n, typeof(RectTransform)).transform; c.SetParent(t, false); }
-				t = c;
-			}
-			if (parts.Length > 1)
-				foreach (string type in parts[1].Split(','))
-					t.gameObject.AddComponent(Type(type));
-		}
-	}
-
-	public static System.Type Type(string name)
-	{
-		System.Reflection.Assembly a = typeof(GameScript).Assembly;
-		return a.GetType(name) ?? a.GetType("UnityEngine.UI." + name) ?? a.GetType("UnityEngine." + name) ?? a.GetType("UnityEngine.UI.Extensions." + name);
-	}
-
-	// Adds a component as a scene holds it: serialized lists and arrays the inspector leaves empty are empty, not null.
-	public static Component Add(GameObject go, System.Type t)
-	{
-		Component c = go.AddComponent(t);
-		foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-			if (f.GetValue(c) == null && (f.IsPublic || f.IsDefined(typeof(SerializeField))) && (f.FieldType.IsArray || f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>)))
-				f.SetValue(c, f.FieldType.IsArray ? System.Array.CreateInstance(f.FieldType.GetElementType(), 0) : System.Activator.CreateInstance(f.FieldType));
-		return c;
 	}
 
 	// Points at an object of the car as the raycast would, then clicks (0) or holds (1).
@@ -206,7 +171,7 @@ public class PartsTests : GameTest
 		((GameObject)Resources.assets["engine_i4"]).AddComponent<InteractiveObject>().type = "#engine";
 		CarLoader car = Garage.Build();
 		new GameObject("ScreenFader").AddComponent<ScreenFader>();
-		Garage.Add(new GameObject("ToolsManager"), typeof(ToolsManager));
+		TrackRig.Add(new GameObject("ToolsManager"), typeof(ToolsManager));
 		ToolsMoveManager tools = new GameObject("ToolsMoveManager").AddComponent<ToolsMoveManager>();
 		tools.engineCrane = new GameObject("EngineCrane", typeof(InteractiveObject)).transform;
 		tools.MoveTo(IOSpecialType.EngineCrane, CarPlace.CarLifter1);

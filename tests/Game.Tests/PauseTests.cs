@@ -42,7 +42,7 @@ public class PauseTests : GameTest
 		TrackRig.Managers(typeof(InputManager));
 		var events = new GameObject("EventsObjectsEnabler").AddComponent<EventsObjectsEnabler>();
 		DateTime today = DateTime.Today;
-		TrackRig.Set(events, "states", new[] { Event("Shed", today, today), Event("Junkyard", today.AddDays(1), today.AddDays(1)) });
+		Rig.Set(events, "states", new[] { Event("Shed", today, today), Event("Junkyard", today.AddDays(1), today.AddDays(1)) });
 		Player.RunFrames(2);
 		Assert.True(SceneManager.GetSceneByName("Shed").isLoaded);
 		Assert.False(SceneManager.GetSceneByName("Junkyard").isLoaded);

@@ -17,8 +17,8 @@ internal static class WorkshopScene
 		foreach (Type t in new[] { typeof(CarLoaderPlaces), typeof(OrderGenerator), typeof(Warehouse), typeof(GroupInventory), typeof(GarageLook) })
 			Add(t.Name, t);
 		OrderGenerator.Get().enabled = false;
-		Set(Warehouse.Get(), "warehouseMenuDropdown", Warehouse.Get().gameObject.AddComponent<UnityEngine.UI.Dropdown>());
-		Set(GameScript.Get(), "EngineStand", Tree(GameScript.Get().transform, "Stand/EngineStand").Find("Stand/EngineStand"));
+		Rig.Set(Warehouse.Get(), "warehouseMenuDropdown", Warehouse.Get().gameObject.AddComponent<UnityEngine.UI.Dropdown>());
+		Rig.Set(GameScript.Get(), "EngineStand", Tree(GameScript.Get().transform, "Stand/EngineStand").Find("Stand/EngineStand"));
 		Add("Camera", typeof(Camera), typeof(FPSCamera)).gameObject.tag = "MainCamera";
 		GameLoader gl = (GameLoader)Add("GameLoader", typeof(GameLoader), typeof(GarageLevel));
 		gl.garageLevel = gl.GetComponent<GarageLevel>();
@@ -36,7 +36,7 @@ internal static class WorkshopScene
 	{
 		var localization = new GameObject("Localization");
 		localization.SetActive(false);
-		Set(localization.AddComponent<Localization>(), "localizeOnAwake", true);
+		Rig.Set(localization.AddComponent<Localization>(), "localizeOnAwake", true);
 		localization.SetActive(true);
 		foreach (Type t in new[] { typeof(ProfileManager), typeof(Inventory), typeof(ScreenFader), typeof(GameMode), typeof(GameInventory),
 			typeof(SoundManager), typeof(AchievementSystem), typeof(GameManager) })
@@ -70,9 +70,9 @@ internal static class WorkshopScene
 		for (int i = 0; i < 12; i++)
 			Tree(ui.transform, "ParkingMenu/ParkingDetails/LayoutGroup/Car" + i + "/CarName:Text", "ParkingMenu/ParkingDetails/LayoutGroup/Car" + i + "/EngineName:Text",
 				"ParkingMenu/ParkingDetails/LayoutGroup/Car" + i + "/CarColor:Image");
-		Set(ui.GetComponentInChildren<UIListManager>(true), "elements", ui.GetComponentsInChildren<UIElement>(true).ToList());
+		Rig.Set(ui.GetComponentInChildren<UIListManager>(true), "elements", ui.GetComponentsInChildren<UIElement>(true).ToList());
 		foreach (ButtonAction b in ui.GetComponentsInChildren<ButtonAction>(true)) b.interactable = true;
-		Set(ui.GetComponentInChildren<TextScroller>(true), "scrollbar", ui.GetComponentInChildren<UnityEngine.UI.Scrollbar>(true));
+		Rig.Set(ui.GetComponentInChildren<TextScroller>(true), "scrollbar", ui.GetComponentInChildren<UnityEngine.UI.Scrollbar>(true));
 		foreach (string window in new[] { "TutorialWarning", "ErrorInfoWindow", "CarInfo", "ParkingMenu" })
 			ui.transform.Find(window).gameObject.SetActive(false);
 		ui.AddComponent<UIManager>();
@@ -172,11 +172,6 @@ internal static class WorkshopScene
 	{
 		GameScript.Get().ReloadCarsOnScene();
 		GameScript.Get().SetIOMouseOver(car.GetRoot().transform.Find("model(Clone)/hood").gameObject, "#hood", null);
-	}
-
-	internal static void Set(object target, string field, object value)
-	{
-		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
 	}
 
 	// Runs the scene's start until GameLoader has restored the save.

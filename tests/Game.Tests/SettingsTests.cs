@@ -68,11 +68,11 @@ static class Rig
 		drawer.horizontalItemsMove.items = new GameObject[0];
 		drawer.horizontalMoveBlocker = new GameObject("Blocker");
 		drawer.patchInfo = new GameObject("PatchInfo");
-		Set(drawer, "PlaceToDraw", Child(panel, "Items", typeof(RectTransform)).transform);
-		Set(drawer, "configFile", Resources.Load<TextAsset>("Config/SettingsConfig"));
+		Rig.Set(drawer, "PlaceToDraw", Child(panel, "Items", typeof(RectTransform)).transform);
+		Rig.Set(drawer, "configFile", Resources.Load<TextAsset>("Config/SettingsConfig"));
 		menu = go.AddComponent<MainMenuManager>();
 		menu.enabled = false;
-		Set(menu, "horizontalItemsMove", drawer.horizontalItemsMove);
+		Rig.Set(menu, "horizontalItemsMove", drawer.horizontalItemsMove);
 		return drawer;
 	}
 

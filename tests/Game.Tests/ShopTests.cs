@@ -61,8 +61,8 @@ public class ShopTests : GarageTest
 			At(options, "Container/" + o.OptionName + "/Selector/ButtonNext", typeof(Button));
 			At(options, "Container/" + o.OptionName + "/Selector", typeof(UINumberSelector));
 		}
-		Set(menu, "licensePlateInput", At(options, "Container/LicensePlate/InputField", typeof(InputField), typeof(InputFieldFocus)).GetComponent<InputField>());
-		Set(menu, "licensePlateTransform", options.transform.Find("Container/LicensePlate"));
+		Rig.Set(menu, "licensePlateInput", At(options, "Container/LicensePlate/InputField", typeof(InputField), typeof(InputFieldFocus)).GetComponent<InputField>());
+		Rig.Set(menu, "licensePlateTransform", options.transform.Find("Container/LicensePlate"));
 		options.AddComponent<AskWindowBehaviour>();
 
 		Ui.shopConfig = config ?? Resources.Load<TextAsset>("Config/ShopConfig");

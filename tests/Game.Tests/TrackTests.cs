@@ -94,7 +94,7 @@ public static class TrackRig
 	public static Type Type(string name)
 	{
 		Assembly a = typeof(GameScript).Assembly;
-		return a.GetType(name) ?? a.GetType("UnityEngine.UI." + name) ?? a.GetType("UnityEngine." + name);
+		return a.GetType(name) ?? a.GetType("UnityEngine.UI." + name) ?? a.GetType("UnityEngine." + name) ?? a.GetType("UnityEngine.UI.Extensions." + name);
 	}
 
 	// Adds a component as a scene holds it: serialized lists and arrays the inspector leaves empty are empty, not null.
@@ -105,17 +105,6 @@ public static class TrackRig
 			if (f.GetValue(c) == null && (f.IsPublic || f.IsDefined(typeof(SerializeField))) && (f.FieldType.IsArray || f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>)))
 				f.SetValue(c, f.FieldType.IsArray ? Array.CreateInstance(f.FieldType.GetElementType(), 0) : Activator.CreateInstance(f.FieldType));
 		return c;
-	}
-
-	// Sets a serialized field as the inspector would.
-	public static void Set(object target, string field, object value)
-	{
-		for (Type t = target.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null) { f.SetValue(target, value); return; }
-		}
-		throw new ArgumentException(field);
 	}
 
 	// The list button prefab of the select windows.
@@ -144,12 +133,12 @@ public static class TrackRig
 		go.transform.SetParent(car.transform.Find("Logic"), false);
 		var physics = go.AddComponent<PrepareCarPhysics>();
 		physics.enabled = false;
-		Set(physics, "cameraController", new GameObject("Camera").AddComponent<VehiclePhysics.VPCameraController>());
+		Rig.Set(physics, "cameraController", new GameObject("Camera").AddComponent<VehiclePhysics.VPCameraController>());
 		physics.carSpawnPosition = new GameObject("Spawn").transform;
 		physics.carSpawnPosition.position = new Vector3(5f, 0f, 5f);
 		go.SetActive(true);
 		var manager = (T)Add(new GameObject(typeof(T).Name), typeof(T));
-		Set(manager, "carPhysics", physics);
+		Rig.Set(manager, "carPhysics", physics);
 		return manager;
 	}
 
@@ -208,8 +197,8 @@ public class TrackTests : GameTest
 		tests[1].AddComponent<BrakeTest>();
 		var suspension = tests[2].AddComponent<SuspensionTest>();
 		suspension.testElementsList = new System.Collections.Generic.List<Transform> { new GameObject("Bump1").transform, new GameObject("Bump2").transform };
-		TrackRig.Set(manager, "CanvasDrive", canvas);
-		TrackRig.Set(manager, "ListOfTestOnTestTrack", tests.Select(t => t.GetComponent<TestOnTestTrack>()).ToList());
+		Rig.Set(manager, "CanvasDrive", canvas);
+		Rig.Set(manager, "ListOfTestOnTestTrack", tests.Select(t => t.GetComponent<TestOnTestTrack>()).ToList());
 		Player.RunFrames(5);
 		return manager;
 	}
@@ -296,9 +285,9 @@ public class TrackTests : GameTest
 		meta = new GameObject("Meta");
 		foreach (GameObject g in gates.Append(meta)) g.AddComponent<CheckPoints>();
 		manager.lapsText = new GameObject("Laps").AddComponent<Text>();
-		TrackRig.Set(manager, "lastTimeText", new GameObject("LastTime").AddComponent<Text>());
-		TrackRig.Set(manager, "checkPoints", gates.ToList());
-		TrackRig.Set(manager, "meta", meta);
+		Rig.Set(manager, "lastTimeText", new GameObject("LastTime").AddComponent<Text>());
+		Rig.Set(manager, "checkPoints", gates.ToList());
+		Rig.Set(manager, "meta", meta);
 		Player.RunFrames(1);
 		return manager;
 	}
@@ -372,12 +361,12 @@ public class TrackTests : GameTest
 		var lights = new GameObject("StartLights").AddComponent<StartLights>();
 		GameObject[] bulbs = Enumerable.Range(0, 5).Select(i => new GameObject(((StartLightType)i).ToString())).ToArray();
 		foreach (GameObject b in bulbs) b.SetActive(false);
-		TrackRig.Set(lights, "lights", bulbs);
+		Rig.Set(lights, "lights", bulbs);
 		var finish = new GameObject("Finish").AddComponent<SpeedTest>();
 		Text time = new GameObject("Time").AddComponent<Text>();
-		TrackRig.Set(finish, "timeText", time);
-		TrackRig.Set(manager, "startLights", lights);
-		TrackRig.Set(manager, "speedTest", finish);
+		Rig.Set(finish, "timeText", time);
+		Rig.Set(manager, "startLights", lights);
+		Rig.Set(manager, "speedTest", finish);
 		Player.RunFrames(200);
 		Assert.True(bulbs[(int)StartLightType.Stage].activeSelf);
 		Input.SetKey(KeyCode.W, true);

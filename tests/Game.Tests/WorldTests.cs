@@ -29,11 +29,6 @@ static class World
 		return go.AddComponent<T>();
 	}
 
-	public static void Set(object target, string field, object value)
-	{
-		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
-	}
-
 	// A UI element at path under root (the missing steps are plain objects), with its component.
 	public static T Ui<T>(Transform root, string path) where T : Component
 	{
@@ -109,11 +104,6 @@ static class World
 		return ui;
 	}
 
-	public static void NoExceptions()
-	{
-		Assert.DoesNotContain(Debug.lines, l => l.StartsWith("[Exception]"));
-	}
-
 	public static CarLoader LoadCar(string car = "car_coupe")
 	{
 		CarLoader cl = Add<CarLoader>("CarLoader");
@@ -166,13 +156,13 @@ public class WorldTests : GameTest
 		World.Base();
 		var salon = new GameObject("Salon");
 		var loaders = new[] { World.Add<CarLoader>("Car1"), World.Add<CarLoader>("Car2") };
-		World.Set(salon.AddComponent<SalonManager>(), "carLoaders", loaders);
+		Rig.Set(salon.AddComponent<SalonManager>(), "carLoaders", loaders);
 		Player.RunFrames(300);
 		Assert.All(loaders, c => Assert.Equal("car_coupe", c.carToLoad));
 		Assert.All(loaders, c => Assert.Equal(0, c.GetMileage()));
 		Assert.All(loaders, c => Assert.Equal(CarFrom.Salon, c.carFrom));
 		Assert.True(GameManager.IsGameReady);
-		World.NoExceptions();
+		Scene.NoExceptions();
 	}
 
 	MenuMap map;
@@ -198,10 +188,10 @@ public class WorldTests : GameTest
 		World.Ui<UIStringSelector>(canvas.transform, "Content/Selector");
 		map = canvas.AddComponent<MenuMap>();
 		foreach (string f in new[] { "junkyard", "parking", "carSalon", "raceTrack", "testTrack", "carAuctions", "funTruck", "offroadTruck", "speedTestTrack", "customTrack" })
-			World.Set(map, f, Marker(f, map.transform));
+			Rig.Set(map, f, Marker(f, map.transform));
 		var sheds = new Transform[3];
 		for (int i = 0; i < 3; i++) { sheds[i] = Marker("Shed" + i, map.transform); sheds[i].gameObject.SetActive(false); }
-		World.Set(map, "sheds", sheds);
+		Rig.Set(map, "sheds", sheds);
 		Player.RunFrames(1);
 		map.Prepare();
 	}
@@ -309,14 +299,14 @@ public class WorldTests : GameTest
 		GameObject shed = new GameObject("ShedManager");
 		shed.SetActive(false);
 		ShedManager manager = shed.AddComponent<ShedManager>();
-		World.Set(manager, "ShedElements", new System.Collections.Generic.List<ShedElements> { group });
-		World.Set(manager, "PG1x1", new[] { Piece("Pile") });
-		World.Set(manager, "PG1x2", new[] { Piece("BigPile") });
-		World.Set(manager, "AG1x1", new GameObject[0]);
-		World.Set(manager, "GroundMaterials", new Material[0]);
-		World.Set(manager, "WoodMaterials", new Material[0]);
-		World.Set(manager, "reflectionProbe", World.Add<ReflectionProbe>("Probe"));
-		World.Set(manager, "player", new GameObject("Player").transform);
+		Rig.Set(manager, "ShedElements", new System.Collections.Generic.List<ShedElements> { group });
+		Rig.Set(manager, "PG1x1", new[] { Piece("Pile") });
+		Rig.Set(manager, "PG1x2", new[] { Piece("BigPile") });
+		Rig.Set(manager, "AG1x1", new GameObject[0]);
+		Rig.Set(manager, "GroundMaterials", new Material[0]);
+		Rig.Set(manager, "WoodMaterials", new Material[0]);
+		Rig.Set(manager, "reflectionProbe", World.Add<ReflectionProbe>("Probe"));
+		Rig.Set(manager, "player", new GameObject("Player").transform);
 		shed.SetActive(true);
 		Player.RunFrames(300);
 		Junk[] piles = Object.FindObjectsOfType<Junk>();
@@ -328,7 +318,7 @@ public class WorldTests : GameTest
 		Assert.Equal("car_coupe", car.carToLoad);
 		Assert.Equal(0, car.ConfigVersion);
 		Assert.True(GameManager.IsGameReady);
-		World.NoExceptions();
+		Scene.NoExceptions();
 	}
 
 	// A barn with one junk pile the player looks at, and the exchange and summary windows.
@@ -395,7 +385,7 @@ public class WorldTests : GameTest
 		Assert.Equal(887, GlobalData.GetPlayerMoney());
 		Assert.True(Player.RunUntilSceneLoaded("garage", 300));
 		Assert.Equal(2, TempInventory.Instance.GetItemsCount());
-		World.NoExceptions();
+		Scene.NoExceptions();
 	}
 
 	// The junkyard charges 47% instead of half.
@@ -445,19 +435,19 @@ public class WorldTests : GameTest
 		logic.SetActive(false);
 		AuctionLogic auction = logic.AddComponent<AuctionLogic>();
 		foreach (string f in new[] { "TextCarName", "TextCarNo", "TextStartBid", "TextCurrentBid", "TextCarsToday", "TextCarEngine", "TextCarOddo", "TextCurrentBidder" })
-			World.Set(auction, f, World.Ui<Text>(panel, f));
+			Rig.Set(auction, f, World.Ui<Text>(panel, f));
 		foreach (string f in new[] { "ButtonSkipCar", "ButtonRaise", "ButtonStartAuction", "ButtonQuit" })
 		{
 			World.Ui<ButtonAction>(panel, f);
-			World.Set(auction, f, World.Ui<Button>(panel, f));
+			Rig.Set(auction, f, World.Ui<Button>(panel, f));
 		}
 		World.Ui<Text>(panel, "ButtonRaise/Text");
-		World.Set(auction, "Stars", Enumerable.Range(0, 5).Select(i => World.Ui<Image>(panel, "Star" + i)).ToArray());
-		foreach (string f in new[] { "Timer", "Timer2", "ColorBG1", "ColorBG2" }) World.Set(auction, f, World.Ui<Image>(panel, f));
-		World.Set(auction, "CarThumb", World.Ui<Image>(panel, "Thumb/CarThumb"));
+		Rig.Set(auction, "Stars", Enumerable.Range(0, 5).Select(i => World.Ui<Image>(panel, "Star" + i)).ToArray());
+		foreach (string f in new[] { "Timer", "Timer2", "ColorBG1", "ColorBG2" }) Rig.Set(auction, f, World.Ui<Image>(panel, f));
+		Rig.Set(auction, "CarThumb", World.Ui<Image>(panel, "Thumb/CarThumb"));
 		CarLoader stage = World.Add<CarLoader>("CarLoader");
 		stage.groundPosition = new GameObject("Stage").transform;
-		World.Set(auction, "carLoader", stage);
+		Rig.Set(auction, "carLoader", stage);
 		logic.SetActive(true);
 		Player.RunFrames(300);
 	}
@@ -486,7 +476,7 @@ public class WorldTests : GameTest
 		Assert.Equal("You", Panel("TextCurrentBidder").GetComponent<Text>().text);
 		Assert.True(bid > start);
 		Assert.Equal(10000000 - bid, GlobalData.GetPlayerMoney());
-		World.NoExceptions();
+		Scene.NoExceptions();
 	}
 
 	[Fact]
