@@ -21,7 +21,7 @@ public class ToolsTests : GameTest, System.IDisposable
 	}
 
 	// The garage's photo mode with the HUD it hides, its overlay and stats label.
-	static PhotoMode Photo(GameObject hud, GameObject overlay)
+	static PhotoMode Photo(GameObject overlay, params GameObject[] hud)
 	{
 		Rig.Basics();
 		var cam = MainCamera();
@@ -34,7 +34,7 @@ public class ToolsTests : GameTest, System.IDisposable
 		Rig.Child(Rig.Child(garage, "CanvasMouse"), "TextDescriptionNew");
 		var photo = Rig.Child(garage, "PhotoMode").AddComponent<PhotoMode>();
 		Rig.Set(photo, "fpsCamera", fps);
-		Rig.Set(photo, "GUI_Elements", new[] { hud });
+		Rig.Set(photo, "GUI_Elements", hud);
 		Rig.Set(photo, "GUI_PhotoOverlay", overlay);
 		Rig.Set(photo, "stats", new GameObject("Stats").AddComponent<Text>());
 		photo.StartCoroutine(photo.EnablePhotoMode());
@@ -43,12 +43,13 @@ public class ToolsTests : GameTest, System.IDisposable
 	}
 
 	[Fact]
-	public void PhotoModeHidesHudRollsTheCameraTakesShotAndRestores()
+	public void PhotoModeHidesHudRollsTheCameraTakesShotAndRestoresAllButADoneTutorialWarning()
 	{
 		var hud = new GameObject("HUD");
 		var overlay = new GameObject("PhotoOverlay");
 		overlay.SetActive(false);
-		PhotoMode photo = Photo(hud, overlay);
+		var warning = new GameObject("TutorialWarning");
+		PhotoMode photo = Photo(overlay, hud, warning);
 		Assert.True(photo.IsActive());
 		Assert.False(hud.activeSelf);
 		Assert.True(overlay.activeSelf);
@@ -66,24 +67,14 @@ public class ToolsTests : GameTest, System.IDisposable
 		Assert.True(overlay.activeSelf);
 		Assert.True(photo.CanTakePhoto());
 
+		// The tutorial warning comes back only while tutorials are open.
+		Singleton<TutorialManager>.Instance.CompleteAllTutorials();
 		photo.StartCoroutine(photo.DisablePhotoMode());
 		Player.RunFrames(60);
 		Assert.False(photo.IsActive());
 		Assert.True(hud.activeSelf);
-		Assert.False(photo.GetDoF().enabled);
-	}
-
-	[Fact]
-	public void TutorialWarningStaysHiddenAfterPhotoModeWhenTutorialsAreDone()
-	{
-		var warning = new GameObject("TutorialWarning");
-		PhotoMode photo = Photo(warning, new GameObject("PhotoOverlay"));
-		Singleton<TutorialManager>.Instance.CompleteAllTutorials();
-
-		photo.StartCoroutine(photo.DisablePhotoMode());
-		Player.RunFrames(60);
-
 		Assert.False(warning.activeSelf);
+		Assert.False(photo.GetDoF().enabled);
 	}
 
 	[Fact]
