@@ -15,13 +15,12 @@ public class GamepadTests : GameTest
 	}
 
 	// A grid of select buttons, columns x rows, filled row by row with count buttons; each records its submit in submitted.
-	static SelectCarButton[] Grid(int columns, int rows, int count, bool wrap, System.Collections.Generic.List<int> submitted)
+	static UIGridManager Grid(int columns, int rows, int count, bool wrap, System.Collections.Generic.List<int> submitted, out SelectCarButton[] buttons)
 	{
-		TrackRig.Managers(typeof(InputManager));
 		var grid = (UIGridManager)TrackRig.Add(new GameObject("Grid"), typeof(UIGridManager));
 		Rig.Set(grid, "infiniteScroll", wrap);
 		grid.SetGridSize(columns, rows);
-		var buttons = new SelectCarButton[count];
+		buttons = new SelectCarButton[count];
 		for (int i = 0; i < count; i++)
 		{
 			int n = i;
@@ -32,7 +31,7 @@ public class GamepadTests : GameTest
 		}
 		grid.SetEnabled(true);
 		grid.SelectFirst();
-		return buttons;
+		return grid;
 	}
 
 	static int Selected(SelectCarButton[] buttons)
@@ -41,10 +40,11 @@ public class GamepadTests : GameTest
 	}
 
 	[Fact]
-	public void PadMovesOverTheGridStopsAtItsEdgesReachesTheShortLastRowAndSubmits()
+	public void PadMovesOverTheGridStopsAtItsEdgesOrWrapsReachesTheShortLastRowAndSubmits()
 	{
+		TrackRig.Managers(typeof(InputManager));
 		var submitted = new System.Collections.Generic.List<int>();
-		SelectCarButton[] buttons = Grid(3, 2, 4, false, submitted);
+		UIGridManager grid = Grid(3, 2, 4, false, submitted, out SelectCarButton[] buttons);
 		Assert.Equal(0, Selected(buttons));
 		Press(KeyCode.D);
 		Assert.Equal(1, Selected(buttons));
@@ -56,13 +56,10 @@ public class GamepadTests : GameTest
 		Assert.Single(buttons, b => b.IsSelected());
 		Press(KeyCode.Return);
 		Assert.Equal(new[] { 3 }, submitted);
-	}
 
-	[Fact]
-	public void GridWithInfiniteScrollWrapsFromTheLastColumnToTheFirst()
-	{
-		var submitted = new System.Collections.Generic.List<int>();
-		SelectCarButton[] buttons = Grid(3, 1, 3, true, submitted);
+		// With infinite scroll the row wraps from the first column to the last and back.
+		grid.SetEnabled(false);
+		Grid(3, 1, 3, true, submitted, out buttons);
 		Press(KeyCode.A);
 		Assert.Equal(2, Selected(buttons));
 		Press(KeyCode.D);
@@ -86,7 +83,7 @@ public class GamepadTests : GameTest
 			var select = (CarSelectAskWindow)TrackRig.Add(window, typeof(CarSelectAskWindow));
 			select.Prepare(SceneType.RaceTrack);
 			Assert.True(window.GetComponentInChildren<SelectCarButton>().IsSelected());
-		Assert.Equal("", GlobalData.SelectedCarLoader);
+			Assert.Equal("", GlobalData.SelectedCarLoader);
 			Press(KeyCode.Return);
 			Assert.Equal("Race_track_1", Player.Run(300));
 			Assert.Equal(car.GetSaveName(), GlobalData.SelectedCarLoader);
