@@ -67,6 +67,11 @@ public class ShowroomTests : GameTest
 		ShowroomController showroom = Showroom(out CarLoader carLoader);
 		Assert.True(UIManager.Get().IsActive("ShowroomSelectCar"));
 		Assert.Equal(new[] { "Bolt Cape", "Coupe", "Mayen M3" }, CarList().Cast<Transform>().Select(b => b.Find("TextCarName").GetComponent<Text>().text));
+		// The window stays open until a car is shown.
+		Rig.Get<Button>(showroom, "ButtonChooseCar").GetComponent<ButtonAction>().SimulateClick();
+		Player.RunFrames(30);
+		Assert.True(UIManager.Get().IsActive("ShowroomSelectCar"));
+		Assert.Equal(3, CarList().childCount);
 		Transform button = CarList().GetChild(1);
 
 		button.GetComponent<ButtonAction>().SimulateClick();
@@ -77,18 +82,6 @@ public class ShowroomTests : GameTest
 		Assert.False(UIManager.Get().IsActive("ShowroomSelectCar"));
 		Assert.Equal("Coupe", Rig.Get<Text>(showroom, "carInfo_carName").text);
 		Assert.Equal(new[] { "Coupe 1.6", "Coupe 2.0" }, Rig.Get<Dropdown>(showroom, "DropdownVersion").options.Select(o => o.text));
-	}
-
-	[Fact]
-	public void SelectWindowStaysOpenUntilACarIsShown()
-	{
-		ShowroomController showroom = Showroom(out CarLoader carLoader);
-
-		Rig.Get<Button>(showroom, "ButtonChooseCar").GetComponent<ButtonAction>().SimulateClick();
-		Player.RunFrames(30);
-
-		Assert.True(UIManager.Get().IsActive("ShowroomSelectCar"));
-		Assert.Equal(3, CarList().childCount);
 	}
 
 	[Fact]
