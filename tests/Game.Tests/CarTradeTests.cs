@@ -37,7 +37,7 @@ public class CarTradeTests : ProfileTest
 		WorkshopScene.Managers(SceneType.Salon);
 		WorkshopScene.CarParts();
 		CarLoader cl = (CarLoader)WorkshopScene.Add("CarLoader", typeof(CarLoader));
-		WorkshopScene.Set(WorkshopScene.Add("SalonManager", typeof(SalonManager)), "carLoaders", new[] { cl });
+		Rig.Set(WorkshopScene.Add("SalonManager", typeof(SalonManager)), "carLoaders", new[] { cl });
 		for (int i = 0; i < 500 && !GameManager.IsGameReady; i++) Player.RunFrames(1);
 		GlobalData.SetPlayerMoney(50000);
 		WorkshopScene.PointAt(cl);
@@ -68,6 +68,8 @@ public class CarTradeTests : ProfileTest
 		NewCarData car = new NewCarData().Load(0, "#CarLoader1.dat");
 		Assert.Equal("car_coupe", car.carToLoad);
 		Assert.Equal(0, car.mileage);
+		// A car without a plate number gets a random one: letters, a dash and five signs.
+		Assert.Matches("^[A-Y]{1,3}-[0-8A-Y]{5}$", car.licensePlateNumberFront);
 		Assert.Equal("", cl.carToLoad);
 	}
 

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Text.RegularExpressions;
 using Host;
 using UnityEngine;
 using UnityEngine.UI;
@@ -62,8 +61,8 @@ public class ShopTests : GarageTest
 			At(options, "Container/" + o.OptionName + "/Selector/ButtonNext", typeof(Button));
 			At(options, "Container/" + o.OptionName + "/Selector", typeof(UINumberSelector));
 		}
-		Set(menu, "licensePlateInput", At(options, "Container/LicensePlate/InputField", typeof(InputField), typeof(InputFieldFocus)).GetComponent<InputField>());
-		Set(menu, "licensePlateTransform", options.transform.Find("Container/LicensePlate"));
+		Rig.Set(menu, "licensePlateInput", At(options, "Container/LicensePlate/InputField", typeof(InputField), typeof(InputFieldFocus)).GetComponent<InputField>());
+		Rig.Set(menu, "licensePlateTransform", options.transform.Find("Container/LicensePlate"));
 		options.AddComponent<AskWindowBehaviour>();
 
 		Ui.shopConfig = config ?? Resources.Load<TextAsset>("Config/ShopConfig");
@@ -145,12 +144,6 @@ public class ShopTests : GarageTest
 		Player.RunFrames(1);
 		Assert.Equal(0, list.childCount);
 		NoExceptions();
-	}
-
-	[Fact]
-	public void ACarPlateNumberIsLettersADashAndFiveSigns()
-	{
-		Assert.Matches(new Regex("^[A-Y]{1,3}-[0-8A-Y]{5}$"), Singleton<LicensePlateGenerator>.Instance.GetRandom());
 	}
 
 	[Fact]

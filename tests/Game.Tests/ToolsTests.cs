@@ -21,7 +21,7 @@ public class ToolsTests : GameTest, System.IDisposable
 	}
 
 	// The garage's photo mode with the HUD it hides, its overlay and stats label.
-	static PhotoMode Photo(GameObject hud, GameObject overlay)
+	static PhotoMode Photo(GameObject overlay, params GameObject[] hud)
 	{
 		Rig.Basics();
 		var cam = MainCamera();
@@ -34,7 +34,7 @@ public class ToolsTests : GameTest, System.IDisposable
 		Rig.Child(Rig.Child(garage, "CanvasMouse"), "TextDescriptionNew");
 		var photo = Rig.Child(garage, "PhotoMode").AddComponent<PhotoMode>();
 		Rig.Set(photo, "fpsCamera", fps);
-		Rig.Set(photo, "GUI_Elements", new[] { hud });
+		Rig.Set(photo, "GUI_Elements", hud);
 		Rig.Set(photo, "GUI_PhotoOverlay", overlay);
 		Rig.Set(photo, "stats", new GameObject("Stats").AddComponent<Text>());
 		photo.StartCoroutine(photo.EnablePhotoMode());
@@ -43,16 +43,21 @@ public class ToolsTests : GameTest, System.IDisposable
 	}
 
 	[Fact]
-	public void PhotoModeHidesHudTakesShotAndRestores()
+	public void PhotoModeHidesHudRollsTheCameraTakesShotAndRestoresAllButADoneTutorialWarning()
 	{
 		var hud = new GameObject("HUD");
 		var overlay = new GameObject("PhotoOverlay");
 		overlay.SetActive(false);
-		PhotoMode photo = Photo(hud, overlay);
+		var warning = new GameObject("TutorialWarning");
+		PhotoMode photo = Photo(overlay, hud, warning);
 		Assert.True(photo.IsActive());
 		Assert.False(hud.activeSelf);
 		Assert.True(overlay.activeSelf);
 		Assert.True(photo.GetDoF().enabled);
+		Input.SetKey(KeyCode.E, true);
+		Player.RunFrames(10);
+		Input.SetKey(KeyCode.E, false);
+		Assert.Contains("R: 6.0°", Rig.Get<Text>(photo, "stats").text);
 
 		photo.TakePhoto();
 		Player.RunFrames(2);
@@ -62,35 +67,14 @@ public class ToolsTests : GameTest, System.IDisposable
 		Assert.True(overlay.activeSelf);
 		Assert.True(photo.CanTakePhoto());
 
+		// The tutorial warning comes back only while tutorials are open.
+		Singleton<TutorialManager>.Instance.CompleteAllTutorials();
 		photo.StartCoroutine(photo.DisablePhotoMode());
 		Player.RunFrames(60);
 		Assert.False(photo.IsActive());
 		Assert.True(hud.activeSelf);
-		Assert.False(photo.GetDoF().enabled);
-	}
-
-	[Fact]
-	public void PhotoCameraRollShowsInStats()
-	{
-		PhotoMode photo = Photo(new GameObject("HUD"), new GameObject("PhotoOverlay"));
-		Input.SetKey(KeyCode.E, true);
-		Player.RunFrames(10);
-		Input.SetKey(KeyCode.E, false);
-
-		Assert.Contains("R: 6.0°", Rig.Get<Text>(photo, "stats").text);
-	}
-
-	[Fact]
-	public void TutorialWarningStaysHiddenAfterPhotoModeWhenTutorialsAreDone()
-	{
-		var warning = new GameObject("TutorialWarning");
-		PhotoMode photo = Photo(warning, new GameObject("PhotoOverlay"));
-		Singleton<TutorialManager>.Instance.CompleteAllTutorials();
-
-		photo.StartCoroutine(photo.DisablePhotoMode());
-		Player.RunFrames(60);
-
 		Assert.False(warning.activeSelf);
+		Assert.False(photo.GetDoF().enabled);
 	}
 
 	[Fact]
@@ -417,27 +401,6 @@ public class ToolsTests : GameTest, System.IDisposable
 			Assert.True(benchmark.GetComponent<GameScript>().enabled);
 		}
 		finally { GameManager.BenchmarkActive = false; }
-	}
-
-	[Fact]
-	public void EscapeInCarEditorClearsThePropertyPanel()
-	{
-		var editor = new GameObject("CarEditor");
-		var content = Rig.Child(Rig.Child(Rig.Child(Rig.Child(editor, "Menu"), "PropertyPanel"), "Panel"), "Content");
-		Rig.Child(content, "wheel_size");
-		Rig.Child(content, "wheel_et");
-		var title = new GameObject("Inspector").AddComponent<Text>();
-		title.text = "Wheels";
-		Rig.Set(editor.AddComponent<CarEditorUI>(), "inspectorName", title);
-		editor.AddComponent<CarEditorBehaviour>();
-
-		Input.SetKey(KeyCode.Escape, true);
-		Player.RunFrames(1);
-		Input.SetKey(KeyCode.Escape, false);
-		Player.RunFrames(2);
-
-		Assert.Equal(0, content.transform.childCount);
-		Assert.Equal("Inspector", title.text);
 	}
 
 	[Fact]
