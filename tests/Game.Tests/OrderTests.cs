@@ -178,8 +178,8 @@ public class OrderTests : GameTest
 		GameObject task = WorkshopScene.Prefab("UI/TaskResizable", ":ButtonAction", "TaskName:Text", "Background:Image", "Selected");
 		task.SetActive(false);
 		TaskBehaviour entry = task.AddComponent<TaskBehaviour>();
-		World.Set(entry, "background", task.transform.Find("Background").gameObject);
-		World.Set(entry, "goToActiveWhenSelected", task.transform.Find("Selected").gameObject);
+		Rig.Set(entry, "background", task.transform.Find("Background").gameObject);
+		Rig.Set(entry, "goToActiveWhenSelected", task.transform.Find("Selected").gameObject);
 		task.SetActive(true);
 		WorkshopScene.Prefab("UI/OrderPartBar", "ImageMark:Image,ImageMarkButton,ButtonAction", "SelectedImage", "TextPartName:Text", "ImageIsFixed_yes", "ImageIsFixed_no");
 		// The hood made new and the oil changed: both tasks are done.
@@ -197,7 +197,7 @@ public class OrderTests : GameTest
 		// 1 for the hood, 2 for the oil, 100 for the whole order, a quarter more for the bonus.
 		Assert.Equal(128, GlobalData.GetPlayerExp());
 		Assert.Equal(1, GlobalData.MissionsFinished);
-		World.NoExceptions();
+		Scene.NoExceptions();
 	}
 
 	[Fact]
