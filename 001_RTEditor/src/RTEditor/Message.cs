@@ -1,12 +1,7 @@
     namespace RTEditor;
 
     /// <summary>
-    /// A message sent to IMessageListener objects; listeners branch on its Type.
+    /// A message sent to IMessageListener objects.
     /// </summary>
     public class Message {
-        public Message(MessageType type) {
-            Type = type;
-        }
-
-        public MessageType Type { get; private set; }
     }
