@@ -55,8 +55,6 @@ namespace UnityEngine
 	{
 		private readonly Dictionary<int, float> m_BlendShapeWeights = new Dictionary<int, float>();
 
-		public Mesh sharedMesh;
-
 		public float GetBlendShapeWeight(int index)
 		{
 			float weight;
@@ -66,10 +64,6 @@ namespace UnityEngine
 		public void SetBlendShapeWeight(int index, float value)
 		{
 			m_BlendShapeWeights[index] = value;
-		}
-
-		public void BakeMesh(Mesh mesh)
-		{
 		}
 	}
 
