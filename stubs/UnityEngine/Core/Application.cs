@@ -20,11 +20,8 @@ namespace UnityEngine
 			Console.WriteLine(s);
 		}
 		public static void Log(object message) { Write(LogType.Log, message); }
-		public static void Log(object message, Object context) { Write(LogType.Log, message); }
 		public static void LogWarning(object message) { Write(LogType.Warning, message); }
-		public static void LogWarning(object message, Object context) { Write(LogType.Warning, message); }
 		public static void LogError(object message) { Write(LogType.Error, message); }
-		public static void LogError(object message, Object context) { Write(LogType.Error, message); }
 		public static void LogException(Exception exception) { Write(LogType.Exception, exception); }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f, bool depthTest = true) { }
 	}
@@ -102,7 +99,6 @@ namespace UnityEngine
 	{
 		public byte[] bytes { get; }
 		public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
-		public TextAsset() : this("") { }
 		public TextAsset(string text) { bytes = System.Text.Encoding.UTF8.GetBytes(text); }
 		internal TextAsset(byte[] bytes) { this.bytes = bytes; }
 		public override string ToString() { return text; }
@@ -129,7 +125,6 @@ namespace UnityEngine
 			return systemTypeInstance.IsAssignableFrom(typeof(TextAsset)) ? Read(FileFor(path)) : null;
 		}
 		public static T[] LoadAll<T>(string path) where T : Object { return LoadAll(path, typeof(T)).Cast<T>().ToArray(); }
-		public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
 		public static Object[] LoadAll(string path, Type systemTypeInstance)
 		{
 			string dir = Path.Combine(Application.dataPath, "Resources", path);
@@ -151,9 +146,9 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class PropertyAttribute : Attribute { }
 	public sealed class HeaderAttribute : PropertyAttribute { public HeaderAttribute(string header) { } }
 	public sealed class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string tooltip) { } }
-	public sealed class SpaceAttribute : PropertyAttribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
+	public sealed class SpaceAttribute : PropertyAttribute { public SpaceAttribute(float height) { } }
 	public sealed class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public sealed class RequireComponent : Attribute { public Type m_Type0; public RequireComponent(Type type) { m_Type0 = type; } }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-	[AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } public AddComponentMenu(string menuName, int order) { } }
+	[AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName, int order) { } }
 }

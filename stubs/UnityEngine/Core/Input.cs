@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): Input (nothing pressed unless set through Input.SetKey/SetAxis), KeyCode, Random, LayerMask, SystemInfo, Screen, QualitySettings, AudioListener.
+// Stand-in for the Unity engine (UnityEngine): Input (nothing pressed unless set through Input.SetKey), KeyCode, Random, LayerMask, SystemInfo, Screen, QualitySettings, AudioListener.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -20,8 +20,6 @@ namespace UnityEngine
 			if (pressed) held.Add(key); else held.Remove(key);
 			(pressed ? downAt : upAt)[key] = Time.frameCount + 1;
 		}
-		// For the player and tests: the value GetAxis/GetAxisRaw return for an axis name ("Mouse X", "Mouse ScrollWheel"...).
-		public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
 		internal static void Clear() { held.Clear(); downAt.Clear(); upAt.Clear(); axes.Clear(); mouseScrollDelta = Vector2.zero; }
 
 		static bool Now(Dictionary<KeyCode, int> d, KeyCode key) { return d.TryGetValue(key, out int f) && (f == Time.frameCount || f == Time.frameCount + 1); }
@@ -35,14 +33,11 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return Now(downAt, key); }
 		public static bool GetKeyUp(KeyCode key) { return Now(upAt, key); }
-		public static bool GetKey(string name) { return GetKey(Code(name)); }
 		public static bool GetKeyDown(string name) { return GetKeyDown(Code(name)); }
-		public static bool GetKeyUp(string name) { return GetKeyUp(Code(name)); }
 		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 		public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out float v) ? v : 0f; }
-		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
 		public static bool anyKey { get { return held.Count > 0; } }
 	}
 
@@ -69,10 +64,7 @@ namespace UnityEngine
 
 	public struct LayerMask
 	{
-		public int value;
 		public static int NameToLayer(string layerName) { return Array.IndexOf(new[] { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" }, layerName); }
-		public static implicit operator int(LayerMask m) { return m.value; }
-		public static implicit operator LayerMask(int i) { return new LayerMask { value = i }; }
 	}
 
 	// The machine's processor and memory; the graphics device is a null device (nothing is drawn).
@@ -116,12 +108,10 @@ namespace UnityEngine
 		public static float shadowDistance;
 		public static ShadowQuality shadows = ShadowQuality.All;
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges = true) { level = index; }
-		public static int GetQualityLevel() { return level; }
 	}
 
 	public sealed class AudioListener : Behaviour
 	{
 		public static float volume = 1f;
-		public static bool pause;
 	}
 }

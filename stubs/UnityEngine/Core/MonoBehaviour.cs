@@ -29,7 +29,6 @@ namespace UnityEngine
 
 		public void Invoke(string methodName, float time) { Loop.invokes.Add(new Loop.Invocation { owner = this, method = methodName, at = Time.time + time }); }
 		public void CancelInvoke() { Loop.invokes.RemoveAll(i => i.owner == this); }
-		public void CancelInvoke(string methodName) { Loop.invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
 	}
 
 	public class YieldInstruction { }

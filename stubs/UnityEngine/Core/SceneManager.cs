@@ -15,10 +15,7 @@ namespace UnityEngine.SceneManagement
 		public string name { get { return Info?.name; } }
 		public int buildIndex { get { return Info == null ? -1 : Array.IndexOf(SceneManager.buildList, Info.name); } }
 		public bool isLoaded { get { return Info != null && Info.loaded; } }
-		public bool IsValid() { return Info != null; }
 		public GameObject[] GetRootGameObjects() { int h = handle; return GameObject.all.Where(g => g.transform.parent == null && g.sceneHandle == h).ToArray(); }
-		public static bool operator ==(Scene a, Scene b) { return a.handle == b.handle; }
-		public static bool operator !=(Scene a, Scene b) { return a.handle != b.handle; }
 		public override bool Equals(object o) { return o is Scene s && s.handle == handle; }
 		public override int GetHashCode() { return handle; }
 	}
