@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>
 /// Power and torque of an engine from its torque curve: torque rises from idle to peak rpm and
 /// falls to nothing at max rpm, each side bent by its curve bias (0 is straight). The curve is read
-/// up to the rpm limiter. Inertia and friction are kept for the physics and not used here.
+/// up to the rpm limiter. Inertia and friction are not used here.
 /// </summary>
 public class CarEngineHelper
 {
@@ -16,10 +16,6 @@ public class CarEngineHelper
 	private float peakRpmTorque;
 	private float peakRpmCurveBias;
 	private float maxRpm;
-	private float inertia;
-	private float frictionTorque;
-	private float rotationalFriction;
-	private float viscousFriction;
 	private float rpmLimiter;
 
 	public CarEngineHelper(float idleRpm, float idleRpmTorque, float idleRpmCurveBias, float peakRpm, float peakRpmTorque, float peakRpmCurveBias, float maxRpm, float inertia, float frictionTorque, float rotationalFriction, float viscousFriction, float rpmLimiter)
@@ -31,10 +27,6 @@ public class CarEngineHelper
 		this.peakRpmTorque = peakRpmTorque;
 		this.peakRpmCurveBias = peakRpmCurveBias;
 		this.maxRpm = maxRpm;
-		this.inertia = inertia;
-		this.frictionTorque = frictionTorque;
-		this.rotationalFriction = rotationalFriction;
-		this.viscousFriction = viscousFriction;
 		this.rpmLimiter = rpmLimiter > 0f ? Mathf.Min(rpmLimiter, maxRpm) : maxRpm;
 	}
 
