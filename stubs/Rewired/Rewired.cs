@@ -24,8 +24,6 @@ namespace Rewired
 
 	public struct InputActionEventData
 	{
-		public string actionName;
-		public InputActionEventType eventType;
 	}
 
 	public class InputAction
@@ -133,7 +131,7 @@ namespace Rewired
 				{
 					if (h.type == InputActionEventType.ButtonJustPressed ? player.GetButtonDown(h.action) : h.type == InputActionEventType.ButtonJustReleased ? player.GetButtonUp(h.action) : player.GetButton(h.action))
 					{
-						h.callback(new InputActionEventData { actionName = h.action, eventType = h.type });
+						h.callback(new InputActionEventData());
 					}
 				}
 			}

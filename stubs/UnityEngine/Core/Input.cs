@@ -96,18 +96,17 @@ namespace UnityEngine
 			get { return new[] { new Resolution { width = 1280, height = 720, refreshRate = 60 }, new Resolution { width = 1600, height = 900, refreshRate = 60 }, currentResolution }; }
 		}
 		public static int width = 1920, height = 1080;
-		public static bool fullScreen = true;
-		public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; fullScreen = fullscreen; }
+		public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; }
 	}
 
 	public enum ShadowQuality { Disable, HardOnly, All }
 
 	public static class QualitySettings
 	{
-		public static int vSyncCount, masterTextureLimit, shadowCascades, pixelLightCount, level;
+		public static int vSyncCount, masterTextureLimit, shadowCascades, pixelLightCount;
 		public static float shadowDistance;
 		public static ShadowQuality shadows = ShadowQuality.All;
-		public static void SetQualityLevel(int index, bool applyExpensiveChanges = true) { level = index; }
+		public static void SetQualityLevel(int index, bool applyExpensiveChanges = true) { }
 	}
 
 	public sealed class AudioListener : Behaviour

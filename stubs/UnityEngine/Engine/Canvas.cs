@@ -17,11 +17,8 @@ namespace UnityEngine
 
 	public sealed class CanvasRenderer : Component
 	{
-		private float m_Alpha = 1f;
-
 		public void SetAlpha(float alpha)
 		{
-			m_Alpha = alpha;
 		}
 	}
 

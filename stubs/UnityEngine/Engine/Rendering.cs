@@ -252,8 +252,6 @@ namespace UnityEngine
 
 	public sealed class Sprite : Object
 	{
-		public Texture2D texture;
-
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
 		{
 			return Create(texture, rect, pivot, 100f);
@@ -261,7 +259,7 @@ namespace UnityEngine
 
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
 		{
-			return new Sprite { texture = texture };
+			return new Sprite();
 		}
 	}
 

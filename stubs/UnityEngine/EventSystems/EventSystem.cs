@@ -58,15 +58,12 @@ namespace UnityEngine.EventSystems
 
 	public class BaseEventData
 	{
-		public bool used;
-
 		public BaseEventData(EventSystem eventSystem)
 		{
 		}
 
 		public virtual void Reset()
 		{
-			used = false;
 		}
 	}
 

@@ -85,19 +85,9 @@ namespace UnityEngine.EventSystems
 
 		protected class MouseState
 		{
-			private readonly Dictionary<PointerEventData.InputButton, MouseButtonEventData> m_Buttons = new Dictionary<PointerEventData.InputButton, MouseButtonEventData>();
-
 			public void SetButtonState(PointerEventData.InputButton button, PointerEventData.FramePressState stateForMouseButton, PointerEventData data)
 			{
-				m_Buttons[button] = new MouseButtonEventData { buttonState = stateForMouseButton, buttonData = data };
 			}
-		}
-
-		public class MouseButtonEventData
-		{
-			public PointerEventData.FramePressState buttonState;
-
-			public PointerEventData buttonData;
 		}
 	}
 
