@@ -55,8 +55,6 @@ namespace UnityEngine
 	{
 		private readonly Dictionary<int, float> m_BlendShapeWeights = new Dictionary<int, float>();
 
-		public Mesh sharedMesh;
-
 		public float GetBlendShapeWeight(int index)
 		{
 			float weight;
@@ -66,10 +64,6 @@ namespace UnityEngine
 		public void SetBlendShapeWeight(int index, float value)
 		{
 			m_BlendShapeWeights[index] = value;
-		}
-
-		public void BakeMesh(Mesh mesh)
-		{
 		}
 	}
 
@@ -258,8 +252,6 @@ namespace UnityEngine
 
 	public sealed class Sprite : Object
 	{
-		public Texture2D texture;
-
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
 		{
 			return Create(texture, rect, pivot, 100f);
@@ -267,7 +259,7 @@ namespace UnityEngine
 
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
 		{
-			return new Sprite { texture = texture };
+			return new Sprite();
 		}
 	}
 
