@@ -86,7 +86,7 @@ public class BootTests : GameTest, IDisposable
 	}
 
 	// Opens a boot-chain scene without the host's own objects, so a test can build them with its inspector values.
-	public static void OpenBare(string scene)
+	static void OpenBare(string scene)
 	{
 		var table = (System.Collections.Generic.Dictionary<string, string[]>)typeof(Player).GetField("table", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 		string[] objects = table[scene];
