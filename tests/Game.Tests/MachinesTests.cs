@@ -39,6 +39,12 @@ public class MachinesTests : GarageTest
 
 	public MachinesTests()
 	{
+		Machines();
+	}
+
+	// The garage's machines, each with the spot its load goes on.
+	static void Machines()
+	{
 		Rig.Set(GameScript.Get(), "ASRepairTable", new GameObject("Sound").AddComponent<AudioSource>());
 		foreach (string machine in new[] { "TireChanger", "BatteryCharger", "EngineStand", "WheelBalancer", "SpringClamp" })
 		{
@@ -62,15 +68,6 @@ public class MachinesTests : GarageTest
 		return item;
 	}
 
-	// The machines' save step of the game loader.
-	static void Machines(string step)
-	{
-		var loader = new GameObject("GameLoader");
-		loader.SetActive(false);
-		Component c = loader.AddComponent<GameLoader>();
-		c.GetType().GetMethod(step, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(c, null);
-	}
-
 	[Fact]
 	public void TheTireChangerFitsATireOnARimAndTheWheelIsSaved()
 	{
@@ -86,15 +83,19 @@ public class MachinesTests : GarageTest
 		Assert.Equal(new[] { "rim_17", "tire_standard" }, wheel.ItemList.Select(i => i.ID));
 		Assert.True(GameScript.Get().GetGroupOnTireChangerIsMounting());
 		Assert.Empty(Inventory.Get().GetItems("All"));
-		Machines("SaveMachines");
-		Assert.True(File.Exists(Path.Combine(SaveDir, "profile0", "machines.dat")));
-		GameScript.Get().SetGroupOnTireChanger(null, true, false);
-		Machines("LoadMachines");
-		Assert.Equal(2, GameScript.Get().GetGroupOnTireChanger().ItemList.Count);
+		// The game saved from the garage, and the garage entered again.
+		foreach (System.Type t in new[] { typeof(CarLoaderPlaces), typeof(OrderGenerator), typeof(Warehouse), typeof(GarageLook), typeof(GameLoader) }) WorkshopScene.Add(t.Name, t);
+		Assert.True(GameLoader.Get().Save());
+		Player.Reset();
+		WorkshopScene.Load(0, gl => Machines());
+		WorkshopScene.Prefab("UI/NewInventoryGroupItem", ":ButtonAction", "Text:Text", "Condition:Image", "ConditionPercentage:Text", "Color:Image", "OptimizedBG:Image", "UnbalancedIcon", "Item1:Image", "Item2:Image");
+		Assert.Equal(new[] { "rim_17", "tire_standard" }, GameScript.Get().GetGroupOnTireChanger().ItemList.Select(i => i.ID));
+		Assert.True(GameScript.Get().GetGroupOnTireChangerIsMounting());
+		Assert.Equal(2, GameScript.Get().GetTireChanger().childCount);
 		GameScript.Get().ClearTireChanger();
 		NewGroupItem fitted = GroupInventory.Get().GetGroupInventory().Single();
 		Assert.False((bool)fitted.ItemList[0].extraParameters.GetFromKey("IsBalanced"));
-		Assert.True(UiGo.transform.parent.Find(InvList).GetChild(0).Find("UnbalancedIcon").gameObject.activeSelf);
+		Assert.True(UIManager.Get().transform.Find(InvList).GetChild(0).Find("UnbalancedIcon").gameObject.activeSelf);
 		NoExceptions();
 	}
 
