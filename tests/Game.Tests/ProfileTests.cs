@@ -72,23 +72,27 @@ public class ProfileTests : GameTest
 	{
 		MenuScene.Profile(0, "name.txt", "Anna");
 		MenuScene.Profile(0, "lastSave.txt", "2026-02-02 8:00:00");
-		MenuScene.Profile(0, "GlobalData.dat", "saved");
-		MenuScene menu = ProfileMenu();
-		ProfileManager.Get().BackupSave();
+		// Every load of the garage ends by backing the profile up, replacing the last backup.
+		WorkshopScene.Load();
+		Host.Player.RunFrames(200);
 		File.WriteAllText(Backup("stale.dat"), "old");
-		ProfileManager.Get().BackupSave();
-		Assert.Equal("saved", File.ReadAllText(Backup("GlobalData.dat")));
+		Host.Player.Reset();
+		WorkshopScene.Load();
+		Host.Player.RunFrames(200);
+		string saved = File.ReadAllText(Path.Combine(save, "profile0", "tutorial.dat"));
+		Assert.Equal(saved, File.ReadAllText(Backup("tutorial.dat")));
 		Assert.False(File.Exists(Backup("stale.dat")));
 
-		MenuScene.Profile(0, "GlobalData.dat", "broken");
+		Host.Player.Reset();
+		MenuScene.Profile(0, "tutorial.dat", "broken");
 		File.Delete(Path.Combine(save, "profile0", "lastSave.txt"));
-		menu.Manager.UpdatePlayerData();
+		MenuScene menu = ProfileMenu();
 		Assert.Equal("-", menu.LastSave.text);
 		menu.ClickRow(0);
 		menu.Click("M_Backup_Recover");
 		Assert.Equal("Restore the backup from 2026-02-02 8:00:00?", menu.Ask.GetChild(menu.Ask.childCount - 1).Find("Text").GetComponent<Text>().text);
 		menu.Accept();
-		Assert.Equal("saved", File.ReadAllText(Path.Combine(save, "profile0", "GlobalData.dat")));
+		Assert.Equal(saved, File.ReadAllText(Path.Combine(save, "profile0", "tutorial.dat")));
 		Assert.Equal("2026-02-02 8:00:00", menu.LastSave.text);
 		Scene.NoExceptions();
 	}
