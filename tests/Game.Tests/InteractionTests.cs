@@ -7,7 +7,7 @@ using Xunit;
 public class InteractionTests : GameTest
 {
 	// The radial menu as the garage canvas holds it, reading the shipped pie config.
-	static PieMenuController Pie()
+	internal static PieMenuController Pie()
 	{
 		GameObject go = new GameObject("PieMenu", typeof(RectTransform));
 		TrackRig.Tree(go, "Container", "Container/Layout/FilledImage:Image", "Container/Layout/Title:Text", "Container/Layout/Text:Text", "Container/Layout/Arrow",
@@ -22,7 +22,7 @@ public class InteractionTests : GameTest
 		return pie;
 	}
 
-	static void Press(string action)
+	internal static void Press(string action)
 	{
 		ReInput.players.GetPlayer(0).SetButton(action, true);
 		Player.RunFrames(1);
@@ -31,7 +31,7 @@ public class InteractionTests : GameTest
 	}
 
 	// Points the cursor at option i of n (the ring starts at 0 degrees and goes counter-clockwise).
-	static void PointAt(PieMenuController pie, int i, int n)
+	internal static void PointAt(PieMenuController pie, int i, int n)
 	{
 		float a = 360f * i / n * Mathf.Deg2Rad;
 		pie.transform.position = (Vector3)(Cursor3D.Get().GetCursorPos() - new Vector2(Mathf.Cos(a), Mathf.Sin(a)) * 100f);
