@@ -38,6 +38,15 @@ public class InteractionTests : GameTest
 		Player.RunFrames(2);
 	}
 
+	// Opens the pie menu unless open, then submits option i of n.
+	internal static void Pick(PieMenuController pie, int i, int n)
+	{
+		if (!pie.IsEnabledPieMenu)
+			Press("PieMenu");
+		PointAt(pie, i, n);
+		Press("UISubmit");
+	}
+
 	[Fact]
 	public void PieMenuOptionFromTheConfigSwitchesTheModeAndLockedOnesDoNot()
 	{

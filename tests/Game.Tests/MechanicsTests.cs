@@ -56,15 +56,6 @@ public class MechanicsTests : GameTest
 		return tools;
 	}
 
-	// Opens the pie menu unless open, then submits option i of n.
-	static void Pick(PieMenuController pie, int i, int n)
-	{
-		if (!pie.IsEnabledPieMenu)
-			InteractionTests.Press("PieMenu");
-		InteractionTests.PointAt(pie, i, n);
-		InteractionTests.Press("UISubmit");
-	}
-
 	[Fact]
 	public void TheWelderMovedToTheCarRepairsItsBodyForItsCost()
 	{
@@ -78,11 +69,11 @@ public class MechanicsTests : GameTest
 		// The raycast reports the welder pointed at.
 		Garage.Script.SetMachineOnMouseOverType(IOSpecialType.Welder);
 		// !Equipment=equipment_use, equipment_move, ...; !WelderMove=equipment_move_entrance1, equipment_move_entrance2, equipment_move_carLift1, ...
-		Pick(pie, 1, 5);
+		InteractionTests.Pick(pie, 1, 5);
 		Player.RunFrames(60);
-		Pick(pie, 2, 5);
+		InteractionTests.Pick(pie, 2, 5);
 		Assert.True(car.WelderIsConnected);
-		Pick(pie, 0, 5);
+		InteractionTests.Pick(pie, 0, 5);
 		Assert.Equal(1f, car.GetCarPart("body").condition);
 		Assert.Equal(money - GlobalData.Cost_UseWelder, GlobalData.GetPlayerMoney());
 	}

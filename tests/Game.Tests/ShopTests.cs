@@ -17,6 +17,7 @@ public class ShopTests : GarageTest
 		At(UiGo, "ShopList/Content/Scroll View/Scrollbar Vertical", typeof(Scrollbar));
 		UiGo.transform.Find("ShopList").gameObject.SetActive(false);
 		Resources.assets["UI/ShopListElement"] = Prefab("ShopListElement", "Text");
+		Resources.assets["UI/PopupElementGameMode"] = Prefab("PopupElementGameMode", "Content/Text").AddComponent<PopupBehaviour>().gameObject;
 	}
 
 	// The shop prefabs and the buy-options window of the garage UI; the shop is built from the shipped config.
@@ -134,13 +135,24 @@ public class ShopTests : GarageTest
 	[Fact]
 	public void TheShoppingListNotesPartsByNameAndIsCleared()
 	{
-		Ui.AddToShopList("wahacz_1");
-		Ui.AddToShopList("tlumik_1");
-		Ui.ShowShopList();
+		PieMenuController pie = InteractionTests.Pie();
+		GameScript.Get().raycast = GameScript.Get().gameObject.AddComponent<Raycast>();
+		GameManager.IsGameReady = true;
 		Transform list = UiGo.transform.Find(ListContent);
-		Assert.True(list.gameObject.activeInHierarchy);
+		// !PartSelectEngineStand=..., list_open (5 of 6); !List=list_open, list_add, list_delete
+		foreach (string id in new[] { "wahacz_1", "tlumik_1" })
+		{
+			GameMode.Get().SetCurrentMode(gameMode.PartSelect);
+			GameScript.Get().SetPartMouseOver(new GameObject(id).AddComponent<PartScript>());
+			InteractionTests.Pick(pie, 5, 6);
+			Assert.True(list.gameObject.activeInHierarchy);
+			Player.RunFrames(60);
+			InteractionTests.Pick(pie, 1, 3);
+		}
 		Assert.Equal(new[] { "Control arm", "Muffler" }, list.Cast<Transform>().Select(t => t.GetComponentInChildren<Text>().text));
-		Ui.CleanShopList();
+		InteractionTests.Pick(pie, 5, 6);
+		Player.RunFrames(60);
+		InteractionTests.Pick(pie, 2, 3);
 		Player.RunFrames(1);
 		Assert.Equal(0, list.childCount);
 		NoExceptions();
