@@ -1,4 +1,5 @@
 using Host;
+using Mk2.Scripting;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -6,11 +7,18 @@ using Xunit;
 public class PaintTests : GameTest
 {
 	CarPaintLogic paint;
+	PieMenuController pie;
 
-	// The paintshop menu with the controls CarPaintLogic looks up, and the money the player holds.
+	// The garage with the paintshop menu (the controls CarPaintLogic on GameScript looks up), its camera view and the pie menu, and the player's money.
 	CarPaintLogic Paintshop(int money)
 	{
-		World.Garage(1, money);
+		World.Scene("garage");
+		World.Add<LiverysManager>("LiverysManager");
+		Garage.Build();
+		World.Money(money);
+		Transform stats = World.Add<HorizontalLayoutGroup>("StatsContainer", UIManager.Get().transform).transform;
+		foreach (string n in new[] { "Money", "Experience", "Orders", "Level" })
+			foreach (string t in new[] { "/Current", "/Current/Add", "/ToNextLevel" }) World.Ui<Text>(stats, n + t);
 		Transform menu = new GameObject("CarPaintMenu").transform;
 		World.Ui<UIListManager>(menu, "Content");
 		foreach (string n in new[] { "H", "S", "V" })
@@ -30,10 +38,29 @@ public class PaintTests : GameTest
 			World.Ui<Button>(menu, "Content/" + n + "/Selector/ButtonNext");
 			World.Ui<UIStringSelector>(menu, "Content/" + n + "/Selector");
 		}
-		paint = World.Add<CarPaintLogic>("CarPaintLogic");
+		paint = Garage.Script.gameObject.AddComponent<CarPaintLogic>();
 		Rig.Set(paint, "CarPaintMenu", menu);
 		Rig.Set(paint, "partSpawnPosition", new GameObject("PartSpawn").transform);
+		Rig.Set(new GameObject("Camera", typeof(Camera), typeof(FPSCamera), typeof(OrbitCamera)).AddComponent<CameraManager>(), "paintshopPositions", new[] { new GameObject("PaintshopView").transform });
+		pie = InteractionTests.Pie();
 		return paint;
+	}
+
+	// Brings the car in as move_paintshop does: the move to the paintshop place, and the paint logic bound to the car.
+	void CarToPaintshop()
+	{
+		GameManager.Get().ButtonAccept(new NewHash("Type", "MoveCar", "PositionFrom", Garage.Car, "PositionTo", (int)CarPlace.Paintshop));
+		paint.SetCarLoader(Garage.Car);
+		Player.RunFrames(60);
+	}
+
+	// Points at the paintshop and picks its pie option (!Paintshop=paintshop_car, paintshop_part).
+	void Enter(int option)
+	{
+		GameMode.Get().SetCurrentMode(gameMode.Garage);
+		Garage.Script.SetMachineOnMouseOverType(IOSpecialType.Paintshop);
+		InteractionTests.Pick(pie, option, 2);
+		Player.RunFrames(100);
 	}
 
 	Transform Menu(string path) { return ((Transform)typeof(CarPaintLogic).GetField("CarPaintMenu", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(paint)).Find("Content/" + path); }
@@ -60,9 +87,9 @@ public class PaintTests : GameTest
 	public void PaintingTheCarCostsAThousandAndSetsColourAndLivery()
 	{
 		Paintshop(5000);
-		CarLoader car = World.LoadCar();
-		paint.SetCarLoader(car);
-		paint.PrepareCarPaint();
+		CarLoader car = Garage.Car;
+		CarToPaintshop();
+		Enter(0);
 		Next("Livery");
 		Mix(0, 100, 100);
 		Click("GarageButtons/ButtonChangeColor");
@@ -78,9 +105,8 @@ public class PaintTests : GameTest
 	public void PaintingWithoutEnoughMoneyTakesNothing()
 	{
 		Paintshop(999);
-		CarLoader car = World.LoadCar();
-		paint.SetCarLoader(car);
-		paint.PrepareCarPaint();
+		CarToPaintshop();
+		Enter(0);
 		Color before = paint.GetBackupColor();
 		Mix(120, 100, 100);
 		Click("GarageButtons/ButtonChangeColor");
@@ -94,7 +120,13 @@ public class PaintTests : GameTest
 	{
 		Paintshop(150);
 		var item = new NewInventoryItem("car_coupe-hood", 1f, true);
-		paint.PreparePartPaint(item);
+		Inventory.Get().Add(item);
+		Enter(1);
+		// The chooser lists the hood; Enter confirms its preview.
+		InteractionTests.Press("UIEnter");
+		Player.RunFrames(100);
+		item = paint.itemInPaintshop;
+		Assert.Equal("car_coupe-hood", item.ID);
 		Next("PaintType");
 		Next("Livery");
 		Mix(240, 100, 100);
