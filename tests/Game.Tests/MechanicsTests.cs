@@ -81,7 +81,7 @@ public class MechanicsTests : GameTest
 	[Fact]
 	public void TheOilBinDrainsTheOilAndTheCanPoursFreshOil()
 	{
-		Garage.Prefabs();
+		Garage.EngineParts("korek_wlewu_1");
 		new GameObject("korek_spustowy_1(0)").transform.SetParent(((GameObject)Resources.assets["engine_i4"]).transform, false);
 		CarLoader car = Garage.Build();
 		ToolsMoveManager tools = Equipment();
@@ -100,13 +100,29 @@ public class MechanicsTests : GameTest
 		Assert.Equal(0f, car.GetOilCondition());
 		Assert.Equal(money - GlobalData.Cost_UseOilbin, GlobalData.GetPlayerMoney());
 
-		PuszkaWlewOleju can = new GameObject("Oil_refill").AddComponent<PuszkaWlewOleju>();
-		can.carLoader = car;
-		Singleton<InputManager>.Instance.ChangeInput(true, true, true);
-		Rewired.ReInput.players.GetPlayer(0).SetButton("ActionMechanic", true);
+		// The refill: the can and its camera view, shown at the filler cap once that is off, on the car pointed at.
+		GameObject can = new GameObject("Oil_refill", typeof(PuszkaWlewOleju));
+		new GameObject("CameraPosition").transform.SetParent(can.transform, false);
+		can.SetActive(false);
+		Rig.Set(manager, "Oil_refill_h", can);
+		new GameObject("Camera", typeof(Camera), typeof(FPSCamera), typeof(OrbitCamera), typeof(CameraManager));
+		new GameObject("Cursor3D").AddComponent<Cursor3D>();
+		PartScript cap = car.GetEngine().GetComponentInChildren<PartScript>();
+		manager.itemWorkOn = cap.gameObject;
+		Point(car.GetCarPart("hood").handle, "#hood");
+		// No code shows this tool: the test does what its caller would (cap off, tool shown, ExamineTools as the pie sets for the other tools).
+		cap.StartCoroutine(cap.ActionAutomatic());
+		manager.ShowAndUse(ExamineType.OilRefill);
+		GameMode.Get().SetCurrentMode(gameMode.ExamineTools);
+		Hold("ActionMechanic", true);
 		Player.RunFrames(100);
+		Hold("ActionMechanic", false);
 		Assert.InRange(car.GetOilLevel(), 0.35f, 0.45f);
 		Assert.Equal(car.GetOilLevel(), car.GetOilCondition(), 3);
+		InteractionTests.Press("ExitFromMechanic");
+		Player.RunFrames(10);
+		Assert.False(can.activeSelf);
+		Assert.False(cap.IsUnmounted());
 	}
 
 	static void Hold(string action, bool held)
