@@ -56,12 +56,12 @@ public class InteractionTests : GameTest
 		Player.RunFrames(2);
 		Press("PieMenu");
 		Assert.True(pie.IsEnabledPieMenu);
-		// !Garage=mode_garage_assemble, mode_part_unmount, mode_examine, inventory, order_list, tablet, settings
-		PointAt(pie, 5, 7);
+		// !Garage=mode_garage_assemble, mode_part_unmount, mode_examine, inventory, order_list, tablet, settings, mode_photo
+		PointAt(pie, 5, 8);
 		Press("UISubmit");
 		Assert.True(pie.IsEnabledPieMenu);
 		Assert.Equal(gameMode.UI, GameMode.Get().GetCurrentMode());
-		PointAt(pie, 2, 7);
+		PointAt(pie, 2, 8);
 		Press("UISubmit");
 		Assert.Equal(gameMode.ExamineCondition, GameMode.Get().GetCurrentMode());
 	}

@@ -20,16 +20,13 @@ public class ToolsTests : GameTest, System.IDisposable
 		return cam;
 	}
 
-	// The garage's photo mode with the HUD it hides, its overlay and stats label.
+	// The garage's photo mode with the HUD it hides, its overlay and stats label, entered from the walking ring's mode_photo.
 	static PhotoMode Photo(GameObject overlay, params GameObject[] hud)
 	{
-		Rig.Basics();
+		Garage.Build();
 		var cam = MainCamera();
 		var fps = cam.AddComponent<FPSCamera>();
 		new GameObject("ScreenFader").AddComponent<ScreenFader>();
-		new GameObject("Cursor3D").AddComponent<Cursor3D>();
-		new GameObject("ProfileManager").AddComponent<ProfileManager>();
-		new GameObject("UIManager").AddComponent<UIManager>();
 		var garage = new GameObject("Garage");
 		Rig.Child(Rig.Child(garage, "CanvasMouse"), "TextDescriptionNew");
 		var photo = Rig.Child(garage, "PhotoMode").AddComponent<PhotoMode>();
@@ -37,7 +34,11 @@ public class ToolsTests : GameTest, System.IDisposable
 		Rig.Set(photo, "GUI_Elements", hud);
 		Rig.Set(photo, "GUI_PhotoOverlay", overlay);
 		Rig.Set(photo, "stats", new GameObject("Stats").AddComponent<Text>());
-		photo.StartCoroutine(photo.EnablePhotoMode());
+		PieMenuController pie = InteractionTests.Pie();
+		GameMode.Get().SetCurrentMode(gameMode.Garage);
+		Player.RunFrames(2);
+		// !Garage=mode_garage_assemble, mode_part_unmount, mode_examine, inventory, order_list, tablet, settings, mode_photo
+		InteractionTests.Pick(pie, 7, 8);
 		Player.RunFrames(100);
 		return photo;
 	}
@@ -50,6 +51,7 @@ public class ToolsTests : GameTest, System.IDisposable
 		overlay.SetActive(false);
 		var warning = new GameObject("TutorialWarning");
 		PhotoMode photo = Photo(overlay, hud, warning);
+		Assert.Equal(gameMode.PhotoMode, GameMode.Get().GetCurrentMode());
 		Assert.True(photo.IsActive());
 		Assert.False(hud.activeSelf);
 		Assert.True(overlay.activeSelf);
@@ -59,8 +61,7 @@ public class ToolsTests : GameTest, System.IDisposable
 		Input.SetKey(KeyCode.E, false);
 		Assert.Contains("R: 6.0°", Rig.Get<Text>(photo, "stats").text);
 
-		photo.TakePhoto();
-		Player.RunFrames(2);
+		InteractionTests.Press("Action");
 		Assert.False(overlay.activeSelf);
 		Assert.False(photo.CanTakePhoto());
 		Player.RunFrames(60);
@@ -69,9 +70,10 @@ public class ToolsTests : GameTest, System.IDisposable
 
 		// The tutorial warning comes back only while tutorials are open.
 		Singleton<TutorialManager>.Instance.CompleteAllTutorials();
-		photo.StartCoroutine(photo.DisablePhotoMode());
+		InteractionTests.Press("ExitFromMechanic");
 		Player.RunFrames(60);
 		Assert.False(photo.IsActive());
+		Assert.Equal(gameMode.Garage, GameMode.Get().GetCurrentMode());
 		Assert.True(hud.activeSelf);
 		Assert.False(warning.activeSelf);
 		Assert.False(photo.GetDoF().enabled);
