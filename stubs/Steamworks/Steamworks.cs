@@ -1,5 +1,8 @@
-// Stand-in for the Steamworks platform API (Steamworks namespace): never connected, owns no DLC, has no workshop items; every request fails.
+// Stand-in for the Steamworks platform API (Steamworks namespace): keeps the user's stats and achievements in a file in the save folder, owns no DLC, has no workshop items; every upload fails.
 using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+using UnityEngine;
 
 namespace Steamworks
 {
@@ -49,9 +52,9 @@ namespace Steamworks
 	public static class SteamAPI
 	{
 		/// <summary>
-		/// The client is never running, so initialisation always fails.
+		/// The stand-in's client is always there: its user stats are ready (the workshop is not).
 		/// </summary>
-		public static bool Init() { return false; }
+		public static bool Init() { return true; }
 	}
 
 	public static class SteamApps
@@ -66,17 +69,52 @@ namespace Steamworks
 
 	public static class SteamUserStats
 	{
-		public static bool GetStat(string name, out int data)
+		// What StoreStats writes to userstats.json in the save folder: stat values by name and the names of unlocked achievements.
+		class Stored
 		{
-			data = 0;
-			return false;
+			public Dictionary<string, int> stats { get; set; } = new Dictionary<string, int>();
+			public List<string> achievements { get; set; } = new List<string>();
 		}
 
-		public static bool SetStat(string name, int data) { return false; }
+		static Stored stored;
+		static string file;
+		static Stored Current
+		{
+			get
+			{
+				string f = Path.Combine(Application.persistentDataPath, "userstats.json");
+				if (stored == null || f != file)
+				{
+					file = f;
+					stored = File.Exists(f) ? JsonSerializer.Deserialize<Stored>(File.ReadAllText(f)) : new Stored();
+				}
+				return stored;
+			}
+		}
 
-		public static bool SetAchievement(string name) { return false; }
+		/// <summary>
+		/// A stat never set reads as 0 and answers false.
+		/// </summary>
+		public static bool GetStat(string name, out int data) { return Current.stats.TryGetValue(name, out data); }
 
-		public static bool StoreStats() { return false; }
+		public static bool SetStat(string name, int data)
+		{
+			Current.stats[name] = data;
+			return true;
+		}
+
+		public static bool SetAchievement(string name)
+		{
+			if (!Current.achievements.Contains(name)) Current.achievements.Add(name);
+			return true;
+		}
+
+		public static bool StoreStats()
+		{
+			string json = JsonSerializer.Serialize(Current);
+			File.WriteAllText(file, json);
+			return true;
+		}
 	}
 
 	public static class SteamScreenshots

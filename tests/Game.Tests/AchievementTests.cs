@@ -5,7 +5,7 @@ using Xunit;
 
 public class AchievementTests : GameTest
 {
-	// The achievement system as the scene holds it; its Init waits on the (offline) platform.
+	// The achievement system as the scene holds it; its Init loads the amounts the platform keeps.
 	static List<IncrementAchievement> Tiers()
 	{
 		new GameObject("AchievementSystem").AddComponent<AchievementSystem>();
@@ -14,18 +14,20 @@ public class AchievementTests : GameTest
 	}
 
 	[Fact]
-	public void IncrementChecksEveryTierOfTheStat()
+	public void IncrementsAddUpAndEachTierUnlocksAtItsThreshold()
 	{
 		List<IncrementAchievement> tiers = Tiers();
 		Assert.Equal(60, tiers.Count);
 
-		AchievementSystem.Get().IncrementStat(StatisticID.stat_carfix, 375);
-
-		Assert.True(tiers[14].CheckIsDone());
+		AchievementSystem.Get().IncrementStat(StatisticID.stat_carfix, 300);
 		Assert.True(tiers[37].CheckIsDone());
+		Assert.False(tiers[14].CheckIsDone());
+
+		AchievementSystem.Get().IncrementStat(StatisticID.stat_carfix, 75);
+		Assert.Equal(375, AchievementSystem.Get().GetStatValue(StatisticID.stat_carfix));
+		Assert.True(tiers[14].CheckIsDone());
 		Assert.Equal(375, tiers[13].CurrentAmount);
 		Assert.False(tiers[13].CheckIsDone());
-		Assert.Equal(0, AchievementSystem.Get().GetStatValue(StatisticID.stat_carfix));
 	}
 
 	[Fact]

@@ -283,16 +283,17 @@ public class SettingsTests : GameTest, System.IDisposable
 	}
 
 	[Fact]
-	public void StatsScreenShowsZeroWhilePlatformIsOffline()
+	public void StatsScreenShowsTheCountedTotals()
 	{
 		new GameObject("AchievementSystem").AddComponent<AchievementSystem>();
 		SettingsDrawer drawer = Rig.Settings(out MainMenuManager menu);
 		AchievementSystem.Get().IncrementStat(StatisticID.stat_carfix);
+		AchievementSystem.Get().IncrementStat(StatisticID.stat_carfix, 2);
 
 		menu.ShowStats();
 		Player.RunFrames(30);
 
-		Assert.Equal("0", Rig.Option(Rig.Row(drawer, "STAT_stat_carfix")));
+		Assert.Equal("3", Rig.Option(Rig.Row(drawer, "STAT_stat_carfix")));
 		Assert.Equal("0", Rig.Option(Rig.Row(drawer, "STAT_stat_bodyfix")));
 		Assert.Equal("Parts repaired", Rig.Row(drawer, "STAT_stat_partfix").transform.Find("Text").GetComponent<Text>().text);
 	}
