@@ -8,14 +8,14 @@ using Xunit;
 
 public class DynoTests : GameTest
 {
-	// The dyno stand with its fans, rollers and camera; the dyno window beside the UIManager; the main camera.
+	// The dyno stand with its fans, rollers and camera; the dyno window beside the UIManager; the main camera. The car's engine holds an oil filter and a timing belt.
 	static DynoManager Dyno(out CarLoader car, out Transform window)
 	{
 		TrackRig.Canvas = canvas => TrackRig.Tree(canvas, "CanvasDyno:MenuDyno", "CanvasDyno/Dyno:CanvasGroup", "CanvasDyno/Dyno/ChartMask:Image", "CanvasDyno/Dyno/ChartMask/EngineChart:CP.ProChart.LineChart",
 			"CanvasDyno/Dyno/EngineName:Text", "CanvasDyno/Dyno/EngineMask/EnginePreview:Image", "CanvasDyno/Dyno/ValueMaxPower:Text", "CanvasDyno/Dyno/ValueMaxTorque:Text",
 			"CanvasDyno/Dyno/ValueMaxPowerDyno:Text", "CanvasDyno/Dyno/ValueMaxTorqueDyno:Text", "CanvasDyno/Dyno/ValueDiffVal:Text", "CanvasDyno/Dyno/CarPreview:Image",
 			"CanvasDyno/Dyno/BookmarkSprite/CarName:Text", "CanvasDyno/Dyno/StartButton:Button,ButtonAction");
-		car = TrackRig.Car();
+		car = TrackRig.Car(() => TrackRig.Tree((GameObject)Resources.assets["engine_i4"], "filtrOleju_1:PartScript", "pasekRozrzadu_1:PartScript"));
 		window = GameObject.Find("Canvas/CanvasDyno").transform;
 		var camera = new GameObject("Main Camera", typeof(Camera), typeof(FPSCamera), typeof(CameraManager));
 		camera.tag = "MainCamera";
@@ -34,17 +34,25 @@ public class DynoTests : GameTest
 	}
 
 	[Fact]
-	public void DynoRunDrawsTheChartAndShowsTheMeasuredPower()
+	public void DynoStartedFromTheStandDrawsTheChartAndMeasuresThePowerOfTheWornEngine()
 	{
 		DynoManager dyno = Dyno(out CarLoader car, out Transform window);
-		dyno.RunDyno();
+		PartScript[] parts = car.GetEngine().GetComponentsInChildren<PartScript>();
+		parts[0].SetCondition(0.9f);
+		parts[1].SetCondition(0.5f);
+		GameScript.Get().SetIOMouseOver(dyno.gameObject, "#dyno", null);
+		GameScript.Get().ClickIO(0);
+		UIManager.Get().transform.Find("Ask").GetComponentInChildren<AskWindowBehaviour>(true).ButtonAccept();
 		Assert.Equal("DynoCamera", Camera.main.transform.parent.name);
 		Assert.Equal("-", window.Find("Dyno/ValueMaxPowerDyno").GetComponent<Text>().text);
 		TrackRig.Accept(window.Find("Dyno/StartButton"));
 		Assert.False(dyno.canRunDyno);
 		Host.Player.RunFrames(2000);
 		Assert.True(dyno.canCloseDyno);
-		Assert.EndsWith(" HP", window.Find("Dyno/ValueMaxPowerDyno").GetComponent<Text>().text);
+		// engine_i4's torque (Engines.txt, engine scale 1) rises straight to its peak and falls straight to 0 at max rpm, so the power tops at the peak rpm;
+		// the torque is scaled by the engine parts' average condition, (0.9 + 0.5) / 2. kW = Nm * rpm / 9549, 1 kW = 1.341 HP.
+		Func<string, float> data = key => GameInventory.Get().GetEngineData("engine_i4", key);
+		Assert.Equal(Mathf.RoundToInt(data("peakRpmTorque") * 0.7f * data("peakRpm") / 9549f * 1.341f) + " HP", window.Find("Dyno/ValueMaxPowerDyno").GetComponent<Text>().text);
 		Assert.True(window.Find("Dyno/ChartMask").GetComponent<Image>().fillAmount > 0.5f);
 		Assert.Equal(2, window.Find("Dyno/ChartMask/EngineChart").GetComponent<CP.ProChart.LineChart>().lineColors.Count);
 		dyno.CloseDyno();
@@ -84,7 +92,16 @@ public class DynoTests : GameTest
 			foreach (string w in new[] { "FrontRightWheel", "FrontLeftWheel", "RearRightWheel", "RearLeftWheel" }) TrackRig.Tree(canvas, "UIManager/PathTest/" + w + ":Image");
 			foreach (string f in fills) TrackRig.Tree(canvas, "UIManager/PathTest/" + f + ":Image", "UIManager/PathTest/" + f + "/Value:Text");
 		};
-		CarLoader car = TrackRig.Car();
+		// Each wheel's suspension set holds a brake disc and pads, a spring, and an arm that carries neither the brake nor the suspension fault.
+		string[] ids = { "tarczaWentylowana_1", "klockiHamulcowe_1", "sprezyna_1", "wahacz_1" };
+		CarLoader car = TrackRig.Car(() => TrackRig.Tree((GameObject)Resources.assets["#Dummy"], ids.Select(id => id + ":PartScript").ToArray()));
+		float[,] conditions = { { 0.3f, 0.5f, 0.35f, 0.1f }, { 0.6f, 0.8f, 0.65f, 0.1f }, { 0.2f, 0.4f, 0.55f, 0.1f }, { 0.9f, 0.7f, 0.95f, 0.1f } };
+		string[] corners = { "FLSusp", "FRSusp", "RLSusp", "RRSusp" };
+		for (int i = 0; i < corners.Length; i++)
+			for (int j = 0; j < ids.Length; j++)
+				car.GetRoot().transform.Find(corners[i] + "/" + ids[j]).GetComponent<PartScript>().SetCondition(conditions[i, j]);
+		// The brake fills show the average of disc and pads, the suspension fills the spring, in the order of fills.
+		float[] measured = { 0.4f, 0.7f, 0.3f, 0.8f, 0.35f, 0.65f, 0.55f, 0.95f };
 		var camera = new GameObject("Main Camera", typeof(Camera), typeof(FPSCamera), typeof(OrbitCamera), typeof(CameraManager));
 		camera.tag = "MainCamera";
 		new GameObject("Player").AddComponent<CharacterController>();
@@ -120,12 +137,11 @@ public class DynoTests : GameTest
 		Hold(KeyCode.None, manager.TestIsComplete, 600);
 		Host.Player.RunFrames(150);
 		Assert.Equal(Localization.Instance.Get("DiagCommand9"), command.text);
-		foreach (string f in fills)
+		for (int i = 0; i < fills.Length; i++)
 		{
-			Image fill = UIManager.Get().GetPathTest().transform.Find(f).GetComponent<Image>();
-			Assert.InRange(fill.fillAmount, 0.01f, 1f);
-			Assert.Equal(Mathf.Round(fill.fillAmount * 100f) + "%", fill.transform.Find("Value").GetComponent<Text>().text);
+			Image fill = UIManager.Get().GetPathTest().transform.Find(fills[i]).GetComponent<Image>();
+			Assert.Equal(measured[i], fill.fillAmount, 3);
+			Assert.Equal(Mathf.RoundToInt(measured[i] * 100f) + "%", fill.transform.Find("Value").GetComponent<Text>().text);
 		}
-		Assert.Equal(car.GetBrakeAvgCondition("FL"), UIManager.Get().GetPathTest().transform.Find("Brake-FrontLeftFill").GetComponent<Image>().fillAmount, 3);
 	}
 }

@@ -20,13 +20,14 @@ internal static class WorkshopScene
 		Rig.Set(Warehouse.Get(), "warehouseMenuDropdown", Warehouse.Get().gameObject.AddComponent<UnityEngine.UI.Dropdown>());
 		Rig.Set(GameScript.Get(), "EngineStand", Tree(GameScript.Get().transform, "Stand/EngineStand").Find("Stand/EngineStand"));
 		Add("Camera", typeof(Camera), typeof(FPSCamera)).gameObject.tag = "MainCamera";
+		// The places hold the scene's car loaders before GameLoader wakes and stops them loading their own cars.
+		CarLoaderPlaces places = CarLoaderPlaces.Get();
+		places.carLoaders = new CarLoader[carLoaders];
+		for (int i = 0; i < carLoaders; i++) places.carLoaders[i] = (CarLoader)Add("#CarLoader" + (i + 1), typeof(CarLoader));
+		places.places = ((CarPlace[])Enum.GetValues(typeof(CarPlace))).Select(p => new GameObject(p.ToString()).transform).ToArray();
 		GameLoader gl = (GameLoader)Add("GameLoader", typeof(GameLoader), typeof(GarageLevel));
 		gl.garageLevel = gl.GetComponent<GarageLevel>();
-		gl.carLoader = new CarLoader[carLoaders];
-		for (int i = 0; i < carLoaders; i++) gl.carLoader[i] = (CarLoader)Add("#CarLoader" + (i + 1), typeof(CarLoader));
-		CarLoaderPlaces places = CarLoaderPlaces.Get();
-		places.carLoaders = gl.carLoader;
-		places.places = ((CarPlace[])Enum.GetValues(typeof(CarPlace))).Select(p => new GameObject(p.ToString()).transform).ToArray();
+		gl.carLoader = places.carLoaders;
 		gl.carLifter = new[] { CarPlace.CarLifter1, CarPlace.CarLifter2, CarPlace.CarLifter3 }.Select(p => places.places[(int)p].gameObject.AddComponent<CarLifter>()).ToArray();
 		return gl;
 	}
@@ -193,16 +194,28 @@ public abstract class ProfileTest : GameTest
 public class SaveLoadTests : ProfileTest
 {
 	[Fact]
-	public void SaveWritesTheProfileFilesParkingPlaceholdersAndDate()
+	public void SaveWritesTheCarItsPlaceTheInventoryMoneyParkingPlaceholdersAndDate()
 	{
-		GameLoader gl = WorkshopScene.Build();
-		Directory.CreateDirectory(Profile(""));
+		GameLoader gl = WorkshopScene.Load(1);
+		CarLoader car = WorkshopScene.LoadCar(gl.carLoader[0], "car_coupe");
+		car.SetMileage(4321);
+		CarLoaderPlaces.Get().ChangeGroundPosition(car, -1, CarPlace.CarLifter2);
+		car.GetEngine().GetComponentInChildren<PartScript>().SetCondition(0.35f);
+		GlobalData.SetPlayerMoney(12345);
+		Inventory.Get().Add("tarczaWentylowana_1", 0.5f, Color.white, false, false);
+		Inventory.Get().Add("filtrOleju_1", 0.25f, Color.white, false, false);
 		File.WriteAllText(Profile("#ParkingLvl1CarLoader3.dat"), "");
 		File.WriteAllText(Profile("#ParkingLvl1CarLoader4.dat"), "car");
 		Assert.True(gl.Save());
-		foreach (string f in new[] { "tutorial.dat", "machines.dat", "GlobalData.dat", "unlockedPositions.dat", "warehouse.dat", "inventory.dat",
-			"groupInventory.dat", "upgrades.dat", "garageLook.dat", "JobData.dat", "carloaderdata.dat", "carlifter2.dat" })
-			Assert.True(File.Exists(Profile(f)), f);
+
+		// Read back as the load reads them.
+		NewCarData saved = new NewCarData().Load(0, "#CarLoader1.dat");
+		Assert.Equal(("car_coupe", 4321), (saved.carToLoad, saved.mileage));
+		Assert.Equal(0.35f, saved.partsConditionList[saved.partsPathList.IndexOf("engine_i4/alternator_1")]);
+		Assert.Equal((int)CarPlace.CarLifter2, new NewCarLoaderData().Load(0).position[0]);
+		Assert.Equal(12345, new NewGlobalDataWrapper().Load(0).playerMoney);
+		Assert.Equal(new[] { ("filtrOleju_1", 0.25f), ("tarczaWentylowana_1", 0.5f) },
+			new NewInventoryData().Load(0, "inventory.dat").inventoryList.Select(i => (i.ID, i.Condition)).OrderBy(i => i.ID));
 		Assert.Equal("-", File.ReadAllText(Profile("#ParkingLvl1CarLoader3.dat")));
 		Assert.Equal("car", File.ReadAllText(Profile("#ParkingLvl1CarLoader4.dat")));
 		Assert.Equal("-", File.ReadAllText(Profile("#ParkingLvl1CarLoader167.dat")));

@@ -46,8 +46,8 @@ public static class TrackRig
 		Resources.assets["UI/NewInformationWindow"] = info;
 	}
 
-	// A garage car loaded from the Coupe bundle; part prefabs are art, so plain objects named as the config asks.
-	public static CarLoader Car()
+	// A garage car loaded from the Coupe bundle; part prefabs are art, so plain objects named as the config asks (prefabs adds to them before the load).
+	public static CarLoader Car(Action prefabs = null)
 	{
 		foreach (string n in new[] { "#Dummy", "tire_standard", "rim_17", "seat_standard", "steering_wheel_standard", "bench_standard", "engine_i4" })
 		{
@@ -59,6 +59,7 @@ public static class TrackRig
 		shaft.transform.SetParent(((GameObject)Resources.assets["#Dummy"]).transform, false);
 		foreach (string j in new[] { "koncowka_tyl", "koncowka_przod", "srodek_tyl" })
 			new GameObject(j).transform.SetParent(shaft.transform, false);
+		prefabs?.Invoke();
 		Managers();
 		var place = new GameObject("CarLifter1").transform;
 		CarLoader car = new GameObject("CarLoader").AddComponent<CarLoader>();
