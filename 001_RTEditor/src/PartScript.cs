@@ -28,6 +28,9 @@ public class PartScript : MonoBehaviour
 	[HideInInspector]
 	public PaintType CurrentPaintType;
 
+	// The oil filler cap and the dipstick are taken by their tool, which puts them back.
+	private static readonly Dictionary<string, ExamineType> oilTools = new Dictionary<string, ExamineType> { { "korek_wlewu_1", ExamineType.OilRefill }, { "bagnet_1", ExamineType.OilBayonet } };
+
 	private string tunedID = string.Empty;
 	private float condition = 1f;
 	private int quality;
@@ -532,7 +535,7 @@ public class PartScript : MonoBehaviour
 
 	/// <summary>
 	/// Turns every bolt by itself and takes the part off, or puts it back on, in place. No item
-	/// changes hands (an oil cap or dipstick put back after a check).
+	/// changes hands (an oil cap or dipstick taken for a check and put back).
 	/// </summary>
 	public IEnumerator ActionAutomatic()
 	{
@@ -565,6 +568,15 @@ public class PartScript : MonoBehaviour
 		// Parts that block this one have to be off first.
 		if (!GameManager.CanUnmount || !accessible || blockedBy.Any(p => p && !p.unmounted))
 		{
+			return;
+		}
+		ExamineType oilTool;
+		if (oilTools.TryGetValue(GetID(), out oilTool))
+		{
+			ToolsManager.Get().itemWorkOn = gameObject;
+			StartCoroutine(ActionAutomatic());
+			ToolsManager.Get().ShowAndUse(oilTool);
+			GameMode.Get().SetCurrentMode(gameMode.ExamineTools);
 			return;
 		}
 		unmounting = true;

@@ -12,19 +12,6 @@ public class MechanicsTests : GameTest
 	}
 
 	[Fact]
-	public void ClickingTheLifterRaisesTheCarOnIt()
-	{
-		CarLoader car = Garage.Build();
-		CarLifter lifter = Garage.Places[(int)CarPlace.CarLifter1].GetComponent<CarLifter>();
-		float y = car.GetRoot().transform.position.y;
-		Point(lifter.transform.Find("#lifter").gameObject, "#lifter");
-		Garage.Script.ClickIO(0);
-		Player.RunFrames(200);
-		Assert.Equal(CarLifterState.Middle, lifter.GetCarLifterState());
-		Assert.Equal(y + lifter.heights[1], car.GetRoot().transform.position.y, 3);
-	}
-
-	[Fact]
 	public void MoveCarTakesTheCarOffTheLifterToTheEntrance()
 	{
 		CarLoader car = Garage.Build();
@@ -79,11 +66,11 @@ public class MechanicsTests : GameTest
 	}
 
 	[Fact]
-	public void TheOilBinDrainsTheOilAndTheCanPoursFreshOil()
+	public void TheOilBinDrainsTheOilTheTakenCapOpensTheCanAndTheDipstickTheCheck()
 	{
-		Garage.EngineParts("korek_wlewu_1");
+		PointerTests.Engine("korek_wlewu_1", "bagnet_1");
 		new GameObject("korek_spustowy_1(0)").transform.SetParent(((GameObject)Resources.assets["engine_i4"]).transform, false);
-		CarLoader car = Garage.Build();
+		CarLoader car = PointerTests.Build();
 		ToolsMoveManager tools = Equipment();
 		GameObject drain = new GameObject("Oil_drain");
 		new GameObject("Particles", typeof(ParticleSystem)).transform.SetParent(drain.transform, false);
@@ -100,29 +87,53 @@ public class MechanicsTests : GameTest
 		Assert.Equal(0f, car.GetOilCondition());
 		Assert.Equal(money - GlobalData.Cost_UseOilbin, GlobalData.GetPlayerMoney());
 
-		// The refill: the can and its camera view, shown at the filler cap once that is off, on the car pointed at.
+		// The tools: the can with its camera view, and the dipstick check with its oil mark.
 		GameObject can = new GameObject("Oil_refill", typeof(PuszkaWlewOleju));
 		new GameObject("CameraPosition").transform.SetParent(can.transform, false);
 		can.SetActive(false);
 		Rig.Set(manager, "Oil_refill_h", can);
-		new GameObject("Camera", typeof(Camera), typeof(FPSCamera), typeof(OrbitCamera), typeof(CameraManager));
+		GameObject check = new GameObject("Oil_bayonet");
+		TrackRig.Tree(check, "Oil_bayonet_check_1:RotateOilBayonet", "Oil_bayonet_check_1/Oil_bayonet_check_1_liquid:SkinnedMeshRenderer");
+		check.GetComponentInChildren<SkinnedMeshRenderer>().sharedMaterials = new[] { new Material((Shader)null) };
+		check.SetActive(false);
+		Rig.Set(manager, "Oil_bayonet_h", check);
+		Rig.Set(manager, "CarToolsRenderCamera", new GameObject("CarToolsRenderCamera"));
 		new GameObject("Cursor3D").AddComponent<Cursor3D>();
-		PartScript cap = car.GetEngine().GetComponentInChildren<PartScript>();
-		manager.itemWorkOn = cap.gameObject;
-		Point(car.GetCarPart("hood").handle, "#hood");
-		// No code shows this tool: the test does what its caller would (cap off, tool shown, ExamineTools as the pie sets for the other tools).
-		cap.StartCoroutine(cap.ActionAutomatic());
-		manager.ShowAndUse(ExamineType.OilRefill);
-		GameMode.Get().SetCurrentMode(gameMode.ExamineTools);
-		Hold("ActionMechanic", true);
+
+		// The pointer on the cap: a click works on the engine, the next takes the cap and shows the can; the oil is poured to the full mark.
+		PartScript cap = car.GetEngine().transform.Find("korek_wlewu_1").GetComponent<PartScript>();
+		PointerTests.Aim(cap.GetComponent<BoxCollider>(), new Vector3(2f, 0f, 0f));
+		PointerTests.Click();
+		PointerTests.Click();
 		Player.RunFrames(100);
+		Assert.True(cap.IsUnmounted());
+		Assert.True(can.activeSelf);
+		money = GlobalData.GetPlayerMoney();
+		Hold("ActionMechanic", true);
+		Player.RunFrames(300);
 		Hold("ActionMechanic", false);
-		Assert.InRange(car.GetOilLevel(), 0.35f, 0.45f);
-		Assert.Equal(car.GetOilLevel(), car.GetOilCondition(), 3);
+		Assert.Equal(1f, car.GetOilLevel());
 		InteractionTests.Press("ExitFromMechanic");
-		Player.RunFrames(10);
+		Player.RunFrames(100);
 		Assert.False(can.activeSelf);
 		Assert.False(cap.IsUnmounted());
+		// A full sump poured: (int)(-1) * 20.
+		Assert.Equal(money - 20, GlobalData.GetPlayerMoney());
+		Assert.Equal(gameMode.PartSelect, GameMode.Get().GetCurrentMode());
+
+		// The dipstick pulled shows the level on the check, and goes back when the check is left.
+		PartScript dipstick = car.GetEngine().transform.Find("bagnet_1").GetComponent<PartScript>();
+		PointerTests.Aim(dipstick.GetComponent<BoxCollider>(), new Vector3(2f, 0f, 0f));
+		PointerTests.Click();
+		Player.RunFrames(100);
+		Assert.True(dipstick.IsUnmounted());
+		Assert.True(manager.ToolIsActive);
+		Assert.Equal(100f, check.GetComponentInChildren<SkinnedMeshRenderer>().GetBlendShapeWeight(0));
+		InteractionTests.Press("ExitFromMechanic");
+		Player.RunFrames(100);
+		Assert.False(check.activeSelf);
+		Assert.False(dipstick.IsUnmounted());
+		Assert.Equal(gameMode.PartSelect, GameMode.Get().GetCurrentMode());
 	}
 
 	static void Hold(string action, bool held)

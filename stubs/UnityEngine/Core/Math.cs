@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): Mathf, vectors, Quaternion, Color, Rect, Bounds.
+// Stand-in for the Unity engine (UnityEngine): Mathf, vectors, Quaternion, Color, Rect, Bounds, Ray.
 using System;
 
 namespace UnityEngine
@@ -198,6 +198,13 @@ namespace UnityEngine
 		public override string ToString() { return string.Format("(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height); }
 	}
 
+	public struct Ray
+	{
+		public Vector3 origin, direction;
+		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
+		public Vector3 GetPoint(float distance) { return origin + direction * distance; }
+	}
+
 	public struct Bounds
 	{
 		public Vector3 center, extents;
@@ -208,6 +215,26 @@ namespace UnityEngine
 		public void SetMinMax(Vector3 min, Vector3 max) { extents = (max - min) * 0.5f; center = min + extents; }
 		public void Encapsulate(Vector3 p) { SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p)); }
 		public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
+		public float SqrDistance(Vector3 p) { return (Vector3.Max(min, Vector3.Min(max, p)) - p).sqrMagnitude; }
+		// Slab test: distance is where the ray enters the box (negative when it starts inside).
+		public bool IntersectRay(Ray ray, out float distance)
+		{
+			float near = float.MinValue, far = float.MaxValue;
+			float[] o = { ray.origin.x, ray.origin.y, ray.origin.z }, d = { ray.direction.x, ray.direction.y, ray.direction.z }, lo = { min.x, min.y, min.z }, hi = { max.x, max.y, max.z };
+			for (int i = 0; i < 3; i++)
+			{
+				if (Math.Abs(d[i]) < 1E-08f)
+				{
+					if (o[i] < lo[i] || o[i] > hi[i]) { distance = 0f; return false; }
+					continue;
+				}
+				float t1 = (lo[i] - o[i]) / d[i], t2 = (hi[i] - o[i]) / d[i];
+				near = Math.Max(near, Math.Min(t1, t2));
+				far = Math.Min(far, Math.Max(t1, t2));
+			}
+			distance = near;
+			return near <= far && far >= 0f;
+		}
 		public override string ToString() { return "Center: " + center + ", Extents: " + extents; }
 	}
 }

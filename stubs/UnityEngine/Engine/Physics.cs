@@ -1,4 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine): rigidbodies, colliders and physics queries; values are held, nothing is simulated.
+using System.Collections.Generic;
+using System.Linq;
+
 namespace UnityEngine
 {
 	public enum ForceMode
@@ -33,6 +36,26 @@ namespace UnityEngine
 		public bool enabled = true;
 
 		public PhysicMaterial material;
+
+		// Only boxes have a shape here; other colliders are a point at their object.
+		public virtual Bounds bounds
+		{
+			get { return new Bounds(transform.position, Vector3.zero); }
+		}
+	}
+
+	public struct RaycastHit
+	{
+		public Collider collider;
+
+		public Vector3 point;
+
+		public float distance;
+
+		public Transform transform
+		{
+			get { return collider ? collider.transform : null; }
+		}
 	}
 
 	public class BoxCollider : Collider
@@ -41,9 +64,10 @@ namespace UnityEngine
 
 		public Vector3 size = Vector3.one;
 
-		public Bounds bounds
+		public override Bounds bounds
 		{
-			get { return new Bounds(transform.TransformPoint(center), Vector3.Scale(size, transform.lossyScale)); }
+			// A box of a mirrored object (negative scale) is as big as it is unmirrored.
+			get { Vector3 s = Vector3.Scale(size, transform.lossyScale); return new Bounds(transform.TransformPoint(center), Vector3.Max(s, -s)); }
 		}
 	}
 
@@ -73,10 +97,34 @@ namespace UnityEngine
 	{
 		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 
-		// Nothing is simulated, so no collider is ever found.
+		// The nearest collider whose bounds the ray enters within maxDistance; as in the engine, colliders
+		// the ray starts in and those on the Ignore Raycast layer (2) are not hit.
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+		{
+			hitInfo = new RaycastHit();
+			foreach (Collider collider in Live())
+			{
+				float distance;
+				if (collider.gameObject.layer != 2 && collider.bounds.IntersectRay(ray, out distance) && distance >= 0f && distance <= maxDistance && (!hitInfo.collider || distance < hitInfo.distance))
+				{
+					hitInfo.collider = collider;
+					hitInfo.distance = distance;
+					hitInfo.point = ray.GetPoint(distance);
+				}
+			}
+			return hitInfo.collider;
+		}
+
+		// The colliders whose bounds meet the sphere.
 		public static Collider[] OverlapSphere(Vector3 position, float radius)
 		{
-			return new Collider[0];
+			return Live().Where(c => c.bounds.SqrDistance(position) <= radius * radius).ToArray();
+		}
+
+		// The enabled colliders of active objects: those the engine's physics scene holds.
+		private static IEnumerable<Collider> Live()
+		{
+			return Object.FindObjectsOfType<Collider>().Where(c => c.enabled);
 		}
 	}
 }

@@ -297,6 +297,13 @@ namespace UnityEngine
 		public void Render()
 		{
 		}
+
+		// The ray from the camera through a viewport point: (0, 0) bottom left, (1, 1) top right.
+		public Ray ViewportPointToRay(Vector3 position)
+		{
+			float h = (float)System.Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad), w = h * Screen.width / Screen.height;
+			return new Ray(transform.position, transform.forward + transform.right * ((position.x * 2f - 1f) * w) + transform.up * ((position.y * 2f - 1f) * h));
+		}
 	}
 
 	public enum LightShadows
