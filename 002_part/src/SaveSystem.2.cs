@@ -3,10 +3,15 @@ using System.Collections;
 public partial class SaveSystem
 {
 	/// <summary>
-	/// Copies an item of the old save format into the new type, with its extra parameters.
+	/// Copies an item of the old save format into the new type, with its extra parameters;
+	/// an empty slot (null) stays null.
 	/// </summary>
 	NewInventoryItem InventoryItemToNewInventoryItem(InventoryItem item)
 	{
+		if (item == null)
+		{
+			return null;
+		}
 		NewInventoryItem newItem = new NewInventoryItem();
 		newItem.ID = item.ID;
 		newItem.Index = item.Index;

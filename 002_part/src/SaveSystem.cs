@@ -462,8 +462,7 @@ public partial class SaveSystem : MonoBehaviour{
 					newmachines.GroupOnEngineStand = item2;
 				}
 				
-				// The battery charger item is converted even when null; whether that yields null
-				// depends on InventoryItemToNewInventoryItem.
+				// An empty battery charger (null) stays empty.
 				newmachines.ItemOnBatteryCharger = InventoryItemToNewInventoryItem(machines.ItemOnBatteryCharger);
 				
 				isSaved = newmachines.Save(u, "machines.dat");

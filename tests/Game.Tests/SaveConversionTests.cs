@@ -71,12 +71,15 @@ public class SaveConversionTests : GameTest
 	}
 
 	[Fact]
-	public void AnUnconvertibleInventoryItemKeepsTheItemsBeforeIt()
+	public void AnEmptyBatteryChargerConvertsAndTheLaterProfilesToo()
 	{
-		Old(0, "inventory.dat", new InventoryData { inventoryList = new List<InventoryItem> { Item("swieca_1", 1), null, Item("tlumik_1", 3) }, lastUId = 3 });
+		GroupItem wheel = new GroupItem("wheel", new List<InventoryItem> { Item("rim_17", 4) }, Vector3.zero) { UId = 4 };
+		Old(0, "machines.dat", new Machines { GroupOnWheelBalancer = wheel, EngineStandAngle = 30f });
+		Old(1, "GlobalData.dat", new GlobalDataWrapper { playerMoney = 700 });
 		BootToMenu();
-		NewInventoryData inv = new NewInventoryData().Load(0, "inventory.dat");
-		Assert.Equal(new[] { "swieca_1" }, inv.inventoryList.ConvertAll(i => i.ID));
-		Assert.Equal(3, inv.lastUId);
+		NewMachines machines = new NewMachines().Load(0);
+		Assert.Null(machines.ItemOnBatteryCharger);
+		Assert.Equal(("rim_17", 30f), (machines.GroupOnWheelBalancer.ItemList[0].ID, machines.EngineStandAngle));
+		Assert.Equal(700, new NewGlobalDataWrapper().Load(1).playerMoney);
 	}
 }
