@@ -517,6 +517,14 @@ public partial class UIManager : MonoBehaviour
                     askWindow.transform.Find("Text").gameObject.GetComponent<Text>().text = Localization.Instance.Get("GUI_Order_FinishUncompleteJob");
                     askWindow.GetComponent<AskWindowBehaviour>().hashtable = hash;
                 }
+                else if (windowType == "SellJunk") {
+                    askWindow.transform.Find("Text").gameObject.GetComponent<Text>().text = Localization.Instance.Get("GUI_SellJunkConfirm");
+                    askWindow.GetComponent<AskWindowBehaviour>().hashtable = hash;
+                }
+                else if (windowType == "SellAll") {
+                    askWindow.transform.Find("Text").gameObject.GetComponent<Text>().text = Localization.Instance.Get("GUI_SellAllConfirm");
+                    askWindow.GetComponent<AskWindowBehaviour>().hashtable = hash;
+                }
                 
                 break;
         }

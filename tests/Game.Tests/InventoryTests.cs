@@ -263,11 +263,31 @@ public class InventoryTests : GarageTest
 		NoExceptions();
 	}
 
+	string AskText() { return UiGo.transform.Find("Ask").GetChild(0).Find("Text").GetComponent<Text>().text; }
+
+	[Fact]
+	public void SellingJunkScrapsPartsAtOrBelowTheJunkConditionButKeepsCases()
+	{
+		Item("wahacz_1", 0.156f);
+		Item("tlumik_1", 0.157f);
+		Item("specialCase", 0.1f);
+		Item("sprezyna_1", 0.05f);
+		Inventory.Get().SellJunk();
+		Assert.Equal("Scrap all junk parts?", AskText());
+		Accept();
+		Player.RunFrames(2);
+		Assert.Equal(new[] { "tlumik_1", "specialCase" }, Inventory.Get().GetInventory());
+		Assert.Equal(4000, GlobalData.GetPlayerMoney());
+		NoExceptions();
+	}
+
 	[Fact]
 	public void SellingAllScrapsEveryPartForNothingButKeepsMapsAndCases()
 	{
 		foreach (string id in new[] { "wahacz_1", "specialMap", "tlumik_1", "specialCase", "sprezyna_1" }) Item(id, 1f);
-		Inventory.Get().StartCoroutine(Inventory.Get().SellAll2());
+		Inventory.Get().SellAll();
+		Assert.Equal("Scrap all parts in the inventory?", AskText());
+		Accept();
 		Player.RunFrames(3);
 		Assert.Equal(new[] { "specialMap", "specialCase" }, Inventory.Get().GetInventory());
 		Assert.Equal(4000, GlobalData.GetPlayerMoney());
