@@ -107,8 +107,8 @@ public class InteractionTests : GameTest
 		GameMode.Get().SetCurrentMode(gameMode.Garage);
 		Garage.Script.SetIOMouseOver(hood, "#hood", hood.GetComponent<InteractiveObject>());
 		Press("PieMenu");
-		// !GarageDisassemble=mode_garage, mode_part_unmount, mode_group_unmount, inventory, settings, tune_menu
-		PointAt(pie, 5, 6);
+		// !GarageDisassemble=mode_garage, mode_part_unmount, mode_group_unmount, inventory, settings, tune_menu, move_car
+		PointAt(pie, 5, 7);
 		Press("UISubmit");
 		Assert.Equal("Customer cars cannot be tuned.", UIManager.Get().transform.Find("Info").GetComponentInChildren<UnityEngine.UI.Text>().text);
 		Assert.False(tune.IsActive());
@@ -122,7 +122,7 @@ public class InteractionTests : GameTest
 		Garage.Script.SetIOMouseOverNull();
 		Garage.Script.SetIOMouseOver(hood, "#hood", hood.GetComponent<InteractiveObject>());
 		Press("PieMenu");
-		PointAt(pie, 5, 6);
+		PointAt(pie, 5, 7);
 		Press("UISubmit");
 		Assert.True(tune.IsActive());
 		tune.transform.Find("Content/GearsAmount/ButtonNext").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();

@@ -28,7 +28,13 @@ public class MechanicsTests : GameTest
 	public void MoveCarTakesTheCarOffTheLifterToTheEntrance()
 	{
 		CarLoader car = Garage.Build();
-		GameManager.Get().ButtonAccept(new NewHash("Type", "MoveCar", "PositionFrom", car, "PositionTo", (int)CarPlace.Entrance1));
+		PieMenuController pie = InteractionTests.Pie();
+		GameMode.Get().SetCurrentMode(gameMode.Garage);
+		Point(car.GetCarPart("hood").handle, "#hood");
+		// !GarageDisassemble=..., tune_menu, move_car; !ChangeCarPosition=move_carLift1, move_carLift2, move_carLift3, move_entrance1, move_entrance2
+		InteractionTests.Pick(pie, 6, 7);
+		Player.RunFrames(60);
+		InteractionTests.Pick(pie, 3, 5);
 		Player.RunFrames(60);
 		Assert.Equal(Garage.Places[(int)CarPlace.Entrance1], car.groundPosition);
 		Assert.False(car.IsCarOnLifter());

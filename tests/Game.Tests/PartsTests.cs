@@ -174,16 +174,27 @@ public class PartsTests : GameTest
 		TrackRig.Add(new GameObject("ToolsManager"), typeof(ToolsManager));
 		ToolsMoveManager tools = new GameObject("ToolsMoveManager").AddComponent<ToolsMoveManager>();
 		tools.engineCrane = new GameObject("EngineCrane", typeof(InteractiveObject)).transform;
-		tools.MoveTo(IOSpecialType.EngineCrane, CarPlace.CarLifter1);
+		PieMenuController pie = InteractionTests.Pie();
+		GameMode.Get().SetCurrentMode(gameMode.Garage);
+		// The raycast reports the crane pointed at.
+		Garage.Script.SetMachineOnMouseOverType(IOSpecialType.EngineCrane);
+		// !EngineCrane=engine_take, engine_add, engine_new, equipment_use, equipment_move, ...; !EngineCraneMove=..., equipment_move_carLift1, ...
+		InteractionTests.Pick(pie, 4, 8);
+		Player.RunFrames(60);
+		InteractionTests.Pick(pie, 2, 5);
+		Assert.True(tools.CanUseEquipment(IOSpecialType.EngineCrane));
 
 		car.SetOilLevelAndCondition(0.5f, 1f);
-		tools.Use(IOSpecialType.EngineCrane);
+		InteractionTests.Pick(pie, 3, 8);
 		Player.RunFrames(100);
 		Assert.Empty(GroupInventory.Get().GetGroupInventory());
 		Assert.Equal("Drain the oil first.", UIManager.Get().transform.Find("Info").GetComponentInChildren<UnityEngine.UI.Text>().text);
 
 		car.SetOilLevelAndCondition(0f, 0f);
-		tools.Use(IOSpecialType.EngineCrane);
+		// Enter closes the message; the player is back in the garage.
+		InteractionTests.Press("UIEnter");
+		GameMode.Get().SetCurrentMode(gameMode.Garage);
+		InteractionTests.Pick(pie, 3, 8);
 		Player.RunFrames(200);
 		NewGroupItem engine = GroupInventory.Get().GetGroupInventory().Single();
 		Assert.Equal("engine_i4", engine.GroupName);
