@@ -165,6 +165,30 @@ public class PartsTests : GameTest
 	}
 
 	[Fact]
+	public void AnEnginePartComesOffThroughTheEngineBayWithTheLifterDown()
+	{
+		Garage.EngineParts("alternator_1");
+		((GameObject)Resources.assets["engine_i4"]).AddComponent<InteractiveObject>().type = "#engine";
+		CarLoader car = Garage.Build();
+		Assert.Equal(CarLifterState.Down, car.GetCarLifterState());
+		// The scene hands GameScript the orbit camera of the main camera.
+		GameObject camera = new GameObject("Camera", typeof(Camera), typeof(FPSCamera), typeof(OrbitCamera), typeof(CameraManager));
+		Garage.Script.orbitCamera = camera.GetComponent<OrbitCamera>();
+		GameMode.Get().SetCurrentMode(gameMode.GarageDisassemble);
+		GameObject engine = car.GetEngine();
+		Garage.Script.SetIOMouseOver(engine, "#engine", engine.GetComponent<InteractiveObject>());
+		Garage.Script.ClickIO(0);
+		PartScript alternator = engine.GetComponentInChildren<PartScript>();
+		Garage.Script.SetPartMouseOver(alternator);
+		Rewired.ReInput.players.GetPlayer(0).SetButton("ActionMechanic", true);
+		Player.RunFrames(1);
+		Rewired.ReInput.players.GetPlayer(0).SetButton("ActionMechanic", false);
+		Player.RunFrames(10);
+		Assert.True(alternator.IsUnmounted());
+		Assert.Single(Inventory.Get().GetItems("alternator_1"));
+	}
+
+	[Fact]
 	public void TheEngineCraneTakesTheDrainedEngineOutAsAGroupThatSavesAndSeparates()
 	{
 		Garage.EngineParts("alternator_1", "rozrusznik_1");
