@@ -48,7 +48,8 @@ public class PauseTests : GameTest
 		Assert.False(SceneManager.GetSceneByName("Junkyard").isLoaded);
 		Assert.Equal("", SceneManager.GetActiveScene().name);
 		Transform[] buttons = Pause();
-		Assert.Equal(new[] { "GUI_Pause_QuitMenuSaveButton", "GUI_Pause_QuitMenuButton", "GUI_Pause_ContinueButton" }, buttons.Select(Title));
+		Assert.Equal(new[] { "Save and quit to menu", "Quit to menu", "Continue" }, buttons.Select(Title));
+		Assert.Equal("Pause", UIManager.Get().transform.Find("PauseQuitMenu/Content/TextBG/Text").GetComponent<Text>().text);
 		TrackRig.Accept(buttons[1]);
 		bool unloaded = false;
 		for (int i = 0; i < 200 && SceneManager.GetActiveScene().name == ""; i++)
@@ -67,7 +68,7 @@ public class PauseTests : GameTest
 		GlobalData.SelectedCarLoader = "CarLoader";
 		GlobalData.TestToShow = "ExamineReport";
 		Transform[] buttons = Pause();
-		Assert.Equal(new[] { "GUI_Pause_QuitGarageButton", "GUI_Pause_ContinueButton" }, buttons.Select(Title));
+		Assert.Equal(new[] { "Back to the garage", "Continue" }, buttons.Select(Title));
 		TrackRig.Accept(buttons[0]);
 		Assert.Equal("garage", Player.Run(300));
 		Assert.Equal("", GlobalData.SelectedCarLoader);

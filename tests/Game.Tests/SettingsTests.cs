@@ -154,6 +154,65 @@ public class SettingsTests : GameTest, System.IDisposable
 	}
 
 	[Fact]
+	public void NoRowOfTheMenuOrSettingsScreensShowsARawKey()
+	{
+		MenuScene.Profile(0, "name.txt", "Anna");
+		new GameObject("AchievementSystem").AddComponent<AchievementSystem>();
+		var menu = new MenuScene();
+		MenuScene.Settle();
+		var shown = new System.Collections.Generic.List<string>();
+		void Rows(Transform rows)
+		{
+			foreach (Transform row in rows)
+				foreach (Text text in row.GetComponentsInChildren<Text>(true))
+					shown.Add(text.text == row.name ? "raw " + text.text : text.text);
+		}
+		menu.Press("ChangeSettings");
+		MenuScene.Settle();
+		Rows(menu.Items);
+		// Each category; the unit row and the quality row step through all their values.
+		foreach (string category in new[] { "M_GameSettings", "M_VideoSettings", "M_AudioSettings", "M_Controls" })
+		{
+			menu.Click(category);
+			Rows(menu.Items);
+			for (int i = 0; i < 5 && category == "M_VideoSettings"; i++)
+			{
+				menu.Click("M_OpcjeGrafiki2");
+				Rows(menu.Items);
+			}
+			if (category == "M_GameSettings")
+			{
+				menu.Click("M_MetricUnits");
+				Rows(menu.Items);
+			}
+			menu.Click("M_Back");
+		}
+		menu.Click("M_Back");
+		foreach (string screen in new[] { "ProfilesSettings", "DLCsSettings", "ShowStats" })
+		{
+			menu.Press(screen);
+			MenuScene.Settle();
+			Rows(menu.Items);
+			if (screen == "ProfilesSettings")
+			{
+				menu.ClickRow(0);
+				Rows(menu.Items);
+				menu.Click("M_Back");
+				menu.ClickRow(1);
+				Rows(menu.Items);
+				menu.Click("M_Back");
+			}
+			menu.Click("M_Back");
+		}
+		menu.Press("loader");
+		MenuScene.Settle();
+		Rows(menu.Root.transform.Find("Canvas/DifficultyMenu/Content"));
+		Assert.Contains("Anna", shown);
+		Assert.DoesNotContain(shown, t => t.StartsWith("raw ") || System.Text.RegularExpressions.Regex.IsMatch(t, "^[A-Z]+_"));
+		Scene.NoExceptions();
+	}
+
+	[Fact]
 	public void AudioVolumeStepIsSavedToPrefs()
 	{
 		GameSettings.audio_volume = 0.35f;

@@ -257,7 +257,7 @@ public class TrackTests : GameTest
 		Input.SetKey(KeyCode.Escape, true);
 		Player.RunFrames(1);
 		Input.SetKey(KeyCode.Escape, false);
-		Assert.Equal(new[] { "GUI_Pause_QuitGarageButton", "GUI_Pause_RestartButton", "GUI_Pause_ContinueButton" }, PauseButtons());
+		Assert.Equal(new[] { "Back to the garage", "Restart", "Continue" }, PauseButtons());
 		TrackRig.Accept(UIManager.Get().transform.Find("PauseQuitMenu/Content/Buttons").GetChild(0));
 		Assert.Equal("garage", Player.Run(300));
 		Assert.Equal(1, GlobalData.NewMileage);
@@ -345,7 +345,7 @@ public class TrackTests : GameTest
 		Transform car = GameObject.Find("Car/VPP BluePrint").transform;
 		car.position = new Vector3(100f, 0f, 40f);
 		UIManager.Get().Show("PauseQuitMenu");
-		Assert.Equal(new[] { "GUI_Pause_QuitGarageButton", "GUI_Pause_RestartButton", "GUI_Pause_ContinueButton" }, PauseButtons());
+		Assert.Equal(new[] { "Back to the garage", "Restart", "Continue" }, PauseButtons());
 		TrackRig.Accept(UIManager.Get().transform.Find("PauseQuitMenu/Content/Buttons").GetChild(1));
 		Player.RunFrames(60);
 		Assert.False(input.canMove);
@@ -383,7 +383,7 @@ public class TrackTests : GameTest
 		Assert.InRange(float.Parse(shown, System.Globalization.CultureInfo.InvariantCulture), 1.8f, 2.2f);
 		Player.RunFrames(10);
 		Assert.Equal(shown, time.text);
-		Assert.Equal(new[] { "GUI_Pause_QuitGarageButton", "GUI_Pause_RestartButton" }, PauseButtons());
+		Assert.Equal(new[] { "Back to the garage", "Restart" }, PauseButtons());
 	}
 
 	// A workshop item's install folder with its upload_config.txt.
