@@ -112,11 +112,13 @@ public class OrderTests : GameTest
 		Scene.NoExceptions();
 	}
 
-	// Takes a fresh order (or the story order) into the garage, with the save objects the end of an order writes through.
-	Job TakeOrder(bool mission = false)
+	// Takes a fresh order (or the story order after the given finished ones, at the level that unlocks it) into the garage,
+	// with the save objects the end of an order writes through.
+	Job TakeOrder(bool mission = false, int missionsFinished = 0)
 	{
 		Garage();
-		GlobalData.PlayerLevel = 2;
+		GlobalData.PlayerLevel = 2 + missionsFinished;
+		GlobalData.MissionsFinished = missionsFinished;
 		// The inventory as the garage load leaves it for a new profile.
 		World.Add<Inventory>("Inventory").Load();
 		World.Add<Warehouse>("Warehouse");
@@ -227,20 +229,18 @@ public class OrderTests : GameTest
 	[Fact]
 	public void FinishingTheStoryOrderOffersTheNextOne()
 	{
-		Job job = TakeOrder(mission: true);
-		Assert.Equal("car_coupe", car.carToLoad);
-		Assert.Equal(126000, car.GetMileage());
-		Assert.Equal(0.25f, car.GetCarPart("hood").condition);
-		Assert.Equal(0.3f, car.GetOilLevel());
-		Assert.Equal(new[] { "MISSION_0", "MISSION_0_OIL" }, job.jobParts.Select(p => p.desc));
-		Assert.Equal(new[] { "hood" }, job.jobParts[0].partList);
+		Job job = TakeOrder(mission: true, missionsFinished: 1);
+		Assert.Equal(3, GlobalData.GetPlayerLevel());
+		Assert.Equal(("car_coupe", 98000), (car.carToLoad, car.GetMileage()));
+		Assert.Equal(0.3f, car.GetCarPart("fender_front_left").condition);
+		Assert.Equal(new[] { "MISSION_1", "MISSION_1_PAINT" }, job.jobParts.Select(p => p.desc));
+		Assert.Equal(new[] { "fender_front_left" }, job.jobParts[0].partList);
 		Assert.Equal(0, GlobalData.Jobs);
 		Finish(job, 1000, 50);
-		Assert.Equal(1, GlobalData.MissionsFinished);
+		Assert.Equal(2, GlobalData.MissionsFinished);
 		Job next = Board.GetChild(0).GetComponent<OrderItem>().job;
 		Assert.True(next.IsMission);
-		Assert.Equal("MISSION_1", next.LocalizationID);
-		Assert.Equal(1, next.configVersion);
+		Assert.Equal(("MISSION_2", "car_coupe", 0), (next.LocalizationID, next.carFile, next.configVersion));
 		Scene.NoExceptions();
 	}
 }
