@@ -165,6 +165,30 @@ public class PartsTests : GameTest
 	}
 
 	[Fact]
+	public void AnEnginePartComesOffThroughTheEngineBayWithTheLifterDown()
+	{
+		Garage.EngineParts("alternator_1");
+		((GameObject)Resources.assets["engine_i4"]).AddComponent<InteractiveObject>().type = "#engine";
+		CarLoader car = Garage.Build();
+		Assert.Equal(CarLifterState.Down, car.GetCarLifterState());
+		// The scene hands GameScript the orbit camera of the main camera.
+		GameObject camera = new GameObject("Camera", typeof(Camera), typeof(FPSCamera), typeof(OrbitCamera), typeof(CameraManager));
+		Garage.Script.orbitCamera = camera.GetComponent<OrbitCamera>();
+		GameMode.Get().SetCurrentMode(gameMode.GarageDisassemble);
+		GameObject engine = car.GetEngine();
+		Garage.Script.SetIOMouseOver(engine, "#engine", engine.GetComponent<InteractiveObject>());
+		Garage.Script.ClickIO(0);
+		PartScript alternator = engine.GetComponentInChildren<PartScript>();
+		Garage.Script.SetPartMouseOver(alternator);
+		Rewired.ReInput.players.GetPlayer(0).SetButton("ActionMechanic", true);
+		Player.RunFrames(1);
+		Rewired.ReInput.players.GetPlayer(0).SetButton("ActionMechanic", false);
+		Player.RunFrames(10);
+		Assert.True(alternator.IsUnmounted());
+		Assert.Single(Inventory.Get().GetItems("alternator_1"));
+	}
+
+	[Fact]
 	public void TheEngineCraneTakesTheDrainedEngineOutAsAGroupThatSavesAndSeparates()
 	{
 		Garage.EngineParts("alternator_1", "rozrusznik_1");
@@ -174,16 +198,27 @@ public class PartsTests : GameTest
 		TrackRig.Add(new GameObject("ToolsManager"), typeof(ToolsManager));
 		ToolsMoveManager tools = new GameObject("ToolsMoveManager").AddComponent<ToolsMoveManager>();
 		tools.engineCrane = new GameObject("EngineCrane", typeof(InteractiveObject)).transform;
-		tools.MoveTo(IOSpecialType.EngineCrane, CarPlace.CarLifter1);
+		PieMenuController pie = InteractionTests.Pie();
+		GameMode.Get().SetCurrentMode(gameMode.Garage);
+		// The raycast reports the crane pointed at.
+		Garage.Script.SetMachineOnMouseOverType(IOSpecialType.EngineCrane);
+		// !EngineCrane=engine_take, engine_add, engine_new, equipment_use, equipment_move, ...; !EngineCraneMove=..., equipment_move_carLift1, ...
+		InteractionTests.Pick(pie, 4, 8);
+		Player.RunFrames(60);
+		InteractionTests.Pick(pie, 2, 5);
+		Assert.True(tools.CanUseEquipment(IOSpecialType.EngineCrane));
 
 		car.SetOilLevelAndCondition(0.5f, 1f);
-		tools.Use(IOSpecialType.EngineCrane);
+		InteractionTests.Pick(pie, 3, 8);
 		Player.RunFrames(100);
 		Assert.Empty(GroupInventory.Get().GetGroupInventory());
 		Assert.Equal("Drain the oil first.", UIManager.Get().transform.Find("Info").GetComponentInChildren<UnityEngine.UI.Text>().text);
 
 		car.SetOilLevelAndCondition(0f, 0f);
-		tools.Use(IOSpecialType.EngineCrane);
+		// Enter closes the message; the player is back in the garage.
+		InteractionTests.Press("UIEnter");
+		GameMode.Get().SetCurrentMode(gameMode.Garage);
+		InteractionTests.Pick(pie, 3, 8);
 		Player.RunFrames(200);
 		NewGroupItem engine = GroupInventory.Get().GetGroupInventory().Single();
 		Assert.Equal("engine_i4", engine.GroupName);
