@@ -115,8 +115,8 @@ public class PointerTests : GameTest
 		PieMenuController pie = InteractionTests.Pie();
 		Aim(car.GetEngine().GetComponent<BoxCollider>(), new Vector3(0f, 1.5f, -0.5f));
 		Assert.Equal(gameMode.GarageDisassemble, GameMode.Get().GetCurrentMode());
-		// !GarageDisassemble=mode_garage, mode_part_unmount, mode_group_unmount, inventory, settings, tune_menu
-		InteractionTests.Pick(pie, 2, 6);
+		// !GarageDisassemble=mode_garage, mode_part_unmount, mode_group_unmount, inventory, settings, tune_menu, move_car
+		InteractionTests.Pick(pie, 2, 7);
 		Assert.Equal(gameMode.GroupUnMount, GameMode.Get().GetCurrentMode());
 		Click();
 		Player.RunFrames(100);
