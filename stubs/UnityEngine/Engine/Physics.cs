@@ -48,8 +48,6 @@ namespace UnityEngine
 	{
 		public Collider collider;
 
-		public Vector3 point;
-
 		public float distance;
 
 		public Transform transform
@@ -109,7 +107,6 @@ namespace UnityEngine
 				{
 					hitInfo.collider = collider;
 					hitInfo.distance = distance;
-					hitInfo.point = ray.GetPoint(distance);
 				}
 			}
 			return hitInfo.collider;
