@@ -38,13 +38,16 @@ public class GameMode : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The old mode becomes the previous one, even when the mode does not change. Work modes show
+	/// The old mode becomes the previous one when the mode changes. Work modes show
 	/// the single game-mode popup ("mode_" + name); walking, driving and photo modes remove it, and
 	/// UI leaves it as it is under the window. Photo mode turns on here; GameScript turns it off.
 	/// </summary>
 	public void SetCurrentMode(gameMode mode)
 	{
-		previousMode = currentMode;
+		if (mode != currentMode)
+		{
+			previousMode = currentMode;
+		}
 		currentMode = mode;
 		if (mode == gameMode.PhotoMode)
 		{

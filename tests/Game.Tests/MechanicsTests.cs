@@ -69,6 +69,16 @@ public class MechanicsTests : GameTest
 		InteractionTests.Pick(pie, 0, 5);
 		Assert.Equal(1f, car.GetCarPart("body").condition);
 		Assert.Equal(money - GlobalData.Cost_UseWelder, GlobalData.GetPlayerMoney());
+
+		// Looking away from the welder, the pie closes back to walking and opens the walking ring again.
+		Garage.Script.SetMachineOnMouseOverType(IOSpecialType.None);
+		Player.RunFrames(60);
+		InteractionTests.Press("PieMenu");
+		InteractionTests.Press("PieMenu");
+		Assert.Equal(gameMode.Garage, GameMode.Get().GetCurrentMode());
+		// !Garage=mode_garage_assemble, mode_part_unmount, mode_examine, ...
+		InteractionTests.Pick(pie, 2, 8);
+		Assert.Equal(gameMode.ExamineCondition, GameMode.Get().GetCurrentMode());
 	}
 
 	[Fact]
