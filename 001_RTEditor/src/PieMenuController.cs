@@ -453,6 +453,7 @@ public class PieMenuController : MonoBehaviour
                     return;
                 case "mode_part_mount":
                     GameMode.Get().SetCurrentMode(gameMode.PartSelectMount);
+                    GameScript.Get().PrepareItemsToMount();
                     Close();
                     returnedFromMethod = true;
                     break;

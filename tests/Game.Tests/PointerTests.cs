@@ -44,11 +44,11 @@ public class PointerTests : GameTest
 		Player.RunFrames(1);
 	}
 
-	// The action button held for 0.6 s, past the pointer's hold time.
-	internal static void Hold()
+	// The action button held (0.6 s by default, past the pointer's hold time).
+	internal static void Hold(int frames = 30)
 	{
 		Rewired.ReInput.players.GetPlayer(0).SetButton("ActionMechanic", true);
-		Player.RunFrames(30);
+		Player.RunFrames(frames);
 		Rewired.ReInput.players.GetPlayer(0).SetButton("ActionMechanic", false);
 		Player.RunFrames(2);
 	}
@@ -125,5 +125,47 @@ public class PointerTests : GameTest
 		Assert.Equal(new[] { "rozrusznik_1", "alternator_1" }, engine.ItemList.Select(i => i.ID));
 		Assert.All(car.GetEngine().GetComponentsInChildren<PartScript>(true), p => Assert.True(p.IsUnmounted()));
 		Assert.Empty(Inventory.Get().GetItems("All"));
+	}
+
+	[Fact]
+	public void APartTakenOffIsShownInMountModeChosenAndTightenedBackOn()
+	{
+		Engine("alternator_1");
+		CarLoader car = Build();
+		PieMenuController pie = InteractionTests.Pie();
+		PartScript alternator = car.GetEngine().GetComponentInChildren<PartScript>();
+		// Its bolt, turned while the action button is held.
+		GameObject bolt = new GameObject("Bolt", typeof(MountObject));
+		bolt.transform.SetParent(alternator.transform, false);
+		alternator.MountObjects = new[] { bolt.GetComponent<MountObject>() };
+		BoxCollider box = alternator.GetComponent<BoxCollider>();
+
+		Aim(box, new Vector3(0f, 1.5f, -0.5f));
+		Click();
+		Click();
+		Hold(80);
+		Player.RunFrames(100);
+		Assert.True(alternator.IsUnmounted());
+		Assert.Single(Inventory.Get().GetItems("alternator_1"));
+
+		// Back on foot, then assembly: !Garage=mode_garage_assemble, ...; !GarageAssemble=mode_garage, mode_part_mount, ...
+		InteractionTests.Press("ExitFromMechanic");
+		Player.RunFrames(100);
+		InteractionTests.Pick(pie, 0, 8);
+		Player.RunFrames(60);
+		Aim(car.GetEngine().GetComponent<BoxCollider>(), new Vector3(0f, 1.5f, -0.5f));
+		InteractionTests.Pick(pie, 1, 5);
+		Player.RunFrames(60);
+		Assert.Equal(gameMode.PartSelectMount, GameMode.Get().GetCurrentMode());
+
+		// The removed alternator is pointed at in its place; the chooser lists it and Enter takes it.
+		Aim(box, new Vector3(0f, 1.5f, -0.5f));
+		Click();
+		InteractionTests.Press("UIEnter");
+		Player.RunFrames(100);
+		Hold(80);
+		Player.RunFrames(10);
+		Assert.False(alternator.IsUnmounted());
+		Assert.Empty(Inventory.Get().GetItems("alternator_1"));
 	}
 }
