@@ -182,8 +182,8 @@ public class AuctionLogic : MonoBehaviour
             }
 
             // Raise is offered only when the computer holds the bid, the player can cover the
-            // current bid, and there is a free garage place or parking room for a won car.
-            if (!lastBidByPlayer && GlobalData.GetPlayerMoney() >= currentBid)
+            // raised bid, and there is a free garage place or parking room for a won car.
+            if (!lastBidByPlayer && GlobalData.GetPlayerMoney() >= currentBid + bidAmount)
             {
                 if (CarPlaceManager.GetAmountOfFreePlacesInGarage() > 0 || !CarPlaceManager.ParkingIsFull())
                 {
