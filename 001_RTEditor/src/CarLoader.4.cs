@@ -325,6 +325,10 @@ public partial class CarLoader : MonoBehaviour
         yield return new WaitForEndOfFrame();
         CreateEngine();
         SetEngine();
+        if (e_engine_h == null)
+        {
+            yield break;
+        }
 
         // This step reads e_engine_h directly, so CreateEngine must have produced an engine by
         // this point.
