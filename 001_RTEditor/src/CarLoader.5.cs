@@ -22,25 +22,33 @@ public partial class CarLoader : MonoBehaviour
             // frame. So the old wheel leaves the Default-only checks during the rest of this
             // frame, and its bolts are cleared before the object goes.
             w_frontRightWheel_h.layer = LayerMask.NameToLayer("Default");
-            w_frontRightWheel_h.GetComponent<WheelBolts>().ClearBolts();
+            WheelBolts oldBolts = w_frontRightWheel_h.GetComponent<WheelBolts>();
+            if (oldBolts)
+                oldBolts.ClearBolts();
             Destroy(w_frontRightWheel_h);
         }
         if (w_frontLeftWheel_h)
         {
             w_frontLeftWheel_h.layer = LayerMask.NameToLayer("Default");
-            w_frontLeftWheel_h.GetComponent<WheelBolts>().ClearBolts();
+            WheelBolts oldBolts = w_frontLeftWheel_h.GetComponent<WheelBolts>();
+            if (oldBolts)
+                oldBolts.ClearBolts();
             Destroy(w_frontLeftWheel_h);
         }
         if (w_rearRightWheel_h)
         {
             w_rearRightWheel_h.layer = LayerMask.NameToLayer("Default");
-            w_rearRightWheel_h.GetComponent<WheelBolts>().ClearBolts();
+            WheelBolts oldBolts = w_rearRightWheel_h.GetComponent<WheelBolts>();
+            if (oldBolts)
+                oldBolts.ClearBolts();
             Destroy(w_rearRightWheel_h);
         }
         if (w_rearLeftWheel_h)
         {
             w_rearLeftWheel_h.layer = LayerMask.NameToLayer("Default");
-            w_rearLeftWheel_h.GetComponent<WheelBolts>().ClearBolts();
+            WheelBolts oldBolts = w_rearLeftWheel_h.GetComponent<WheelBolts>();
+            if (oldBolts)
+                oldBolts.ClearBolts();
             Destroy(w_rearLeftWheel_h);
         }
 
