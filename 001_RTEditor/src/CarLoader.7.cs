@@ -357,9 +357,9 @@ public partial class CarLoader : MonoBehaviour
 		foreach (string linkedName in part.mountUnmountWith)
 		{
 			linkedPart = GetCarPart(linkedName);
-			// Each linked part is mounted or left unmounted with a 50/50 chance, though its
-			// unmounted flag was already cleared above.
-			bool mountLinked = Random.Range(0, 2) == 1;
+			// Each linked part is mounted, matching its unmounted flag that was already cleared
+			// above.
+			bool mountLinked = true;
 			if (linkedPart.handle)
 			{
 				interactive = linkedPart.handle.GetComponent<InteractiveObject>();
@@ -499,7 +499,7 @@ public partial class CarLoader : MonoBehaviour
 		else
 		{
 			string selectedPart = GameScript.Get().GetSelectedPartToMount();
-			io.SetLayerRecursively(part.handle.layer == 13 ? 13 : 10);
+			io.SetLayerRecursively(part.handle.layer == 13 || part.handle.layer == 14 ? 13 : 10);
 			io.ReplaceShader(false);
 			if (selectedPart.Equals("LicensePlate"))
 			{
