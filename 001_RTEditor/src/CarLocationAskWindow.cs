@@ -130,6 +130,8 @@ public class CarLocationAskWindow : MonoBehaviour
 		});
 		transform.Find("GarageButton").GetComponent<ButtonAction>().Set(hash);
 
+        transform.Find("ParkingButton").GetComponent<ButtonAction>().interactable = true;
+        transform.Find("ParkingButton").GetComponent<Button>().interactable = true;
         if(CarPlaceManager.ParkingIsFull())
         {
             transform.Find("ParkingButton").GetComponent<ButtonAction>().interactable = false;
@@ -137,6 +139,8 @@ public class CarLocationAskWindow : MonoBehaviour
         }
 
         Debug.Log(CarPlaceManager.GetAmountOfFreePlacesInGarage());
+        transform.Find("GarageButton").GetComponent<ButtonAction>().interactable = true;
+        transform.Find("GarageButton").GetComponent<Button>().interactable = true;
         if (CarPlaceManager.GetAmountOfFreePlacesInGarage() <= 0)
         {
             transform.Find("GarageButton").GetComponent<ButtonAction>().interactable = false;
