@@ -195,9 +195,8 @@ public static class GameSettings
                 gfx_motion = PlayerPrefsX.GetBool("_motion", true);
                 gfx_ssao = PlayerPrefsX.GetBool("_ssao", true);
                 gfx_textureSize = PlayerPrefs.GetInt("_textureSize", 2);
-                // This fallback of 30 falls outside the 0 to 3 range that indexes dis below, so
-                // with no stored key the lookup throws.
-                gfx_shadowDistance = PlayerPrefs.GetInt("_shadowDistance", 30);
+                // This fallback of 1 is the index within dis below that maps to a distance of 30.
+                gfx_shadowDistance = PlayerPrefs.GetInt("_shadowDistance", 1);
                 gfx_detailLevel = PlayerPrefs.GetInt("_detailLevel", 0);
                 gfx_sharpness = PlayerPrefsX.GetBool("_sharpness", true);
                 gfx_lqCarShadows = PlayerPrefsX.GetBool("_lqShadows", false);
