@@ -265,11 +265,11 @@ public class GenerateGallery : MonoBehaviour {
         // Cars/Sedan/PartThumb/car_sedan-<carName>.png. Only the folder name is lower-cased.
         string path = directory + "/PartThumb/car_" + Path.GetFileName(directory).ToLower() + "-" + carName + ".png";
 
-        // The PartThumb folder is never created here; without it no file is written and
-        // carGenerateComplete stays false.
+        // The PartThumb folder is never created here; without it no file is written.
         if (!Directory.Exists(directory + "/PartThumb/"))
         {
             Debug.Log("Nie ma folderu PartThumb, trzeba go zrobic");
+            carGenerateComplete = true;
             yield break;
         }
 
@@ -511,10 +511,13 @@ public class GenerateGallery : MonoBehaviour {
             string path = directory + "/PartThumb/car_" + Path.GetFileName(directory).ToLower() + "-" + prefab.name + ".png";
 
 
-            // Without the PartThumb folder the coroutine ends here before inProgress is reset.
+            // Without the PartThumb folder the coroutine ends here without writing a file.
             if (!Directory.Exists(directory + "/PartThumb/"))
             {
                 Debug.Log("Nie ma folderu PartThumb, trzeba go zrobic : " + directory + "/PartThumb/");
+                Destroy(temp);
+                Camera.main.targetTexture = null;
+                inProgress = false;
                 yield break;
             }
 
