@@ -190,7 +190,9 @@ public class GroupInventory : MonoBehaviour
                 return groupItem.GroupName.Contains("rim") && 
                 groupItem.ItemList != null && 
                 groupItem.ItemList.Count > 1 &&
-                (bool)groupItem.ItemList[0].extraParameters.GetFromKey("IsBalanced") == defaultValue;
+                (bool)groupItem.ItemList[0].extraParameters.GetFromKey("IsBalanced") == defaultValue &&
+                (int)groupItem.ItemList[1].extraParameters.GetFromKey("Size") >= minRimSize &&
+                CheckRim(groupItem.ItemList[1].extraParameters, maxSize);
             }
         ).ToList();
         return rim;
