@@ -526,8 +526,8 @@ public class Inventory : MonoBehaviour
 	{
 		List<NewInventoryItem> _Item = new List<NewInventoryItem>();
         
-        // Filters on special group 8.
-        _Item = inventoryItemList.Where(inventoryItem => GameInventory.Get().GetItemProperty(inventoryItem.ID).SpecialGroup == 8).ToList();
+        // Filters on the requested special group.
+        _Item = inventoryItemList.Where(inventoryItem => GameInventory.Get().GetItemProperty(inventoryItem.ID).SpecialGroup == specialID).ToList();
         
 		return _Item;
 	}
