@@ -173,7 +173,7 @@ public class Jukebox : MonoBehaviour
 			
 			// A resume point beyond the clip's end, such as one restored from a save, restarts the
 			// track from 0.
-			if(clip.length < time)
+			if(clip && clip.length < time)
 			{
 				time = 0;
 			}
@@ -259,10 +259,6 @@ public class Jukebox : MonoBehaviour
 
     public void ChangeStation(int index)
     {
-        time = 0;
-        
-        CancelInvoke();
-
         // The paths are refreshed before exist is checked. A station that doesn't exist returns
         // with the current station unchanged.
         allStations[index].PreaparePaths();
@@ -275,6 +271,10 @@ public class Jukebox : MonoBehaviour
         // Choosing the station already playing does nothing further.
         if (allStations[currentStation] != allStations[index])
         {
+            time = 0;
+            
+            CancelInvoke();
+
 			allStations[currentStation].ClearStation();
 
             currentStation = index;
