@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -8,18 +9,27 @@ public class LifterBlocker : MonoBehaviour
 {
     public int objectsInside;
 
+    private readonly HashSet<Collider> collidersInside = new HashSet<Collider>();
+
     void Awake()
     {
         objectsInside = 0;
     }
 
+    void FixedUpdate()
+    {
+        objectsInside -= collidersInside.RemoveWhere(c => c == null || !c.enabled || !c.gameObject.activeInHierarchy);
+    }
+
     void OnTriggerEnter(Collider other)
     {
-        objectsInside++;
+        if (collidersInside.Add(other))
+            objectsInside++;
     }
 
     void OnTriggerExit(Collider other)
     {
-        objectsInside--;
+        if (collidersInside.Remove(other))
+            objectsInside--;
     }
 }
