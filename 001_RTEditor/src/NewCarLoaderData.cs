@@ -29,6 +29,7 @@ public class NewCarLoaderData
         if (File.Exists(path))
         {
             BinaryFormatter binaryFormatter = new BinaryFormatter();
+            binaryFormatter.Binder = new SaveDataBinder(typeof(NewCarLoaderData));
             FileStream fileStream = File.Open(path, FileMode.Open);
             NewCarLoaderData newCarLoaderData = new NewCarLoaderData();
             try

@@ -3,15 +3,15 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 
 /// <summary>
-/// Only the root type, string, primitives, and arrays or List&lt;T&gt; of those may be bound. For
+/// Only the given types, string, primitives, and arrays or List&lt;T&gt; of those may be bound. For
 /// example, List&lt;float[]&gt; passes. Anything else, or a name that does not resolve, throws
 /// SerializationException.
 /// </summary>
 internal sealed class SaveDataBinder : SerializationBinder
 {
-	public SaveDataBinder(Type rootType)
+	public SaveDataBinder(params Type[] rootTypes)
 	{
-		this.rootType = rootType;
+		this.rootTypes = rootTypes;
 	}
 
 	public override Type BindToType(string assemblyName, string typeName)
@@ -26,7 +26,7 @@ internal sealed class SaveDataBinder : SerializationBinder
 
 	private bool IsAllowed(Type type)
 	{
-		if (type == this.rootType || type == typeof(string) || type.IsPrimitive)
+		if (Array.IndexOf(this.rootTypes, type) >= 0 || type == typeof(string) || type.IsPrimitive)
 		{
 			return true;
 		}
@@ -37,5 +37,5 @@ internal sealed class SaveDataBinder : SerializationBinder
 		return type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) && this.IsAllowed(type.GetGenericArguments()[0]);
 	}
 
-	private readonly Type rootType;
+	private readonly Type[] rootTypes;
 }
