@@ -31,6 +31,7 @@ public class NewInventoryData
         if (File.Exists(path))
         {
             BinaryFormatter binaryFormatter = new BinaryFormatter();
+            binaryFormatter.Binder = new SaveDataBinder(typeof(NewInventoryData), typeof(NewInventoryItem), typeof(NewHash), typeof(PaintType));
             FileStream fileStream = File.Open(path, FileMode.Open);
             NewInventoryData result = (NewInventoryData)binaryFormatter.Deserialize(fileStream);
             fileStream.Close();
