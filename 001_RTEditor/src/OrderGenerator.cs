@@ -97,14 +97,14 @@ public class OrderGenerator : MonoBehaviour
 		string carID;
 		int ConfigVersion;
 		// Picks a car and config version again until it matches no open order. If every car for
-		// this level is already on the board, this loop does not end.
+		// this level is already on the board, the first pick is kept.
 		do
 		{
 			int index = UnityEngine.Random.Range(0, list2.Count);
 			carID = list2[index].CarID;
 			ConfigVersion = list2[index].ConfigVersion;
 		}
-		while (IsCarInPreGeneratedJobs(carID, ConfigVersion));
+		while (IsCarInPreGeneratedJobs(carID, ConfigVersion) && list2.Exists((CarsIdWithConfig x) => !IsCarInPreGeneratedJobs(x.CarID, x.ConfigVersion)));
 		// Hue is drawn from 0 to 256, saturation from 0.1 to 1, and value from 0.1 to 0.8, so the
 		// customer colour is never fully black or fully unsaturated.
 		ColorHSV colorHSV = new ColorHSV(UnityEngine.Random.Range(0f, 256f), UnityEngine.Random.Range(0.1f, 1f), UnityEngine.Random.Range(0.1f, 0.8f));
@@ -600,6 +600,7 @@ public class OrderGenerator : MonoBehaviour
 			job.jobParts[jobIndex].subtype = "PaintOriginal";
 			job.jobParts[jobIndex].desc = ini.GetString("localizationIDpaint", "General");
 		}
+		job.carFactoryColor = Helper.HexToColor(ini.GetString("carFactoryColor", "General").Trim());
 		carLoader.SetFactoryColor(job.carFactoryColor);
 		carLoader.SetCarColor(null, job.carColor);
 		// The same key is passed as both bounds, so the other parts get exactly that condition.
