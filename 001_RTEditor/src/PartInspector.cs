@@ -10,12 +10,14 @@ public class PartInspector : MonoBehaviour
   private bool isEnabled;
   public Action<UIWindows, bool> OnActiveStateChanged;
   private PartScript prevPart;
+  private bool isHiding;
 
   public void Show()
   {
     // Not shown while already visible, while in UI mode, or on Expert difficulty.
-    if (this.gameObject.activeSelf || GameMode.Get().CompareWithCurrentMode(gameMode.UI) || Singleton<DifficultyManager>.Instance.GetDifficultyLevel() == DifficultyLevel.Expert)
+    if ((this.gameObject.activeSelf && !this.isHiding) || GameMode.Get().CompareWithCurrentMode(gameMode.UI) || Singleton<DifficultyManager>.Instance.GetDifficultyLevel() == DifficultyLevel.Expert)
       return;
+    this.isHiding = false;
     this.gameObject.SetActive(true);
     LeanTween.cancel(this.gameObject);
     LeanTween.alphaCanvas(this.gameObject.GetComponent<CanvasGroup>(), 1f, 0.2f).setOnComplete((Action<object>) (x =>
@@ -32,6 +34,7 @@ public class PartInspector : MonoBehaviour
   public void Hide()
   {
     LeanTween.cancel(this.gameObject);
+    this.isHiding = true;
     this.isEnabled = false;
     this.OnActiveStateChanged(UIWindows.PartInspector, false);
     this.gameObject.GetComponent<CanvasGroup>().interactable = false;
