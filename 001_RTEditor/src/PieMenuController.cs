@@ -125,7 +125,7 @@ public class PieMenuController : MonoBehaviour
                     Cursor3D.Get().SetCursorOnPosition();
                 }
             }
-            else if (Singleton<InputManager>.Instance.GameplayMechanicExitButtonDown() || Singleton<InputManager>.Instance.UICancelButtonDown())
+            else if (IsPieMenuOpen && (Singleton<InputManager>.Instance.GameplayMechanicExitButtonDown() || Singleton<InputManager>.Instance.UICancelButtonDown()))
             {
                 // A submenu is open, so cancelling steps back to the parent list rather than
                 // closing the menu.
