@@ -405,7 +405,7 @@ public class PrepareCarPhysics : MonoBehaviour
         }
         goToReparent.Clear();
 
-        foreach (Transform child in carLoader.GetRoot().transform.Find("FLSusp") )
+        foreach (Transform child in carLoader.GetRoot().transform.Find("FLSusp").Cast<Transform>().ToList())
         {
             // Disc and drum IDs from toWheel are moved under the wheel pivot so they spin with the
             // wheel. Calipers stay on the body.
@@ -417,7 +417,7 @@ public class PrepareCarPhysics : MonoBehaviour
             }
         }
 
-        foreach (Transform child in carLoader.GetRoot().transform.Find("FRSusp") )
+        foreach (Transform child in carLoader.GetRoot().transform.Find("FRSusp").Cast<Transform>().ToList())
         {
             int index = toWheelList.IndexOf(gameInventory.WhatIsMyID(child.name));
 
@@ -427,7 +427,7 @@ public class PrepareCarPhysics : MonoBehaviour
             }
         }
 
-        foreach (Transform child in carLoader.GetRoot().transform.Find("RLSusp") )
+        foreach (Transform child in carLoader.GetRoot().transform.Find("RLSusp").Cast<Transform>().ToList())
         {
             int index = toWheelList.IndexOf(gameInventory.WhatIsMyID(child.name));
 
@@ -437,7 +437,7 @@ public class PrepareCarPhysics : MonoBehaviour
             }
         }
 
-        foreach (Transform child in carLoader.GetRoot().transform.Find("RRSusp") )
+        foreach (Transform child in carLoader.GetRoot().transform.Find("RRSusp").Cast<Transform>().ToList())
         {
             int index = toWheelList.IndexOf(gameInventory.WhatIsMyID(child.name));
 
@@ -773,8 +773,8 @@ public class PrepareCarPhysics : MonoBehaviour
             gearboxFromEddy.forwardGearRatios = new float[gearRatios.Length - 1];
             Array.Copy(gearRatios, 1, gearboxFromEddy.forwardGearRatios, 0, gearRatios.Length - 1);
             gearboxFromEddy.reverseGearRatios[0] = gearRatios[0];
-            gearboxFromEddy.automaticTransitionTime = gearboxHandle  == null ? gameInventory.GetGearboxesDataFloat(gearboxHandle.GetName(), "gearChangeTime") : gearboxHandle.GetGearChangeTime();
-            vpVehicleController.differential.gearRatio = gearboxHandle.GetGearsFinalRatio();
+            gearboxFromEddy.automaticTransitionTime = gearboxHandle  == null ? gameInventory.GetGearboxesDataFloat("r4_gearbox_rwd", "gearChangeTime") : gearboxHandle.GetGearChangeTime();
+            vpVehicleController.differential.gearRatio = gearboxHandle == null ? gameInventory.GetGearboxesDataFloat("r4_gearbox_rwd", "finalDriveRatio") : gearboxHandle.GetGearsFinalRatio();
             // Shift points follow the limiter. A 6500 rpm limiter downshifts at 3250 and upshifts
             // at 6100.
             gearboxFromEddy.automaticGearDownRevs = vpVehicleController.engine.rpmLimiterMax * 0.5f;
