@@ -32,9 +32,11 @@ public class SettingsDrawer : MonoBehaviour
     {
         ini = INIFile.ReadTextAssets(configFile).ToINIUnity();
 
+        bool _canOpen = CanOpen();
+
         DrawFor("Settings");
 
-        return CanOpen();
+        return _canOpen;
     }
 
     public void PrepareForProfiles()
