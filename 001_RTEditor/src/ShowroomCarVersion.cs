@@ -32,7 +32,7 @@ public class ShowroomCarVersion : ButtonsWindowMenu {
         int carVersion = showroomController.GetCarVersion();
 
         // A stored version past the button count falls back to the first button.
-        if (showroomController.GetCarVersion() > ButtonsGroup.childCount) {
+        if (showroomController.GetCarVersion() >= ButtonsGroup.childCount) {
             carVersion = 0;
         }
 
