@@ -127,7 +127,7 @@ public class ShowroomController : MonoBehaviour {
 				// works once the panel can be found.
 				if(carPaintList == null)
 					carPaintList = carPaitMenu.transform.parent.Find("ShowroomPanel/Buttons").GetComponent<UIListManager>();
-				carPaintList.SetEnabled(false);
+				carPaintList.SetEnabled(true);
 				carPaitMenu.SetActive (false);
 
 
