@@ -189,8 +189,8 @@ public class SoundManager : MonoBehaviour {
 				SoundManagerSFXList sfxListData = gameObject.transform.GetChild (index).GetComponent <SoundManagerSFXList> ();
 				var pitch = sfxListData.PitchRange;
 				int clipLength = sfxListData.sfxlist.Length;
-				SFXList [index].audioSource.clip = sfxListData.sfxlist [Random.Range (0, clipLength)];
-				SFXList [index].audioSource.pitch = Random.Range (pitch.x, pitch.y);
+				audioSource.clip = sfxListData.sfxlist [Random.Range (0, clipLength)];
+				audioSource.pitch = Random.Range (pitch.x, pitch.y);
 			}
 
 			// Fully 3D, so the volume depends on the listener's distance to _go.
