@@ -57,8 +57,8 @@ public class SpeedTrackManager : RaceTrackBase
         GameManager.IsGameReady = true;
         yield return new WaitForSeconds(2);
 
-        ScreenFader.Get().NormalFadeOut();
-        while (ScreenFader.Get().IsRunning())
+        if (ScreenFader.Get()) ScreenFader.Get().NormalFadeOut();
+        while (ScreenFader.Get() && ScreenFader.Get().IsRunning())
         {
             yield return new WaitForEndOfFrame();
         }
