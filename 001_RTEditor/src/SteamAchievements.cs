@@ -147,9 +147,11 @@ public class SteamAchievements : BaseAchievements
 			
 			// LICZY SIE KASA...
 			case StatisticID.stat_moneycollect:
-				// Only an increment of exactly 1 counts; the entry is then checked against 1
+				// Only an increment of exactly 1 counts; the entries are then checked against 1
 				// instead of the running total.
 				if(amount != 1) break;
+				if (AchievementsList[9].GetDataFromInt(1)) SendUnlock(9);
+				if (AchievementsList[10].GetDataFromInt(1)) SendUnlock(10);
 				if (AchievementsList[11].GetDataFromInt(1)) SendUnlock(11);
 				break;
 			
