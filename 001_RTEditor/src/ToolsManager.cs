@@ -475,8 +475,8 @@ public class ToolsManager : MonoBehaviour
 
 				// The refilled amount is the oil level gained since ShowOilRefill recorded
 				// oilRefill_amount, so oil already in the engine is never charged for. The value
-				// is negated and cast to int before multiplying by 20.
-				GlobalData.AddPlayerMoney((int)(-payForOil) * 20);
+				// is negated, multiplied by 20 and then cast to int.
+				GlobalData.AddPlayerMoney((int)(-payForOil * 20));
 				Oil_refill_h.SetActive(false);
 
 				// Refill goes back to the mode that was active before, instead of showing an
