@@ -122,12 +122,13 @@ public class TutorialWindow : MonoBehaviour
 				errorReceived();
 			}
 
-			transform.Find("VideoBackground").gameObject.SetActive(false);
-			transform.Find("VideoImage").gameObject.SetActive(true);
+			transform.Find("VideoBackground").gameObject.SetActive(GameSettings.gfx_noVideo);
+			transform.Find("VideoImage").gameObject.SetActive(!GameSettings.gfx_noVideo);
 
-			// Play runs even when the file is missing, after errorReceived has already set
+			// Play is skipped when the file is missing, since errorReceived has already set
 			// gfx_noVideo.
-			player.Play();
+			if (!GameSettings.gfx_noVideo)
+				player.Play();
 		}
 
 		transform.Find("TutorialTitle").GetComponent<Text>().text = Localization.Instance.Get("TutorialTitle" + tutorialID);
