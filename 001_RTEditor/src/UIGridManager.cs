@@ -96,8 +96,7 @@ public class UIGridManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Unlike Prepare, rows here have exactly RowCount slots with no extra row for a partial last
-    /// row.
+    /// Like Prepare, rows here get RowCount + 1 slots so a partial last row fits.
     /// </summary>
     public void ClearGrid() {
         CurrentColumnCount = 0;
@@ -107,7 +106,7 @@ public class UIGridManager : MonoBehaviour
         elements = new UIGridElement[ColumnCount][];
 
         for (int columnIndex = 0; columnIndex < elements.Length; columnIndex++) {
-            elements[columnIndex] = new UIGridElement[RowCount];
+            elements[columnIndex] = new UIGridElement[RowCount + 1];
         }
     }
 
@@ -193,9 +192,8 @@ public class UIGridManager : MonoBehaviour
             SelectFirst();
         }
         else {
-            // Indexes the old x, y in the new array; this throws if the new grid is smaller than
-            // the old one.
-            if (elements[x][y] != null) {
+            // Indexes the old x, y in the new array when they are still within its bounds.
+            if (x < elements.Length && y < elements[x].Length && elements[x][y] != null) {
                 CurrentSelectedColumn = x;
                 CurrentSelectedRow = y;
                 elements[CurrentSelectedColumn][CurrentSelectedRow].Select();
@@ -522,7 +520,7 @@ public class UIGridManager : MonoBehaviour
         int lastIndex = CurrentSelectedColumn;
         int lastIndex2 = CurrentSelectedRow;
         AddElementColumn();
-        while (!elements[CurrentSelectedColumn][CurrentSelectedRow].CanSelect() && !lastElement) {
+        while (!elements[CurrentSelectedColumn][CurrentSelectedRow].CanSelect() && !lastElement && !(CurrentSelectedColumn == lastIndex && CurrentSelectedRow == lastIndex2)) {
             AddElementColumn();
         }
         if (!elements[CurrentSelectedColumn][CurrentSelectedRow].CanSelect()) {
