@@ -252,7 +252,8 @@ public class UIListManager : MonoBehaviour
         }
         int lastIndex = currentElement;
         SubstractElementIndex();
-        while (!elements[currentElement].CanSelect() && !lastElement) {
+        int steps = 0;
+        while (!elements[currentElement].CanSelect() && !lastElement && steps++ < elements.Count) {
             SubstractElementIndex();
         }
         if (!elements[currentElement].CanSelect()) {
@@ -292,7 +293,8 @@ public class UIListManager : MonoBehaviour
         }
         int lastIndex = currentElement;
         AddElementIndex();
-        while (!elements[currentElement].CanSelect() && !lastElement) {
+        int steps = 0;
+        while (!elements[currentElement].CanSelect() && !lastElement && steps++ < elements.Count) {
             AddElementIndex();
         }
         if (!elements[currentElement].CanSelect()) {
@@ -375,7 +377,7 @@ public class UIListManager : MonoBehaviour
     }
 
     /// <summary>
-    /// currentElement is reset to 0 after the select or deselect, so the next enable highlights the
+    /// currentElement is reset to 0 after the deselect, so the next enable highlights the
     /// first element.
     /// </summary>
     public void SetEnabledList(bool enable = true) {
@@ -383,8 +385,8 @@ public class UIListManager : MonoBehaviour
         if (elements == null) {
             return;
         }
-        // A currentElement equal to Count passes this check and throws on the indexer below.
-        if (elements.Count == 0 || elements.Count < currentElement) {
+        // Returns when currentElement is out of range.
+        if (elements.Count == 0 || elements.Count <= currentElement) {
             return;
         }
         if (elements[currentElement] == null) {
@@ -396,7 +398,7 @@ public class UIListManager : MonoBehaviour
         }
         else {
             elements[currentElement].Select(false);
+            currentElement = 0;
         }
-        currentElement = 0;
     }
 }
