@@ -197,6 +197,7 @@ public partial class UIManager : MonoBehaviour
                     {
                         partRow.transform.Find("ConditionBar").gameObject.SetActive(false);
                         partRow.Find("PartName").GetComponent<Text>().color = Color.grey;
+                        partRow.Find("Quality").gameObject.SetActive(false);
                     }
                     else if (partScript.IsExamined() && GameInventory.Get().GetItemProperty(partScript.GetID()).SpecialGroup != 1)
                     {
@@ -231,6 +232,7 @@ public partial class UIManager : MonoBehaviour
                         partRow.transform.Find("ConditionBar/ValueConditionPercentage").GetComponent<Text>().text = "?";
                         conditionImage.fillAmount = 1f;
                         conditionImage.color = Color.gray;
+                        partRow.Find("Quality").gameObject.SetActive(false);
                     }
                     rowIndex++;
                 }
