@@ -100,18 +100,16 @@ public partial class UIManager : MonoBehaviour {
             }
         }
         UnityEngine.Debug.Log("Wlaczenie inputa");
-        // The raycast disabled at the start is not turned back on here.
+        // The raycast disabled at the start is turned back on here together with input.
+        GameScript.Get().raycast.enabled = true;
         Singleton<InputManager>.Instance.ChangeInput(true, true, false);
     }
 
     /// <summary>
     /// Coroutine that closes a repair order. Every check below ends it early with an info window,
-    /// before input is turned off or any reward is given. The raycast, however, stays disabled on
-    /// those early exits.
+    /// before the raycast and input are turned off or any reward is given.
     /// </summary>
     public IEnumerator EndJob(Job job, CarLoader carLoader, int currentOrderIncomeprice, bool currentOrderJobeDone, int currentOrderJobXP) {
-        UnityEngine.Debug.Log("Wylaczenie raycasta");
-        GameScript.Get().raycast.enabled = false;
         UnityEngine.Debug.Log("Sprawdzanie: czy ma wszystkie czesci mechaniczne");
         // Missing mechanical parts or bolts are reported by part ID. The "!" prefix picks the
         // localized part-name key.
@@ -144,6 +142,8 @@ public partial class UIManager : MonoBehaviour {
             Get().ShowInfoWindow("GUI_RearWheelsDiffSize");
             yield break; // przerwanie
         }
+        UnityEngine.Debug.Log("Wylaczenie raycasta");
+        GameScript.Get().raycast.enabled = false;
         UnityEngine.Debug.Log("Wylaczenie inputa");
         Singleton<InputManager>.Instance.ChangeInput(false, false, false);
         Get().Hide("CarInfo");
