@@ -70,7 +70,7 @@ public partial class UIManager : MonoBehaviour
                !GameMode.Get().CompareWithCurrentMode(gameMode.ExamineTools) &&
                !GameMode.Get().CompareWithCurrentMode(gameMode.PhotoMode) &&
                !GameMode.Get().CompareWithCurrentMode(gameMode.Benchmark) &&
-               GameScript.Get().GetMachineOnMouseOverType() != IOSpecialType.RepairTable &&
+               GameScript.Get() != null && GameScript.Get().GetMachineOnMouseOverType() != IOSpecialType.RepairTable &&
                SceneManager.GetActiveScene().name != "Menu" &&
                GameScript.Get().CanExit &&
                GameManager.IsGameReady;
