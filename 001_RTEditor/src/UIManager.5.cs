@@ -830,8 +830,12 @@ public partial class UIManager : MonoBehaviour
 		}
 		if (GameSettings.ConsoleMode)
 		{
-			// A grid manager is added every time this runs.
-			this.inventoryGridManager = inventory.gameObject.AddComponent<UIGridManager>();
+			// A grid manager is added the first time this runs and reused after that.
+			this.inventoryGridManager = inventory.gameObject.GetComponent<UIGridManager>();
+			if (this.inventoryGridManager == null)
+			{
+				this.inventoryGridManager = inventory.gameObject.AddComponent<UIGridManager>();
+			}
 			if (this.inventoryGridManager != null)
 			{
 				this.inventoryGridManager.holdToScroll = true;
@@ -922,7 +926,11 @@ public partial class UIManager : MonoBehaviour
 		}
 		if (GameSettings.ConsoleMode)
 		{
-			this.inventoryGridManager = inventory.gameObject.AddComponent<UIGridManager>();
+			this.inventoryGridManager = inventory.gameObject.GetComponent<UIGridManager>();
+			if (this.inventoryGridManager == null)
+			{
+				this.inventoryGridManager = inventory.gameObject.AddComponent<UIGridManager>();
+			}
 			if (this.inventoryGridManager != null)
 			{
 				this.inventoryGridManager.holdToScroll = true;
