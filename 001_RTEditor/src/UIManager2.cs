@@ -519,10 +519,10 @@ public partial class UIManager : MonoBehaviour
         GameObject t = Instantiate(Resources.Load("UI/NewInventoryGroupItem") as GameObject, _path, false);
         string specialParameters = string.Empty;
         // The tire suffix here also appends the ET, which the single-tire entry does not show.
-        if (group.ItemList.Count == 2 && GameInventory.Get().GetItemProperty(group.ItemList[0].ID).SpecialGroup == (int)SpecialGroup.Tire)
+        if (group.ItemList.Count == 2 && GameInventory.Get().GetItemProperty(group.ItemList[0].ID).SpecialGroup == (int)SpecialGroup.Rim)
         {
             // Tire groups are recognised only when the group has exactly two parts and the first
-            // part is a tire by SpecialGroup; the width and profile come from the second part and
+            // part is a rim by SpecialGroup; the width and profile come from the second part and
             // the size and ET from the first, so both indexes must exist.
             specialParameters = " (" + group.ItemList[1].extraParameters.GetFromKey("Width") + "/" + group.ItemList[1].extraParameters.GetFromKey("Profile") + "R" +
 group.ItemList[0].extraParameters.GetFromKey("Size") + ")";
