@@ -18,7 +18,8 @@ public class UITextTypeWriter : MonoBehaviour
     void OnEnable()
     {
         txt = GetComponent<Text>();
-        story = txt.text;
+        if (story == null)
+            story = txt.text;
         txt.text = "";        
         this.StartCoroutine("PlayText");
     }
