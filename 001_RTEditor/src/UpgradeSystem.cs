@@ -156,12 +156,12 @@ public class UpgradeSystem : Singleton<UpgradeSystem>
 					int index = 0;
 					if (data.unlocked != null)
 					{
-						// The loop runs once per saved upgrade, not per level; levels beyond the
+						// The loop runs once per saved level of this upgrade; levels beyond the
 						// current Unlocked length are skipped.
-						foreach (var unlocked in data.unlocked)
+						foreach (var unlocked in data.unlocked[num])
 						{
 							if (upgrade.Unlocked.Length > index)
-								upgrade.Unlocked[index] = data.unlocked[num][index];
+								upgrade.Unlocked[index] = unlocked;
 							
 							++index;
 						}
