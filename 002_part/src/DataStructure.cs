@@ -17,6 +17,7 @@ public class GroupItem
     {
         GroupName = _GroupName;
         ItemList = _ItemList;
+        GroupSize = Helper.SetGroupSize(_GroupSize);
     }
 
     public GroupItem(GroupItem group)
