@@ -31,6 +31,7 @@ public class GlobalDataWrapper
 
         if (File.Exists (path)) {
             BinaryFormatter bf = new BinaryFormatter();
+            bf.Binder = new SaveDataBinder(typeof(GlobalDataWrapper));
             FileStream file = File.Open(path, FileMode.Open);
 
             // Try reading the file
