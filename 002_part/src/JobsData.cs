@@ -82,6 +82,7 @@ public class JobsData
 
         if (File.Exists (path)) {
             BinaryFormatter bf = new BinaryFormatter();
+            bf.Binder = new SaveDataBinder(typeof(JobsData), typeof(JobWrapper), typeof(JobPartsWrapper));
             FileStream file = File.Open(path, FileMode.Open);
 
             // Try reading the file
