@@ -22,6 +22,7 @@ public class TutorialManagerData
 
         if (File.Exists (path)) {
             BinaryFormatter bf = new BinaryFormatter();
+            bf.Binder = new SaveDataBinder(typeof(TutorialManagerData));
             FileStream file = File.Open(path, FileMode.Open);
 
             // Try reading the file
