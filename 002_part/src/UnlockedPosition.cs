@@ -17,6 +17,7 @@ public class UnlockedPosition
 
         if (File.Exists (path)) {
             BinaryFormatter bf = new BinaryFormatter();
+            bf.Binder = new SaveDataBinder(typeof(UnlockedPosition));
             FileStream file = File.Open(path, FileMode.Open);
 
             // Try reading the file
