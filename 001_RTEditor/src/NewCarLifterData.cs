@@ -28,6 +28,7 @@ public class NewCarLifterData
         if (File.Exists(path))
         {
             BinaryFormatter binaryFormatter = new BinaryFormatter();
+            binaryFormatter.Binder = new SaveDataBinder(typeof(NewCarLifterData));
             FileStream fileStream = File.Open(path, FileMode.Open);
             NewCarLifterData result = (NewCarLifterData)binaryFormatter.Deserialize(fileStream);
             fileStream.Close();

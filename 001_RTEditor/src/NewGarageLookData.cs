@@ -28,6 +28,7 @@ public class NewGarageLookData
         if (File.Exists(path))
         {
             BinaryFormatter binaryFormatter = new BinaryFormatter();
+            binaryFormatter.Binder = new SaveDataBinder(typeof(NewGarageLookData));
             FileStream fileStream = File.Open(path, FileMode.Open);
             NewGarageLookData result = new NewGarageLookData();
             try

@@ -44,6 +44,7 @@ public class NewGlobalDataWrapper
 		if (File.Exists(path))
 		{
 			BinaryFormatter binaryFormatter = new BinaryFormatter();
+			binaryFormatter.Binder = new SaveDataBinder(typeof(NewGlobalDataWrapper));
 			FileStream fileStream = File.Open(path, FileMode.Open);
 			try
 			{

@@ -29,6 +29,7 @@ public class NewGroupInventoryData
         if (File.Exists(path))
         {
             BinaryFormatter binaryFormatter = new BinaryFormatter();
+            binaryFormatter.Binder = new SaveDataBinder(typeof(NewGroupInventoryData), typeof(NewGroupItem), typeof(NewInventoryItem), typeof(NewHash), typeof(PaintType));
             FileStream fileStream = File.Open(path, FileMode.Open);
             NewGroupInventoryData result = (NewGroupInventoryData)binaryFormatter.Deserialize(fileStream);
             fileStream.Close();

@@ -41,6 +41,7 @@ public class NewJobsData
 		if (File.Exists(path))
 		{
 			BinaryFormatter binaryFormatter = new BinaryFormatter();
+			binaryFormatter.Binder = new SaveDataBinder(typeof(NewJobsData), typeof(NewJobWrapper), typeof(NewJobPartsWrapper));
 			FileStream fileStream = File.Open(path, FileMode.Open);
 			newJobsData = (NewJobsData)binaryFormatter.Deserialize(fileStream);
 			fileStream.Close();

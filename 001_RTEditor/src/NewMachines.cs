@@ -39,6 +39,7 @@ public class NewMachines
         if (File.Exists(path))
         {
             BinaryFormatter binaryFormatter = new BinaryFormatter();
+            binaryFormatter.Binder = new SaveDataBinder(typeof(NewMachines), typeof(NewGroupItem), typeof(NewInventoryItem), typeof(NewHash), typeof(PaintType));
             FileStream fileStream = File.Open(path, FileMode.Open);
             NewMachines result = (NewMachines)binaryFormatter.Deserialize(fileStream);
             fileStream.Close();

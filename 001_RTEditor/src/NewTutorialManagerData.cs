@@ -29,6 +29,7 @@ public class NewTutorialManagerData
         if (File.Exists(path))
         {
             BinaryFormatter binaryFormatter = new BinaryFormatter();
+            binaryFormatter.Binder = new SaveDataBinder(typeof(NewTutorialManagerData));
             FileStream fileStream = File.Open(path, FileMode.Open);
             try
             {

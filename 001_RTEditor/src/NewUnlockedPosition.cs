@@ -29,6 +29,7 @@ public class NewUnlockedPosition
         if (File.Exists(path))
         {
             BinaryFormatter binaryFormatter = new BinaryFormatter();
+            binaryFormatter.Binder = new SaveDataBinder(typeof(NewUnlockedPosition));
             FileStream fileStream = File.Open(path, FileMode.Open);
             try
             {

@@ -29,6 +29,7 @@ public class NewUpgradeSystemData
         if (File.Exists(path))
         {
             BinaryFormatter binaryFormatter = new BinaryFormatter();
+            binaryFormatter.Binder = new SaveDataBinder(typeof(NewUpgradeSystemData));
             FileStream fileStream = File.Open(path, FileMode.Open);
             NewUpgradeSystemData result = (NewUpgradeSystemData) binaryFormatter.Deserialize(fileStream);
             fileStream.Close();

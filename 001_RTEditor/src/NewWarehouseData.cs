@@ -35,6 +35,7 @@ public class NewWarehouseData
         if (File.Exists(path))
         {
             BinaryFormatter binaryFormatter = new BinaryFormatter();
+            binaryFormatter.Binder = new SaveDataBinder(typeof(NewWarehouseData), typeof(NewListInventoryItemWrapper), typeof(NewListGroupItemWrapper), typeof(NewGroupItem), typeof(NewInventoryItem), typeof(NewHash), typeof(PaintType));
             FileStream fileStream = File.Open(path, FileMode.Open);
             NewWarehouseData result = (NewWarehouseData)binaryFormatter.Deserialize(fileStream);
             fileStream.Close();

@@ -18,6 +18,7 @@ public class CarLoaderData
 
         if (File.Exists (path)) {
             BinaryFormatter bf = new BinaryFormatter();
+            bf.Binder = new SaveDataBinder(typeof(CarLoaderData));
             FileStream file = File.Open(path, FileMode.Open);
 
             // Try reading the file

@@ -206,6 +206,7 @@ public class CarData
         if (File.Exists(saveFilePath) && !string.IsNullOrEmpty(Helper.ReadAllText(saveFilePath)) && Helper.ReadAllText(saveFilePath) != "-")
         {
             var bf = new BinaryFormatter();
+            bf.Binder = new SaveDataBinder(typeof(CarData));
             FileStream file = File.Open(saveFilePath, FileMode.Open);
             try
             {
@@ -287,6 +288,7 @@ public class JukeboxData
         if (File.Exists(saveFilePath))
         {
             var bf = new BinaryFormatter();
+            bf.Binder = new SaveDataBinder(typeof(JukeboxData));
             FileStream file = File.Open(saveFilePath, FileMode.Open);
             try
             {
@@ -319,6 +321,7 @@ public class GarageLookData
         if (File.Exists(saveFilePath))
         {
             var bf = new BinaryFormatter();
+            bf.Binder = new SaveDataBinder(typeof(GarageLookData));
             FileStream file = File.Open(saveFilePath, FileMode.Open);
             try
             {
@@ -355,6 +358,7 @@ public class InventoryData
         if (File.Exists(saveFilePath))
         {
             BinaryFormatter bf = new BinaryFormatter();
+            bf.Binder = new SaveDataBinder(typeof(InventoryData), typeof(InventoryItem), typeof(Hash), typeof(PaintType));
             FileStream file = File.Open(saveFilePath, FileMode.Open);
             try
             {
@@ -408,6 +412,7 @@ public class WarehouseData
         if (File.Exists(saveFilePath))
         {
             BinaryFormatter bf = new BinaryFormatter();
+            bf.Binder = new SaveDataBinder(typeof(WarehouseData), typeof(ListInventoryItemWrapper), typeof(ListGroupItemWrapper), typeof(GroupItem), typeof(InventoryItem), typeof(Hash), typeof(PaintType));
             FileStream file = File.Open(saveFilePath, FileMode.Open);
             try
             {
@@ -443,6 +448,7 @@ public class GroupInventoryData
         if (File.Exists(saveFilePath))
         {
             BinaryFormatter bf = new BinaryFormatter();
+            bf.Binder = new SaveDataBinder(typeof(GroupInventoryData), typeof(GroupItem), typeof(InventoryItem), typeof(Hash), typeof(PaintType));
             FileStream file = File.Open(saveFilePath, FileMode.Open);
             try
             {
@@ -472,6 +478,7 @@ public class CarLifterData
         if (File.Exists(saveFilePath))
         {
             var bf = new BinaryFormatter();
+            bf.Binder = new SaveDataBinder(typeof(CarLifterData));
             FileStream file = File.Open(saveFilePath, FileMode.Open);
             try
             {

@@ -25,6 +25,7 @@ public class Machines
 
         if (File.Exists (path)) {
             BinaryFormatter bf = new BinaryFormatter();
+            bf.Binder = new SaveDataBinder(typeof(Machines), typeof(GroupItem), typeof(InventoryItem), typeof(Boo.Lang.Hash), typeof(PaintType));
             FileStream file = File.Open(path, FileMode.Open);
 
             // Try reading the file

@@ -19,6 +19,7 @@ public class UpgradeSystemData
 
         if (File.Exists (path)) {
             BinaryFormatter bf = new BinaryFormatter();
+            bf.Binder = new SaveDataBinder(typeof(UpgradeSystemData));
             FileStream file = File.Open(path, FileMode.Open);
 
             // Try reading the file
