@@ -929,7 +929,7 @@ public class AuctionLogic : MonoBehaviour
 
     public void PlayerBid()
     {
-        if (ScreenFader.Get().IsFadedIn())
+        if (ScreenFader.Get().IsFadedIn() || GlobalData.GetPlayerMoney() < currentBid + bidAmount)
         {
             return;
         }
