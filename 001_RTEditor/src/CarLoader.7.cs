@@ -343,7 +343,7 @@ public partial class CarLoader : MonoBehaviour
 		InteractiveObject interactive = part.handle.GetComponent<InteractiveObject>();
 		if (interactive)
 		{
-			interactive.SetLayerRecursively(10);
+			interactive.SetLayerRecursively(part.handle.layer == 13 || part.handle.layer == 14 ? 13 : 10);
 			interactive.ReplaceShader(false);
 		}
 		else
