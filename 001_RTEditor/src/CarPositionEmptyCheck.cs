@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -7,13 +8,26 @@ public class CarPositionEmptyCheck : MonoBehaviour
 {
 	public int objectsInside;
 
+	private readonly HashSet<Collider> collidersInside = new HashSet<Collider>();
+
+	private void FixedUpdate()
+	{
+		objectsInside -= collidersInside.RemoveWhere(c => c == null || !c.enabled || !c.gameObject.activeInHierarchy);
+	}
+
 	private void OnTriggerEnter(Collider other)
 	{
-		objectsInside++;
+		if (collidersInside.Add(other))
+		{
+			objectsInside++;
+		}
 	}
 
 	private void OnTriggerExit(Collider other)
 	{
-		objectsInside--;
+		if (collidersInside.Remove(other))
+		{
+			objectsInside--;
+		}
 	}
 }
