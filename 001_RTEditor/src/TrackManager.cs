@@ -54,8 +54,8 @@ public class TrackManager : MonoBehaviour
 		restarting = true;
 		UIManager.Get().Hide("PauseQuitMenu");
 		Singleton<InputManager>.Instance.CarInputEnable(false);
-		ScreenFader.Get().NormalFadeIn();
-		while (ScreenFader.Get().IsRunning())
+		if (ScreenFader.Get()) ScreenFader.Get().NormalFadeIn();
+		while (ScreenFader.Get() && ScreenFader.Get().IsRunning())
 		{
 			yield return new WaitForEndOfFrame();
 		}
