@@ -381,7 +381,7 @@ public class UIGridManager : MonoBehaviour
         SubstractElementRow();
         // Dereferences the current slot without a null check; this relies on SubstractElementRow
         // only landing on filled slots.
-        while (!elements[CurrentSelectedColumn][CurrentSelectedRow].CanSelect() && !lastElement) {
+        while (!elements[CurrentSelectedColumn][CurrentSelectedRow].CanSelect() && !lastElement && !(CurrentSelectedColumn == lastIndex && CurrentSelectedRow == lastIndex2)) {
             SubstractElementRow();
         }
         if (!elements[CurrentSelectedColumn][CurrentSelectedRow].CanSelect()) {
@@ -425,7 +425,7 @@ public class UIGridManager : MonoBehaviour
         int lastIndex = CurrentSelectedColumn;
         int lastIndex2 = CurrentSelectedRow;
         AddElementRow();
-        while (!elements[CurrentSelectedColumn][CurrentSelectedRow].CanSelect() && !lastElement) {
+        while (!elements[CurrentSelectedColumn][CurrentSelectedRow].CanSelect() && !lastElement && !(CurrentSelectedColumn == lastIndex && CurrentSelectedRow == lastIndex2)) {
             AddElementRow();
         }
         if (!elements[CurrentSelectedColumn][CurrentSelectedRow].CanSelect()) {
@@ -477,7 +477,7 @@ public class UIGridManager : MonoBehaviour
         int lastIndex = CurrentSelectedColumn;
         int lastIndex2 = CurrentSelectedRow;
         SubstractElementColumn();
-        while (!elements[CurrentSelectedColumn][CurrentSelectedRow].CanSelect() && !lastElement) {
+        while (!elements[CurrentSelectedColumn][CurrentSelectedRow].CanSelect() && !lastElement && !(CurrentSelectedColumn == lastIndex && CurrentSelectedRow == lastIndex2)) {
             SubstractElementColumn();
         }
         if (!elements[CurrentSelectedColumn][CurrentSelectedRow].CanSelect()) {
