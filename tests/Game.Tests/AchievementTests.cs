@@ -44,5 +44,7 @@ public class AchievementTests : GameTest
 		Assert.Equal(0, tiers[11].CurrentAmount);
 		AchievementSystem.Get().IncrementStat(StatisticID.stat_moneycollect);
 		Assert.True(tiers[11].CheckIsDone());
+		Assert.True(tiers[9].CheckIsDone());
+		Assert.True(tiers[10].CheckIsDone());
 	}
 }

@@ -27,6 +27,7 @@ public class CarTradeTests : ProfileTest
 		Assert.Equal("", cl.carToLoad);
 		Assert.Null(new NewCarData().Load(0, "#CarLoader1.dat").carToLoad);
 		Assert.Equal(GlobalData.GetPlayerMoney(), new NewGlobalDataWrapper().Load(0).playerMoney);
+		Assert.True(GameScript.Get().raycast.enabled);
 	}
 
 	// The dealer scene with one car for sale; the player has 50000.
@@ -81,6 +82,22 @@ public class CarTradeTests : ProfileTest
 		Buy("ParkingButton");
 		Assert.Equal("car_coupe", new NewCarData().Load(0, "#ParkingLvl1CarLoader1.dat").carToLoad);
 		Assert.False(File.Exists(Profile("#CarLoader1.dat")));
+		Assert.Equal("", cl.carToLoad);
+	}
+
+	[Fact]
+	public void TheGarageButtonWorksAgainForTheNextCarOnceAGaragePlaceIsFree()
+	{
+		CarLoader cl = Dealer();
+		for (int i = 1; i <= GameSettings.MaxCarsAmountInGarage; i++) new NewCarData { carToLoad = "car_coupe" }.Save(0, "#CarLoader" + i + ".dat");
+		Buy("ParkingButton");
+		File.Delete(Profile("#CarLoader1.dat"));
+		SalonManager salon = Object.FindObjectOfType<SalonManager>();
+		salon.StartCoroutine(salon.LoadCar(cl));
+		Player.RunFrames(50);
+		WorkshopScene.PointAt(cl);
+		Buy("GarageButton");
+		Assert.Equal("car_coupe", new NewCarData().Load(0, "#CarLoader1.dat").carToLoad);
 		Assert.Equal("", cl.carToLoad);
 	}
 }

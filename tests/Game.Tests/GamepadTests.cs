@@ -67,6 +67,55 @@ public class GamepadTests : GameTest
 	}
 
 	[Fact]
+	public void PadOnAWrappingGridWithNothingSelectableStaysOnTheCurrentButton()
+	{
+		TrackRig.Managers(typeof(InputManager));
+		Grid(3, 1, 3, true, new System.Collections.Generic.List<int>(), out SelectCarButton[] buttons);
+		foreach (SelectCarButton b in buttons) b.gameObject.SetActive(false);
+		Assert.True(System.Threading.Tasks.Task.Run(() => { Press(KeyCode.D); Press(KeyCode.A); }).Wait(5000));
+		Assert.Equal(0, Selected(buttons));
+	}
+
+	[Fact]
+	public void PadOnAWrappingListWithNothingSelectableStaysOnTheCurrentElement()
+	{
+		TrackRig.Managers(typeof(InputManager));
+		var list = (UIListManager)TrackRig.Add(new GameObject("List"), typeof(UIListManager));
+		var elements = Enumerable.Range(0, 3).Select(i => new GameObject("Element" + i).AddComponent<UIElement>()).ToList<UIElement>();
+		list.SetElements(elements);
+		list.SetEnabled(true);
+		foreach (UIElement e in elements) e.gameObject.SetActive(false);
+		Assert.True(System.Threading.Tasks.Task.Run(() => { Press(KeyCode.S); Press(KeyCode.W); }).Wait(5000));
+		Assert.True(elements[0].IsSelected());
+	}
+
+	[Fact]
+	public void ConsoleOrderWindowKeepsTheItemListPlaceWhenRightIsPressedOnIt()
+	{
+		GameSettings.ConsoleMode = true;
+		try
+		{
+			TrackRig.Managers(typeof(InputManager));
+			var window = new GameObject("CarInfo");
+			window.SetActive(false);
+			TrackRig.Tree(window, "OrderList/TasksList/LayoutGroup");
+			var lists = new[] { (UIListManager)TrackRig.Add(new GameObject("Tasks"), typeof(UIListManager)), (UIListManager)TrackRig.Add(new GameObject("Items"), typeof(UIListManager)) };
+			var items = Enumerable.Range(0, 3).Select(i => new GameObject("Item" + i).AddComponent<UIElement>()).ToList<UIElement>();
+			lists[1].SetElements(items);
+			var info = window.AddComponent<CarInfoWindow>();
+			info.CurrentWindowType = WindowType.CheckOrder;
+			Rig.Set(info, "UiListManagers", lists);
+			window.SetActive(true);
+			Press(KeyCode.D);
+			Press(KeyCode.S);
+			Press(KeyCode.D);
+			Press(KeyCode.S);
+			Assert.Equal(new[] { false, false, true }, items.Select(e => e.IsSelected()));
+		}
+		finally { GameSettings.ConsoleMode = false; }
+	}
+
+	[Fact]
 	public void ConsoleCarSelectRunsTheFirstCarsDriveOnEnter()
 	{
 		GameSettings.ConsoleMode = true;

@@ -108,6 +108,9 @@ public class GarageTests : ProfileTest
 			Directory.CreateSymbolicLink(Path.Combine(data, "StreamingAssets", d), Path.Combine(assets, "StreamingAssets", d));
 		foreach (string song in new[] { "Music0/a", "Music0/b", "Music0/c", "Music1/d" })
 			Song(Path.Combine(data, "StreamingAssets", "Music", song + ".ogg"), 180);
+		// A third, Music2, holds only a file that does not decode.
+		Directory.CreateDirectory(Path.Combine(data, "StreamingAssets", "Music", "Music2"));
+		File.WriteAllText(Path.Combine(data, "StreamingAssets", "Music", "Music2", "e.ogg"), "");
 		Environment.SetEnvironmentVariable("GAME_DATA_PATH", data);
 		try
 		{
@@ -136,6 +139,16 @@ public class GarageTests : ProfileTest
 			Player.Reset();
 			WorkshopScene.Load(0, jukebox);
 			Assert.Equal("d", nowPlaying.text);
+
+			// Choosing the station already playing keeps the next song due when the track ends.
+			Jukebox.Get().ChangeStation(0);
+			Assert.Equal("a", nowPlaying.text);
+			Jukebox.Get().ChangeStation(0);
+			Player.RunFrames(181 * 50);
+			Assert.NotEqual("a", nowPlaying.text);
+			// A song that does not decode leaves the radio without a title.
+			Jukebox.Get().ChangeStation(2);
+			Assert.Equal("", nowPlaying.text);
 		}
 		finally
 		{

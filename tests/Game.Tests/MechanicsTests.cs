@@ -133,7 +133,7 @@ public class MechanicsTests : GameTest
 		Player.RunFrames(100);
 		Assert.False(can.activeSelf);
 		Assert.False(cap.IsUnmounted());
-		// A full sump poured: (int)(-1) * 20.
+		// A full sump poured: (int)(-1 * 20).
 		Assert.Equal(money - 20, GlobalData.GetPlayerMoney());
 		Assert.Equal(gameMode.PartSelect, GameMode.Get().GetCurrentMode());
 
@@ -150,6 +150,21 @@ public class MechanicsTests : GameTest
 		Assert.False(check.activeSelf);
 		Assert.False(dipstick.IsUnmounted());
 		Assert.Equal(gameMode.PartSelect, GameMode.Get().GetCurrentMode());
+
+		// A part-way refill onto oil already in the engine pays for the poured fraction.
+		car.SetOilLevelAndCondition(0.2f, 1f);
+		PointerTests.Aim(cap.GetComponent<BoxCollider>(), new Vector3(2f, 0f, 0f));
+		PointerTests.Click();
+		Player.RunFrames(100);
+		Assert.True(can.activeSelf);
+		money = GlobalData.GetPlayerMoney();
+		Hold("ActionMechanic", true);
+		Player.RunFrames(100);
+		Hold("ActionMechanic", false);
+		float poured = car.GetOilLevel() - 0.2f;
+		InteractionTests.Press("ExitFromMechanic");
+		Player.RunFrames(100);
+		Assert.Equal(money - (int)(poured * 20), GlobalData.GetPlayerMoney());
 	}
 
 	static void Hold(string action, bool held)

@@ -78,6 +78,15 @@ public class OrderTests : GameTest
 	}
 
 	[Fact]
+	public void ANewOrderIsStillMadeWhenEveryCarVersionIsAlreadyOnTheBoard()
+	{
+		Garage();
+		for (int i = 0; i < 5; i++) orders.GenerateNewJob();
+		Assert.True(System.Threading.Tasks.Task.Run(() => orders.GenerateNewJob()).Wait(5000));
+		Assert.Equal(6, GlobalData.Jobs);
+	}
+
+	[Fact]
 	public void DecliningAnOrderRemovesIt()
 	{
 		Garage();
@@ -224,6 +233,23 @@ public class OrderTests : GameTest
 		Assert.Equal(0, GlobalData.GetPlayerMoney());
 		Assert.Same(job, orders.GetJobForCarLoader(0));
 		Assert.Equal(job.carFile, car.carToLoad);
+		Assert.True(GameScript.Get().raycast.enabled);
+	}
+
+	[Fact]
+	public void AStoryOrderTakenAfterASaveAndLoadKeepsItsFactoryColour()
+	{
+		Garage();
+		GlobalData.PlayerLevel = 2;
+		GlobalData.CurrentMissionDone = true;
+		Player.RunFrames(1);
+		Color factory = Board.GetChild(0).GetComponent<OrderItem>().job.carFactoryColor;
+		orders.Save();
+		orders.Load();
+		Player.RunFrames(1);
+		Open(0, "TakeJobButton");
+		Player.RunFrames(200);
+		Assert.Equal(factory, car.GetFactoryColor());
 	}
 
 	[Fact]

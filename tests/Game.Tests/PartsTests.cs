@@ -150,6 +150,60 @@ public class PartsTests : GameTest
 	}
 
 	[Fact]
+	public void ASeatTakenOffInsideTheCarMountsBackOntoTheInteriorLayer()
+	{
+		Garage.Prefabs();
+		// The seat art: an interactive object with its mesh, on the interior layer.
+		GameObject art = (GameObject)Resources.assets["seat_standard"];
+		art.AddComponent<InteractiveObject>();
+		art.AddComponent<MeshRenderer>();
+		art.layer = 13;
+		CarLoader car = Garage.Build();
+		GameMode.Get().SetCurrentMode(gameMode.InteriorDisassemble);
+		Garage.Click("#seatLeft", 1);
+		Player.RunFrames(80);
+		Assert.True(car.IsPartUnmounted("seatLeft"));
+		Assert.Equal(14, car.GetCarPart("seatLeft").handle.layer);
+
+		GameMode.Get().SetCurrentMode(gameMode.InteriorAssemble);
+		Garage.Click("#seatLeft", 1);
+		Player.RunFrames(2);
+		Singleton<InputManager>.Instance.ChangeInput(true, true, true);
+		InteractionTests.Press("UIEnter");
+		Player.RunFrames(80);
+		Assert.False(car.IsPartUnmounted("seatLeft"));
+		Assert.Equal(13, car.GetCarPart("seatLeft").handle.layer);
+	}
+
+	[Fact]
+	public void TheWheelMountMenuListsOnlyWheelsOfARimSizeTheCarTakes()
+	{
+		Garage.Prefabs();
+		((GameObject)Resources.assets["rim_17"]).AddComponent<InteractiveObject>().type = "#wheel";
+		CarLoader car = Garage.Build();
+		// Two balanced wheels: a 17" one and a 15" one, below the car's smallest rim.
+		foreach (int size in new[] { 17, 15 })
+		{
+			NewInventoryItem rim = new NewInventoryItem("rim_17", 1f, true), tire = new NewInventoryItem("tire_standard", 1f, true);
+			rim.extraParameters.Add("IsBalanced", true);
+			tire.extraParameters.Add("Width", 205);
+			tire.extraParameters.Add("Size", size);
+			tire.extraParameters.Add("Profile", 60);
+			GroupInventory.Get().Add("rim_17", new System.Collections.Generic.List<NewInventoryItem> { rim, tire }, Vector3.one);
+		}
+		// In the group mount mode the pointer clicks on the front left wheel.
+		InteractiveObject wheel = car.GetWheelFLHandle().GetComponent<InteractiveObject>();
+		Garage.Script.SetIOMouseOver(wheel.gameObject, wheel.type, wheel);
+		GameMode.Get().SetCurrentMode(gameMode.GroupMount);
+		GameManager.Get().SetMountGroup(wheel);
+		GameManager.Get().ActionMountGroup(wheel);
+		Player.RunFrames(2);
+		Assert.True(UIManager.Get().IsActive("NewChooseItemsMenu"));
+		Transform listed = UIManager.Get().transform.Find("ItemsToChoose/SmallItems/Scroll View/Viewport/Content").Cast<Transform>().Single();
+		Assert.Equal(17, ((NewGroupItem)listed.GetComponent<ButtonAction>().Get().GetFromKey("Item")).ItemList[1].extraParameters.GetFromKey("Size"));
+	}
+
+	[Fact]
 	public void AClickOpensTheHoodButNotADoorWhileTheCarIsOnALifter()
 	{
 		CarLoader car = Garage.Build();

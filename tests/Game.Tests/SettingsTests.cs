@@ -255,6 +255,15 @@ public class SettingsTests : GameTest, System.IDisposable
 	}
 
 	[Fact]
+	public void BootWithTheCustomPresetAndNoStoredShadowDistanceUsesThirtyAndReachesTheMenu()
+	{
+		PlayerPrefs.SetInt("_quality", 4);
+		Player.Boot();
+		Assert.Equal("Menu", Player.Run(Player.FrameCap));
+		Assert.Equal(30f, QualitySettings.shadowDistance);
+	}
+
+	[Fact]
 	public void GameSettingsSaveWritesUnitsAndSensitivity()
 	{
 		GameSettings.MetricUnits = true;

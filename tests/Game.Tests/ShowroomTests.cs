@@ -110,4 +110,19 @@ public class ShowroomTests : GameTest
 		Player.RunFrames(5);
 		Assert.False(carLoader.IsBodyHidden());
 	}
+
+	[Fact]
+	public void ClosingThePaintMenuWithTheColourButtonGivesThePanelButtonsBackTheirInput()
+	{
+		ShowroomController showroom = Showroom(out CarLoader carLoader);
+		CarList().GetChild(0).GetComponent<ButtonAction>().SimulateClick();
+		Player.RunFrames(100);
+		// The paint menu as opening it leaves it (its paint controls are engine art).
+		Rig.Get<GameObject>(showroom, "carPaitMenu").SetActive(true);
+
+		Rig.Get<Button>(showroom, "ButtonChangeColor").GetComponent<ButtonAction>().SimulateClick();
+
+		Assert.False(Rig.Get<GameObject>(showroom, "carPaitMenu").activeSelf);
+		Assert.True(Rig.Get<bool>(GameObject.Find("Canvas/ShowroomPanel/Buttons").GetComponent<UIListManager>(), "isEnabled"));
+	}
 }

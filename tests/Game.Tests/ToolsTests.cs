@@ -317,6 +317,60 @@ public class ToolsTests : GameTest, System.IDisposable
 	}
 
 	[Fact]
+	public void ThumbnailBatchPassesCarsWithoutAThumbFolderAndRendersTheCoupesBodyParts()
+	{
+		string cars = ThumbnailAssets(System.IO.Path.Combine(SaveDir, "Assets"));
+		try
+		{
+			PlayerPrefs.SetString("CarToGenerateThumbnails", "All");
+			UnityEngine.SceneManagement.SceneManager.LoadScene("Thumbnails");
+			Assert.True(Player.RunUntilSceneLoaded("Thumbnails"));
+			Singleton<CarBundleLoader>.Instance.ToString();
+			MainCamera();
+			GenerateGallery.CanGenerateForCar = true;
+			new GameObject("Gallery").AddComponent<GenerateGallery>();
+
+			Player.RunFrames(500);
+			Assert.Equal(12, System.IO.Directory.GetFiles(System.IO.Path.Combine(cars, "PartThumb")).Length);
+		}
+		finally
+		{
+			GenerateGallery.CanGenerateForCar = false;
+			System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", null);
+		}
+	}
+
+	[Fact]
+	public void CarThumbnailBatchPassesCarsWithoutAThumbFolderAndShootsTheCoupe()
+	{
+		string cars = ThumbnailAssets(System.IO.Path.Combine(SaveDir, "Assets"));
+		try
+		{
+			PlayerPrefs.SetString("CarToGenerateThumbnails", "All");
+			UnityEngine.SceneManagement.SceneManager.LoadScene("ThumbnailsCar");
+			Assert.True(Player.RunUntilSceneLoaded("ThumbnailsCar"));
+			Rig.Basics();
+			Rig.CarArt();
+			new GameObject("GameInventory").AddComponent<GameInventory>();
+			Singleton<CarBundleLoader>.Instance.ToString();
+			MainCamera();
+			GenerateGallery.CanGenerateForCar = true;
+			var go = new GameObject("Gallery");
+			go.SetActive(false);
+			Rig.Set(go.AddComponent<GenerateGallery>(), "carLoader", new GameObject("CarLoader").AddComponent<CarLoader>());
+			go.SetActive(true);
+
+			Assert.True(Player.RunUntilSceneLoaded("Car_Editor", 500));
+			Assert.True(System.IO.File.Exists(System.IO.Path.Combine(cars, "PartThumb", "car_coupe-car_coupe.png")));
+		}
+		finally
+		{
+			GenerateGallery.CanGenerateForCar = false;
+			System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", null);
+		}
+	}
+
+	[Fact]
 	public void PartThumbnailsGoToInventoryTextures()
 	{
 		string root = System.IO.Path.Combine(SaveDir, "Assets");

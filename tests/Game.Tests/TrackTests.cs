@@ -387,6 +387,25 @@ public class TrackTests : GameTest
 		Assert.Equal(new[] { "Back to the garage", "Restart" }, PauseButtons());
 	}
 
+	[Fact]
+	public void DragStripWithoutAScreenFaderStagesTheLightsAndStagesThemAgainAfterARestart()
+	{
+		var manager = TrackRig.Drive<SpeedTrackManager>(SceneType.DragStrip);
+		UnityEngine.Object.Destroy(ScreenFader.Get().gameObject);
+		var lights = new GameObject("StartLights").AddComponent<StartLights>();
+		GameObject[] bulbs = Enumerable.Range(0, 5).Select(i => new GameObject(((StartLightType)i).ToString())).ToArray();
+		foreach (GameObject b in bulbs) b.SetActive(false);
+		Rig.Set(lights, "lights", bulbs);
+		Rig.Set(manager, "startLights", lights);
+		Player.RunFrames(200);
+		Assert.True(bulbs[(int)StartLightType.Stage].activeSelf);
+		UIManager.Get().Show("PauseQuitMenu");
+		TrackRig.Accept(UIManager.Get().transform.Find("PauseQuitMenu/Content/Buttons").GetChild(1));
+		Assert.False(bulbs[(int)StartLightType.Stage].activeSelf);
+		Player.RunFrames(200);
+		Assert.True(bulbs[(int)StartLightType.Stage].activeSelf);
+	}
+
 	// A workshop item's install folder with its upload_config.txt.
 	string Package(string name, string config)
 	{
@@ -413,6 +432,35 @@ public class TrackTests : GameTest
 		TrackRig.Accept(content.GetChild(0));
 		Assert.Equal("Custom_track", Player.Run(300));
 		Assert.Equal(track, GlobalData.CustomTrackPathToFolder);
+	}
+
+	[Fact]
+	public void ConsoleCustomTrackListPutsTheTrackPastTheGridsRowsInItsLastRowAndPicksItByPad()
+	{
+		GameSettings.ConsoleMode = true;
+		try
+		{
+			TrackRig.Managers(typeof(InputManager));
+			TrackRig.SelectButton();
+			var workshop = new GameObject("WorkShopTest").AddComponent<WorkShopTest>();
+			workshop.itemsPaths.Add(Package("hill", "package_name=Hill Climb\ntype_track=Race\n"));
+			string track = Package("moon", "package_name=Moon\ntype_track=Free\n");
+			workshop.itemsPaths.Add(track);
+			var window = new GameObject("TrackSelectAskWindow");
+			((UIGridManager)TrackRig.Add(window, typeof(UIGridManager))).SetGridSize(1, 1);
+			TrackRig.Tree(window, "Scroll View/Viewport/Content");
+			((TrackSelectAskWindow)TrackRig.Add(window, typeof(TrackSelectAskWindow))).Prepare(SceneType.CustomTrack);
+			foreach (KeyCode key in new[] { KeyCode.S, KeyCode.Return })
+			{
+				Input.SetKey(key, true);
+				Player.RunFrames(1);
+				Input.SetKey(key, false);
+				Player.RunFrames(1);
+			}
+			Assert.Equal("Custom_track", Player.Run(300));
+			Assert.Equal(track, GlobalData.CustomTrackPathToFolder);
+		}
+		finally { GameSettings.ConsoleMode = false; }
 	}
 
 	[Fact]

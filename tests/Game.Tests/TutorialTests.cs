@@ -48,6 +48,8 @@ public class TutorialTests : GameTest, System.IDisposable
 		Assert.True(UIManager.Get().IsActive("TutorialWindow"));
 		Assert.Equal("Welcome to the garage", window.transform.Find("TutorialTitle").GetComponent<Text>().text);
 		Assert.True(GameSettings.gfx_noVideo);
+		Assert.False(window.transform.Find("VideoImage").gameObject.activeSelf);
+		Assert.True(window.transform.Find("VideoBackground").gameObject.activeSelf);
 
 		Assert.True(tutorials.Save());
 		Assert.True(File.Exists(Path.Combine(SaveDir, "profile0", "tutorial.dat")));

@@ -59,6 +59,19 @@ public class UpgradeTests : GarageTest
 	}
 
 	[Fact]
+	public void AnOlderSaveWithFewerUpgradesOrLevelsRestoresEveryLevelItHolds()
+	{
+		// An older version's save: fix had one level, and fewer upgrades than parking has levels.
+		var old = new NewUpgradeSystemData { id = new System.Collections.Generic.List<string> { "fix", "parking_upgrade" } };
+		old.unlocked = new System.Collections.Generic.List<bool[]> { new[] { true }, new[] { true, true, true } };
+		old.Save(ProfileManager.Get().GetSelectedProfile());
+		Upgrades.LoadSave();
+		Assert.True(Upgrades.IsUnlocked("fix", 0));
+		Assert.False(Upgrades.IsUnlocked("fix", 1));
+		Assert.True(Upgrades.IsUnlocked("parking_upgrade", 2));
+	}
+
+	[Fact]
 	public void ResettingCosts1000APointAndKeepsTheGarage()
 	{
 		Singleton<TutorialManager>.Instance.CompleteAllTutorials();

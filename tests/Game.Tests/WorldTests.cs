@@ -480,6 +480,21 @@ public class WorldTests : GameTest
 	}
 
 	[Fact]
+	public void RaiseIsOfferedOnlyWhenTheMoneyCoversTheRaisedBid()
+	{
+		AuctionRoom(0);
+		int start = int.Parse(Panel("TextStartBid").GetComponent<Text>().text.Replace(" $", ""));
+		int step = int.Parse(new string(Panel("ButtonRaise/Text").GetComponent<Text>().text.Where(char.IsDigit).ToArray()));
+		World.Money(start + step - 1);
+		Press("ButtonStartAuction");
+		Player.RunFrames(1);
+		Assert.False(Panel("ButtonRaise").GetComponent<ButtonAction>().interactable);
+		World.Money(start + step);
+		Player.RunFrames(1);
+		Assert.True(Panel("ButtonRaise").GetComponent<ButtonAction>().interactable);
+	}
+
+	[Fact]
 	public void TheLastCarCannotBeSkippedAndQuitGoesHome()
 	{
 		AuctionRoom(0);
