@@ -315,50 +315,50 @@ public class AskWindowBehaviour : MonoBehaviour
 			// Defaults used when a field is missing: amount 1, size 12, width 135, profile 20, ET
 			// 0.
 			int num = 1;
-			int num2 = 12;
-			int num3 = 135;
-			int num4 = 20;
-			float num5 = 0f;
+			int size = 12;
+			int width = 135;
+			int profile = 20;
+			float et = 0f;
 			if (hashtable.ContainsKey("Amount"))
 			{
 				num = Convert.ToInt32(hashtable.GetFromKey("Amount"));
 			}
 			if (hashtable.ContainsKey("Size"))
 			{
-				num2 = Convert.ToInt32(hashtable.GetFromKey("Size"));
+				size = Convert.ToInt32(hashtable.GetFromKey("Size"));
 			}
 			if (hashtable.ContainsKey("Width"))
 			{
-				num3 = Convert.ToInt32(hashtable.GetFromKey("Width"));
+				width = Convert.ToInt32(hashtable.GetFromKey("Width"));
 			}
 			if (hashtable.ContainsKey("Profile"))
 			{
-				num4 = Convert.ToInt32(hashtable.GetFromKey("Profile"));
+				profile = Convert.ToInt32(hashtable.GetFromKey("Profile"));
 			}
 			if (hashtable.ContainsKey("ET"))
 			{
-				num5 = Convert.ToInt32(hashtable.GetFromKey("ET"));
+				et = Convert.ToInt32(hashtable.GetFromKey("ET"));
 			}
 			int specialGroup = GameInventory.Get().GetItemProperty((string)hashtable.GetFromKey("PartName")).SpecialGroup;
-			int num6;
+			int totalPrice;
 			// Group 6 is priced as tyres from width, profile and size, and group 7 as rims from
 			// size and ET. Other items use price times shop_discount, floored, times amount: for
 			// example price 100, discount 0.9, amount 3 gives 90 * 3 = 270.
 			if (specialGroup == 6)
 			{
-				num6 = Helper.GetTirePrice((string)hashtable.GetFromKey("PartName"), num3, num4, num2) * num;
+				totalPrice = Helper.GetTirePrice((string)hashtable.GetFromKey("PartName"), width, profile, size) * num;
 			}
 			else if (specialGroup == 7)
 			{
-				num6 = Helper.GetRimPrice((string)hashtable.GetFromKey("PartName"), num2, (int)num5) * num;
+				totalPrice = Helper.GetRimPrice((string)hashtable.GetFromKey("PartName"), size, (int)et) * num;
 			}
 			else
 			{
-				num6 = (int)Mathf.Floor(GameInventory.Get().GetItemProperty((string)hashtable.GetFromKey("PartName")).Price * Singleton<UpgradeSystem>.Instance.GetUpgradeValue("shop_discount")) * num;
+				totalPrice = (int)Mathf.Floor(GameInventory.Get().GetItemProperty((string)hashtable.GetFromKey("PartName")).Price * Singleton<UpgradeSystem>.Instance.GetUpgradeValue("shop_discount")) * num;
 			}
 			// Only a balance strictly below the total blocks the purchase; exactly enough money is
 			// accepted.
-			if (GlobalData.GetPlayerMoney() < num6)
+			if (GlobalData.GetPlayerMoney() < totalPrice)
 			{
 				base.transform.Find("TextNotEnoughtMoney").gameObject.SetActive(true);
 				return;

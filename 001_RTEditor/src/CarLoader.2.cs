@@ -184,10 +184,10 @@ public partial class CarLoader : MonoBehaviour
 			transform = carPart2.handle.transform.Find("cover_headlight_right");
 			if ((bool)transform)
 			{
-				MeshCollider component2 = transform.GetComponent<MeshCollider>();
-				if ((bool)component2)
+				MeshCollider rightCoverCollider = transform.GetComponent<MeshCollider>();
+				if ((bool)rightCoverCollider)
 				{
-					UnityEngine.Object.Destroy(component2);
+					UnityEngine.Object.Destroy(rightCoverCollider);
 				}
 			}
 		}
@@ -221,8 +221,8 @@ public partial class CarLoader : MonoBehaviour
 				continue;
 			}
 			string[] array = @string.Split(',').Select((string p) => p.Trim()).ToArray();
-			string[] array2 = array;
-			foreach (string text in array2)
+			string[] unmountWithNames = array;
+			foreach (string text in unmountWithNames)
 			{
 				Transform transform = model.transform.Find(text);
 				if (!transform)
@@ -261,8 +261,8 @@ public partial class CarLoader : MonoBehaviour
 			if (!string.IsNullOrEmpty(@string))
 			{
 				string[] array = @string.Split(',').Select((string p) => p.Trim()).ToArray();
-				string[] array2 = array;
-				foreach (string text in array2)
+				string[] blockedByNames = array;
+				foreach (string text in blockedByNames)
 				{
 					if ((bool)carPart.handle.GetComponent<InteractiveObject>())
 					{

@@ -13,22 +13,22 @@ public class FPSDisplay : MonoBehaviour
 	private void OnGUI()
 	{
 		int num = Screen.width;
-		int num2 = Screen.height;
+		int screenHeight = Screen.height;
 		GUIStyle val = new GUIStyle();
 		// Height is 2% of the screen height, using integer division. For example, 1080 gives 21
 		// px.
-		Rect val2 = new Rect(0f, 0f, (float)num, (float)(num2 * 2 / 100));
+		Rect val2 = new Rect(0f, 0f, (float)num, (float)(screenHeight * 2 / 100));
 		val.alignment = TextAnchor.UpperLeft;
-		val.fontSize = num2 * 2 / 100;
+		val.fontSize = screenHeight * 2 / 100;
 		val.normal.textColor = new Color(1f, 1f, 1f, 1f);
-		float num3 = deltaTime * 1000f;
-		float num4 = 1f / deltaTime;
+		float frameTimeMs = deltaTime * 1000f;
+		float fps = 1f / deltaTime;
 		// Below 10 fps is red, below 30 is yellow, and anything else is green.
-		if (num4 < 10f)
+		if (fps < 10f)
 		{
 			val.normal.textColor = Color.red;
 		}
-		else if (num4 < 30f)
+		else if (fps < 30f)
 		{
 			val.normal.textColor = Color.yellow;
 		}
@@ -36,7 +36,7 @@ public class FPSDisplay : MonoBehaviour
 		{
 			val.normal.textColor = Color.green;
 		}
-		string text = $"{num3:0.0} ms ({num4:0.} fps)";
+		string text = $"{frameTimeMs:0.0} ms ({fps:0.} fps)";
 		GUI.Label(val2, text, val);
 	}
 }

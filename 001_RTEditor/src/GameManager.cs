@@ -1476,8 +1476,8 @@ public class GameManager : MonoBehaviour
 		if (GameSettings.UnrealisticWheelsSizes)
 		{
 			Vector2 vector = new Vector2(135f, 520f);
-			Vector2 vector2 = new Vector2(20f, 90f);
-			return new Vector4(vector.x, vector.y, vector2.x, vector2.y);
+			Vector2 fixedProfileRange = new Vector2(20f, 90f);
+			return new Vector4(vector.x, vector.y, fixedProfileRange.x, fixedProfileRange.y);
 		}
 		// Sizes outside 12–25 are clamped, so a size of 30 reads the row for 25.
 		size = Mathf.Clamp(size, 12, 25);

@@ -655,10 +655,10 @@ public static class GlobalData
 					string text = Application.persistentDataPath + "/../Car Mechanic Simulator 2018 Backup/profile" + ProfileManager.Get().createProfileFor + "backup/lastSave.txt";
 					if (File.Exists(text))
 					{
-						string text2 = Helper.ReadAllText(text);
-						if (!string.IsNullOrEmpty(text2) && text2 != "-")
+						string lastBackupLabel = Helper.ReadAllText(text);
+						if (!string.IsNullOrEmpty(lastBackupLabel) && lastBackupLabel != "-")
 						{
-							return new string[1] { text2 };
+							return new string[1] { lastBackupLabel };
 						}
 						return new string[1] { "-" };
 					}
@@ -741,21 +741,21 @@ public static class GlobalData
 				case 21:
 				{
 					// Builds "10 %" to "250 %". The steering list below stops at "200 %".
-					string[] array2 = new string[25];
-					for (int l = 1; l < array2.Length + 1; l++)
+					string[] mouseSensitivityOptions = new string[25];
+					for (int l = 1; l < mouseSensitivityOptions.Length + 1; l++)
 					{
-						array2[l - 1] = l * 10 + " %";
+						mouseSensitivityOptions[l - 1] = l * 10 + " %";
 					}
-					return array2;
+					return mouseSensitivityOptions;
 				}
 				case 22:
 				{
-					string[] array3 = new string[20];
-					for (int k = 1; k < array3.Length + 1; k++)
+					string[] steeringSensitivityOptions = new string[20];
+					for (int k = 1; k < steeringSensitivityOptions.Length + 1; k++)
 					{
-						array3[k - 1] = k * 10 + " %";
+						steeringSensitivityOptions[k - 1] = k * 10 + " %";
 					}
-					return array3;
+					return steeringSensitivityOptions;
 				}
 				case 23:
 					// For the two-sided axes, slot [0] is the positive binding and [1] the

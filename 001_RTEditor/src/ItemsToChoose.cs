@@ -345,17 +345,17 @@ public class ItemsToChoose : MonoBehaviour
 			// step can read it without the preview hash.
 			GameManager.Get().SelectedItemToMount = hash.GetFromKey("Item") as NewInventoryItem;
 		}
-		string text2 = string.Empty;
+		string itemName = string.Empty;
 		Sprite sprite = new Sprite();
 		if (newInventoryItem.extraParameters.ContainsKey("LPName"))
 		{
-			string text3 = newInventoryItem.extraParameters.GetFromKey("LPName") as string;
+			string plateName = newInventoryItem.extraParameters.GetFromKey("LPName") as string;
 			// Anything from the first "[" on is dropped from the plate name shown.
-			if (text3.Contains("["))
+			if (plateName.Contains("["))
 			{
-				text3 = text3.Substring(0, text3.IndexOf("["));
+				plateName = plateName.Substring(0, plateName.IndexOf("["));
 			}
-			text2 = Localization.Instance.Get("GUI_LicensePlate") + " " + text3 + (string.IsNullOrEmpty((string)newInventoryItem.extraParameters.GetFromKey("CustomLPN")) ? string.Empty : ("\n" + newInventoryItem.extraParameters.GetFromKey("CustomLPN")));
+			itemName = Localization.Instance.Get("GUI_LicensePlate") + " " + plateName + (string.IsNullOrEmpty((string)newInventoryItem.extraParameters.GetFromKey("CustomLPN")) ? string.Empty : ("\n" + newInventoryItem.extraParameters.GetFromKey("CustomLPN")));
 			Texture2D texture2D = GameInventory.Get().GetLicensePlateTexture(newInventoryItem.extraParameters.GetFromKey("LPName") as string) as Texture2D;
 			if (texture2D != null)
 			{
@@ -367,15 +367,15 @@ public class ItemsToChoose : MonoBehaviour
 		}
 		else
 		{
-			text2 = GameInventory.Get().GetItemLocalizeName(newInventoryItem.ID);
+			itemName = GameInventory.Get().GetItemLocalizeName(newInventoryItem.ID);
 			sprite = GameInventory.Get().GetThumb(newInventoryItem.ID);
 			preview.transform.Find("InventoryItem").GetComponentInChildren<AspectRatioFitter>().aspectRatio = 1f;
 		}
 		UIManager.Get().SetActiveButton(preview.GetComponent<Button>());
 		preview.GetComponent<ButtonAction>().Get().Add("Item", newInventoryItem);
 		preview.transform.Find("InventoryItem").GetComponent<Image>().sprite = sprite;
-		// text2 is passed through the localized-name lookup a second time before display.
-		preview.transform.Find("Text").GetComponent<Text>().text = GameInventory.Get().GetItemLocalizeName(text2);
+		// itemName is passed through the localized-name lookup a second time before display.
+		preview.transform.Find("Text").GetComponent<Text>().text = GameInventory.Get().GetItemLocalizeName(itemName);
 		preview.transform.Find("Condition").GetComponent<Image>().fillAmount = newInventoryItem.Condition;
 		preview.transform.Find("Color").GetComponent<Image>().color = newInventoryItem.GetItemColor();
 		preview.transform.Find("Condition").GetComponent<Image>().color = Helper.ConditionToColor(newInventoryItem.Condition);
@@ -400,21 +400,21 @@ public class ItemsToChoose : MonoBehaviour
 			empty = " (" + newInventoryItem.extraParameters.GetFromKey("Size") + "\")";
 			if (newInventoryItem.extraParameters.ContainsKey("ET"))
 			{
-				string text4 = empty;
-				empty = text4 + " " + Localization.Instance.Get("GUI_ShopET") + ":" + newInventoryItem.extraParameters.GetFromKey("ET");
+				string suffix = empty;
+				empty = suffix + " " + Localization.Instance.Get("GUI_ShopET") + ":" + newInventoryItem.extraParameters.GetFromKey("ET");
 			}
 		}
 		else if (specialGroup == 15)
 		{
 			if (newInventoryItem.extraParameters.ContainsKey("gearRatio"))
 			{
-				string text4 = empty;
-				empty = text4 + " (" + ((float[])newInventoryItem.extraParameters.GetFromKey("gearRatio")).Length + ")";
+				string suffix = empty;
+				empty = suffix + " (" + ((float[])newInventoryItem.extraParameters.GetFromKey("gearRatio")).Length + ")";
 			}
 			else
 			{
-				string text4 = empty;
-				empty = text4 + " (" + GameInventory.Get().GetGearboxesRatio(newInventoryItem.ID).Length + ")";
+				string suffix = empty;
+				empty = suffix + " (" + GameInventory.Get().GetGearboxesRatio(newInventoryItem.ID).Length + ")";
 			}
 		}
 		// The engine helper is built only for group 11; the engine menu branch below relies on it

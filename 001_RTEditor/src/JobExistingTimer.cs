@@ -31,15 +31,15 @@ public class JobExistingTimer : MonoBehaviour
 			}
 			if (base.gameObject.activeSelf)
 			{
-				int num2 = (int)(num / 60f);
-				int num3 = (int)(num - (float)(num2 * 60));
+				int minutesLeft = (int)(num / 60f);
+				int secondsLeft = (int)(num - (float)(minutesLeft * 60));
 				// Checked again because the object can be destroyed while the text is being
 				// prepared.
 				if (isDestroyed)
 				{
 					yield break;
 				}
-				timerText.text = $"{num2:00} : {num3:00}";
+				timerText.text = $"{minutesLeft:00} : {secondsLeft:00}";
 			}
 			yield return new WaitForSeconds(1f);
 			num--;

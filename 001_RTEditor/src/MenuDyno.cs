@@ -139,11 +139,11 @@ public class MenuDyno : MonoBehaviour
 		// Percentages relative to stock: 110 tuned against 100 stock gives 110, shown as +10.00%.
 		// A stock maximum of zero yields infinity or NaN.
 		float num = carEngineHelper.GetMaxPower() * 100f / carEngineHelper2.GetMaxPower();
-		float num2 = 0f - (100f - num);
-		float num3 = carEngineHelper.GetMaxTorque() * 100f / carEngineHelper2.GetMaxTorque();
-		float num4 = 0f - (100f - num3);
+		float powerDiff = 0f - (100f - num);
+		float torquePercent = carEngineHelper.GetMaxTorque() * 100f / carEngineHelper2.GetMaxTorque();
+		float torqueDiff = 0f - (100f - torquePercent);
 		// Green for zero or gain, red for loss; power on the first line, torque on the second.
-		base.transform.Find("Dyno/ValueDiffVal").GetComponent<Text>().text = ((num2 >= 0f) ? "<color=#9DFF00>" : "<color=#ff0000>") + string.Empty + num2.ToString("F2") + "%\n</color>" + ((num4 >= 0f) ? "<color=#9DFF00>" : "<color=#ff0000>") + string.Empty + num4.ToString("F2") + "%</color>";
+		base.transform.Find("Dyno/ValueDiffVal").GetComponent<Text>().text = ((powerDiff >= 0f) ? "<color=#9DFF00>" : "<color=#ff0000>") + string.Empty + powerDiff.ToString("F2") + "%\n</color>" + ((torqueDiff >= 0f) ? "<color=#9DFF00>" : "<color=#ff0000>") + string.Empty + torqueDiff.ToString("F2") + "%</color>";
 	}
 
 	public void DynoButton()

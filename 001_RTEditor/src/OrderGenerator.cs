@@ -39,35 +39,35 @@ public class OrderGenerator : MonoBehaviour
 		int num = 6;
 		// The XP target below depends on how many open orders the player can already take. Under 6
 		// such orders, the new one is at the player's current XP.
-		int num2 = CheckHowMuchJobsForMyXP();
+		int takeableJobCount = CheckHowMuchJobsForMyXP();
 		bool[] array = new bool[6];
 		List<string[]> list = new List<string[]>();
-		int num8 = 0;
+		int maxSubtypesPerCategory = 0;
 		GlobalData.AddJob(1);
-		int num4;
+		int targetXp;
 		// With 6 or more takeable orders, the new order needs more XP: +3000 if some orders are
 		// already above the player's XP, otherwise +1500. For example, at 2000 XP with none above,
 		// the target is 3500.
-		if (num2 < num)
+		if (takeableJobCount < num)
 		{
-			num4 = GlobalData.GetPlayerExp();
+			targetXp = GlobalData.GetPlayerExp();
 		}
 		else if (CheckHowMuchJobsOverMyXP() > 0)
 		{
-			num4 = GlobalData.GetPlayerExp() + 3000;
+			targetXp = GlobalData.GetPlayerExp() + 3000;
 		}
 		else
 		{
-			num4 = GlobalData.GetPlayerExp() + 1500;
+			targetXp = GlobalData.GetPlayerExp() + 1500;
 		}
 		// The orders file is read again on every call. Sections are named by level number, and
 		// every level up to the player's adds its categories and subtype pairs, so higher levels
 		// keep the pools of lower ones.
 		INIUnity iNIUnity = INIFile.ReadTextAssets(ordersData).ToINIUnity();
-		List<CarsIdWithConfig> list2 = new List<CarsIdWithConfig>();
-		List<string> list3 = new List<string>();
-		List<string[]> list4 = new List<string[]>();
-		list2 = CarBundleLoader.Instance.GetCarsForLevel(GlobalData.GetPlayerLevel());
+		List<CarsIdWithConfig> carsForLevel = new List<CarsIdWithConfig>();
+		List<string> availableCategories = new List<string>();
+		List<string[]> availableSubtypes = new List<string[]>();
+		carsForLevel = CarBundleLoader.Instance.GetCarsForLevel(GlobalData.GetPlayerLevel());
 		for (int i = 1; i <= GlobalData.GetPlayerLevel(); i++)
 		{
 			// This value is overwritten by the next line before it is used; the car pool comes
@@ -76,10 +76,10 @@ public class OrderGenerator : MonoBehaviour
 			text = iNIUnity.GetString(i.ToString(), "AviableCategorysOnLevel");
 			if (!string.IsNullOrEmpty(text))
 			{
-				string[] array2 = text.Split(","[0]);
-				foreach (string item in array2)
+				string[] levelCategories = text.Split(","[0]);
+				foreach (string item in levelCategories)
 				{
-					list3.Add(item);
+					availableCategories.Add(item);
 				}
 			}
 			text = iNIUnity.GetString(i.ToString(), "AviableSubtypesOnLevel");
@@ -87,10 +87,10 @@ public class OrderGenerator : MonoBehaviour
 			{
 				// Subtypes are stored as flat "type,subtype" pairs, so the entries are read two at
 				// a time. An odd count leaves the last index past the end.
-				string[] array3 = text.Split(","[0]);
-				for (int j = 0; j < array3.Length; j += 2)
+				string[] levelSubtypes = text.Split(","[0]);
+				for (int j = 0; j < levelSubtypes.Length; j += 2)
 				{
-					list4.Add(new string[2] { array3[j], array3[j + 1] });
+					availableSubtypes.Add(new string[2] { levelSubtypes[j], levelSubtypes[j + 1] });
 				}
 			}
 		}
@@ -100,152 +100,152 @@ public class OrderGenerator : MonoBehaviour
 		// this level is already on the board, the first pick is kept.
 		do
 		{
-			int index = UnityEngine.Random.Range(0, list2.Count);
-			carID = list2[index].CarID;
-			ConfigVersion = list2[index].ConfigVersion;
+			int index = UnityEngine.Random.Range(0, carsForLevel.Count);
+			carID = carsForLevel[index].CarID;
+			ConfigVersion = carsForLevel[index].ConfigVersion;
 		}
-		while (IsCarInPreGeneratedJobs(carID, ConfigVersion) && list2.Exists((CarsIdWithConfig x) => !IsCarInPreGeneratedJobs(x.CarID, x.ConfigVersion)));
+		while (IsCarInPreGeneratedJobs(carID, ConfigVersion) && carsForLevel.Exists((CarsIdWithConfig x) => !IsCarInPreGeneratedJobs(x.CarID, x.ConfigVersion)));
 		// Hue is drawn from 0 to 256, saturation from 0.1 to 1, and value from 0.1 to 0.8, so the
 		// customer colour is never fully black or fully unsaturated.
 		ColorHSV colorHSV = new ColorHSV(UnityEngine.Random.Range(0f, 256f), UnityEngine.Random.Range(0.1f, 1f), UnityEngine.Random.Range(0.1f, 0.8f));
 		Color carColor = colorHSV.ToColor();
-		int num5 = 1;
+		int categoryLimit = 1;
 		if (GlobalData.GetPlayerLevel() <= 4)
 		{
-			num5 = 1;
+			categoryLimit = 1;
 		}
 		else if (GlobalData.GetPlayerLevel() <= 7)
 		{
-			num5 = 2;
+			categoryLimit = 2;
 		}
 		else if (GlobalData.GetPlayerLevel() <= 9)
 		{
-			num5 = 3;
+			categoryLimit = 3;
 		}
 		else if (GlobalData.GetPlayerLevel() > 9)
 		{
-			num5 = 4;
+			categoryLimit = 4;
 		}
 		// The integer Random.Range excludes the upper bound, so this gives 1 category up to level
 		// 7, 1 or 2 at levels 8 and 9, and 1 to 3 above 9.
-		int num6 = UnityEngine.Random.Range(1, num5);
-		int num7 = num6;
-		// list5 is the same list object as list3, so removing a picked category here also removes
-		// it from list3. This keeps a category from being drawn twice.
-		List<string> list5 = list3;
-		for (; num7 > 0; num7--)
+		int categoryCount = UnityEngine.Random.Range(1, categoryLimit);
+		int picksLeft = categoryCount;
+		// categoryPool is the same list object as availableCategories, so removing a picked category here also removes
+		// it from availableCategories. This keeps a category from being drawn twice.
+		List<string> categoryPool = availableCategories;
+		for (; picksLeft > 0; picksLeft--)
 		{
-			string text2 = list5[UnityEngine.Random.Range(0, list5.Count)];
+			string category = categoryPool[UnityEngine.Random.Range(0, categoryPool.Count)];
 			// The category name must match an entry of c_typeName, or IndexOf returns -1 and the
 			// array write throws.
-			array[Array.IndexOf(c_typeName, text2)] = true;
-			list5.Remove(text2);
+			array[Array.IndexOf(c_typeName, category)] = true;
+			categoryPool.Remove(category);
 		}
-		// num8 caps how many subtypes each chosen category may get. Above level 9, fewer
+		// maxSubtypesPerCategory caps how many subtypes each chosen category may get. Above level 9, fewer
 		// categories allow more subtypes each, for example 1 category allows up to 6.
 		if (GlobalData.GetPlayerLevel() == 1)
 		{
-			num8 = 1;
+			maxSubtypesPerCategory = 1;
 		}
 		else if (GlobalData.GetPlayerLevel() <= 4)
 		{
-			num8 = 2;
+			maxSubtypesPerCategory = 2;
 		}
 		else if (GlobalData.GetPlayerLevel() <= 7)
 		{
-			num8 = 2;
+			maxSubtypesPerCategory = 2;
 		}
 		else if (GlobalData.GetPlayerLevel() <= 9)
 		{
-			num8 = 3;
+			maxSubtypesPerCategory = 3;
 		}
 		else
 		{
-			if (num6 == 5)
+			if (categoryCount == 5)
 			{
-				num8 = 3;
+				maxSubtypesPerCategory = 3;
 			}
-			if (num6 == 4)
+			if (categoryCount == 4)
 			{
-				num8 = 3;
+				maxSubtypesPerCategory = 3;
 			}
-			if (num6 == 3)
+			if (categoryCount == 3)
 			{
-				num8 = 4;
+				maxSubtypesPerCategory = 4;
 			}
-			if (num6 == 2)
+			if (categoryCount == 2)
 			{
-				num8 = 5;
+				maxSubtypesPerCategory = 5;
 			}
-			if (num6 == 1)
+			if (categoryCount == 1)
 			{
-				num8 = 6;
+				maxSubtypesPerCategory = 6;
 			}
 		}
-		int num9 = 0;
-		int num10 = 0;
-		// list6 is the same object as list4, so each drawn subtype pair is removed and cannot
+		int jobPartCount = 0;
+		int arrayIndex = 0;
+		// subtypePool is the same object as availableSubtypes, so each drawn subtype pair is removed and cannot
 		// repeat within this order.
-		List<string[]> list6 = list4;
-		bool[] array4 = array;
-		foreach (bool flag in array4)
+		List<string[]> subtypePool = availableSubtypes;
+		bool[] chosenCategories = array;
+		foreach (bool flag in chosenCategories)
 		{
 			if (flag)
 			{
 				// Copies the loop index into a local for the lambdas below, so each one reads the
 				// category of this iteration.
-				int index = num10;
-				int num11 = list6.Count((string[] x) => x[0] == c_typeName[index]);
+				int index = arrayIndex;
+				int subtypesLeft = subtypePool.Count((string[] x) => x[0] == c_typeName[index]);
 				// Gives between 1 and the smaller of the cap and the number of subtypes left in
 				// this category. For example, with a cap of 2 and 5 left, the result is 1 or 2.
-				num7 = UnityEngine.Random.Range(1, Mathf.Min(num8 + 1, num11 + 1));
-				num9 += num7;
-				while (num7 > 0)
+				picksLeft = UnityEngine.Random.Range(1, Mathf.Min(maxSubtypesPerCategory + 1, subtypesLeft + 1));
+				jobPartCount += picksLeft;
+				while (picksLeft > 0)
 				{
-					List<string[]> list7 = list6.Where((string[] x) => x[0] == c_typeName[index]).ToList();
-					string[] item2 = list7[UnityEngine.Random.Range(0, list7.Count)];
+					List<string[]> categorySubtypes = subtypePool.Where((string[] x) => x[0] == c_typeName[index]).ToList();
+					string[] item2 = categorySubtypes[UnityEngine.Random.Range(0, categorySubtypes.Count)];
 					list.Add(item2);
-					num7--;
-					list6.Remove(item2);
+					picksLeft--;
+					subtypePool.Remove(item2);
 				}
 			}
-			num10++;
+			arrayIndex++;
 		}
-		JobPart[] array5 = new JobPart[num9];
-		num10 = 0;
+		JobPart[] jobParts = new JobPart[jobPartCount];
+		arrayIndex = 0;
 		foreach (string[] item3 in list)
 		{
-			array5[num10] = new JobPart();
-			array5[num10].type = item3[0];
-			array5[num10].subtype = item3[1];
+			jobParts[arrayIndex] = new JobPart();
+			jobParts[arrayIndex].type = item3[0];
+			jobParts[arrayIndex].subtype = item3[1];
 			// The description key has the form OD_type_subtype_N, with N from 1 to 3, so three
 			// text variants must exist for each subtype.
-			array5[num10].desc = "OD_" + item3[0] + "_" + item3[1] + "_" + (UnityEngine.Random.Range(0, 3) + 1);
+			jobParts[arrayIndex].desc = "OD_" + item3[0] + "_" + item3[1] + "_" + (UnityEngine.Random.Range(0, 3) + 1);
 			bool easyMode = false;
 			// The chance that a fault starts already examined is 100% up to level 4, then 75%, 50%
 			// and 25%, and 0% above level 11. Expert difficulty always turns it off.
-			int num12;
+			int easyModeChance;
 			if (GlobalData.GetPlayerLevel() <= 4)
 			{
-				num12 = 100;
+				easyModeChance = 100;
 			}
 			else if (GlobalData.GetPlayerLevel() <= 7)
 			{
-				num12 = 75;
+				easyModeChance = 75;
 			}
 			else if (GlobalData.GetPlayerLevel() <= 9)
 			{
-				num12 = 50;
+				easyModeChance = 50;
 			}
 			else if (GlobalData.GetPlayerLevel() <= 11)
 			{
-				num12 = 25;
+				easyModeChance = 25;
 			}
 			else
 			{
-				num12 = 0;
+				easyModeChance = 0;
 			}
-			if (UnityEngine.Random.Range(1, 101) <= num12)
+			if (UnityEngine.Random.Range(1, 101) <= easyModeChance)
 			{
 				easyMode = true;
 			}
@@ -253,19 +253,19 @@ public class OrderGenerator : MonoBehaviour
 			{
 				easyMode = false;
 			}
-			array5[num10].easyMode = easyMode;
-			num10++;
+			jobParts[arrayIndex].easyMode = easyMode;
+			arrayIndex++;
 		}
 		int year = CarBundleLoader.Instance.GetCarPropertyInt(carID, ConfigVersion, "year", "1_other", 2000);
 		Vector2 globalCondition = CarHelper.GetGlobalCondition(year);
 		Job job = new Job();
 		job.globalCondition = UnityEngine.Random.Range(globalCondition.x, globalCondition.y);
 		job.carFile = carID;
-		job.forXP = num4;
+		job.forXP = targetXp;
 		job.carColor = carColor;
 		job.jobType = array;
-		job.jobParts = array5;
-		job.jobPartsCount = num9;
+		job.jobParts = jobParts;
+		job.jobPartsCount = jobPartCount;
 		job.configVersion = ConfigVersion;
 		job.Mileage = CarHelper.GetRandomMileage(year, SceneType.Garage);
 		// Ids come from a counter that is saved with the profile, so ids stay unique across loads.
@@ -310,28 +310,28 @@ public class OrderGenerator : MonoBehaviour
 			array[num].subtype = jobSubtype[1];
 			array[num].desc = "OD_" + jobSubtype[0] + "_" + jobSubtype[1] + "_" + (UnityEngine.Random.Range(0, 3) + 1);
 			bool easyMode = false;
-			int num2;
+			int easyModeChance;
 			if (playerLevel <= 1)
 			{
-				num2 = 100;
+				easyModeChance = 100;
 			}
 			else if (playerLevel <= 2)
 			{
-				num2 = 75;
+				easyModeChance = 75;
 			}
 			else if (playerLevel <= 3)
 			{
-				num2 = 50;
+				easyModeChance = 50;
 			}
 			else if (playerLevel <= 4)
 			{
-				num2 = 25;
+				easyModeChance = 25;
 			}
 			else
 			{
-				num2 = 0;
+				easyModeChance = 0;
 			}
-			if (UnityEngine.Random.Range(1, 101) <= num2)
+			if (UnityEngine.Random.Range(1, 101) <= easyModeChance)
 			{
 				easyMode = true;
 			}
@@ -693,44 +693,44 @@ public class OrderGenerator : MonoBehaviour
 		// The XP target in thousands sets the fault multiplier. For example, 4500 XP gives 4 and a
 		// multiplier of 0.75, and 17000 XP or more gives 2.
 		int num = (job.forXP + 1) / 1000;
-		float num2 = 1f;
+		float faultMultiplier = 1f;
 		if (num == 1)
 		{
-			num2 = 0.5f;
+			faultMultiplier = 0.5f;
 		}
 		else if (num <= 4)
 		{
-			num2 = 0.75f;
+			faultMultiplier = 0.75f;
 		}
 		else if (num <= 7)
 		{
-			num2 = 1f;
+			faultMultiplier = 1f;
 		}
 		else if (num <= 9)
 		{
-			num2 = 1.2f;
+			faultMultiplier = 1.2f;
 		}
 		else if (num <= 11)
 		{
-			num2 = 1.35f;
+			faultMultiplier = 1.35f;
 		}
 		else if (num <= 13)
 		{
-			num2 = 1.5f;
+			faultMultiplier = 1.5f;
 		}
 		else if (num <= 15)
 		{
-			num2 = 1.6f;
+			faultMultiplier = 1.6f;
 		}
 		else if (num <= 16)
 		{
-			num2 = 1.8f;
+			faultMultiplier = 1.8f;
 		}
 		else
 		{
-			num2 = 2f;
+			faultMultiplier = 2f;
 		}
-		int num3 = 0;
+		int jobPartIndex = 0;
 		PartScript[] componentsInChildren = carLoader.GetRoot().GetComponentsInChildren<PartScript>();
 		carLoader.SetRustRandomParts(job.globalCondition, job.globalCondition + UnityEngine.Random.Range(0f, 0.1f));
 		PartScript[] array = componentsInChildren;
@@ -740,104 +740,104 @@ public class OrderGenerator : MonoBehaviour
 			// clearly stand below it.
 			partScript.SetConditionNormal(job.globalCondition + UnityEngine.Random.Range(0f, 0.2f));
 		}
-		num3 = 0;
-		while (num3 < job.jobParts.Length)
+		jobPartIndex = 0;
+		while (jobPartIndex < job.jobParts.Length)
 		{
-			bool easyMode = job.jobParts[num3].easyMode;
+			bool easyMode = job.jobParts[jobPartIndex].easyMode;
 			// Each task's part list is rebuilt here from scratch, so running this again does not
 			// add duplicates.
-			job.jobParts[num3].partList = new List<string>();
-			if (job.jobParts[num3].type == "Engine")
+			job.jobParts[jobPartIndex].partList = new List<string>();
+			if (job.jobParts[jobPartIndex].type == "Engine")
 			{
-				if (job.jobParts[num3].subtype == "General")
+				if (job.jobParts[jobPartIndex].subtype == "General")
 				{
-					PreparePart(componentsInChildren, 0, (int)((float)UnityEngine.Random.Range(10, 20) * num2), job.jobParts[num3], easyMode, job.globalCondition);
+					PreparePart(componentsInChildren, 0, (int)((float)UnityEngine.Random.Range(10, 20) * faultMultiplier), job.jobParts[jobPartIndex], easyMode, job.globalCondition);
 				}
-				if (job.jobParts[num3].subtype == "Power")
+				if (job.jobParts[jobPartIndex].subtype == "Power")
 				{
-					PreparePart(componentsInChildren, 1, (int)((float)UnityEngine.Random.Range(30, 40) * num2), job.jobParts[num3], easyMode, job.globalCondition);
+					PreparePart(componentsInChildren, 1, (int)((float)UnityEngine.Random.Range(30, 40) * faultMultiplier), job.jobParts[jobPartIndex], easyMode, job.globalCondition);
 				}
-				if (job.jobParts[num3].subtype == "Noise")
+				if (job.jobParts[jobPartIndex].subtype == "Noise")
 				{
-					PreparePart(componentsInChildren, 2, (int)((float)UnityEngine.Random.Range(0, 10) * num2), job.jobParts[num3], easyMode, job.globalCondition);
+					PreparePart(componentsInChildren, 2, (int)((float)UnityEngine.Random.Range(0, 10) * faultMultiplier), job.jobParts[jobPartIndex], easyMode, job.globalCondition);
 				}
-				if (job.jobParts[num3].subtype == "Oil")
+				if (job.jobParts[jobPartIndex].subtype == "Oil")
 				{
 					carLoader.SetOilLevelAndCondition(UnityEngine.Random.Range(0.3f, 0.8f), UnityEngine.Random.Range(0f, 0.3f));
-					PreparePart(componentsInChildren, 3, 100, job.jobParts[num3], easyMode: true, job.globalCondition);
+					PreparePart(componentsInChildren, 3, 100, job.jobParts[jobPartIndex], easyMode: true, job.globalCondition);
 				}
-				if (job.jobParts[num3].subtype == "Filters")
+				if (job.jobParts[jobPartIndex].subtype == "Filters")
 				{
-					PreparePart(componentsInChildren, 4, 100, job.jobParts[num3], easyMode: true, job.globalCondition);
+					PreparePart(componentsInChildren, 4, 100, job.jobParts[jobPartIndex], easyMode: true, job.globalCondition);
 				}
-				if (job.jobParts[num3].subtype == "Timing")
+				if (job.jobParts[jobPartIndex].subtype == "Timing")
 				{
-					PreparePart(componentsInChildren, 5, 100, job.jobParts[num3], easyMode: true, job.globalCondition);
+					PreparePart(componentsInChildren, 5, 100, job.jobParts[jobPartIndex], easyMode: true, job.globalCondition);
 				}
-				if (job.jobParts[num3].subtype == "DontStart")
+				if (job.jobParts[jobPartIndex].subtype == "DontStart")
 				{
-					PreparePart(componentsInChildren, 6, (int)((float)UnityEngine.Random.Range(0, 10) * num2), job.jobParts[num3], easyMode, job.globalCondition);
+					PreparePart(componentsInChildren, 6, (int)((float)UnityEngine.Random.Range(0, 10) * faultMultiplier), job.jobParts[jobPartIndex], easyMode, job.globalCondition);
 				}
 			}
-			else if (job.jobParts[num3].type == "Susp")
+			else if (job.jobParts[jobPartIndex].type == "Susp")
 			{
-				if (job.jobParts[num3].subtype == "General")
+				if (job.jobParts[jobPartIndex].subtype == "General")
 				{
-					PreparePart(componentsInChildren, 7, (int)((float)UnityEngine.Random.Range(10, 20) * num2), job.jobParts[num3], easyMode, job.globalCondition);
+					PreparePart(componentsInChildren, 7, (int)((float)UnityEngine.Random.Range(10, 20) * faultMultiplier), job.jobParts[jobPartIndex], easyMode, job.globalCondition);
 				}
-				if (job.jobParts[num3].subtype == "Control")
+				if (job.jobParts[jobPartIndex].subtype == "Control")
 				{
-					PreparePart(componentsInChildren, 8, (int)((float)UnityEngine.Random.Range(30, 40) * num2), job.jobParts[num3], easyMode, job.globalCondition);
+					PreparePart(componentsInChildren, 8, (int)((float)UnityEngine.Random.Range(30, 40) * faultMultiplier), job.jobParts[jobPartIndex], easyMode, job.globalCondition);
 				}
-				if (job.jobParts[num3].subtype == "Knocking")
+				if (job.jobParts[jobPartIndex].subtype == "Knocking")
 				{
-					PreparePart(componentsInChildren, 9, (int)((float)UnityEngine.Random.Range(10, 20) * num2), job.jobParts[num3], easyMode, job.globalCondition);
+					PreparePart(componentsInChildren, 9, (int)((float)UnityEngine.Random.Range(10, 20) * faultMultiplier), job.jobParts[jobPartIndex], easyMode, job.globalCondition);
 				}
 			}
-			else if (job.jobParts[num3].type == "Brakes")
+			else if (job.jobParts[jobPartIndex].type == "Brakes")
 			{
-				if (job.jobParts[num3].subtype == "General")
+				if (job.jobParts[jobPartIndex].subtype == "General")
 				{
-					PreparePart(componentsInChildren, 10, (int)((float)UnityEngine.Random.Range(30, 50) * num2), job.jobParts[num3], easyMode, job.globalCondition);
+					PreparePart(componentsInChildren, 10, (int)((float)UnityEngine.Random.Range(30, 50) * faultMultiplier), job.jobParts[jobPartIndex], easyMode, job.globalCondition);
 				}
 			}
-			else if (job.jobParts[num3].type == "Exhaust")
+			else if (job.jobParts[jobPartIndex].type == "Exhaust")
 			{
-				if (job.jobParts[num3].subtype == "General")
+				if (job.jobParts[jobPartIndex].subtype == "General")
 				{
-					PreparePart(componentsInChildren, 11, (int)((float)UnityEngine.Random.Range(30, 50) * num2), job.jobParts[num3], easyMode, job.globalCondition);
+					PreparePart(componentsInChildren, 11, (int)((float)UnityEngine.Random.Range(30, 50) * faultMultiplier), job.jobParts[jobPartIndex], easyMode, job.globalCondition);
 				}
 			}
-			else if (job.jobParts[num3].type == "Gearbox")
+			else if (job.jobParts[jobPartIndex].type == "Gearbox")
 			{
-				if (job.jobParts[num3].subtype == "General")
+				if (job.jobParts[jobPartIndex].subtype == "General")
 				{
-					PreparePart(componentsInChildren, 12, (int)((float)UnityEngine.Random.Range(20, 50) * num2), job.jobParts[num3], easyMode, job.globalCondition);
+					PreparePart(componentsInChildren, 12, (int)((float)UnityEngine.Random.Range(20, 50) * faultMultiplier), job.jobParts[jobPartIndex], easyMode, job.globalCondition);
 				}
-				if (job.jobParts[num3].subtype == "Unit")
+				if (job.jobParts[jobPartIndex].subtype == "Unit")
 				{
-					PreparePart(componentsInChildren, 13, (int)((float)UnityEngine.Random.Range(10, 20) * num2), job.jobParts[num3], easyMode, job.globalCondition);
+					PreparePart(componentsInChildren, 13, (int)((float)UnityEngine.Random.Range(10, 20) * faultMultiplier), job.jobParts[jobPartIndex], easyMode, job.globalCondition);
 				}
-				if (job.jobParts[num3].subtype == "Clutch")
+				if (job.jobParts[jobPartIndex].subtype == "Clutch")
 				{
 					// Random.Range(100, 100) returns 100, so the clutch always targets every
 					// matching part before the multiplier. Values over 100 are clamped in
 					// PreparePart.
-					PreparePart(componentsInChildren, 14, (int)((float)UnityEngine.Random.Range(100, 100) * num2), job.jobParts[num3], easyMode, job.globalCondition);
+					PreparePart(componentsInChildren, 14, (int)((float)UnityEngine.Random.Range(100, 100) * faultMultiplier), job.jobParts[jobPartIndex], easyMode, job.globalCondition);
 				}
 			}
-			else if (job.jobParts[num3].type == "Body")
+			else if (job.jobParts[jobPartIndex].type == "Body")
 			{
-				if (job.jobParts[num3].subtype == "General")
+				if (job.jobParts[jobPartIndex].subtype == "General")
 				{
-					PrepareBodyParts(carLoader, job.jobParts[num3], job.globalCondition);
+					PrepareBodyParts(carLoader, job.jobParts[jobPartIndex], job.globalCondition);
 				}
-				if (job.jobParts[num3].subtype == "PaintOriginal")
+				if (job.jobParts[jobPartIndex].subtype == "PaintOriginal")
 				{
 					carLoader.SetRustRandomParts(job.globalCondition * 0.3f, job.globalCondition * 0.3f);
 				}
 			}
-			num3++;
+			jobPartIndex++;
 		}
 	}
 
@@ -869,8 +869,8 @@ public class OrderGenerator : MonoBehaviour
 		{
 			if (UnityEngine.Random.Range(0, 101) < 205)
 			{
-				int num2 = UnityEngine.Random.Range(1, 4);
-				for (int j = 0; j < num2; j++)
+				int seedCount = UnityEngine.Random.Range(1, 4);
+				for (int j = 0; j < seedCount; j++)
 				{
 					int index2 = UnityEngine.Random.Range(0, list.Count);
 					if (list.Count == 0)
@@ -906,14 +906,14 @@ public class OrderGenerator : MonoBehaviour
 							{
 								continue;
 							}
-							float num3 = CarHelper.CalcRadialFaultsCondition(partScript2.transform, component.transform);
+							float nearbyCondition = CarHelper.CalcRadialFaultsCondition(partScript2.transform, component.transform);
 							// Nearby parts are changed only when the computed condition is 0.15 or
 							// lower. They count as faults only if they end up below the global
 							// condition.
-							if ((double)num3 <= 0.15)
+							if ((double)nearbyCondition <= 0.15)
 							{
-								component.SetConditionNormal(num3);
-								if ((double)num3 < (double)globalCondition)
+								component.SetConditionNormal(nearbyCondition);
+								if ((double)nearbyCondition < (double)globalCondition)
 								{
 									jobPart.partList.Add(component.GetGameObjectPathWithoutRoot());
 									jobPart.partsCount++;
@@ -926,16 +926,16 @@ public class OrderGenerator : MonoBehaviour
 								PartScript[] unmountWith = component.unmountWith;
 								foreach (PartScript partScript3 in unmountWith)
 								{
-									float num4 = Mathf.Clamp(Vector3.Distance(partScript2.transform.position, partScript3.transform.position), 0.1f, 1f);
+									float unmountWithCondition = Mathf.Clamp(Vector3.Distance(partScript2.transform.position, partScript3.transform.position), 0.1f, 1f);
 									if (jobPart.partList.IndexOf(partScript3.GetGameObjectPathWithoutRoot()) != -1)
 									{
 										continue;
 									}
-									num4 = CarHelper.CalcRadialFaultsCondition(component.transform, partScript3.transform);
-									if (!((double)num4 > 0.15))
+									unmountWithCondition = CarHelper.CalcRadialFaultsCondition(component.transform, partScript3.transform);
+									if (!((double)unmountWithCondition > 0.15))
 									{
-										partScript3.SetConditionNormal(num4);
-										if ((double)num4 < (double)globalCondition)
+										partScript3.SetConditionNormal(unmountWithCondition);
+										if ((double)unmountWithCondition < (double)globalCondition)
 										{
 											jobPart.partList.Add(partScript3.GetGameObjectPathWithoutRoot());
 											jobPart.partsCount++;
@@ -957,17 +957,17 @@ public class OrderGenerator : MonoBehaviour
 		int count = list.Count;
 		// Integer share of the candidate parts, with at least one. For example, 12 parts at 30%
 		// breaks 3, and 2 parts at 30% still breaks 1.
-		int num5 = count * perc / 100;
-		if (num5 < 1)
+		int partsToBreak = count * perc / 100;
+		if (partsToBreak < 1)
 		{
-			num5 = 1;
+			partsToBreak = 1;
 		}
 		if (count == 0)
 		{
 			Debug.LogWarning("no parts to shot at");
 			return;
 		}
-		for (; num5 > 0; num5--)
+		for (; partsToBreak > 0; partsToBreak--)
 		{
 			if (list.Count == 0)
 			{
@@ -994,7 +994,7 @@ public class OrderGenerator : MonoBehaviour
 	private void PrepareBodyParts(CarLoader carLoader, JobPart jobPart, float minCondition)
 	{
 		int num = 0;
-		int num2 = 0;
+		int damagedCount = 0;
 		foreach (carPart carPart in carLoader.GetCarParts())
 		{
 			if (!carPart.handle)
@@ -1007,29 +1007,29 @@ public class OrderGenerator : MonoBehaviour
 				num++;
 				continue;
 			}
-			int num3 = UnityEngine.Random.Range(1, 101);
-			if (num3 > 60)
+			int roll = UnityEngine.Random.Range(1, 101);
+			if (roll > 60)
 			{
 				float condition = UnityEngine.Random.Range(minCondition - 0.45f, minCondition - 0.05f);
 				carPart.condition = Mathf.Clamp01(condition);
 				jobPart.partList.Add(carPart.handle.name);
 				jobPart.partsCount++;
-				num2++;
+				damagedCount++;
 			}
 			num++;
 		}
 		// Makes sure at least one panel is damaged by trying random indices 1 to 13. This loop
 		// does not end if none of those panels has a handle.
-		while (num2 == 0)
+		while (damagedCount == 0)
 		{
 			Debug.Log("backup in!");
-			int num4 = UnityEngine.Random.Range(1, 14);
-			if ((bool)carLoader.GetCarPart(num4).handle)
+			int carPartIndex = UnityEngine.Random.Range(1, 14);
+			if ((bool)carLoader.GetCarPart(carPartIndex).handle)
 			{
-				carLoader.GetCarPart(num4).condition = UnityEngine.Random.Range(minCondition - 0.45f, minCondition - 0.05f);
-				jobPart.partList.Add(carLoader.GetCarPart(num4).handle.name);
+				carLoader.GetCarPart(carPartIndex).condition = UnityEngine.Random.Range(minCondition - 0.45f, minCondition - 0.05f);
+				jobPart.partList.Add(carLoader.GetCarPart(carPartIndex).handle.name);
 				jobPart.partsCount++;
-				num2++;
+				damagedCount++;
 			}
 		}
 		carLoader.UpdateCarBodyParts();

@@ -53,7 +53,7 @@ public class ParkingMenu : MonoBehaviour
 
   public void Prepare(bool onlyPrepare)
   {
-    int num1 = 0;
+    int parkingFloor = 0;
     float upgradeValue = Singleton<UpgradeSystem>.Instance.GetUpgradeValue("parking_upgrade");
     foreach (Transform current in this.transform.Find("ParkingList/LayoutGroup"))
     {
@@ -67,18 +67,18 @@ public class ParkingMenu : MonoBehaviour
       });
       // Rows past the upgrade value plus one are hidden; with an upgrade value of 2, rows 0 to 3
       // stay visible and later rows are hidden.
-      if ((double) num1 > (double) upgradeValue + 1.0)
+      if ((double) parkingFloor > (double) upgradeValue + 1.0)
       {
-        ++num1;
+        ++parkingFloor;
         current.gameObject.SetActive(false);
       }
       else
       {
         current.gameObject.SetActive(true);
         // The count is shown against a fixed capacity of 12 per floor.
-        current.Find("ValueCars").GetComponent<Text>().text = CarPlaceManager.GetParkingStoredCarsAmount(num1).ToString() + "/12";
-        current.Find("Name").GetComponent<Text>().text = string.Format(Localization.Instance.Get("GUI_Parking_Name"), (object) num1);
-        ++num1;
+        current.Find("ValueCars").GetComponent<Text>().text = CarPlaceManager.GetParkingStoredCarsAmount(parkingFloor).ToString() + "/12";
+        current.Find("Name").GetComponent<Text>().text = string.Format(Localization.Instance.Get("GUI_Parking_Name"), (object) parkingFloor);
+        ++parkingFloor;
       }
     }
     // With onlyPrepare the current selection is kept, so rows can be refreshed after a purchase

@@ -18,8 +18,8 @@ public class PartGroup : MonoBehaviour
 		}
 		// Drops the root segment, so "Car/Body/Door" becomes "Body/Door". A root object has no
 		// slash, so IndexOf gives -1 and the full name is kept.
-		int num2 = text.IndexOf("/") + 1;
-		text = text.Substring(num2, text.Length - num2);
+		int pathStart = text.IndexOf("/") + 1;
+		text = text.Substring(pathStart, text.Length - pathStart);
 		return text;
 	}
 
@@ -35,10 +35,10 @@ public class PartGroup : MonoBehaviour
 			Gizmos.DrawLine(base.transform.position - vector, base.transform.position + vector);
 			Gizmos.DrawWireCube(base.transform.position - vector, new Vector3(0.01f, 0.01f, 0.01f));
 			Gizmos.DrawWireCube(base.transform.position + vector, new Vector3(0.01f, 0.01f, 0.01f));
-			Vector3 vector2 = Vector3.forward * 0.5f;
-			Gizmos.DrawLine(base.transform.position - vector2, base.transform.position + vector2);
-			Gizmos.DrawWireCube(base.transform.position - vector2, new Vector3(0.01f, 0.01f, 0.01f));
-			Gizmos.DrawWireCube(base.transform.position + vector2, new Vector3(0.01f, 0.01f, 0.01f));
+			Vector3 forwardOffset = Vector3.forward * 0.5f;
+			Gizmos.DrawLine(base.transform.position - forwardOffset, base.transform.position + forwardOffset);
+			Gizmos.DrawWireCube(base.transform.position - forwardOffset, new Vector3(0.01f, 0.01f, 0.01f));
+			Gizmos.DrawWireCube(base.transform.position + forwardOffset, new Vector3(0.01f, 0.01f, 0.01f));
 		}
 	}
 }

@@ -41,18 +41,18 @@ public class PathTest : MonoBehaviour
 
   public void UpdateValue(string name, float val)
   {
-    Transform transform1 = this.transform.Find(name);
+    Transform element = this.transform.Find(name);
     // Unknown element names or elements without an image are ignored.
-    if (!(bool) (UnityEngine.Object) transform1)
+    if (!(bool) (UnityEngine.Object) element)
       return;
-    Image image = transform1.GetComponent<Image>();
+    Image image = element.GetComponent<Image>();
     if (!(bool) (UnityEngine.Object) image)
       return;
     // The percentage text must be the first child of the bar element.
-    Text child = transform1.GetChild(0).GetComponent<Text>();
+    Text child = element.GetChild(0).GetComponent<Text>();
     image.color = Helper.ConditionToColor(val);
     // Fills from 0 to the value over two seconds; a value of 0.734 ends with the text "73%".
-    LeanTween.value(transform1.gameObject, 0.0f, val, 2f).setEase(LeanTweenType.easeInOutSine).setOnUpdate((Action<float>) (x =>
+    LeanTween.value(element.gameObject, 0.0f, val, 2f).setEase(LeanTweenType.easeInOutSine).setOnUpdate((Action<float>) (x =>
     {
       image.fillAmount = x;
       child.text = Mathf.Round(x * 100f).ToString() + "%";

@@ -100,13 +100,13 @@ public class PhotoMode : MonoBehaviour
 		// Rounds height to one decimal place, e.g. 1.234 becomes 1.2; FOV is rounded to a whole
 		// number but still printed with one decimal.
 		float num = Mathf.Round(height * 10f) * 0.1f;
-		float num2 = Mathf.Round(FOV);
+		float roundedFov = Mathf.Round(FOV);
 		this.stats.text = string.Concat(new string[]
 		{
 			"H: ",
 			num.ToString("F1"),
 			"\nF: ",
-			num2.ToString("F1"),
+			roundedFov.ToString("F1"),
 			"\nR: ",
 			(-roll).ToString("F1"),
 			"°\nD: ",

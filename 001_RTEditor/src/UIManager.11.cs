@@ -593,7 +593,7 @@ public partial class UIManager : MonoBehaviour {
         }
     }
 
-    public void SetBonusTextDescription(string text1) {
+    public void SetBonusTextDescription(string description) {
         if (BonusTextDescription == null) {
             return;
         }
@@ -602,7 +602,7 @@ public partial class UIManager : MonoBehaviour {
         }
         // Null or empty text is shown as it is; other values are localization keys. On Expert the
         // label is never updated.
-        BonusTextDescription.text = (string.IsNullOrEmpty(text1) ? text1 : Localization.Instance.Get(text1));
+        BonusTextDescription.text = (string.IsNullOrEmpty(description) ? description : Localization.Instance.Get(description));
     }
 
     public EventSystem GetEventSystem() {

@@ -32,20 +32,20 @@ public partial class UIManager : MonoBehaviour
 			break;
 		case "NewChooseItemsMenu":
 		{
-			Transform transform2 = base.transform.Find(windowName);
-			if (transform2 == null)
+			Transform chooseItemsMenu = base.transform.Find(windowName);
+			if (chooseItemsMenu == null)
 			{
 				break;
 			}
 			// Cancelling first stops a running fade-out from overriding this fade-in when the menu
 			// is reopened quickly.
-			LeanTween.cancel(transform2.gameObject);
+			LeanTween.cancel(chooseItemsMenu.gameObject);
 			// The panel only becomes interactable and starts blocking raycasts once the 0.2 s fade
 			// ends, so clicks during the fade reach whatever is underneath.
-			LeanTween.alphaCanvas(transform2.GetComponent<CanvasGroup>(), 1f, 0.2f).setEase(LeanTweenType.easeOutQuad).setOnComplete((Action)delegate
+			LeanTween.alphaCanvas(chooseItemsMenu.GetComponent<CanvasGroup>(), 1f, 0.2f).setEase(LeanTweenType.easeOutQuad).setOnComplete((Action)delegate
 			{
-				transform2.GetComponent<CanvasGroup>().interactable = true;
-				transform2.GetComponent<CanvasGroup>().blocksRaycasts = true;
+				chooseItemsMenu.GetComponent<CanvasGroup>().interactable = true;
+				chooseItemsMenu.GetComponent<CanvasGroup>().blocksRaycasts = true;
 			});
 			SetWindowActive(UIWindows.NewChooseItemsMenu, true);
 			// This case marks the window active but never calls SetActive on the panel, so it
@@ -75,60 +75,60 @@ public partial class UIManager : MonoBehaviour
 		}
 		case "DifficultyMenu":
 		{
-			Transform transform16 = base.transform.Find("DifficultyMenu");
-			if (transform16 == null)
+			Transform difficultyMenu = base.transform.Find("DifficultyMenu");
+			if (difficultyMenu == null)
 			{
 				break;
 			}
-			transform16.gameObject.SetActive(true);
-			transform16.GetComponent<DifficultyMenu>().Show();
+			difficultyMenu.gameObject.SetActive(true);
+			difficultyMenu.GetComponent<DifficultyMenu>().Show();
 			num = -1;
 			break;
 		}
 		case "SortingMenu":
 		{
-			Transform transform4 = base.transform.Find("SortingMenu");
-			if (transform4 == null)
+			Transform sortingMenu = base.transform.Find("SortingMenu");
+			if (sortingMenu == null)
 			{
 				break;
 			}
-			transform4.gameObject.SetActive(true);
-			transform4.GetComponent<SortingMenu>().Show();
+			sortingMenu.gameObject.SetActive(true);
+			sortingMenu.GetComponent<SortingMenu>().Show();
 			num = -1;
 			break;
 		}
 		case "ShowroomCarVersion":
 		{
-			Transform transform18 = base.transform.Find("ShowroomCarVersion");
-			if (transform18 == null)
+			Transform showroomCarVersion = base.transform.Find("ShowroomCarVersion");
+			if (showroomCarVersion == null)
 			{
 				break;
 			}
-			transform18.gameObject.SetActive(true);
-			transform18.GetComponent<ShowroomCarVersion>().Show();
+			showroomCarVersion.gameObject.SetActive(true);
+			showroomCarVersion.GetComponent<ShowroomCarVersion>().Show();
 			num = -1;
 			break;
 		}
 		case "WarehouseChangeWindow":
 		{
-			Transform transform17 = base.transform.Find("WarehouseChangeWindow");
-			if (transform17 == null)
+			Transform warehouseChangeWindow = base.transform.Find("WarehouseChangeWindow");
+			if (warehouseChangeWindow == null)
 			{
 				break;
 			}
-			transform17.gameObject.SetActive(true);
-			transform17.GetComponent<WarehouseChangeWindow>().Show();
+			warehouseChangeWindow.gameObject.SetActive(true);
+			warehouseChangeWindow.GetComponent<WarehouseChangeWindow>().Show();
 			num = -1;
 			break;
 		}
 		case "ItemsToChoose":
 		{
-			Transform transform9 = base.transform.Find(windowName);
-			if (transform9 == null)
+			Transform itemsToChoose = base.transform.Find(windowName);
+			if (itemsToChoose == null)
 			{
 				break;
 			}
-			transform9.GetComponent<ItemsToChoose>().Show();
+			itemsToChoose.GetComponent<ItemsToChoose>().Show();
 			SetWindowActive(UIWindows.ItemsToChoose, true);
 			break;
 		}
@@ -223,12 +223,12 @@ public partial class UIManager : MonoBehaviour
 			break;
 		case "CarSelectAskWindow":
 		{
-			Transform transform22 = base.transform.Find("CarSelectAskWindow");
-			if (transform22 == null)
+			Transform carSelectAskWindow = base.transform.Find("CarSelectAskWindow");
+			if (carSelectAskWindow == null)
 			{
 				break;
 			}
-			transform22.GetComponent<CarSelectAskWindow>().Show(SceneType.TestTrack);
+			carSelectAskWindow.GetComponent<CarSelectAskWindow>().Show(SceneType.TestTrack);
 			// The same ask window serves every track type, so its question text is set again each
 			// time it opens.
 			base.transform.Find("CarSelectAskWindow/Text").GetComponent<TextLocalize>().SetText("GUI_SelectCarQuestion");
@@ -236,8 +236,8 @@ public partial class UIManager : MonoBehaviour
 		}
 		case "CarSelectAskWindowRaceTrack":
 		{
-			Transform transform24 = base.transform.Find("CarSelectAskWindow");
-			if (transform24 == null)
+			Transform carSelectAskWindow = base.transform.Find("CarSelectAskWindow");
+			if (carSelectAskWindow == null)
 			{
 				break;
 			}
@@ -247,8 +247,8 @@ public partial class UIManager : MonoBehaviour
 		}
 		case "CarSelectAskWindowSpeedTrack":
 		{
-			Transform transform23 = base.transform.Find("CarSelectAskWindow");
-			if (transform23 == null)
+			Transform carSelectAskWindow = base.transform.Find("CarSelectAskWindow");
+			if (carSelectAskWindow == null)
 			{
 				break;
 			}
@@ -258,8 +258,8 @@ public partial class UIManager : MonoBehaviour
 		}
 		case "CarSelectAskWindowFunTrack":
 		{
-			Transform transform21 = base.transform.Find("CarSelectAskWindow");
-			if (transform21 == null)
+			Transform carSelectAskWindow = base.transform.Find("CarSelectAskWindow");
+			if (carSelectAskWindow == null)
 			{
 				break;
 			}
@@ -269,8 +269,8 @@ public partial class UIManager : MonoBehaviour
 		}
 		case "CarSelectAskWindowOffroadTrack":
 		{
-			Transform transform20 = base.transform.Find("CarSelectAskWindow");
-			if (transform20 == null)
+			Transform carSelectAskWindow = base.transform.Find("CarSelectAskWindow");
+			if (carSelectAskWindow == null)
 			{
 				break;
 			}
@@ -280,18 +280,18 @@ public partial class UIManager : MonoBehaviour
 		}
 		case "CarLocationAskWindow":
 		{
-			Transform transform10 = base.transform.Find("CarLocationAskWindow");
-			if (transform10 == null)
+			Transform carLocationAskWindow = base.transform.Find("CarLocationAskWindow");
+			if (carLocationAskWindow == null)
 			{
 				break;
 			}
-			transform10.GetComponent<CarLocationAskWindow>().Show();
+			carLocationAskWindow.GetComponent<CarLocationAskWindow>().Show();
 			break;
 		}
 		case "PathTest":
 		{
-			Transform transform7 = base.transform.Find("PathTest");
-			if (transform7 == null)
+			Transform pathTest = base.transform.Find("PathTest");
+			if (pathTest == null)
 			{
 				break;
 			}
@@ -333,12 +333,12 @@ public partial class UIManager : MonoBehaviour
 				ShowAskWindow(parameters3);
 				break;
 			}
-			Transform transform6 = base.transform.Find("TakenItemsSummary");
-			if (transform6 == null)
+			Transform takenItemsSummary = base.transform.Find("TakenItemsSummary");
+			if (takenItemsSummary == null)
 			{
 				break;
 			}
-			transform6.GetComponent<TakenItemsSummary>().Show();
+			takenItemsSummary.GetComponent<TakenItemsSummary>().Show();
 			break;
 		}
 		case "GetProfileName":
@@ -346,22 +346,22 @@ public partial class UIManager : MonoBehaviour
 			break;
 		case "ExamineReport":
 		{
-			Transform transform5 = base.transform.Find("ExamineReport");
-			if (transform5 == null)
+			Transform examineReport = base.transform.Find("ExamineReport");
+			if (examineReport == null)
 			{
 				break;
 			}
-			transform5.GetComponent<ExamineReport>().PrepareAndShow();
+			examineReport.GetComponent<ExamineReport>().PrepareAndShow();
 			break;
 		}
 		case "UpgradesMenu":
 		{
-			Transform transform15 = base.transform.Find("UpgradesMenu");
-			if (transform15 == null)
+			Transform upgradesMenu = base.transform.Find("UpgradesMenu");
+			if (upgradesMenu == null)
 			{
 				break;
 			}
-			transform15.GetComponent<UpgradesMenu>().PrepareAndShow(false);
+			upgradesMenu.GetComponent<UpgradesMenu>().PrepareAndShow(false);
 			break;
 		}
 		case "CaseOpening":
@@ -372,56 +372,56 @@ public partial class UIManager : MonoBehaviour
 			{
 				EnableInventoryGridManager(false);
 			}
-			Transform transform13 = base.transform.Find("CaseOpening");
-			if (transform13 == null)
+			Transform caseOpening = base.transform.Find("CaseOpening");
+			if (caseOpening == null)
 			{
 				break;
 			}
-			transform13.GetComponent<CaseOpening>().Show();
+			caseOpening.GetComponent<CaseOpening>().Show();
 			break;
 		}
 		case "TutorialWindow":
 		{
-			Transform transform12 = base.transform.Find("TutorialWindow");
-			if (transform12 == null)
+			Transform tutorialWindow = base.transform.Find("TutorialWindow");
+			if (tutorialWindow == null)
 			{
 				break;
 			}
-			transform12.GetComponent<TutorialWindow>().Show();
+			tutorialWindow.GetComponent<TutorialWindow>().Show();
 			break;
 		}
 		case "PauseQuitMenu":
 		{
-			Transform transform11 = base.transform.Find("PauseQuitMenu");
-			if (transform11 == null)
+			Transform pauseQuitMenu = base.transform.Find("PauseQuitMenu");
+			if (pauseQuitMenu == null)
 			{
 				break;
 			}
 			// Prepare runs before Show so the menu contents are filled in before they are
 			// displayed.
-			transform11.GetComponent<PauseQuitMenu>().Prepare();
-			transform11.GetComponent<PauseQuitMenu>().Show();
+			pauseQuitMenu.GetComponent<PauseQuitMenu>().Prepare();
+			pauseQuitMenu.GetComponent<PauseQuitMenu>().Show();
 			break;
 		}
 		case "RepairTableMenu":
 		{
-			Transform transform8 = base.transform.Find("RepairTableMenu");
-			if (transform8 == null)
+			Transform repairTableMenu = base.transform.Find("RepairTableMenu");
+			if (repairTableMenu == null)
 			{
 				break;
 			}
-			transform8.GetComponent<RepairTable>().Show();
+			repairTableMenu.GetComponent<RepairTable>().Show();
 			initRepairTableMenu();
 			break;
 		}
 		case "CarPaintMenu":
 		{
-			Transform transform19 = base.transform.Find(windowName);
-			if (transform19 == null)
+			Transform carPaintMenu = base.transform.Find(windowName);
+			if (carPaintMenu == null)
 			{
 				break;
 			}
-			transform19.gameObject.SetActive(true);
+			carPaintMenu.gameObject.SetActive(true);
 			SetWindowActive(UIWindows.CarPaintMenu, true);
 			// The paint menu replaces the showroom car selection, which is closed so both are not
 			// open at the same time.
@@ -450,71 +450,71 @@ public partial class UIManager : MonoBehaviour
 			}
 			// There is no null check here, unlike most other cases, so a missing "MenuOrders"
 			// child throws.
-			Transform transform14 = base.transform.Find(windowName);
-			SetBlocker(transform14);
-			LeanTween.cancel(transform14.gameObject);
-			LeanTween.alphaCanvas(transform14.GetComponent<CanvasGroup>(), 1f, 0.2f).setEase(LeanTweenType.easeOutQuad).setOnComplete((Action)delegate
+			Transform menuOrders = base.transform.Find(windowName);
+			SetBlocker(menuOrders);
+			LeanTween.cancel(menuOrders.gameObject);
+			LeanTween.alphaCanvas(menuOrders.GetComponent<CanvasGroup>(), 1f, 0.2f).setEase(LeanTweenType.easeOutQuad).setOnComplete((Action)delegate
 			{
-				transform14.GetComponent<CanvasGroup>().interactable = true;
-				transform14.GetComponent<CanvasGroup>().blocksRaycasts = true;
+				menuOrders.GetComponent<CanvasGroup>().interactable = true;
+				menuOrders.GetComponent<CanvasGroup>().blocksRaycasts = true;
 				// The MenuOrders component is enabled only after the fade completes, so it
 				// receives no input while the panel is fading in.
-				transform14.GetComponent<MenuOrders>().enabled = true;
+				menuOrders.GetComponent<MenuOrders>().enabled = true;
 			});
 			SetWindowActive(UIWindows.MenuOrders, true);
 			break;
 		}
 		case "RadioStations":
 		{
-			Transform transform3 = base.transform.Find(windowName);
-			if (transform3 == null)
+			Transform radioStations = base.transform.Find(windowName);
+			if (radioStations == null)
 			{
 				break;
 			}
-			transform3.gameObject.GetComponent<RadioMenu>().Show();
+			radioStations.gameObject.GetComponent<RadioMenu>().Show();
 			break;
 		}
 		case "ItemsExchange":
 		{
-			Transform transform2 = base.transform.Find(windowName);
-			if (transform2 == null)
+			Transform itemsExchange = base.transform.Find(windowName);
+			if (itemsExchange == null)
 			{
 				break;
 			}
-			transform2.gameObject.GetComponent<ItemsExchangeMenu>().Show();
+			itemsExchange.gameObject.GetComponent<ItemsExchangeMenu>().Show();
 			break;
 		}
 		case "TutorialWarning":
 		{
-			Transform transform3 = base.transform.Find("TutorialWarning");
-			if (transform3 == null)
+			Transform tutorialWarning = base.transform.Find("TutorialWarning");
+			if (tutorialWarning == null)
 			{
 				break;
 			}
-			transform3.gameObject.SetActive(true);
+			tutorialWarning.gameObject.SetActive(true);
 			SetWindowActive(UIWindows.TutorialWarning, true);
 			break;
 		}
 		case "GarageLookMenu":
 		{
-			Transform transform8 = base.transform.Find("GarageLookMenu");
-			if (transform8 == null)
+			Transform garageLookMenu = base.transform.Find("GarageLookMenu");
+			if (garageLookMenu == null)
 			{
 				break;
 			}
 			// GarageLookMenu.Show is a coroutine; it is started here, not on the menu itself, so
 			// it stops if this object is disabled.
-			base.StartCoroutine(transform8.GetComponent<GarageLookMenu>().Show());
+			base.StartCoroutine(garageLookMenu.GetComponent<GarageLookMenu>().Show());
 			break;
 		}
 		case "CarSelectAskWindowCustomTrack":
 		{
-			Transform transform4 = base.transform.Find("CarSelectAskWindow");
-			if (transform4 == null)
+			Transform carSelectAskWindow = base.transform.Find("CarSelectAskWindow");
+			if (carSelectAskWindow == null)
 			{
 				break;
 			}
-			transform4.GetComponent<CarSelectAskWindow>().Show(SceneType.CustomTrack);
+			carSelectAskWindow.GetComponent<CarSelectAskWindow>().Show(SceneType.CustomTrack);
 			base.transform.Find("CarSelectAskWindow/Text").GetComponent<TextLocalize>().SetText("GUI_SelectCarQuestion");
 			break;
 		}

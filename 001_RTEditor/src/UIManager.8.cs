@@ -13,7 +13,7 @@ using INI;
 using FileLoader;
 
 public partial class UIManager : MonoBehaviour {
-    public void SetIODescription(string text1, UIHelper type1) {
+    public void SetIODescription(string description, UIHelper type1) {
         // If the setting is on then disable the UI
         if (Singleton<DifficultyManager>.Instance && Singleton<DifficultyManager>.Instance.IsSettingActive("DisableUI")) {
             return;
@@ -21,13 +21,13 @@ public partial class UIManager : MonoBehaviour {
 
         // The text is cached only after the target is confirmed. If the target is missing, the
         // method returns and skips the hint rebuild too.
-        if (previousText != text1) {
+        if (previousText != description) {
             if (!IODescription) {
                 return;
             }
 
-            IODescription.text = text1;
-            previousText = text1;
+            IODescription.text = description;
+            previousText = description;
         }
 
         // The ready flag and the last helper type stop a rebuild when the same hint set is asked

@@ -222,13 +222,13 @@ public class CarData
         }
         return null;
     }
-    public virtual void SetColor(Vector4 vector4)
+    public virtual void SetColor(Vector4 rgba)
     {
         color = new float[4];
-        color[0] = vector4.x;
-        color[1] = vector4.y;
-        color[2] = vector4.z;
-        color[3] = vector4.w;
+        color[0] = rgba.x;
+        color[1] = rgba.y;
+        color[2] = rgba.z;
+        color[3] = rgba.w;
     }
     public virtual void SetColor(Color color)
     {
@@ -245,13 +245,13 @@ public class CarData
         return new Color(color[0], color[1], color[2], color[3]);
     }
 
-    public virtual void SetFactoryColor(Vector4 vector4)
+    public virtual void SetFactoryColor(Vector4 rgba)
     {
         factoryColor = new float[4];
-        factoryColor[0] = vector4.x;
-        factoryColor[1] = vector4.y;
-        factoryColor[2] = vector4.z;
-        factoryColor[3] = vector4.w;
+        factoryColor[0] = rgba.x;
+        factoryColor[1] = rgba.y;
+        factoryColor[2] = rgba.z;
+        factoryColor[3] = rgba.w;
     }
     public virtual void SetFactoryColor(Color color)
     {
