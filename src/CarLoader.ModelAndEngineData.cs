@@ -220,8 +220,7 @@ public partial class CarLoader : MonoBehaviour
 			{
 				continue;
 			}
-			string[] array = @string.Split(',').Select((string p) => p.Trim()).ToArray();
-			string[] unmountWithNames = array;
+			string[] unmountWithNames = @string.Split(',').Select((string p) => p.Trim()).ToArray();
 			foreach (string text in unmountWithNames)
 			{
 				Transform transform = model.transform.Find(text);
@@ -260,8 +259,7 @@ public partial class CarLoader : MonoBehaviour
 			string @string = iNIContent.GetString(carPart.handle.name, "blockedby", string.Empty);
 			if (!string.IsNullOrEmpty(@string))
 			{
-				string[] array = @string.Split(',').Select((string p) => p.Trim()).ToArray();
-				string[] blockedByNames = array;
+				string[] blockedByNames = @string.Split(',').Select((string p) => p.Trim()).ToArray();
 				foreach (string text in blockedByNames)
 				{
 					if ((bool)carPart.handle.GetComponent<InteractiveObject>())
@@ -949,8 +947,7 @@ public partial class CarLoader : MonoBehaviour
 	{
 		PartScript[] componentsInChildren = e_engine_h.GetComponentsInChildren<PartScript>();
 		int num = 0;
-		PartScript[] array = componentsInChildren;
-		foreach (PartScript partScript in array)
+		foreach (PartScript partScript in componentsInChildren)
 		{
 			if ((bool)Inventory.Get() && !partScript.IsUnmounted() && GameInventory.Get().GetItemProperty(partScript.GetID()).SpecialGroup == 0)
 			{
@@ -975,8 +972,7 @@ public partial class CarLoader : MonoBehaviour
 		float num = 0f;
 		if ((bool)GameInventory.Get())
 		{
-			PartScript[] array = componentsInChildren;
-			foreach (PartScript partScript in array)
+			foreach (PartScript partScript in componentsInChildren)
 			{
 				if (!partScript.IsUnmounted() && GameInventory.Get().GetItemProperty(partScript.GetID()).SpecialGroup == 0)
 				{

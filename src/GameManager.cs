@@ -1239,8 +1239,7 @@ public class GameManager : MonoBehaviour
 		Component[] componentsInChildren = mountGroup.gameObject.GetComponentsInChildren(typeof(PartScript));
 		if (group.IsNormalGroup)
 		{
-			Component[] array = componentsInChildren;
-			foreach (PartScript partScript in array)
+			foreach (PartScript partScript in componentsInChildren)
 			{
 				string partName = partScript.gameObject.name;
 				int foundId = group.ItemList.IndexOf(group.ItemList.Find((NewInventoryItem inventoryItem) => inventoryItem.ID == partName));

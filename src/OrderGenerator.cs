@@ -187,8 +187,7 @@ public class OrderGenerator : MonoBehaviour
 		// subtypePool is the same object as availableSubtypes, so each drawn subtype pair is removed and cannot
 		// repeat within this order.
 		List<string[]> subtypePool = availableSubtypes;
-		bool[] chosenCategories = array;
-		foreach (bool flag in chosenCategories)
+		foreach (bool flag in array)
 		{
 			if (flag)
 			{
@@ -733,8 +732,7 @@ public class OrderGenerator : MonoBehaviour
 		int jobPartIndex = 0;
 		PartScript[] componentsInChildren = carLoader.GetRoot().GetComponentsInChildren<PartScript>();
 		carLoader.SetRustRandomParts(job.globalCondition, job.globalCondition + UnityEngine.Random.Range(0f, 0.1f));
-		PartScript[] array = componentsInChildren;
-		foreach (PartScript partScript in array)
+		foreach (PartScript partScript in componentsInChildren)
 		{
 			// Every part starts 0 to 0.2 above the global condition, so the faulty parts set later
 			// clearly stand below it.
