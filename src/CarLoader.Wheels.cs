@@ -24,7 +24,9 @@ public partial class CarLoader : MonoBehaviour
             w_frontRightWheel_h.layer = LayerMask.NameToLayer("Default");
             WheelBolts oldBolts = w_frontRightWheel_h.GetComponent<WheelBolts>();
             if (oldBolts)
+            {
                 oldBolts.ClearBolts();
+            }
             Destroy(w_frontRightWheel_h);
         }
         if (w_frontLeftWheel_h)
@@ -32,7 +34,9 @@ public partial class CarLoader : MonoBehaviour
             w_frontLeftWheel_h.layer = LayerMask.NameToLayer("Default");
             WheelBolts oldBolts = w_frontLeftWheel_h.GetComponent<WheelBolts>();
             if (oldBolts)
+            {
                 oldBolts.ClearBolts();
+            }
             Destroy(w_frontLeftWheel_h);
         }
         if (w_rearRightWheel_h)
@@ -40,7 +44,9 @@ public partial class CarLoader : MonoBehaviour
             w_rearRightWheel_h.layer = LayerMask.NameToLayer("Default");
             WheelBolts oldBolts = w_rearRightWheel_h.GetComponent<WheelBolts>();
             if (oldBolts)
+            {
                 oldBolts.ClearBolts();
+            }
             Destroy(w_rearRightWheel_h);
         }
         if (w_rearLeftWheel_h)
@@ -48,7 +54,9 @@ public partial class CarLoader : MonoBehaviour
             w_rearLeftWheel_h.layer = LayerMask.NameToLayer("Default");
             WheelBolts oldBolts = w_rearLeftWheel_h.GetComponent<WheelBolts>();
             if (oldBolts)
+            {
                 oldBolts.ClearBolts();
+            }
             Destroy(w_rearLeftWheel_h);
         }
 

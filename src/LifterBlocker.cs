@@ -24,12 +24,16 @@ public class LifterBlocker : MonoBehaviour
     void OnTriggerEnter(Collider other)
     {
         if (collidersInside.Add(other))
+        {
             objectsInside++;
+        }
     }
 
     void OnTriggerExit(Collider other)
     {
         if (collidersInside.Remove(other))
+        {
             objectsInside--;
+        }
     }
 }

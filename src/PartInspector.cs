@@ -14,7 +14,8 @@ public class PartInspector : MonoBehaviour
 
   public void Show()
   {
-    // Not shown while already visible, while in UI mode, or on Expert difficulty.
+    // Not shown while already visible and not fading out, while in UI mode, or on Expert
+    // difficulty.
     if ((this.gameObject.activeSelf && !this.isHiding) || GameMode.Get().CompareWithCurrentMode(gameMode.UI) || Singleton<DifficultyManager>.Instance.GetDifficultyLevel() == DifficultyLevel.Expert)
       return;
     this.isHiding = false;

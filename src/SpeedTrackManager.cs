@@ -57,7 +57,10 @@ public class SpeedTrackManager : RaceTrackBase
         GameManager.IsGameReady = true;
         yield return new WaitForSeconds(2);
 
-        if (ScreenFader.Get()) ScreenFader.Get().NormalFadeOut();
+        if (ScreenFader.Get())
+        {
+            ScreenFader.Get().NormalFadeOut();
+        }
         while (ScreenFader.Get() && ScreenFader.Get().IsRunning())
         {
             yield return new WaitForEndOfFrame();

@@ -54,7 +54,10 @@ public class TrackManager : MonoBehaviour
 		restarting = true;
 		UIManager.Get().Hide("PauseQuitMenu");
 		Singleton<InputManager>.Instance.CarInputEnable(false);
-		if (ScreenFader.Get()) ScreenFader.Get().NormalFadeIn();
+		if (ScreenFader.Get())
+		{
+			ScreenFader.Get().NormalFadeIn();
+		}
 		while (ScreenFader.Get() && ScreenFader.Get().IsRunning())
 		{
 			yield return new WaitForEndOfFrame();

@@ -19,7 +19,9 @@ public class UITextTypeWriter : MonoBehaviour
     {
         txt = GetComponent<Text>();
         if (story == null)
+        {
             story = txt.text;
+        }
         txt.text = "";        
         this.StartCoroutine("PlayText");
     }
