@@ -132,8 +132,8 @@ public class MenuMap : MonoBehaviour
         }
 
         // While an ask window is open the submit belongs to that window, so the map does not also
-        // fire a travel action.
-        if (Singleton<InputManager>.Instance.UISubmitButtonDown())
+        // fire a travel action; during the fades isEnabled is off and the submit is ignored.
+        if (isEnabled && Singleton<InputManager>.Instance.UISubmitButtonDown())
         {
             if (!UIManager.Get().IsActive("Ask") && !UIManager.Get().IsActive("CarSelectAskWindow"))
             {

@@ -316,9 +316,8 @@ public partial class SaveSystem : MonoBehaviour{
 				{
 					item = new NewInventoryItem();
 					print("---- "+i3);
-					// The first item that fails to convert stops the loop. Items before it are
-					// kept and the rest are dropped, and the file is still saved with the original
-					// lastUId.
+					// An item that fails to convert is skipped; the items after it are still
+					// converted, and the file is saved with the original lastUId.
 					try
 					{
 					item = InventoryItemToNewInventoryItem(inv.inventoryList[i3]);
@@ -326,7 +325,7 @@ public partial class SaveSystem : MonoBehaviour{
 					}
 					catch (System.Exception)
 					{
-						break;
+						continue;
 					}
 				}
 				newinv.lastUId = inv.lastUId;

@@ -212,6 +212,36 @@ public class WorldTests : GameTest
 	}
 
 	[Fact]
+	public void ConsoleSubmitTravelsOnlyOnceTheMapHasFadedIn()
+	{
+		Map(18, 800);
+		GameSettings.ConsoleMode = true;
+		try
+		{
+			TrackRig.Managers(typeof(InputManager));
+			Transform junkyard = map.transform.Find("junkyard");
+			junkyard.Find("LocationName").gameObject.AddComponent<TextLocalize>().key = "junkyard";
+			TrackRig.Tree(junkyard.gameObject, "Selected", "Deselected");
+			Rig.Set(map, "mapOptions", new[] { junkyard });
+			World.Ui<CanvasGroup>(map.transform, "Map");
+			Rig.Set(map.transform.Find("Content/Selector").GetComponent<UIStringSelector>(), "optionText", World.Ui<Text>(map.transform, "Content/Selector/OptionText").transform);
+			map.OnActiveStateChanged = (w, on) => { };
+			map.Show();
+			Transform ask = UIManager.Get().transform.Find("Ask");
+			Input.SetKey(KeyCode.Mouse0, true);
+			Player.RunFrames(1);
+			Input.SetKey(KeyCode.Mouse0, false);
+			Player.RunFrames(20);
+			Assert.Equal(0, ask.childCount);
+			Input.SetKey(KeyCode.Mouse0, true);
+			Player.RunFrames(1);
+			Input.SetKey(KeyCode.Mouse0, false);
+			Assert.Equal("This costs " + Helper.MoneyToString(500) + ". Go on?", World.Accept());
+		}
+		finally { GameSettings.ConsoleMode = false; }
+	}
+
+	[Fact]
 	public void DestinationsOpenByLevelAndAfterTheTutorials()
 	{
 		Map(11, 800);
