@@ -228,14 +228,10 @@ public class WorldTests : GameTest
 			map.OnActiveStateChanged = (w, on) => { };
 			map.Show();
 			Transform ask = UIManager.Get().transform.Find("Ask");
-			Input.SetKey(KeyCode.Mouse0, true);
-			Player.RunFrames(1);
-			Input.SetKey(KeyCode.Mouse0, false);
+			InteractionTests.Press("UISubmit");
 			Player.RunFrames(20);
 			Assert.Equal(0, ask.childCount);
-			Input.SetKey(KeyCode.Mouse0, true);
-			Player.RunFrames(1);
-			Input.SetKey(KeyCode.Mouse0, false);
+			InteractionTests.Press("UISubmit");
 			Assert.Equal("This costs " + Helper.MoneyToString(500) + ". Go on?", World.Accept());
 		}
 		finally { GameSettings.ConsoleMode = false; }
